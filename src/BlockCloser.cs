@@ -1,0 +1,82 @@
+using System.Text;
+
+/// <summary>
+///   Common methods for closing converted blocks.
+/// </summary>
+internal static class BlockCloser
+{
+    /// <summary>
+    /// Set by PopBlock and read by AppendClosingLine, so a block must have been popped before a
+    /// closing line is appended.
+    /// </summary>
+    private static ClosedBlock _lastClosedBlock;
+
+    /// <summary>
+    /// The trailing comment is cleared after being appended, so the caller's copy is not written
+    /// twice.
+    /// </summary>
+    public static void AppendClosingLine(string cfi, StringBuilder sb, ref string trailingComment, bool keepSemicolon)
+    {
+        _lastClosedBlock.AppendTo(cfi, sb, keepSemicolon);
+        if (trailingComment.Length > 0)
+        {
+            sb.Append(" " + PyIdentifiers.HashStr + trailingComment);
+            trailingComment = "";
+        }
+    }
+
+    public static void PopBlock(CodeGenerator.FileState state,
+        bool onlyIfWaitingForClosingBrace,
+        out bool closedClass, out bool closedMethod, out bool closedInterface, out bool closedEnum)
+    {
+        closedClass = false;
+        closedMethod = false;
+        closedInterface = false;
+        closedEnum = false;
+
+        // On an empty stack, the outputs stay false and the last closed block is left unchanged.
+        if (state.BlockStack.Count == 0) return;
+
+        // The block is popped even when the status check fails; in that case it is dropped without
+        // being recorded as closed or setting any flag.
+        StackedClassOrBlockDescriptor block = state.BlockStack.Pop();
+        if (!onlyIfWaitingForClosingBrace || block.Status == PendingClassStatus.WaitingForClosingBrace)
+        {
+            switch (block.JavaContext)
+            {
+                case JavaContext.MethodBlock: closedMethod = true; break;
+                case JavaContext.EnumBlock: state.InEnumBlock = false; closedEnum = true; break;
+                case JavaContext.InterfaceBlock: state.InInterfaceBlock = false; closedInterface = true; break;
+                case JavaContext.ClassBlock: closedClass = true; break;
+                default: break;
+            }
+            _lastClosedBlock = new BlockCloser.ClosedBlock(block);
+        }
+    }
+
+    private class ClosedBlock
+    {
+        private readonly JavaContext _javaContext;
+        private readonly string _pendingText;
+
+        public ClosedBlock(StackedClassOrBlockDescriptor block)
+        {
+            _javaContext = block.JavaContext;
+            _pendingText = block.PendingText;
+        }
+
+        public void AppendTo(string cfi, StringBuilder sb, bool keepSemicolon)
+        {
+            if (_pendingText.Length > 0) sb.Append(_pendingText);
+            // A line holding only a closing brace produces no output, since Python has no closing
+            // braces; only pending text is written.
+            if (cfi.Trim() != "}" && cfi.Trim() != "};")
+            {
+                if (keepSemicolon)
+                    sb.Append("\r\n" + cfi);
+                else
+                    sb.Append("\r\n" + cfi.TrimEnd(';'));
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// NoBlock is the default for code outside any block.
+/// </summary>
+internal enum BlockType
+{
+	NoBlock, IfBlock, ElseIfBlock, ForBlock, WhileBlock, DoWhileBlock, SwitchBlock, OtherBlock
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Where a referenced type or member was defined.
+/// </summary>
+internal enum CodeOrigin { UserCode, CustomAssemblyCode, SystemAssemblyCode }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Severity of a note attached to converted output.
+/// </summary>
+internal enum CommentType
+{
+	Note, Warning, ToDo
+}

@@ -1,0 +1,275 @@
+using Avalonia;
+using Avalonia.Animation;
+using Avalonia.Collections;
+using Avalonia.Controls;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using Avalonia.Platform.Storage;
+using Avalonia.Styling;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using System;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Runtime.CompilerServices;
+using Dorbevo;
+using AvaloniaMVVM.ViewModels;
+using Avalonia.Data.Core;
+
+namespace Dorbevo
+{
+  internal partial class winMain : Window
+  {
+    AvaloniaMVVM.ViewModels.MainWindowHistoryViewModel _viewModel;
+
+    private WindowState _lastNonMinimizedWindowState;
+    private int _lastNormalStateWidth;
+    private int _lastNormalStateHeight;
+    readonly TextSearch _sourceSearch;
+    readonly TextSearch _outputSearch;
+    bool _lastFocusWasSnippetSource;
+    bool _sourceTextChangedAtLeastOnce;
+    static bool _formShown;
+    private string _savedSnippetPath;
+
+    readonly private string _bannedRegCode;
+    private ScrollViewer _originalScrollViewer;
+    private ScrollViewer _convertedScrollViewer;
+    private bool _originalScrollEventActive;
+    private bool _convertedScrollEventActive;
+    private const string LAST_MAIN_TAB = "last_main_tab";
+    private bool _sortingHistoryByCode;
+    private static Action<object> sm;
+
+    public winMain()
+    {
+      InitializeComponent();
+
+      // The designer gets only the loaded XAML, with no startup checks, logging or handlers.
+      if (Avalonia.Controls.Design.IsDesignMode)
+        return;
+
+      TraceLog.Write("+ main form constructor");
+
+      All.main_form = this;
+
+      StartupChecks.CheckConvertIt();
+      StartupChecks.GetOrCreateLogFilePath();
+      AppCore.InitializeBannedRegCode(ref _bannedRegCode);
+
+      AppDomain.CurrentDomain.UnhandledException += OnDomainUnhandledException;
+
+      // Registers the legacy code-page encodings, which .NET does not provide by default.
+      System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
+      SetMainCaption();
+      chkSyncScrolling.IsChecked = Options.optionsPacket.SyncVerticalScrolling;
+
+      _sourceSearch = new TextSearch(txtSnippetSource, this);
+      _outputSearch = new TextSearch(txtSnippetOutput, this);
+
+      if (AppCore.IsFreeEdition || AppCore.IsFolderEdition)
+        ((TabItem)tabMain.Items[0]).Header = "Folder Converter";
+      else
+        ((TabItem)tabMain.Items[0]).Header = "Project & Folder Converter";
+
+      ctxCompareConvertedCodeToOriginalCode.Click += new EventHandler<RoutedEventArgs>(ctxCompareConvertedCodeToOriginalCode_Click);
+
+      ctxLaunchProject.IsVisible = false;
+
+      InitializeMenuAndToolbar();
+
+      InitializeBrowseConvertFunctions();
+
+      AddSampleAndTestMenuItems();
+
+      ActivateAggregateTab();
+
+      // Direct and Bubble routing let drops on child controls also reach the snippet drop handler.
+      AddHandler(DragDrop.DropEvent, txtSnippetSource_DragDrop, RoutingStrategies.Direct | RoutingStrategies.Bubble);
+
+      TraceLog.Write("- main form constructor");
+    } // winMain
+
+    /// <summary>
+    /// Each scroll handler skips the one event its own sync call causes in the other viewer. Source
+    /// sets _originalScrollEventActive before moving the output. The output handler clears it and
+    /// returns, so the two viewers never keep scrolling each other back and forth.
+    /// </summary>
+    private void txtSnippetSource_OnScrollChanged(object _p0, ScrollChangedEventArgs e)
+    {
+      if (_convertedScrollEventActive)
+      {
+        _convertedScrollEventActive = false;
+        return;
+      }
+
+      if (chkSyncScrolling.IsChecked.Value)
+      {
+        // Only vertical movement is mirrored. Horizontal scrolling and events with no Y change
+        // leave the other viewer alone.
+        if (e.OffsetDelta.Y != 0)
+        {
+          _originalScrollEventActive = true;
+          ScrollSync.SyncVerticalOffset(_originalScrollViewer, _convertedScrollViewer);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Mirror of the source handler, with the roles of the two flags swapped.
+    /// </summary>
+    private void txtSnippetOutput_OnScrollChanged(object _p0, ScrollChangedEventArgs e)
+    {
+      if (_originalScrollEventActive)
+      {
+        _originalScrollEventActive = false;
+        return;
+      }
+
+      if (chkSyncScrolling.IsChecked.Value)
+      {
+        if (e.OffsetDelta.Y != 0)
+        {
+          _convertedScrollEventActive = true;
+          ScrollSync.SyncVerticalOffset(_convertedScrollViewer, _originalScrollViewer);
+        }
+      }
+    }
+
+    private void tabMain_SelectionChanged(object _p0, SelectionChangedEventArgs e)
+    {
+      CustomizeMenuAndToolbarForSelectedTab();
+    }
+
+    private void CustomizeMenuAndToolbarForSelectedTab()
+    {
+      // Guards against selection events that arrive before tabMain is assigned.
+      if (tabMain == null)
+        return;
+
+      // Index 0 is the folder or project tab, and index 1 is the snippet tab.
+      if (tabMain.SelectedIndex == 0)
+      {
+        ActivateAggregateTab();
+      }
+      else if (tabMain.SelectedIndex == 1)
+      {
+        SetFolderConversionActiveState = false;
+        SetSnippetConversionActiveState = true;
+        EnableSnippetTabFunctions(true);
+        EnableFolderTabFunctions(false);
+        EnableSourceCodeActions();
+        EnableOutputCodeActions();
+      }
+    }
+
+    /// <summary>
+    /// The ScrollViewers come from the TextBoxes' templates, so they can only be found once the
+    /// visual tree exists. The null check keeps the handlers from being subscribed more than once.
+    /// </summary>
+    private void SetTextboxScrollViewers()
+    {
+      if (_originalScrollViewer == null)
+      {
+        _originalScrollViewer = txtSnippetSource.GetVisualDescendants().OfType<ScrollViewer>().FirstOrDefault();
+        if (_originalScrollViewer != null)
+          _originalScrollViewer.ScrollChanged += txtSnippetSource_OnScrollChanged;
+
+        _convertedScrollViewer = txtSnippetOutput.GetVisualDescendants().OfType<ScrollViewer>().FirstOrDefault();
+        if (_convertedScrollViewer != null)
+          _convertedScrollViewer.ScrollChanged += txtSnippetOutput_OnScrollChanged;
+      }
+    }
+
+    public bool FolderConversionAllowed
+    {
+      set
+      {
+        ToggleConvertAndCancelToolbarIcons(value);
+        mnuConvertFolder.IsEnabled = value;
+      }
+    }
+
+    public bool SnippetConversionAllowed
+    {
+      // False means a snippet conversion is running. Convert is disabled, Cancel is enabled, and
+      // the source box shows a wait cursor.
+      set
+      {
+        ToggleConvertAndCancelToolbarIcons(value);
+        mnuConvertSnippet.IsEnabled = value;
+        ctxConvertSnippet.IsEnabled = value;
+        ctxCancelConversion.IsEnabled = !value;
+
+        if (value)
+          txtSnippetSource.Cursor = new Cursor(StandardCursorType.Arrow);
+        else
+          txtSnippetSource.Cursor = new Cursor(StandardCursorType.Wait);
+      }
+    }
+
+    /// <summary>
+    /// Convert and Cancel are always set to opposite enabled states.
+    /// </summary>
+    private void ToggleConvertAndCancelToolbarIcons(bool _p0)
+    {
+      tbConvert.IsEnabled = _p0;
+      tbCancel.IsEnabled = !_p0;
+    }
+
+    public void EnableFindAgain()
+    {
+      mnuFindAgain.IsEnabled = TextSearch.HasPreviousSearch;
+    }
+
+    private void AddSampleAndTestMenuItems()
+    {
+      ctxTests1.IsVisible = false;
+      ctxTests2.IsVisible = false;
+      ctxTests3.IsVisible = false;
+
+      AddSnippetConverterSamples();
+    }
+
+    /// <summary>
+    /// Also sets the startup state, where the snippet context menus are off until the snippet tab
+    /// is chosen.
+    /// </summary>
+    public void ActivateAggregateTab()
+    {
+      txtSnippetSource.ContextMenu.IsEnabled = false;
+      txtSnippetOutput.ContextMenu.IsEnabled = false;
+
+      SetFolderConversionActiveState = true;
+      SetSnippetConversionActiveState = false;
+
+      EnableSnippetTabFunctions(false);
+      EnableFolderTabFunctions(true);
+    }
+
+    private void EnableFolderTabFunctions(bool _p0)
+    {
+      if (AppCore.IsPremiumEdition || AppCore.IsTestMode)
+      {
+        // The group command is enabled only when the group menu has entries.
+        if (_p0)
+          mnuConvertGroup.IsEnabled = mnuConvertGroup.Items.Count > 0;
+        else
+          mnuConvertGroup.IsEnabled = false;
+      }
+
+      if (_p0)
+      {
+        tbConvert.IsEnabled = true;
+        tbErase.IsEnabled = true;
+        mnuClear.IsEnabled = true;
+      }
+    }
+  } // class winMain
+} // namespace

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+///   Converts Java enum declarations and their constants to Python enums.
+/// </summary>
+internal class EnumConverter
+{
+    private bool _terminalSemicolonFound;
+    private bool _isComplexEnum;
+
+    public void Reset()
+    {
+        _isComplexEnum = false;
+        _terminalSemicolonFound = false;
+        // Starting at -1 makes the first implicit member 0 after increment.
+        _lastEnumValue = "-1";
+    }
+
+    public void ConvertEnumHeader(ref string cfi, CodeGenerator.FileState state, ref SyntaxType syntaxType, List<string> allLines, int lineIndex, out bool lineConsumed)
+    {
+        string typeName = TypeDeclarations.GetDeclaredTypeName(cfi);
+        string packageName = PackageTracker.Instance.PackageName;
+        string fullName;
+        if (packageName.Length > 0)
+            fullName = packageName + "." + typeName;
+        else
+            fullName = typeName;
+        // Complex enums are looked up by package-qualified name and commented out whole rather
+        // than converted.
+        _isComplexEnum = TypeRegistry.Instance.IsComplexEnum(fullName);
+        if (_isComplexEnum)
+        {
+            ConversionErrors.AddError(ConversionError.ComplexEnum);
+            UnconvertedCode.CommentOutBlock(ref cfi, allLines, lineIndex);
+            lineConsumed = true;
+        }
+        else
+        {
+            lineConsumed = false;
+            cfi = TextUtil.ReplaceWholeWord(cfi, JavaKeywords.Static + " ", "", false, true);
+            Modifiers.RemoveAccessModifiers(ref cfi);
+            // The whole header is replaced, so modifiers, implements clauses and the brace are
+            // dropped and only the indent and name are kept.
+            cfi = TextUtil.LeadingWhitespace(cfi) + "class " + typeName + "(Enum):";
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(JavaContext.EnumBlock));
+            syntaxType = SyntaxType.ClassHeader;
+        }
+    }
+
+    public void ConvertEnumConstants(
+        ref string cfi,
+        CodeGenerator.FileState state,
+        List<string> allLines,
+        int lineIndex,
+        StringBuilder sb,
+        ref string trailingComment,
+        out bool lineConsumed,
+        out bool lineHandled)
+    {
+        lineConsumed = false;
+        lineHandled = false;
+
+        if (state.CurrentlyInAMethodBlock)
+        {
+            return;
+        }
+
+        // Blank lines and lines holding only a brace carry no constants.
+        if (cfi.Trim().Length != 0 && cfi.Trim() != "{" && cfi.Trim() != "}")
+        {
+            if (!_terminalSemicolonFound)
+            {
+                // Before the constant list ends, a brace or lambda arrow means body code rather
+                // than a plain constant; a trailing semicolon there still ends the constant list.
+                if (TextUtil.IndexOfUnquoted(cfi, '{', 0) > -1 || TextUtil.IndexOfUnquoted(cfi, "->", 0, true, true) > -1)
+                {
+                    if (StringHelper.EndsWith(cfi, ';')) _terminalSemicolonFound = true;
+                    return;
+                }
+            }
+
+            SyntaxType syntaxType;
+            MultiLineParser.ConsumeEnumConstants(ref cfi, allLines, lineIndex, out string[] enumValues, out bool includesBrace, out syntaxType, _terminalSemicolonFound);
+            if (includesBrace)
+            {
+                lineHandled = true;
+                return;
+            }
+            if (syntaxType == SyntaxType.None && _terminalSemicolonFound)
+                return;
+
+            if (syntaxType == SyntaxType.RecordHeader)
+            {
+                ConversionErrors.AddError(ConversionError.RecordsNotConverted);
+                UnconvertedCode.CommentOutBlock(ref cfi, allLines, lineIndex);
+                lineHandled = true;
+                return;
+            }
+
+            string indent = TextUtil.LeadingWhitespace(cfi);
+            for (int j = 0; j < enumValues.Length; j++)
+            {
+                // A semicolon ends the constant list, so any following lines are treated as class
+                // body.
+                if (StringHelper.EndsWith(enumValues[j], ';')) _terminalSemicolonFound = true;
+                string enumValue = enumValues[j].Trim().TrimEnd(';', ' ');
+                if (enumValue.Length == 0) continue;
+
+                string memberName;
+                if (StringHelper.Contains(enumValue, "@@")) MultiLineParser.RestoreLiterals(ref enumValue, out string _, out bool _, out bool _);
+                memberName = Common.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(enumValue, 0);
+                if (Options.EnumOptions.UppercaseMembers) memberName = memberName.ToUpper();
+
+                // A constructor argument becomes the value: A(5) gives "A = 5", and a plain
+                // integer argument also becomes the base for later implicit values.
+                if (StringHelper.EndsWith(enumValue, ')')) // Setup initialization constructors
+                {
+                    int openIndex = BracketMatcher.FindMatchingOpenParenthesis(enumValue, enumValue.Length - 1);
+                    if (openIndex > -1)
+                    {
+                        string arguments = BracketMatcher.TextBetween(enumValue, openIndex, enumValue.Length - 1);
+                        if (int.TryParse(arguments, out int number)) _lastEnumValue = number.ToString();
+                        enumValue = memberName + " = " + arguments;
+                    }
+                }
+                else
+                {
+                    // Constants without = count up from the last value: after "B = 7", C gives "C
+                    // = 8".
+                    int equalsIndex = enumValue.IndexOf("=");
+                    if (equalsIndex == -1)
+                    {
+                        string nextValue = NumberText.Increment(_lastEnumValue);
+                        enumValue = memberName + " = " + nextValue;
+                        _lastEnumValue = nextValue;
+                    }
+                    else
+                        _lastEnumValue = enumValue.Substring(equalsIndex + 1).Trim();
+                }
+                sb.Append("\r\n" + indent + enumValue);
+            }
+            if (trailingComment.Length > 0)
+            {
+                sb.Append(" " + PyIdentifiers.HashStr + trailingComment);
+                trailingComment = "";
+            }
+            lineConsumed = true;
+        }
+    }
+
+    /// <summary>
+    /// Kept as text so a non-numeric explicit value can still be stored; it is passed to
+    /// NumberText.Increment for the next member.
+    /// </summary>
+    private string _lastEnumValue = "-1";
+}

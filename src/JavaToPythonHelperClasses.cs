@@ -1,0 +1,65 @@
+internal static class JavaToPythonHelperClasses
+{
+    /// <summary>
+    /// The file name is returned as a fixed literal, while the array helper's file name is built
+    /// from the class name plus the header extension.
+    /// </summary>
+    public static string CloseableInterfaceFileName { get { return "closeable_interface.h"; } }
+
+    public static string ClosesableInterfaceClassName { get { return "Closeable"; } }
+
+    /// <summary>
+    /// Closeable provides a no-op close so converted classes that implemented the Java interface
+    /// still have a base class with that method.
+    /// </summary>
+    public static string CloseableInterfaceClassText
+    {
+        get
+        {
+            string text =
+                "class " + ClosesableInterfaceClassName + ":\r\n" +
+                "    def close(self):\r\n" +
+                "        pass";
+            return text;
+        }
+    }
+
+    public static string ArrayHelperClassName { get { return "Arrays"; } }
+
+    public static string ArrayHelperCopyOfMethodName { get { return "copy_of"; } }
+
+    /// <summary>
+    /// Python keeps only the last def of a given name, so the second fill (with an index range)
+    /// replaces the first; a two-argument fill call would fail at runtime.
+    /// </summary>
+    public static string ArrayHelperClassText
+    {
+        get
+        {
+            string text =
+"# ---------------------------------------------------------------------------------------------------------\r\n" +
+"# Copyright © " + CopyrightInfo.CopyrightYearRange(App.ProductName) + " Contoso Labs, Inc.\r\n" +
+"# This class can be used by anyone provided that the copyright notice remains intact.\r\n" +
+"#\r\n" +
+"# This class is used to replace some calls to java.util.Arrays methods with the Python equivalent.\r\n" +
+"# ---------------------------------------------------------------------------------------------------------\r\n" +
+"class " + ArrayHelperClassName + ":\r\n" +
+"    @staticmethod\r\n" +
+"    def " + ArrayHelperCopyOfMethodName + "(lst, length, default):\r\n" +
+"        out = lst.copy()\r\n" +
+"        out[length:] = [default for _ in range(length - len(lst))]\r\n" +
+"        return out\r\n" +
+"\r\n" +
+"    @staticmethod\r\n" +
+"    def fill(lst, value):\r\n" +
+"        for i in range(0, len(lst)):\r\n" +
+"            lst[i] = value\r\n" +
+"\r\n" +
+"    @staticmethod\r\n" +
+"    def fill(lst, from_index, to_index, value):\r\n" +
+"        for i in range(from_index, to_index):\r\n" +
+"            lst[i] = value\r\n";
+            return text;
+        }
+    }
+}

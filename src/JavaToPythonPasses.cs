@@ -1,0 +1,2090 @@
+#pragma warning disable CS1591
+
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// Holds the per-file conversion state and the passes that rewrite the source one line at a time.
+/// The state stack is static, so it is shared by every caller of these passes.
+/// </summary>
+internal static class JavaToPythonPasses
+{
+    /// <summary>
+    /// ConvertFragment pushes onto this stack and a nested MainPass reads the top entry. A fragment
+    /// can therefore share its caller's block, import and switch tracking instead of starting
+    /// empty. The entry pushed may be null.
+    /// </summary>
+    private static readonly Stack<JavaToPythonPasses.ConversionState> StateStack = new Stack<JavaToPythonPasses.ConversionState>();
+    /// <summary>
+    /// Mutable state for one conversion. It is carried across lines, and across nested fragments
+    /// when it is passed in.
+    /// </summary>
+    internal sealed class ConversionState
+    {
+        /// <summary>
+        /// Every construct that opens a block pushes an entry here. Closing braces pop it, so
+        /// pushes and pops must stay matched across all converters.
+        /// </summary>
+        public System.Collections.Generic.Stack<_g3239> BlockStack = new System.Collections.Generic.Stack<_g3239>();
+        public System.Collections.Generic.Dictionary<string, string> ImportedTypes = new System.Collections.Generic.Dictionary<string, string>();
+        public bool IsStaticMethod;
+        public _g3252 EnumConverter = new _g3252();
+        public System.Collections.Generic.HashSet<string> GenericTypeParameters = new System.Collections.Generic.HashSet<string>();
+        public Copyright_Dorbevo_Software_Solutions_g601 RequiredImports = new Copyright_Dorbevo_Software_Solutions_g601();
+        public _g3450 ReturnType;
+        /// <summary>
+        /// Kept in step with the SwitchBlock entries in BlockStack. A closing brace pops this stack
+        /// only when the block on top is a switch.
+        /// </summary>
+        public System.Collections.Generic.Stack<_g1704> SwitchStack = new System.Collections.Generic.Stack<_g1704>();
+        public System.Collections.Generic.Dictionary<string, string> ImportedMembers = new System.Collections.Generic.Dictionary<string, string>();
+        /// <summary>
+        /// Counts open do-while loops so that nested loops get distinct flag variables. Depth 1
+        /// uses "loop_condition", and depth 2 uses "loop_condition2".
+        /// </summary>
+        public int DoWhileDepth;
+        public bool IsConstructor;
+        public bool InEnum;
+        public bool InMethodBody;
+        public bool NeedsStaticInitializerCall;
+    }
+
+    /// <summary>
+    /// Converts a code fragment using the given state, or a new state when it is null. The finally
+    /// block pops the stack even on failure, so the stack never keeps a stale entry.
+    /// </summary>
+    public static string ConvertFragment(string code, bool inMethodBody = true, JavaToPythonPasses.ConversionState state = null, bool trackIndentation = false) {
+        try {
+            StateStack.Push(state);
+            return MainPass(code, true, trackIndentation, inMethodBody, "");
+        } finally {
+            StateStack.Pop();
+        }
+    }
+
+    /// <summary>
+    /// Main per-line pass. When isNested is false it handles a whole file and resets the shared
+    /// trackers first. When isNested is true it converts a fragment inside an ongoing conversion
+    /// and leaves file-level work undone.
+    /// </summary>
+    public static string MainPass(string code, bool isNested, bool trackIndentation, bool inMethodBody, string fileName)
+    {
+        int startingTickCount = Environment.TickCount;
+        var modifiedJavaCode = new StringBuilder();
+        var importTracker = new _g787();
+        JavaToPythonPasses.ConversionState state;
+        // A nested call reuses the caller's state only when ConvertFragment supplied a non-null
+        // one. Otherwise the fragment starts with its own empty state.
+        if (isNested && StateStack.Count > 0 && StateStack.Peek() != null) state = StateStack.Peek();
+        else
+        {
+            state = new JavaToPythonPasses.ConversionState();
+            state.InMethodBody = inMethodBody;
+        }
+        var javaLines = new List<string>(_g2199._g2225(code));
+        if (!isNested)
+        {
+            _g3323._g3324._g2102();
+            _g308._g309();
+            _g308._g310();
+            _g308._g315();
+            // Wraps the whole input in a synthetic "__init__" method whose body comes from _g3284.
+            // InMethodBody is cleared so that the inserted header is classified as a method
+            // header.
+            if (App.Copyright_Dorbevo_Software_Solutions_g6 && Copyright_Dorbevo_Software_Solutions_g3281._g3287)
+            {
+                state.InMethodBody = false;
+                int i = -1;
+                i++;
+                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "public void __init__()");
+                i++;
+                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "{");
+                Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + _g3139.Copyright_Dorbevo_Software_Solutions_g3151);
+                i++;
+                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "}");
+            }
+        }
+        bool addDebugInfo = _g647._g663;
+        // The index starts at -1 and is advanced inside the try block. Converters that insert
+        // lines at j + 1 or move j through the ref parameter therefore steer which line is read
+        // next. A "continue" still advances to the next index.
+        int j = -1;
+        while (j < (javaLines.Count - 1))
+        {
+            // When this flag is set the pass stops and returns an empty string, so any partial
+            // output is discarded.
+            if (App._g62) return "";
+            if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
+            string comment = "";
+            string headerComment = "";
+            bool closedDoWhile = false;
+            bool isDoWhileEnd = false;
+            string trailingCode = "";
+            string typeHintFieldDeclaration = "";
+            try
+            {
+                // The increment sits inside the try so that a line which throws still counts as
+                // consumed, and the loop cannot spin on it.
+                j++;
+                int javaLineNumber = j;
+                string javaLine = javaLines[j].TrimEnd('\r');
+                // "ignore" is a marker written by earlier steps, such as a removed import or a
+                // do-while ending in "(true)". Such lines produce no output.
+                if (javaLine == "ignore") continue;
+                if (!isNested) App._g3(javaLine);
+                if (addDebugInfo) _g647._g665(javaLine, "MainPass", fileName, isNested);
+                if (!isNested || trackIndentation) _g2199._g2224 = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                if (javaLine.Trim().Length > 0)
+                {
+                    if (!isNested)
+                        javaLine = _g1719._g1728(javaLine, state) + javaLine.TrimStart(System.Array.Empty<char>());
+                    // Blank lines, "pass" lines and comment-only lines skip conversion but are
+                    // still appended below.
+                    if (javaLine.TrimStart(System.Array.Empty<char>()) != "pass" && !_g2199._g2229(javaLine, 0, Copyright_Dorbevo_Software_Solutions_g116._g118, true, true, true))
+                    {
+                        // A true result means the line is fully handled. It is either dropped or
+                        // already written to the output, so the append steps below must not run.
+                        if (ConvertLine(ref javaLine, state, javaLines, ref j, ref javaLineNumber, modifiedJavaCode, importTracker, isNested, ref comment, ref headerComment, ref isDoWhileEnd, ref closedDoWhile, ref trailingCode, ref typeHintFieldDeclaration))
+                            continue;
+                    }
+                }
+                // Puts the type hint before any initializer. For example, "x = 5" with the hint ":
+                // int" becomes "x: int = 5". Without an '=' the hint goes at the end of the line.
+                if (typeHintFieldDeclaration.Length > 0)
+                {
+                    int assignIndex = javaLine.IndexOf('=');
+                    if (assignIndex > -1)
+                        javaLine = javaLine.Substring(0, assignIndex).TrimEnd(System.Array.Empty<char>()) + typeHintFieldDeclaration + " = " + javaLine.Substring(assignIndex + 1).TrimStart(System.Array.Empty<char>());
+                    else
+                        javaLine += typeHintFieldDeclaration;
+                }
+                if (!isNested)
+                    Copyright_Dorbevo_Software_Solutions_g1876._g1892(modifiedJavaCode);
+                // A class or interface header leaves its base list here. Any trailing ':' is
+                // removed first so the result reads "class Foo(Bar):" rather than "class
+                // Foo:(Bar):".
+                if (headerComment.Length > 0)
+                {
+                    _g197._g255(ref headerComment);
+                    javaLine = javaLine.TrimEnd(new char[]{':'}) + headerComment + ":";
+                    headerComment = "";
+                }
+
+                // Trailing semicolons are removed here, on every line, rather than in each
+                // converter.
+                if (modifiedJavaCode.Length == 0)
+                    modifiedJavaCode.Append(javaLine.TrimEnd(new char[] { ';' }));
+                else modifiedJavaCode.Append(Environment.NewLine + javaLine.TrimEnd(new char[] { ';' }));
+
+                if (comment.Length > 0)
+                    modifiedJavaCode.Append(" " + Copyright_Dorbevo_Software_Solutions_g116._g118 + comment);
+                // Code that followed the closing "while(...)" of a do-while on the same line is
+                // converted as its own fragment with fresh state. It is emitted on the next line
+                // with this line's indentation.
+                if (isDoWhileEnd && trailingCode.Length > 0)
+                {
+                    string trailingLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + ConvertFragment(trailingCode, true, null, false).TrimStart(System.Array.Empty<char>());
+                    modifiedJavaCode.Append(Environment.NewLine + trailingLine);
+                }
+                // The do-while closing line closes its loop block here, because it is not a lone
+                // closing brace that ConvertBlockStatement would handle.
+                if (closedDoWhile && state.BlockStack.Count > 0)
+                {
+                    bool closedClass, closedMethod, closedNestedClass, closedEnum;
+                    Copyright_Dorbevo_Software_Solutions_g3246.Copyright_Dorbevo_Software_Solutions_g3251(state, false, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
+                    _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+                }
+
+                if (state.InMethodBody && !isNested && App.Copyright_Dorbevo_Software_Solutions_g6 && _g2378._g2430(javaLines, j + 1) == -1)
+                {
+                    // This has the effect of adding caller info for files consisting only of field declarations.
+                    CloseMethod(state, javaLine, javaLines, ref javaLineNumber, modifiedJavaCode);
+                }
+            }
+            catch (System.Exception ex)
+            {
+                Copyright_Dorbevo_Software_Solutions_g1876._g1908(modifiedJavaCode, isNested, ex);
+            }
+        }
+
+        // Top-level only. The required imports are written once, after every line has had the
+        // chance to register one.
+        if (!isNested)
+        {
+            _g1719.Copyright_Dorbevo_Software_Solutions_g1726(state, modifiedJavaCode);
+            state.RequiredImports._g627(modifiedJavaCode);
+        }
+        if (addDebugInfo)
+            _g647._g664(fileName, Environment.TickCount - startingTickCount, "MP");
+        return modifiedJavaCode.ToString();
+    }
+
+    /// <summary>
+    /// Converts one source line in place. A true result means the caller must skip appending the
+    /// line. A false result means the caller appends javaLine as it now stands. The order of the
+    /// steps matters: block statements are handled before the kind of declaration is classified,
+    /// and the kind decides which rewrites run after that.
+    /// </summary>
+    private static bool ConvertLine(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, ref int lineIndex, ref int javaLineNumber, StringBuilder modifiedJavaCode, _g787 importTracker, bool isNested, ref string comment, ref string headerComment, ref bool isDoWhileEnd, ref bool closedDoWhile, ref string trailingCode, ref string typeHintFieldDeclaration)
+    {
+        _g1625 kind = _g1625.Other;
+        bool isFieldDeclaration = false;
+        bool inTry = false;
+        _g308.Copyright_Dorbevo_Software_Solutions_g311();
+        Copyright_Dorbevo_Software_Solutions_g116._g125(ref javaLine, out comment);
+        // A comment carrying the type-hint prefix is not kept as a comment. Its remainder becomes
+        // the type hint that MainPass places before "=".
+        if (comment.Length > 0 && Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && _g2177._g2183(comment, "Dorbevo type hint: "))
+        {
+            typeHintFieldDeclaration = comment.Substring("Dorbevo type hint: ".Length);
+            comment = "";
+        }
+        _g3460._g3324._g1782(ref javaLine, state.ImportedTypes);
+        _g3460._g3324._g1782(ref javaLine, state.ImportedMembers);
+
+        if (!isNested) App.Copyright_Dorbevo_Software_Solutions_g1(javaLine);
+
+        // Import lines skip these rewrites so that the qualified names stay intact for
+        // ConvertImport.
+        if (!_g2199._g2229(javaLine, 0, "import ", true, true, true))
+        {
+            Copyright_Dorbevo_Software_Solutions_g181.Copyright_Dorbevo_Software_Solutions_g191(ref javaLine, javaLines, lineIndex);
+            Copyright_Dorbevo_Software_Solutions_g181._g190(ref javaLine);
+            _g628.Copyright_Dorbevo_Software_Solutions_g636(ref javaLine, false);
+        }
+
+        _g1594.Copyright_Dorbevo_Software_Solutions_g1601(ref javaLine, javaLines, lineIndex);
+        // Outside a method body the line may be a field or member, so this rewrite runs before
+        // classification.
+        if (!state.InMethodBody)
+        {
+            bool assignsToThis;
+            _g482._g505(ref javaLine, out assignsToThis);
+        }
+
+        string annotationText;
+        bool hasAnnotation, isAnnotationInterface, annotationRemoved;
+        _g1594._g1613(ref javaLine, isNested, state.InEnum,
+                      out annotationText, out hasAnnotation, out isAnnotationInterface, out annotationRemoved);
+
+        if (isAnnotationInterface)
+        {
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.AnnotationInterface);
+            javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+            _g527._g530(javaLines, lineIndex);
+            return false;
+        }
+
+        _g3342._g3350(ref javaLine);
+
+        bool isBlockStatement, skipLine;
+        ConvertBlockStatement(ref javaLine, state, out isBlockStatement, out skipLine, isNested, modifiedJavaCode, javaLines, ref lineIndex, ref javaLineNumber, ref comment);
+        // Braces, dropped breaks and reprocessed initializers end here without any output.
+        if (skipLine) return true;
+        if (isBlockStatement) return false;
+
+        bool endsWithSemicolon = _g2177._g2182(javaLine, ';');
+        // A lone ";" is an empty statement. It must become "pass" inside a body, because an empty
+        // block there would not be valid. Outside a body it becomes an empty line.
+        if (endsWithSemicolon && javaLine.Trim() == ";")
+        {
+            if (state.InMethodBody)
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "pass";
+            else
+                javaLine = "";
+            return false;
+        }
+
+        string anonymousBaseType, anonymousArguments;
+        int anonymousStart, anonymousEnd, anonymousBodyStart;
+        // The line is commented out only when an anonymous class is detected and _g767 then
+        // reports that it could not convert it.
+        if (_g759._g765(javaLine, javaLines, lineIndex, out anonymousBaseType, out anonymousArguments, out anonymousStart, out anonymousEnd, out anonymousBodyStart)
+            && !_g759._g767(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
+        {
+            _g527._g529(ref javaLine, javaLines, lineIndex);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.AnonymousInnerClassCouldNotBeConverted);
+            return false;
+        }
+
+        bool handledAsInterfaceMember = false;
+        // While inside an enum, the enum converter sees each line first and may consume it
+        // completely.
+        if (state.InEnum)
+        {
+            bool skipEnumLine, enumLineConverted;
+            state.EnumConverter._g3258(ref javaLine, state, javaLines, lineIndex, modifiedJavaCode, ref comment, out skipEnumLine, out enumLineConverted);
+            if (skipEnumLine) return true;
+            if (enumLineConverted) return false;
+        }
+        else if (_g3323._g3324._g2074 == _g322.InterfaceType && !state.InMethodBody)
+        {
+            ConvertInterfaceMember(ref javaLine, state, javaLines, lineIndex, out handledAsInterfaceMember);
+        }
+
+        if (!handledAsInterfaceMember)
+        {
+            // An earlier step may have emptied the line. In that case it is appended as a blank
+            // line without further rewriting.
+            if (javaLine.Trim().Length == 0) return false;
+            _g1578._g1585(javaLine, javaLines, lineIndex);
+            bool lineConverted;
+            if (_g1594._g1622(ref javaLine, javaLines, ref lineIndex, out lineConverted)) return true;
+            if (lineConverted) return false;
+            ConvertLambdaParameters(ref javaLine, state);
+
+            // The semicolon removed by an earlier step is added back, so that the completeness
+            // check sees the original statement.
+            bool isCompleteStatement = _g527._g532(javaLine + (endsWithSemicolon ? ";" : ""), javaLines, lineIndex);
+            // Inside a method body every line is treated as a statement. Declarations are
+            // classified only at class level.
+            if (state.InMethodBody)
+                kind = _g1625.Other;
+            else
+            {
+                kind = _g1627._g1643(javaLine, isCompleteStatement, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081());
+                switch (kind)
+                {
+                    case _g1625.AbstractMethodHeader:
+                        ConvertAbstractMethodHeader(ref javaLine, state, javaLines, lineIndex);
+                        break;
+                    case _g1625.APIDeclaration:
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.NativeInterface);
+                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        return false;
+                    case _g1625.MethodHeader:
+                        ConvertMethodHeader(ref javaLine, state, javaLines, lineIndex, modifiedJavaCode);
+                        break;
+                    case _g1625.ClassHeader:
+                        ConvertClassHeader(ref javaLine, state, javaLines, lineIndex, ref headerComment);
+                        break;
+                    case _g1625.InterfaceHeader:
+                        ConvertInterfaceHeader(ref javaLine, state, javaLines, lineIndex, ref headerComment);
+                        return false;
+                    case _g1625.RecordHeader:
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.RecordsNotConverted);
+                        _g527._g529(ref javaLine, javaLines, lineIndex);
+                        return false;
+                    case _g1625.EnumHeader:
+                        bool enumConverted;
+                        // InEnum is set only when the enum converter did not already rewrite the
+                        // whole enum itself. From then on enum lines go through EnumConverter
+                        // until the closing brace clears the flag.
+                        state.EnumConverter._g3257(ref javaLine, state, ref kind, javaLines, lineIndex, out enumConverted);
+                        if (enumConverted) return false;
+                        state.InEnum = true;
+                        state.RequiredImports._g619();
+                        break;
+                    case _g1625.FieldDeclaration:
+                        bool fieldHandled, convertedToStatements;
+                        _g3342._g3344(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
+                        // The field expanded into separate statements that were inserted into
+                        // javaLines, so this original line is dropped.
+                        if (convertedToStatements) return true;
+                        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766) state.RequiredImports._g615();
+                        isFieldDeclaration = true;
+                        _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
+                        break;
+                    case _g1625.ImportStatement:
+                        bool importRemoved;
+                        ConvertImport(ref javaLine, state, importTracker, out importRemoved);
+                        // If the removed import sat between two blank lines, the following blank
+                        // line is marked "ignore". This keeps the removal from leaving a double
+                        // blank line.
+                        if (importRemoved)
+                        {
+                            if ((lineIndex > 0) && (javaLines[lineIndex - 1].Trim().Length == 0) &&
+                                ((lineIndex + 1) < javaLines.Count) && (javaLines[lineIndex + 1].Trim().Length == 0))
+                            {
+                                javaLines[lineIndex + 1] = "ignore";
+                            }
+                            return true;
+                        }
+                        break;
+                    case _g1625.PackageStatement:
+                        if (App.Copyright_Dorbevo_Software_Solutions_g6)
+                            _g770.Copyright_Dorbevo_Software_Solutions_g781();
+                        // The package name is recorded for later name resolution, and the package
+                        // line itself never reaches the output.
+                        string packageName = _g1627._g1665(javaLine);
+                        _g3323._g3324._g2078(packageName);
+                        return true;
+                }
+            }
+            // Statement path. Reaching it also marks the state as inside a method body, so that
+            // later lines are not classified as declarations.
+            if (kind == _g1625.Other)
+            {
+                state.InMethodBody = true;
+                if (_g2199._g2229(javaLine, 0, _g542._g549, true, false, true))
+                {
+                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LocalClass);
+                    _g527._g529(ref javaLine, javaLines, lineIndex);
+                    return false;
+                }
+                bool isWhileLoop;
+                if (_g2199._g2229(javaLine, 0, "assert", true, false, true))
+                    _g1594._g1600(ref javaLine);
+                else if (_g2378._g2449(javaLine))
+                {
+                    // inTry is passed to the later rewrites as the same flag that field
+                    // declarations use.
+                    _g3342._g3345(ref javaLine, javaLines, ref javaLineNumber, state, out typeHintFieldDeclaration);
+                    inTry = true;
+                }
+                else if (_g482._g500(javaLine))
+                {
+                    _g482._g514(javaLines, lineIndex);
+                    _g1719._g1744(ref javaLine);
+                    javaLine += ":";
+                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    state.BlockStack.Push(new _g3239(_g3238.IfBlock));
+                }
+                else if (_g482.Copyright_Dorbevo_Software_Solutions_g501(javaLine))
+                {
+                    // "else if" is rewritten to "elif" before the condition is converted and the
+                    // ':' is appended.
+                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "else if", "elif", false, false, true);
+                    _g1719._g1744(ref javaLine);
+                    javaLine += ":";
+                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    state.BlockStack.Push(new _g3239(_g3238.ElseIfBlock));
+                }
+                else if (_g482._g503(javaLine))
+                {
+                    _g482._g514(javaLines, lineIndex);
+                    bool convertedToWhile;
+                    ConvertForLoop(ref javaLine, state, javaLines, lineIndex, out convertedToWhile);
+                    // A for-loop that cannot map to range() becomes a while loop. Text returned in
+                    // extraComment is stored on the block for later use, for example when a
+                    // continue is reached.
+                    if (convertedToWhile)
+                    {
+                        _g3239 whileBlock = new _g3239(_g3238.WhileBlock);
+                        string extraComment;
+                        _g1719._g1755(ref javaLine, modifiedJavaCode, state.BlockStack.Count, out extraComment);
+                        whileBlock._g3243(extraComment);
+                        if (extraComment.Length == 0) _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        state.BlockStack.Push(whileBlock);
+                    }
+                    else
+                    {
+                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        state.BlockStack.Push(new _g3239(_g3238.ForBlock));
+                    }
+                }
+                else if (_g482._g502(javaLine, out isWhileLoop, out isDoWhileEnd))
+                {
+                    // A while whose header ends in ';' has an empty body. A ";" line is inserted
+                    // one level deeper, which the lone-";" rule above turns into "pass".
+                    if (isWhileLoop)
+                    {
+                        if (_g2177._g2182(javaLine, ';'))
+                        {
+                            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + ";");
+                            javaLine = javaLine.TrimEnd(new char[]{';'});
+                        }
+                        _g482._g514(javaLines, lineIndex);
+                        state.BlockStack.Push(new _g3239(_g3238.WhileBlock));
+                        _g1719._g1744(ref javaLine);
+                        javaLine += ":";
+                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    }
+                    else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek()._g3240 == _g3238.DoWhileBlock)
+                    {
+                        closedDoWhile = true;
+                        int parenIndex = javaLine.IndexOf('(');
+                        if (parenIndex > -1) {
+                            string loopCondition = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
+                            if (loopCondition.Length > 0) {
+                                // With "while(true)" the flag set to True at "do" never changes,
+                                // so this closing line is dropped and only the depth counter is
+                                // lowered.
+                                if (loopCondition == "true") {
+                                    state.DoWhileDepth--;
+                                    javaLine = "ignore";
+                                    return false;
+                                }
+
+                                // Must use the same name that ConvertBlockStatement chose when the
+                                // loop opened, which was based on DoWhileDepth at that moment.
+                                if (state.DoWhileDepth > 1)
+                                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "loop_condition" + state.DoWhileDepth.ToString() + " = " + loopCondition;
+                                else
+                                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "loop_condition = " + loopCondition;
+                            }
+                        }
+
+                        // The depth is lowered after the name is built, so the name matches the
+                        // depth at which this loop opened.
+                        state.DoWhileDepth--;
+                    }
+                }
+                else if (_g2199._g2229(javaLine, 0, _g542._g583, true, false, true))
+                {
+                    // The return value is rewritten only when the method's return type is known
+                    // and _g3454 reports a change.
+                    if (state.ReturnType != null)
+                    {
+                        int returnPos = _g2177._g2188(javaLine, _g542._g583);
+                        if (returnPos > -1)
+                        {
+                            string value = javaLine.Substring(returnPos + _g542._g583.Length).TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';', ' '});
+                            if (state.ReturnType._g3454(ref value, false))
+                                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g542._g583 + " " + value + ";";
+                        }
+                    }
+                }
+                else if (_g2199._g2229(javaLine, 0, _g542._g548, true, false, true))
+                {
+                    ConvertCatch(ref javaLine, state, javaLines, lineIndex);
+                }
+                else if (!_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g591, true, false, true))
+                {
+                    if (isCompleteStatement && _g2199._g2229(javaLine, 0, _g542._g589, true, false, true))
+                    {
+                        // switch
+                        _g3239 switchBlock = new _g3239(_g3238.SwitchBlock);
+                        state.BlockStack.Push(switchBlock);
+                        // The switch block and its converter are pushed together. A closing brace
+                        // pops both, so these two stacks must stay paired.
+                        _g1704 switchConverter = new _g1704(javaLine, javaLines, lineIndex);
+                        state.SwitchStack.Push(switchConverter);
+                        // When the option is off or _g1709 is false, the switch header line itself
+                        // is not emitted.
+                        if (Options._g1757._g1764 && switchConverter._g1709)
+                            _g1719._g1727(ref javaLine);
+                        else return true;
+                    }
+                    else if (_g2199._g2229(javaLine, 0, _g542._g547, true, false, true))
+                    {
+                        // case
+                        _g1594.Copyright_Dorbevo_Software_Solutions_g1596(ref javaLine);
+                        if (_g2177._g2182(javaLine, ':'))
+                        {
+                            bool caseConverted;
+                            _g1719._g1752(ref javaLine, state.SwitchStack, javaLines, lineIndex, out caseConverted);
+                            // A true result from _g1752 means the case label was fully handled, so
+                            // the line is dropped.
+                            if (caseConverted) return true;
+                        }
+                    }
+                    else if (_g2177._g2178(javaLine) == _g542._g552 + ":")
+                    {
+                        // default
+                        bool defaultConverted;
+                        _g1719._g1753(ref javaLine, javaLines, ref lineIndex, modifiedJavaCode, state.SwitchStack, out defaultConverted);
+                        return defaultConverted;
+                    }
+                    else if (_g2177._g2182(javaLine, ':') && Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1571(javaLine.TrimEnd(new char[]{':'}).Trim()))
+                    {
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
+                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        return false;
+                    }
+                    else if (_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g546, true, false, true))
+                    {
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
+                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        return false;
+                    }
+                    else if (_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g551, true, false, true))
+                    {
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
+                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        return false;
+                    }
+                    else if (_g2199._g2229(javaLine, 0, "synchronized", true, false, true))
+                    {
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.SynchronizedBlock);
+                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        state.BlockStack.Push(new _g3239(_g3238.SynchronizedBlock));
+                    }
+                    else if (isCompleteStatement && _g2199._g2229(javaLine, 0, _g542._g594, true, false, true))
+                    {
+                        bool tryConverted;
+                        // A restructured try-with-resources has already inserted new lines and
+                        // moved lineIndex back, so this line is dropped and the inserted lines are
+                        // converted next.
+                        ConvertTryWithResources(ref javaLine, javaLines, ref lineIndex, state, out tryConverted);
+                        return tryConverted;
+                    }
+                }
+                _g1719._g1734(ref javaLine);
+                _g1719._g1749(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
+                string suffix = _g3323._g3324._g2107;
+                if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
+                _g3342._g3352(ref javaLine);
+                _g3342.Copyright_Dorbevo_Software_Solutions_g3351(ref javaLine);
+            }
+            // Only statements, fields and method headers reach this step. Class, interface and
+            // enum headers skip it.
+            if (kind == _g1625.Other || kind == _g1625.FieldDeclaration || kind == _g1625.AbstractMethodHeader || kind == _g1625.MethodHeader)
+            {
+                _g770._g740(ref javaLine, inTry || isFieldDeclaration);
+            }
+
+            if (kind == _g1625.Other || kind == _g1625.FieldDeclaration)
+            {
+                if (App.Copyright_Dorbevo_Software_Solutions_g6)
+                {
+                    _g108._g114(javaLine);
+                    if (kind == _g1625.Other) _g108._g115(javaLine);
+                }
+                _g1594.Copyright_Dorbevo_Software_Solutions_g1606(ref javaLine);
+                _g3342._g3349(ref javaLine, modifiedJavaCode, javaLines, lineIndex, state);
+                // ".class.getName()" becomes ".__name__" before the member and type rewrites
+                // below, which would otherwise see the ".class" form.
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, ".class.getName()", ".__name__", true, false, true);
+                _g1719.Copyright_Dorbevo_Software_Solutions_g1731(ref javaLine, isFieldDeclaration || inTry);
+                _g3460._g3324._g1785(ref javaLine, false);
+                _g3460._g3324._g1784(ref javaLine, false);
+                _g1594._g1617(ref javaLine);
+                string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
+                _g3460._g3324._g3428(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3460._g3324._g3429(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3460._g3324._g3469(ref javaLine, className, inTry || isFieldDeclaration, state);
+                if (kind == _g1625.Other)
+                    _g3460._g3324._g3430(ref javaLine, className, inTry, state);
+                _g3460._g3324._g3410(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3411(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3460._g3324._g3470(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3471(ref javaLine, className, inTry || isFieldDeclaration, state);
+                _g3288._g3292(ref javaLine);
+                _g1719._g1745(ref javaLine);
+                _g1719._g1730(ref javaLine);
+            }
+        }
+        if (kind == _g1625.Other)
+        {
+            if (!isNested) _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3466();
+            _g1719._g1738(ref javaLine);
+            _g1719._g1739(ref javaLine);
+            _g130._g143(ref javaLine, inTry);
+            _g3288.Copyright_Dorbevo_Software_Solutions_g3316(ref javaLine);
+            _g3288._g3298(ref javaLine);
+            _g3288.Copyright_Dorbevo_Software_Solutions_g3291(ref javaLine);
+            _g3288._g3300(ref javaLine, state.RequiredImports);
+            _g3342._g3343(ref javaLine);
+            _g3288._g3295(ref javaLine, importTracker, state.RequiredImports);
+            // Any use of "math." adds the math import, which is emitted at the end of a top-level
+            // pass.
+            if (_g2199._g2253(javaLine, "math.", 0, true) > -1)
+                state.RequiredImports._g622();
+            _g1594._g1610(ref javaLine);
+            _g3288.Copyright_Dorbevo_Software_Solutions_g3296(ref javaLine, importTracker);
+            _g3288._g3293(ref javaLine, importTracker);
+            _g3288._g3320(ref javaLine);
+            _g3288._g3297(ref javaLine);
+            _g3288.Copyright_Dorbevo_Software_Solutions_g3301(ref javaLine, state.RequiredImports);
+        }
+        _g197._g255(ref javaLine);
+        if (kind == _g1625.Other || kind == _g1625.FieldDeclaration)
+        {
+            _g1719._g1733(ref javaLine);
+            _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
+            _g1719._g1729(ref javaLine);
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Second pass over the output of MainPass. It maps the remaining keywords and literals,
+    /// converts lambdas and comments, and applies the file header option.
+    /// </summary>
+    public static string FinalPass(string code, string fileName, bool ignoreLineLimit = false)
+    {
+        int startingTickCount = Environment.TickCount;
+        var modifiedJavaCode = new StringBuilder();
+        var javaLines = new List<string>(_g2199._g2225(code));
+        int lineCount = 0;
+        bool addDebugInfo = _g647._g663;
+        int j = -1;
+        while (j < (javaLines.Count - 1))
+        {
+            if (App._g62) return "";
+            j++;
+            int javaLineNumber = j;
+            string javaLine = javaLines[j].TrimEnd(new char[]{'\r'});
+            // Lines marked "ignore" by an earlier step are left out here too.
+            if (javaLine == "ignore") continue;
+            if (addDebugInfo)
+                _g647._g665(javaLine, "FinalPass", fileName, false);
+            Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
+            string javaLineComment = "";
+            try
+            {
+                bool commentOnly = false;
+                if (javaLine.Trim().Length > 0)
+                {
+                    // A comment-only line longer than one character gets '#' in place of "//" and
+                    // skips the keyword rewrites. A single character is too short to be a "//"
+                    // comment.
+                    if (javaLine.Trim().Length > 1 && _g2199._g2229(javaLine, 0, Copyright_Dorbevo_Software_Solutions_g116._g118, true, true, true))
+                    {
+                        commentOnly = true;
+                        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "//", "#", false, false, true);
+                        javaLine = Options._g1757._g1762(javaLine);
+                    }
+                    if (javaLine.Trim().Length > 1 && !commentOnly)
+                    {
+                        // When the line limit applies and App._g57 reports the limit reached, the
+                        // pass stops. The lines collected so far are still returned.
+                        if (!ignoreLineLimit && App._g4) { if (App._g57(++lineCount, modifiedJavaCode)) break; }
+                        App.Copyright_Dorbevo_Software_Solutions_g1(javaLine);
+                        // The trailing comment is taken off first so that the keyword rewrites
+                        // below do not change the comment text.
+                        Copyright_Dorbevo_Software_Solutions_g116._g125(ref javaLine, out javaLineComment);
+
+                        // Order matters here. "null" must already be "None" before the comparison
+                        // rewrites run, and the versions with a leading space run first so that "
+                        // == None" gains no extra space. For example, "x == null" becomes "x is
+                        // None".
+                        javaLine = _g2199._g2247(javaLine, "throw", "raise", true, true);
+                        javaLine = _g2199._g2247(javaLine, "true", "True", true, true);
+                        javaLine = _g2199._g2247(javaLine, "false", "False", true, true);
+                        javaLine = _g2199._g2247(javaLine, "this", "self", true, true);
+                        javaLine = _g2199._g2247(javaLine, "null", "None", true, true);
+                        javaLine = _g2199._g2247(javaLine, " == None", " is None", true, true);
+                        javaLine = _g2199._g2247(javaLine, "== None", " is None", true, true);
+                        javaLine = _g2199._g2247(javaLine, " != None", " is not None", true, true);
+                        javaLine = _g2199._g2247(javaLine, "!= None", " is not None", true, true);
+                        // Constructor calls are rewritten before the loop below. After that, the
+                        // only occurrences left to handle are ones followed by '.'.
+                        javaLine = _g2199._g2247(javaLine, "super(", "super().__init__(", true, true);
+
+                        int superIndex = -1;
+                        // A member access on the parent is rewritten by whether a call follows.
+                        // With a call, "()" is added after the keyword. For a field, the keyword
+                        // becomes "self". The search restarts after each hit.
+                        while ((superIndex = _g2199._g2253(javaLine, _g542._g588, superIndex + 1, true)) > -1)
+                        {
+                            if (superIndex + _g542._g588.Length < javaLine.Length && javaLine[superIndex + _g542._g588.Length] == '.')
+                            {
+                                int memberStart = superIndex + _g542._g588.Length + 1;
+                                string memberName = Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1576(javaLine.Substring(memberStart), 0);
+                                if (_g2199._g2268(javaLine, memberStart + memberName.Length) == '(')
+                                    javaLine = _g2177._g2179(javaLine, superIndex, _g542._g588.Length, _g542._g588 + "()");
+                                else
+                                    javaLine = _g2177._g2179(javaLine, superIndex, _g542._g588.Length, "self");
+                            }
+                        }
+
+                        Copyright_Dorbevo_Software_Solutions_g1951._g1984(ref javaLine);
+                        _g1719.Copyright_Dorbevo_Software_Solutions_g1741(ref javaLine);
+
+                        if (_g2378._g2422(javaLine, javaLines, ref javaLineNumber, javaLineComment)) continue;
+
+                        int arrowIndex = -1;
+                        // The search requires an index greater than 0, because an arrow at the
+                        // very start has no parameter before it.
+                        while ((arrowIndex = _g2199._g2252(javaLine, "->", arrowIndex + 1, false, true)) > 0)
+                        {
+                            if (App._g62) break;
+                            // The parenthesized form drops each parameter's type and keeps only
+                            // the name. For example, "(int a, b) ->" becomes "lambda a, b :", and
+                            // "() ->" becomes "lambda :".
+                            if (_g2199._g2270(javaLine, arrowIndex - 1) == ')')
+                            {
+                                // Handle any parentheses before the lambda operator, such as a cast.
+                                int endingParen = javaLine.LastIndexOf(')', arrowIndex - 1);
+                                int startingParen = _g275._g288(javaLine, endingParen);
+                                if (startingParen > -1)
+                                {
+                                    string lambdaParameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, startingParen, endingParen);
+                                    if (lambdaParameters.Length > 0)
+                                    {
+                                        string parameterList = "";
+                                        string[] parameters = _g2199._g2249(lambdaParameters, ',', false);
+                                        for (int k = 0; k < parameters.Length; k++)
+                                        {
+                                            if (k > 0) parameterList += ", ";
+                                            string parameter = parameters[k].Trim();
+                                            string parameterName;
+                                            // Ignore the type if present.
+                                            if (parameter.Contains(" "))
+                                                parameterName = Copyright_Dorbevo_Software_Solutions_g1566._g1572(parameter, -1);
+                                            else parameterName = parameter;
+                                            parameterList += parameterName;
+                                        }
+                                        javaLine = _g2177._g2179(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda " + parameterList + " :");
+                                    }
+                                    else javaLine = _g2177._g2179(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda :");
+                                }
+                            }
+                            else
+                            {
+                                // The single-parameter form turns "x ->" into "lambda x :".
+                                string lambdaParameter = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine, arrowIndex - 1);
+                                if (lambdaParameter.Length > 0)
+                                {
+                                    int begin = _g2177._g2190(javaLine, lambdaParameter, arrowIndex - 1);
+                                    javaLine = _g2177._g2179(javaLine, begin, arrowIndex + "->".Length - begin, "lambda " + lambdaParameter + " :");
+                                }
+                            }
+                        }
+
+                        // With type hints on, return-annotation arrows were written as "-:>" so
+                        // that the lambda search above skipped them. They are restored to "->"
+                        // here.
+                        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766)
+                        {
+                            int markerIndex = _g2177._g2190(javaLine, "-:>");
+                            if (markerIndex > -1)
+                                javaLine = _g2177._g2179(javaLine, markerIndex, "-:>".Length, "->");
+                        }
+
+                        _g1719._g1743(ref javaLine);
+                        _g1800._g1834(ref javaLine);
+                        _g2378._g2408(ref javaLine);
+                        Copyright_Dorbevo_Software_Solutions_g181._g184(ref javaLine);
+
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1893(modifiedJavaCode);
+                    }
+
+                    // This rewrite and the option step below also apply to comment-only lines,
+                    // which skipped the keyword rewrites above.
+                    javaLine = _g2199._g2279(javaLine);
+
+                    if (!commentOnly)
+                        Options._g1757.Copyright_Dorbevo_Software_Solutions_g1771(ref javaLine);
+
+                    if (commentOnly)
+                    {
+                        bool commentHandled;
+                        _g1594.Copyright_Dorbevo_Software_Solutions_g1621(javaLine, modifiedJavaCode, javaLines, j, out commentHandled);
+                        if (commentHandled) continue;
+                    }
+                }
+
+                // The length check is a quick filter: a line no longer than the marker cannot
+                // contain it followed by anything.
+                if (javaLine.IndexOf('.') > -1 && javaLine.Length > "DorbevoGlobalScope".Length)
+                {
+                    javaLine = _g2199._g2247(javaLine, "DorbevoGlobalScope.", "global::", true, true);
+                }
+
+                if (!commentOnly)
+                    Options._g342._g432(ref javaLine, javaLines, j);
+
+                // When _g1578._g1592 returns true, the line is not appended.
+                if (_g1578._g1592(javaLine, modifiedJavaCode)) continue;
+
+                if (modifiedJavaCode.Length == 0)
+                    modifiedJavaCode.Append(javaLine);
+                else modifiedJavaCode.Append(Environment.NewLine + javaLine);
+
+                if (javaLineComment.Length > 0)
+                    modifiedJavaCode.Append(" " + Options._g1757._g1762("#" + javaLineComment));
+            }
+            catch
+            {
+                Copyright_Dorbevo_Software_Solutions_g1876._g1909(modifiedJavaCode);
+            }
+        }
+
+        string finalCode = modifiedJavaCode.ToString();
+        Copyright_Dorbevo_Software_Solutions_g2191._g2195(ref finalCode);
+        if (addDebugInfo)
+            _g647._g664(fileName, Environment.TickCount - startingTickCount, "FP");
+        // The file header is prepended only when a file name is given. Fragments converted without
+        // a name never get it.
+        if (fileName.Length > 0 && Options._g342.Copyright_Dorbevo_Software_Solutions_g351.Length > 0)
+            return Options._g342.Copyright_Dorbevo_Software_Solutions_g351 + finalCode;
+        return finalCode;
+    }
+
+    /// <summary>
+    /// Clears the per-method flags when a method body ends. Skipping this would leave later
+    /// class-level lines classified as statements.
+    /// </summary>
+    private static void CloseMethod(JavaToPythonPasses.ConversionState state, string javaLine, List<string> javaLines, ref int javaLineNumber, System.Text.StringBuilder output)
+    {
+        _g3323._g3324._g2103();
+        state.InMethodBody = false;
+        state.IsConstructor = false;
+        state.IsStaticMethod = false;
+        state.ReturnType = null;
+        // A "_static_initializer" method needs a call emitted after it. The call goes one indent
+        // level less than the closing line, so it lands at class level.
+        if (state.NeedsStaticInitializerCall)
+        {
+            output.Append(Environment.NewLine + Environment.NewLine + _g2199._g2282(_g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine), _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length) + "_static_initializer()");
+            state.NeedsStaticInitializerCall = false;
+        }
+        _g308._g315();
+        _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
+    }
+
+    /// <summary>
+    /// Turns a method or constructor header into a "def" line and opens its method block. For
+    /// constructors it may also insert lines into the body that follows.
+    /// </summary>
+    private static void ConvertMethodHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, System.Text.StringBuilder output)
+    {
+        state.InMethodBody = true;
+        // Treated as static when the modifier text is found anywhere in the header.
+        state.IsStaticMethod = _g2199._g2253(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586, 0, true) > -1;
+        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+        _g1719._g1724(state.GenericTypeParameters);
+        bool returnsVoid;
+        string methodName;
+        _g462 returnType;
+        int parameterCount;
+        _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
+        if (!state.IsConstructor && methodName.Length > 0 && _g3460._g3324._g2339(methodName) > 1)
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.MethodOverloads);
+        if (methodName == "_static_initializer")
+            state.NeedsStaticInitializerCall = true;
+        if (returnType != null)
+            state.ReturnType = new _g3450(returnType._g259, returnType._g463, returnType._g260);
+        else state.ReturnType = null;
+        // The constructor body is edited only when the next non-blank line is an opening brace.
+        // The first statement in the body decides where new lines go.
+        if (state.IsConstructor)
+        {
+            int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
+            if (openingBraceIndex > -1 && _g2199._g2229(javaLines[openingBraceIndex], 0, '{', true))
+            {
+                bool addOuterInstance = !state.IsStaticMethod && !state.InEnum && _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g3341;
+                int firstStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
+                string firstStatement = javaLines[firstStatementIndex];
+                string bodyIndent = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                // The header's indentation is taken as the body indentation. When _g2077 is above
+                // zero and the indentation is longer than one level, one level is taken off.
+                if (_g3323._g3324._g2077 > 0 && bodyIndent.Length > _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length)
+                    bodyIndent = bodyIndent.Substring(_g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length);
+
+                // A delegating "this(...)" call is looked for first. "super(...)" is considered
+                // only when there is no such call, so callsThis and callsSuper are never both
+                // true.
+                bool callsThis = _g2199._g2229(firstStatement, 0, _g542._g590 + "(", true, true, true);
+                bool callsSuper = !callsThis && _g2199._g2229(firstStatement, 0, _g542._g588 + "(", true, true, true);
+                int insertIndex;
+                // With no explicit call, any new lines go right after the brace. When the base
+                // class has an implicit constructor that needs the outer instance, a parent call
+                // passing it is inserted as the first statement.
+                if (!callsThis && !callsSuper)
+                {
+                    insertIndex = openingBraceIndex;
+                    if (addOuterInstance)
+                    {
+                        _g464 baseClass = _g3460._g3324._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                        if (baseClass != null)
+                        {
+                            _g3419 baseConstructors = _g3460._g3324._g2302(baseClass._g467);
+                            if (baseConstructors != null && baseConstructors._g2149)
+                            {
+                                // Implicit super class constructor call.
+                                string outerArgument = _g1594._g1605(baseClass._g465, _g3323._g3324._g2084);
+                                insertIndex = firstStatementIndex;
+                                javaLines.Insert(insertIndex, _g542._g588 + "(" + outerArgument + ");");
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    insertIndex = firstStatementIndex;
+                    if (addOuterInstance)
+                    {
+                        if (callsThis)
+                        {
+                            // The outer instance is passed on to the delegated constructor. For
+                            // example, "this(a)" becomes "this(<outer>, a)", and "this()" becomes
+                            // "this(<outer>)".
+                            int parenIndex = firstStatement.IndexOf('(');
+                            if (_g275._g280(firstStatement, parenIndex).Length == 0)
+                                firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603);
+                            else
+                                firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603 + ", ");
+                            javaLines[firstStatementIndex] = firstStatement;
+                        }
+                        else if (callsSuper)
+                        {
+                            _g464 baseClass = _g3460._g3324._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                            if (baseClass != null)
+                            {
+                                int parenIndex = firstStatement.IndexOf('(');
+                                string arguments = firstStatement.Substring(parenIndex);
+                                // The parent call is rewritten only if it does not already pass
+                                // the outer argument. It is built as a creation expression so that
+                                // _g1785 adds the right arguments, and the text from its '(' is
+                                // then put back after the call keyword.
+                                if (!_g2199._g2229(arguments, 1, _g1594._g1603, true, true, true))
+                                {
+                                    string creation = "x = new " + baseClass._g467 + baseClass._g468 + arguments;
+                                    _g3460._g3324._g1785(ref creation, false);
+                                    int creationParen = creation.IndexOf('(');
+                                    if (creationParen > -1)
+                                    {
+                                        firstStatement = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(firstStatement) + _g542._g588 + creation.Substring(creationParen);
+                                        javaLines[firstStatementIndex] = firstStatement;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+                // The outer instance becomes the first constructor parameter and is stored on the
+                // object. The assignment goes after the brace, or after the chained call, because
+                // insertIndex was set to one of these.
+                if (addOuterInstance)
+                {
+                    int headerParen = javaLine.IndexOf('(');
+                    string parameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, headerParen);
+                    if (_g2177._g2188(parameters, _g1594._g1603) == -1)
+                    {
+                        string outerType = _g3323._g3324._g2112;
+                        if (parameters.Length == 0)
+                            javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603);
+                        else
+                            javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603 + ", ");
+
+                        insertIndex++;
+                        javaLines.Insert(insertIndex, bodyIndent + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
+                        _g3460._g3324._g3462(_g1594._g1603, 0, false, outerType, "", _g3323._g3324._g2084);
+
+                        if (Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+                        {
+                            insertIndex++;
+                            javaLines.Insert(insertIndex, "");
+                        }
+                    }
+                }
+
+                // With several constructors, each one calls the shared initializer method unless
+                // it delegates through "this(", because the delegated constructor already makes
+                // that call. A single constructor has the initializer lines inlined instead.
+                if (!state.IsStaticMethod && Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+                {
+                    _g3419 constructors = _g3460._g3324._g2300;
+                    if (constructors != null)
+                    {
+                        if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 == 1)
+                            Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, bodyIndent);
+                        else if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                        {
+                            int nextStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
+                            if (nextStatementIndex > -1 && !_g2177._g2183(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
+                            {
+                                openingBraceIndex++;
+                                javaLines.Insert(openingBraceIndex, bodyIndent + "this." + _g3139.Copyright_Dorbevo_Software_Solutions_g3156 + "();");
+                                openingBraceIndex++;
+                                javaLines.Insert(openingBraceIndex, "");
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
+        bool isMain = false;
+        // Treated as the entry point only when the method is static, named main and has exactly
+        // one parameter.
+        if (state.IsStaticMethod && methodName == "main" && _g2199._g2229(javaLine, 0, "static main(", true, true, true))
+        {
+            int parenIndex = javaLine.IndexOf('(');
+            if (_g275._g283(javaLine, parenIndex) > -1)
+            {
+                string parameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
+                if (parameters.Length > 0 && _g2199._g2249(parameters, ',', false).Length == 1)
+                {
+                    isMain = true;
+                    if (Options._g3358._g3360)
+                        _g3260.Copyright_Dorbevo_Software_Solutions_g3276();
+                }
+            }
+        }
+        string newMethodName;
+        _g3459 renameKind;
+        // The entry point and constructors are never renamed.
+        if (!isMain && !state.IsConstructor && _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName, out renameKind))
+        {
+            if (renameKind != _g3459.None)
+                _g3460._g3324._g3474(methodName, renameKind);
+            javaLine = _g2199._g2247(javaLine, methodName, newMethodName, false, true);
+            methodName = newMethodName;
+        }
+
+        // Static methods keep no "self" parameter. The decorator goes to the output before this
+        // header line, and constructors never get it.
+        if (state.IsStaticMethod)
+        {
+            if (!state.IsConstructor)
+                output.Append(Environment.NewLine + _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "@staticmethod");
+            javaLine = _g2199._g2247(javaLine, "static ", "", false, true);
+        }
+        else
+        {
+            if (state.IsConstructor)
+            {
+                string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
+                if (className.Length > 0)
+                {
+                    _g3419 constructors = _g3460._g3324._g2300;
+                    if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.MultipleConstructors);
+                    javaLine = _g2199._g2247(javaLine, className, "__init__", false, true);
+                }
+                else javaLine = _g2199._g2247(javaLine, methodName, "__init__", false, true);
+            }
+            else
+            {
+                _g628._g643(ref javaLine, ref methodName, parameterCount);
+            }
+
+            // For example, "f()" becomes "f(self)" and "f(int a)" becomes "f(self, int a)".
+            int selfParen = javaLine.IndexOf('(');
+            if (selfParen > -1)
+            {
+                if (_g2199._g2268(javaLine, selfParen + 1) == ')')
+                    javaLine = javaLine.Insert(selfParen + 1, "self");
+                else javaLine = javaLine.Insert(selfParen + 1, "self, ");
+            }
+        }
+
+        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
+        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+
+        state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+    }
+
+    /// <summary>
+    /// A for header with ';' inside its parentheses is a counted loop, and one without is a
+    /// for-each. convertedToWhile tells the caller to open a while block instead of a for block.
+    /// </summary>
+    private static void ConvertForLoop(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, out bool convertedToWhile)
+    {
+        convertedToWhile = false;
+        int parenIndex = javaLine.IndexOf('(');
+        if (_g2199._g2252(_g275._g280(javaLine, parenIndex), ';', 0) > -1)
+        {
+            // for-loop
+            string initializer, condition, updater;
+            _g482._g494(javaLine, out initializer, out condition, out updater);
+            string endValue, step, loopVariable, startValue, loopVariableType, enumeratedCollection;
+            _g1719._g1740(initializer, condition, updater, javaLines, lineIndex, out convertedToWhile, out endValue, out step, out loopVariable, out startValue, out loopVariableType, out enumeratedCollection);
+            if (convertedToWhile) return;
+            if (loopVariableType.Length > 0)
+            {
+                string typeName, typeArguments, typeSuffix;
+                _g2378._g2418(loopVariableType, out typeName, out typeArguments, out typeSuffix);
+                _g3460._g3324._g3462(loopVariable, state.BlockStack.Count + 1, false, typeArguments, typeSuffix, typeName);
+            }
+            // A counting loop over a collection that starts at 0 with step +1 and ends at
+            // ".size()" becomes enumerate(). The element itself is discarded as "_".
+            if (enumeratedCollection.Length > 0 && step == "+1" && startValue == "0" && _g2177._g2185(endValue, ".size()"))
+            {
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + loopVariable + ", _ in enumerate(" + enumeratedCollection + "):";
+                return;
+            }
+            // For example, "for (int i = 0; i < n; i++)" gives "for i in range(0, n):". The step
+            // is written only when it is not "+1".
+            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + loopVariable + " in range(" + startValue + ", " + endValue;
+            if (step != "+1") javaLine = javaLine + ", " + step;
+            javaLine = javaLine + "):";
+            return;
+        }
+        // for-each
+        int colonIndex = _g2199._g2253(javaLine, ":", 0, true);
+        int declarationStart = parenIndex + 1;
+        string declaration = javaLine.Substring(declarationStart, colonIndex - declarationStart).Trim();
+        string iteratedCollection = javaLine.Substring(colonIndex + 1).TrimStart(System.Array.Empty<char>());
+        iteratedCollection = iteratedCollection.Remove(iteratedCollection.Length - 1, 1).TrimEnd(System.Array.Empty<char>());
+        string variableName, declaredType, typeSuffixText;
+        List<string> variableNames;
+        bool hasInitializers;
+        List<string> initializers;
+        string typeArgumentsText;
+        bool isArray;
+        List<string> dimensions;
+        bool isFinal;
+        string elementTypeName;
+        bool isInferredType;
+        // If the declaration cannot be parsed, the line is returned unchanged.
+        if (_g3277._g3280(declaration, false, out declaredType, out typeSuffixText, out variableNames, out hasInitializers, out initializers, out typeArgumentsText, out isArray, out dimensions, out isFinal, out elementTypeName, out isInferredType))
+        {
+            variableName = variableNames[0];
+        }
+        else return;
+
+        // For an inferred type such as var, the element type comes from the collection. keySet()
+        // gives type argument 0, values() gives argument 1, entrySet() gives a Map.Entry with the
+        // same arguments, and anything else falls back to an Iterable argument or to an indexed
+        // element.
+        if (isInferredType)
+        {
+            string collectionText = javaLine.Substring(colonIndex + 1).Trim();
+            string collectionExpression = collectionText.Substring(0, collectionText.Length - 1);
+            string foundTypeName, foundTypeArguments, foundTypeSuffix;
+            if (_g2177._g2185(collectionExpression, ".keySet()"))
+            {
+                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".keySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                    elementTypeName = _g1538._g1544(foundTypeArguments, 0);
+            }
+            else if (_g2177._g2185(collectionExpression, ".values()"))
+            {
+                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".values()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                    elementTypeName = _g1538._g1544(foundTypeArguments, 1);
+            }
+            else if (_g2177._g2185(collectionExpression, ".entrySet()"))
+            {
+                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".entrySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                {
+                    elementTypeName = "java.util.Map.Entry";
+                    typeArgumentsText = foundTypeArguments;
+                }
+            }
+            else
+            {
+                string collectionType, collectionTypeArguments, collectionTypeSuffix;
+                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression, out collectionType, out collectionTypeArguments, out collectionTypeSuffix, false, false))
+                {
+                    if (collectionTypeArguments.Length > 0 && (collectionType == "Iterable" || collectionType == "java.lang.Iterable"))
+                    {
+                        _g2378._g2418(_g1538._g1553(collectionTypeArguments), out foundTypeName, out foundTypeArguments, out foundTypeSuffix);
+                        elementTypeName = foundTypeName;
+                        typeArgumentsText = foundTypeArguments;
+                        typeSuffixText = foundTypeSuffix;
+                    }
+                    else if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression + "[0]", out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                    {
+                        elementTypeName = foundTypeName;
+                        typeArgumentsText = foundTypeArguments;
+                        typeSuffixText = foundTypeSuffix;
+                    }
+                }
+            }
+        }
+        _g3460._g3324._g3462(variableName, state.BlockStack.Count + 1, false, typeArgumentsText, typeSuffixText, elementTypeName);
+        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + variableName + " in " + iteratedCollection + ":";
+    }
+
+    /// <summary>
+    /// Rewrites one import. isRemoved tells the caller to drop the line, either because it needs no
+    /// output or because it is already known.
+    /// </summary>
+    private static void ConvertImport(ref string javaLine, JavaToPythonPasses.ConversionState state, _g787 importTracker, out bool isRemoved)
+    {
+        isRemoved = false;
+        // A static import is never converted. Unless it is already tracked or filtered out, it is
+        // commented out, and its module may be registered first.
+        if (_g2199._g2253(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586, 0, true) > -1)
+        {
+            // import static
+            if (importTracker.Copyright_Dorbevo_Software_Solutions_g796(javaLine))
+            {
+                isRemoved = true;
+                return;
+            }
+            if (Options._g1678._g1700(javaLine))
+            {
+                isRemoved = true;
+                return;
+            }
+
+            string moduleName;
+            if (_g770._g779(Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !_g770._g784(moduleName))
+                _g770._g780(moduleName);
+
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.JavaImportStaticCouldNotBeConverted);
+            javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+            return;
+        }
+
+        // import
+        if (javaLine.Contains(".*"))
+        {
+            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, ".*", "", false, false, true);
+            string importedPackage = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{ ';' }), -1);
+
+            if (_g770._g784(importedPackage))
+            {
+                isRemoved = true;
+                return;
+            }
+
+            bool packageAdded;
+            _g770._g780(importedPackage, out packageAdded);
+            javaLine = "from " + importedPackage + " import *";
+        }
+        else if (javaLine.IndexOf('.') > -1)
+        {
+            bool isKnownImport;
+            _g1627._g1672(javaLine, state.ImportedTypes, state.ImportedMembers, out isKnownImport);
+            if (isKnownImport)
+            {
+                isRemoved = true;
+                return;
+            }
+
+            string qualifiedName = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{';',' '}), -1);
+            int lastDot = qualifiedName.LastIndexOf('.');
+            // When _g1788 reports the name and the name has a dot, the import is rewritten to
+            // import the part before the last dot.
+            if (_g3460._g3324._g1788(qualifiedName) && lastDot > -1)
+            {
+                // Import the containing module or package instead of the class.
+                string importedPackage = qualifiedName.Substring(0, lastDot);
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "import " + importedPackage + ";";
+            }
+            else if (Copyright_Dorbevo_Software_Solutions_g2861._g2977(Copyright_Dorbevo_Software_Solutions_g1566._g1572(javaLine.TrimEnd(new char[]{';',' '}), -1), qualifiedName))
+            {
+                isRemoved = true;
+                return;
+            }
+            else
+            {
+                // Leading segments that start with a lowercase letter (optionally after '@') are
+                // taken as the package, and the first other segment starts the class part. The
+                // last segment always counts as the class. For example, "java.util.Map.Entry"
+                // gives "from java.util import Map.Entry".
+                string[] packages = qualifiedName.Split(new char[]{'.'});
+                string packageName = "";
+                string className = "";
+                for (int i = 0; i < packages.Length; i++)
+                {
+                    string part = packages[i].Trim();
+                    if (part.Length > 0)
+                    {
+                        if (i < (packages.Length - 1) && (char.IsLower(part[0]) || (part[0] == '@' && part.Length > 1 && char.IsLower(part[1]))))
+                        {
+                            if (packageName.Length > 0) packageName += ".";
+                            packageName += part;
+                        }
+                        else
+                        {
+                            // We've reached a class.
+                            className = qualifiedName.Substring(packageName.Length).TrimStart(new char[]{'.'});
+                            break;
+                        }
+                    }
+                    else
+                    {
+                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        return;
+                    }
+                }
+
+                // When there is no package part, the line is left as an ordinary import.
+                if (packageName.Length > 0)
+                    javaLine = "from " + packageName + " import " + className;
+            }
+        }
+        if (Options._g1678._g1700(javaLine))
+            isRemoved = true;
+    }
+
+    /// <summary>
+    /// Handles braces, else, try, finally, do, break and continue. skipLine means no output.
+    /// isBlockStatement with skipLine false means the line is emitted as it now stands.
+    /// </summary>
+    private static void ConvertBlockStatement(ref string javaLine, JavaToPythonPasses.ConversionState state, out bool isBlockStatement, out bool skipLine, bool isNested, System.Text.StringBuilder output, System.Collections.Generic.List<string> javaLines, ref int lineIndex, ref int javaLineNumber, ref string comment)
+    {
+        skipLine = false;
+        bool isTry, isFinally, isElse, isDo, isOpeningBrace, isClosingBrace, isBreak, isContinue;
+        _g1627._g1635(javaLine, state.InEnum, out isBlockStatement, out isTry, out isFinally, out isElse, out isDo, out isOpeningBrace, out isClosingBrace, out isBreak, out isContinue);
+        if (isBlockStatement)
+        {
+            if (isOpeningBrace)
+            {
+                _g3239 topBlock;
+                if (state.BlockStack.Count > 0) topBlock = state.BlockStack.Peek();
+                else topBlock = new _g3239(_g3238.UnknownBlock);
+                // A brace that no header is waiting for either starts an initializer block or
+                // opens an unnamed block. When a header is waiting, the brace is consumed into
+                // that block.
+                if (state.BlockStack.Count == 0 || topBlock.Copyright_Dorbevo_Software_Solutions_g3241 != Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
+                {
+                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || _g3323._g3324._g2074 == _g322.InterfaceType || state.InEnum))
+                    {
+                        if (_g3323._g3324._g3340)
+                            _g1594.Copyright_Dorbevo_Software_Solutions_g1616(javaLines, lineIndex);
+                        else
+                        {
+                            var initializerLines = new System.Collections.Generic.List<string>();
+                            _g1594._g1615(javaLines, lineIndex, initializerLines);
+                        }
+                        // The initializer block was rewritten in place, so the index moves back
+                        // one and the loop's increment re-reads the same position.
+                        lineIndex = lineIndex - 1;
+                    }
+                    else state.BlockStack.Push(new _g3239(_g3238.UnknownBlock, Copyright_Dorbevo_Software_Solutions_g481.WaitingForClosingBrace));
+                }
+                else if (topBlock.Copyright_Dorbevo_Software_Solutions_g3241 == Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
+                    topBlock._g3244();
+                skipLine = true;
+                return;
+            }
+            if (isClosingBrace)
+            {
+                if (state.BlockStack.Count > 0)
+                {
+                    // The switch converter is popped together with its block, which keeps the two
+                    // stacks paired.
+                    if (state.BlockStack.Peek()._g3240 == _g3238.SwitchBlock && state.SwitchStack.Count > 0) state.SwitchStack.Pop();
+                    bool closedClass, closedMethod, closedNestedClass, closedEnum;
+                    Copyright_Dorbevo_Software_Solutions_g3246.Copyright_Dorbevo_Software_Solutions_g3251(state, true, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
+                    if (closedMethod)
+                        CloseMethod(state, javaLine, javaLines, ref javaLineNumber, output);
+                    if (closedClass)
+                    {
+                        _g308._g310();
+                        if (_g2177._g2188(_g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g759._g762) == -1)
+                        {
+                            _g759._g764();
+                        }
+                    }
+                    if (closedClass || closedNestedClass) _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2076();
+                    if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876._g1892(output);
+                    Copyright_Dorbevo_Software_Solutions_g3246._g3250(javaLine, output, ref comment, state.InMethodBody);
+
+                    _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+
+                    if (closedEnum)
+                    {
+                        state.InEnum = false;
+                        state.EnumConverter.Copyright_Dorbevo_Software_Solutions_g3256();
+                    }
+                    skipLine = true;
+                    return;
+                }
+                // A closing brace with no open block is dropped without output.
+                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+                return;
+            }
+            if (isElse)
+            {
+                javaLine = javaLine + ":";
+                _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                state.BlockStack.Push(new _g3239(_g3238.ElseBlock));
+                return;
+            }
+            if (isBreak)
+            {
+                // ToArray lists the top of the stack first. A break is dropped when it sits
+                // directly in a switch or in a braced case block inside a switch, because the
+                // target language's case branches do not fall through.
+                _g3239[] stackAsArray = state.BlockStack.ToArray();
+                bool inSwitch;
+                if (stackAsArray.Length >= 1 && stackAsArray[0]._g3240 == _g3238.SwitchBlock)
+                    inSwitch = true;
+                else if (stackAsArray.Length >= 2 && stackAsArray[1]._g3240 == _g3238.SwitchBlock && stackAsArray[0]._g3240 == _g3238.UnknownBlock)
+                    inSwitch = true;
+                else
+                    inSwitch = false;
+                if (inSwitch)
+                {
+                    skipLine = true;
+                    return;
+                }
+            }
+            else if (isContinue)
+            {
+                // If the nearest loop has stored text, such as the update step of a for-loop
+                // turned into a while, that text is emitted before the continue so that the step
+                // is not skipped.
+                _g3239 loopBlock = _g3277._g3278(state.BlockStack);
+                if (loopBlock != null && loopBlock._g3242.Length > 0)
+                {
+                    output.Append(Environment.NewLine + _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + loopBlock._g3242.TrimStart(System.Array.Empty<char>()));
+                    return;
+                }
+            }
+            else
+            {
+                if (isTry)
+                {
+                    state.InMethodBody = true;
+                    javaLine = javaLine + ":";
+                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    state.BlockStack.Push(new _g3239(_g3238.TryBlock));
+                    return;
+                }
+                if (isFinally)
+                {
+                    javaLine = javaLine + ":";
+                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    state.BlockStack.Push(new _g3239(_g3238.FinallyBlock));
+                    return;
+                }
+                // A do-while opens as "loop_condition = True" followed by "while loop_condition:".
+                // The closing "while(cond)" then assigns the flag instead of opening a loop.
+                if (isDo)
+                {
+                    state.InMethodBody = true;
+                    _g482._g514(javaLines, lineIndex);
+                    state.DoWhileDepth++;
+                    string indentation = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                    if (state.DoWhileDepth > 1)
+                    {
+                        output.Append(Environment.NewLine + indentation + "loop_condition" + state.DoWhileDepth.ToString() + " = True");
+                        javaLine = indentation + "while loop_condition" + state.DoWhileDepth.ToString() + ":";
+                    }
+                    else
+                    {
+                        output.Append(Environment.NewLine + indentation + "loop_condition = True");
+                        javaLine = indentation + "while loop_condition:";
+                    }
+                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, true);
+                    state.BlockStack.Push(new _g3239(_g3238.DoWhileBlock));
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts typed lambda parameter lists inside this line. It skips lines ending in "-&gt;",
+    /// whose body continues on the next line.
+    /// </summary>
+    private static void ConvertLambdaParameters(ref string javaLine, JavaToPythonPasses.ConversionState state)
+    {
+        int arrowIndex = -1;
+        while ((arrowIndex = _g2199._g2252(javaLine, "->", arrowIndex + 1, false, true)) > 0)
+        {
+            if (App._g62) return;
+            if (_g2199._g2270(javaLine, arrowIndex - 1) == ')')
+            {
+                int endingParen = javaLine.LastIndexOf(')', arrowIndex - 1);
+                int startingParen = _g275._g288(javaLine, endingParen);
+                if (startingParen > -1)
+                {
+                    string lambdaParameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, startingParen, endingParen);
+                    if (lambdaParameters.Length > 0 && !_g2177._g2185(javaLine, "->"))
+                    {
+                        string convertedParameters = _g3342._g3347(lambdaParameters, true, true, -1, state);
+                        javaLine = _g2177._g2179(javaLine, startingParen + 1, endingParen - startingParen - 1, convertedParameters);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns a catch header into an except clause and opens a catch block. For example, "catch
+    /// (IOException e)" becomes "except IOException as e:", and a catch without parentheses becomes
+    /// "except:".
+    /// </summary>
+    private static void ConvertCatch(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex)
+    {
+        int parenIndex = javaLine.IndexOf('(');
+        if (parenIndex > -1)
+        {
+            string catchParameter = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
+            if (catchParameter.IndexOf('|') > -1)
+            {
+                string[] exceptionTypes = _g2199._g2249(catchParameter, '|', false);
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except (";
+                for (int k = 0; k < exceptionTypes.Length; k++)
+                {
+                    if (k > 0) javaLine = javaLine + ", ";
+                    string exceptionType = exceptionTypes[k].Trim();
+                    int spaceIndex = exceptionType.IndexOf(' ');
+                    if (spaceIndex == -1) javaLine = javaLine + exceptionType;
+                    else
+                    {
+                        string typeName = exceptionType.Substring(0, spaceIndex);
+                        string variableName = exceptionType.Substring(spaceIndex).Trim();
+                        javaLine = javaLine + typeName + " as " + variableName;
+                    }
+                }
+                javaLine = javaLine + "):";
+            }
+            else
+            {
+                if (_g2177._g2183(catchParameter, _g542._g560 + " "))
+                {
+                    catchParameter = catchParameter.Substring(_g542.Copyright_Dorbevo_Software_Solutions_g561.Length + 1);
+                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "(final ", "(", false, false, true);
+                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.FinalCatchParameter);
+                }
+                if (catchParameter.Contains(" "))
+                {
+                    string variableName = Copyright_Dorbevo_Software_Solutions_g1566._g1572(catchParameter, -1);
+                    int lastSpace = catchParameter.LastIndexOf(' ');
+                    string typeName, typeArguments, typeSuffix;
+                    _g2378._g2418(catchParameter.Substring(0, lastSpace).TrimEnd(System.Array.Empty<char>()), out typeName, out typeArguments, out typeSuffix);
+                    int usageIndex;
+                    // The exception variable is registered for type lookups only when later lines
+                    // use it.
+                    if (_g527._g534(javaLines, variableName, lineIndex + 1, false, false, out usageIndex, "", false))
+                        _g3460._g3324._g3462(variableName, state.BlockStack.Count, false, typeArguments, typeSuffix, typeName);
+                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except " + typeName + " as " + variableName + ":";
+                }
+                else javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except " + catchParameter + ":";
+            }
+        }
+        else javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except:";
+        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        state.BlockStack.Push(new _g3239(_g3238.CatchBlock));
+    }
+
+    /// <summary>
+    /// An abstract method becomes a def whose body is only "pass". The three Insert calls at
+    /// lineIndex + 1 run in reverse order, so the lines end up as "{", "pass", "}".
+    /// </summary>
+    private static void ConvertAbstractMethodHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex)
+    {
+        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+        _g1719._g1724(state.GenericTypeParameters);
+        javaLine = _g2199._g2247(javaLine, "abstract ", "", false, true);
+        bool returnsVoid;
+        string methodName;
+        _g462 returnType;
+        int parameterCount;
+        _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
+        state.InMethodBody = true;
+        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "}");
+        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "pass");
+        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "{");
+        // The lines just inserted close this method through the normal brace path.
+        _g3323._g3324._g2103();
+
+        int parenIndex = javaLine.IndexOf('(');
+        if (parenIndex > -1)
+        {
+            if (_g2199._g2268(javaLine, parenIndex + 1) == ')')
+                javaLine = javaLine.Insert(parenIndex + 1, "self");
+            else javaLine = javaLine.Insert(parenIndex + 1, "self, ");
+        }
+
+        javaLine = javaLine + ":";
+
+        string newMethodName;
+        if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
+            javaLine = _g2199._g2247(javaLine, methodName + "(", newMethodName + "(", false, true);
+        state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+    }
+
+    /// <summary>
+    /// Turns a class header into a class line. When there are bases, they come back through
+    /// baseList, which MainPass places before the ':'. Without bases, the ':' is added here.
+    /// </summary>
+    private static void ConvertClassHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, ref string baseList)
+    {
+        _g308._g310();
+        // Remove 'non-sealed' modifier.
+        int nonSealedIndex = _g2199._g2253(javaLine, "non-sealed ", 0, true);
+        if (nonSealedIndex > -1)
+        {
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.NonSealedClass);
+            javaLine = javaLine.Remove(nonSealedIndex, "non-sealed ".Length);
+        }
+
+        List<string> typeParameters;
+        Dictionary<string, List<string>> typeParameterBounds;
+        _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
+        _g1719._g1725(state.GenericTypeParameters, typeParameters);
+
+        List<string> interfaces = new List<string>();
+        string className = _g1627._g1653(javaLine);
+        string newClassName;
+        if (_g197._g238(className, out newClassName))
+        {
+            javaLine = _g2199._g2247(javaLine, className, newClassName, false, true);
+        }
+
+        string baseClass;
+        bool isFinal, isAbstract, isStatic;
+        _g3342._g3353(ref javaLine, interfaces, out baseClass, out isFinal, out isAbstract, out isStatic);
+        javaLine = RemoveGenericParameters(javaLine);
+
+        state.BlockStack.Push(new _g3239(_g3238.ClassBlock));
+        bool isTopLevel = _g3323._g3324._g2073 == 0;
+        var baseClassNames = new System.Collections.Generic.HashSet<_g464>();
+        // For a name containing _g762, the implemented interfaces are recorded as bases. Any other
+        // class is registered under its fully qualified name.
+        if (className.Contains(_g759._g762))
+        {
+            if (interfaces.Count > 0)
+            {
+                foreach (string item in interfaces)
+                {
+                    string baseClassName, baseClassTypeArguments;
+                    _g2378._g2417(item, out baseClassName, out baseClassTypeArguments);
+                    baseClassNames.Add(new _g464(_g2378.Copyright_Dorbevo_Software_Solutions_g2426(baseClassName), baseClassName, baseClassName, baseClassTypeArguments));
+                }
+            }
+        }
+        else
+        {
+            string namespaceName = _g3323._g3324._g2090;
+            string qualifiedClassName = (namespaceName.Length == 0) ? className : namespaceName + "." + className;
+            int typeParameterCount = typeParameters == null ? 0 : typeParameters.Count;
+            _g3460._g3324._g2309(qualifiedClassName, typeParameterCount, baseClassNames);
+        }
+
+        string superClassName, superClassTypeArguments;
+        _g2378._g2417(baseClass, out superClassName, out superClassTypeArguments);
+        _g3323._g3324._g3334(className, typeParameters, typeParameterBounds, _g322.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
+
+        _g3323._g3324._g2104(superClassName, superClassTypeArguments);
+        _g3323._g3324._g2118(superClassName, _g1538._g1547(superClassTypeArguments));
+        _g3323._g3324._g2114(interfaces);
+
+        _g628._g640(className, _g1538._g1539(typeParameters));
+        if (baseClass.Length > 0)
+        {
+            _g628._g640(superClassName, superClassTypeArguments);
+        }
+
+        if (interfaces != null)
+            _g628._g642(interfaces);
+
+        bool hasOuterInstance;
+        // Nested classes that are not static carry an outer instance. A constructor that handles
+        // it is already provided, so no default constructor is added below.
+        if (!isTopLevel && !isStatic)
+        {
+            _g1594._g1604(javaLine, className, javaLines, lineIndex, baseClass);
+            hasOuterInstance = true;
+        }
+        else hasOuterInstance = false;
+
+        if (Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+        {
+            // Add a constructor in case the class has initializer blocks.
+            int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
+            if (openingBraceIndex > -1 && _g2199._g2229(javaLines[openingBraceIndex], 0, '{', true))
+            {
+                string memberIndent = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151;
+                if (_g3323._g3324._g2077 > 0 && memberIndent.Length > _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length)
+                    memberIndent = memberIndent.Substring(_g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length);
+
+                _g3419 constructors = _g3460._g3324._g2300;
+                // A default constructor runs the initializer blocks when the class has no outer
+                // instance and _g2153 is false. When there are several constructors, a shared
+                // method is generated instead, which each constructor calls.
+                if (!hasOuterInstance && (constructors == null || !constructors._g2153))
+                {
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, "");
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "public " + _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081() + "()");
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "{");
+                    Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, memberIndent);
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "}");
+                }
+                else if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                {
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, "");
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "public void " + _g3139.Copyright_Dorbevo_Software_Solutions_g3156 + "()");
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "{");
+                    Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, memberIndent);
+                    openingBraceIndex++;
+                    javaLines.Insert(openingBraceIndex, memberIndent + "}");
+                }
+            }
+        }
+        string bases;
+        if (baseClass.Length > 0)
+            bases = RemoveGenericParameters(baseClass);
+        else bases = "";
+        if (interfaces.Count > 0)
+        {
+            string interfaceList = "";
+            foreach (string interfaceName in interfaces)
+            {
+                string plainInterfaceName = RemoveGenericParameters(interfaceName);
+                if (interfaceList.Length == 0) interfaceList = plainInterfaceName;
+                else interfaceList = interfaceList + ", " + plainInterfaceName;
+            }
+            if (bases.Length > 0) bases += ", ";
+            bases += interfaceList;
+        }
+        // Type parameters turn into a Generic[...] base, which requires the typing import.
+        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && typeParameters != null && typeParameters.Count > 0)
+        {
+            if (bases.Length > 0) bases += ", ";
+            bases += "Generic[";
+            for (int k = 0; k < typeParameters.Count; k++)
+            {
+                if (k > 0) bases += ", ";
+                bases += typeParameters[k];
+            }
+            bases += "]";
+            state.RequiredImports._g620();
+        }
+        // Collection types are mapped to built-ins. The longer qualified names are rewritten after
+        // the short ones, so whether a qualified name still matches depends on _g2247.
+        if (bases.Length > 0)
+        {
+            bases = _g2199._g2247(bases, "ArrayList", "list", false, true);
+            bases = _g2199._g2247(bases, "java.util.ArrayList", "list", false, true);
+            bases = _g2199._g2247(bases, "List", "list", false, true);
+            bases = _g2199._g2247(bases, "java.util.List", "list", false, true);
+            bases = _g2199._g2247(bases, "Vector", "list", false, true);
+            bases = _g2199._g2247(bases, "java.util.Vector", "list", false, true);
+            bases = _g2199._g2247(bases, "HashMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.HashMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "Hashtable", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.Hashtable", "dict", false, true);
+            bases = _g2199._g2247(bases, "Map", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.Map", "dict", false, true);
+            bases = _g2199._g2247(bases, "ConcurrentHashMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.concurrent.ConcurrentHashMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "TreeMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.TreeMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "SortedMap", "dict", false, true);
+            bases = _g2199._g2247(bases, "java.util.SortedMap", "dict", false, true);
+            baseList = "(" + bases + ")";
+        }
+        else javaLine = javaLine + ":";
+        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+    }
+
+    /// <summary>
+    /// Turns an interface header into a class header. A "sealed" modifier and its "permits" list
+    /// are removed, and any extended interfaces become the bases.
+    /// </summary>
+    private static void ConvertInterfaceHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, ref string baseList)
+    {
+        int sealedIndex = _g2199._g2253(javaLine, "sealed interface", 0, true);
+        if (sealedIndex > -1)
+        {
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.SealedInterface);
+            javaLine = javaLine.Remove(sealedIndex, "sealed ".Length);
+            int permitsIndex = _g2199._g2253(javaLine, "permits", 0, true);
+            if (permitsIndex > -1)
+                javaLine = javaLine.Substring(0, permitsIndex).TrimEnd(System.Array.Empty<char>());
+        }
+
+        string interfaceName = _g1627._g1655(javaLine);
+        string newInterfaceName;
+        if (_g197._g238(interfaceName, out newInterfaceName))
+            javaLine = _g2199._g2247(javaLine, interfaceName, newInterfaceName, false, true);
+        javaLine = _g2199._g2247(javaLine, "interface", "class", false, true);
+
+        List<string> typeParameters;
+        Dictionary<string, List<string>> typeParameterBounds;
+        _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
+        _g1719._g1725(state.GenericTypeParameters, typeParameters);
+        _g3323._g3324._g3334(interfaceName, typeParameters, typeParameterBounds, _g322.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<_g464>());
+
+        _g3342.Copyright_Dorbevo_Software_Solutions_g3346(ref javaLine);
+
+        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
+        javaLine = _g2199._g2247(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586 + " ", "", false, true);
+        state.BlockStack.Push(new _g3239(_g3238.InterfaceBlock));
+
+        string bases = "";
+        int extendsIndex = _g2199._g2253(javaLine, _g542._g557, 0, true);
+        if (extendsIndex > -1)
+        {
+            // The extends keyword counts only outside angle brackets, so a bound such as "<T
+            // extends X>" is not read as a base.
+            if (!_g275._g294(javaLine, extendsIndex, _g273.Angle))
+            {
+                string extendedList = javaLine.Substring(extendsIndex + _g542._g557.Length).Trim();
+                javaLine = javaLine.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
+                javaLine = RemoveGenericParameters(javaLine);
+
+                string[] extendedInterfaces = _g2199._g2249(extendedList, ',', false);
+                for (int k = 0; k < extendedInterfaces.Length; k++)
+                {
+                    if (bases.Length > 0) bases += ", ";
+                    string extendedInterface = extendedInterfaces[k].Trim();
+                    bases += RemoveGenericParameters(extendedInterface);
+                }
+            }
+        }
+        else javaLine = RemoveGenericParameters(javaLine);
+
+        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && typeParameters != null && typeParameters.Count > 0)
+        {
+            if (bases.Length > 0) bases += ", ";
+            bases += "Generic[";
+            for (int k = 0; k < typeParameters.Count; k++)
+            {
+                if (k > 0) bases += ", ";
+                bases += typeParameters[k];
+            }
+            bases += "]";
+            state.RequiredImports._g620();
+        }
+
+        if (bases.Length > 0)
+        {
+            bases = _g2199._g2247(bases, "List", "list", false, true);
+            bases = _g2199._g2247(bases, "java.util.List", "list", false, true);
+            // Unlike class headers, Map here is mapped to "dictionary".
+            bases = _g2199._g2247(bases, "Map", "dictionary", false, true);
+            bases = _g2199._g2247(bases, "java.util.Map", "dictionary", false, true);
+            baseList = "(" + bases + ")";
+        }
+        else javaLine = javaLine + ":";
+        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+    }
+
+    /// <summary>
+    /// Removes a trailing generic argument list. For example, "Foo&lt;T&gt;" becomes "Foo". Text
+    /// that does not end in '&gt;' or has no matching '&lt;' is returned unchanged.
+    /// </summary>
+    private static string RemoveGenericParameters(string typeText)
+    {
+        if (_g2177._g2182(typeText, '>'))
+        {
+            int genericStart = _g275.Copyright_Dorbevo_Software_Solutions_g306(typeText, typeText.Length - 1);
+            if (genericStart > -1)
+                return typeText.Substring(0, genericStart).TrimEnd(System.Array.Empty<char>());
+            else return typeText;
+        }
+        return typeText;
+    }
+
+    /// <summary>
+    /// Rewrites a member found at interface level. Fields become static, since interface fields are
+    /// constants, and body-less methods become "pass" stubs. Only the stub case sets isConverted.
+    /// </summary>
+    private static void ConvertInterfaceMember(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, out bool isConverted)
+    {
+        isConverted = false;
+        _g1625 memberKind = _g1627._g1643(javaLine, _g527._g532(javaLine, javaLines, lineIndex), "");
+        if (_g1627._g1674(memberKind)) return;
+        else if (memberKind == _g1625.MethodHeader)
+        {
+            if (_g1627._g1657(javaLine).Length == 0)
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g542._g580 + " " + javaLine.TrimStart(System.Array.Empty<char>());
+            if (_g1627._g1640(javaLine, javaLines, lineIndex))
+            {
+                javaLine = _g2199._g2247(javaLine, _g542._g552 + " ", "", false, true);
+                return;
+            }
+        }
+        else if (memberKind == _g1625.FieldDeclaration)
+        {
+            // "final" is removed and "static" is added after the access modifier, or placed at the
+            // front when there is none.
+            javaLine = _g2199._g2247(javaLine, "final ", "", false, true);
+            if (_g2199._g2253(javaLine, "static", 0, true) == -1)
+            {
+                string accessModifier = _g1627._g1657(javaLine);
+                if (accessModifier.Length > 0)
+                {
+                    int modifierIndex = _g2199._g2253(javaLine, accessModifier, 0, true);
+                    javaLine = _g2177._g2179(javaLine, modifierIndex, accessModifier.Length, accessModifier + " static");
+                    return;
+                }
+                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "static " + javaLine.TrimStart(System.Array.Empty<char>());
+                return;
+            }
+        }
+        else if (memberKind == _g1625.Other)
+        {
+            isConverted = true;
+            if (javaLine.Contains(_g542._g580))
+            {
+                javaLine = _g2199._g2247(javaLine, _g542._g580 + " ", "", false, true);
+            }
+            if (javaLine.Contains(_g542._g543))
+                javaLine = _g2199._g2247(javaLine, _g542._g543 + " ", "", false, true);
+
+            _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+            _g1719._g1724(state.GenericTypeParameters);
+            bool returnsVoid;
+            string methodName;
+            _g462 returnType;
+            int parameterCount;
+            _g3342._g3348(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+            state.InMethodBody = true;
+            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+            // Inserted in reverse order at lineIndex + 1, so the lines appear as "{", "pass", "}".
+            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "}");
+            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "pass");
+            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "{");
+            _g3323._g3324._g2103();
+
+            int parenIndex = javaLine.IndexOf('(');
+            if (parenIndex > -1)
+            {
+                if (_g2199._g2268(javaLine, parenIndex + 1) == ')')
+                    javaLine = javaLine.Insert(parenIndex + 1, "self");
+                else javaLine = javaLine.Insert(parenIndex + 1, "self, ");
+            }
+
+            javaLine = javaLine + ":";
+            string newMethodName;
+            if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
+                javaLine = _g2199._g2247(javaLine, methodName + "(", newMethodName + "(", false, true);
+            state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+        }
+    }
+
+    /// <summary>
+    /// With a catch or finally attached, the statement is wrapped in an outer plain try and
+    /// converted again, so that the inner part becomes a with-statement. Without them, it becomes a
+    /// with-statement directly.
+    /// </summary>
+    private static void ConvertTryWithResources(ref string javaLine, List<string> javaLines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out bool isRestructured)
+    {
+        isRestructured = false;
+        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        int statementEnd;
+        if (_g527._g532(javaLine, javaLines, lineIndex, out statementEnd))
+        {
+            int openingBraceIndex, closingBraceIndex, catchIndex;
+            bool hasCatch, hasFinally;
+            _g1627._g1669(javaLines, lineIndex, out openingBraceIndex, out closingBraceIndex, out catchIndex, out hasCatch, out hasFinally);
+            isRestructured = hasCatch || hasFinally;
+
+            if (isRestructured)
+            {
+                // Wrap the statement in a plain try block and convert it again.
+                for (int k = lineIndex; k <= closingBraceIndex; k++)
+                    if (javaLines[k].Length > 0)
+                        javaLines[k] = _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + javaLines[k];
+
+                string indentation = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                javaLines.Insert(closingBraceIndex + 1, indentation + "}");
+                // Both Inserts are at lineIndex, so the order becomes "try", "{", then the
+                // original line. The closing brace was added first, because these inserts move the
+                // later indices.
+                javaLines.Insert(lineIndex, indentation + "{");
+                javaLines.Insert(lineIndex, indentation + "try");
+                // Moved back one so that the loop's increment lands on the inserted "try" line.
+                lineIndex = lineIndex - 1;
+                return;
+            }
+            // Convert to a with-statement.
+            state.BlockStack.Push(new _g3239(_g3238.TryWithResourceManagementBlock));
+
+            int parenIndex = javaLine.IndexOf('(');
+            string[] resources = _g2199._g2249(_g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex), ';', false);
+            string withItems = "";
+
+            // "Type r = open()" becomes "open() as r". An '=' inside round brackets is not treated
+            // as an assignment, so such a resource is kept as written.
+            for (int k = 0; k < resources.Length; k++)
+            {
+                if (k > 0) withItems += ", ";
+                string resource = resources[k].Trim();
+
+                string resourceName = Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1576(resource, 0);
+                if (resource == resourceName) withItems += resource;
+                else
+                {
+                    int assignIndex = resource.IndexOf('=');
+                    if (assignIndex > -1 && !_g275._g294(resource, assignIndex, _g273.Round))
+                    {
+                        string variableName = Copyright_Dorbevo_Software_Solutions_g1566._g1573(resource, assignIndex - 1);
+                        string initializer = resource.Substring(assignIndex + 1).TrimStart(System.Array.Empty<char>());
+                        withItems = withItems + initializer + " as " + variableName;
+                    }
+                    else withItems += resource;
+                }
+            }
+            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "with " + withItems + ":";
+            _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
+        }
+    }
+}

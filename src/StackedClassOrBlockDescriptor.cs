@@ -1,0 +1,37 @@
+/// <summary>
+///   Describes a class or block on the stack of open blocks and its closing state.
+/// </summary>
+internal class StackedClassOrBlockDescriptor
+{
+    /// <summary>
+    /// A new block starts in HeaderState and moves to WaitingForClosingBrace once its header has
+    /// been processed.
+    /// </summary>
+    public StackedClassOrBlockDescriptor(JavaContext javaContextBlock)
+    {
+        JavaContext = javaContextBlock;
+        Status = PendingClassStatus.HeaderState;
+    }
+
+    public StackedClassOrBlockDescriptor(JavaContext javaContextBlock, PendingClassStatus pendingClassStatus)
+    {
+        JavaContext = javaContextBlock;
+        Status = pendingClassStatus;
+    }
+
+    public PendingClassStatus Status { get; private set; }
+    public JavaContext JavaContext { get; private set; }
+    public string PendingText { get; private set; } = "";
+
+    public void SetPendingText(string pendingText) { PendingText = pendingText; }
+
+    public void FinishedProcessingBlockInfo() { Status = PendingClassStatus.WaitingForClosingBrace; }
+
+    /// <summary>
+    /// Used so that a later block can tell it follows an else chain; only ElseIfBlock changes.
+    /// </summary>
+    public void SetElseIfBlockContextToElseBlockIfNeeded()
+    {
+        if (JavaContext == JavaContext.ElseIfBlock) JavaContext = JavaContext.ElseBlock;
+    }
+}

@@ -1,0 +1,1646 @@
+internal static class StatementConversions
+{
+    /// <summary>
+    /// Rewrites Java enum helpers into Python indexing and list forms. Only qualifiers that the
+    /// conversion context knows as enums are touched, so valueOf and values calls on other types
+    /// stay as they are.
+    /// </summary>
+    public static void ConvertEnumMethods(ref string line)
+    {
+        int index = -1;
+        // The search resumes one character past the last match. The valueOf rewrite removes the
+        // ".valueOf" text, so the same match is never found twice.
+        while ((index = StringHelper.IndexOfOutsideLiterals(line, ".valueOf(", index + 1, false, true)) > -1)
+        {
+            // Passing index + 1 puts the lookup position on the dot, so the qualifier is the name
+            // just before ".valueOf".
+            var qualifier = QualifierHelper.GetQualifierBefore(line, index + 1); //the part of the statement before .valueOf.
+            if (qualifier.Length > 0 && ConversionContext.Current.IsEnum(qualifier))
+            {
+                var openIndex = line.IndexOf('(', index); //get the valueOf argument
+                var closeIndex = Brackets.FindClosing(line, openIndex);
+                if (closeIndex > -1)
+                {
+                    var argument = Brackets.GetEnclosedText(line, openIndex, closeIndex);
+                    // The range runs from the dot to the closing parenthesis. For example,
+                    // "Color.valueOf(s)" becomes "Color[s]", and the qualifier stays in place.
+                    line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, "[" + argument + "]"); //enum_name.valueOf(argument) > enum_name[argument]
+                }
+            }
+        }
+
+        var valuesIndex = -1;
+        while ((valuesIndex = StringHelper.IndexOfOutsideLiterals(line, ".values()", valuesIndex + 1, false, true)) > -1)
+        {
+            var enumName = QualifierHelper.GetQualifierBefore(line, valuesIndex + 1);
+            if (enumName.Length > 0 && ConversionContext.Current.IsEnum(enumName))
+            {
+                var start = StringUtil.LastIndexOf(line, enumName, valuesIndex);
+                var end = valuesIndex + ".values()".Length;
+
+                // "Name.values().length" becomes "len(Name.values())" first, and the values() call
+                // inside it is then rewritten below, so the result is "len([e.name for e in
+                // Name])".
+                if (end < line.Length && StringHelper.MatchesAt(line, end, ".length", false, false, true))
+                {
+                    var lengthEnd = end + ".length".Length;
+                    var expression = line.Substring(start, end - start);
+
+                    line = StringUtil.ReplaceRange(line, start, lengthEnd - start, "len(" + expression + ")");
+                    // After "len(" is inserted, the ".values()" match and the qualifier have both
+                    // moved right by four characters. Both indexes are shifted so that the
+                    // replacement below hits the same text again.
+                    valuesIndex += "len(".Length;
+                    start += "len(".Length;
+                }
+
+                // This finds the ')' that closes "values()". After the length rewrite, the ')'
+                // that closes len( lies further right and is left alone.
+                var closeIndex = line.IndexOf(')', valuesIndex);
+                line = StringUtil.ReplaceRange(line, start, 1 + closeIndex - start, "[e.name for e in " + enumName + "]");
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts one field declaration. A multi-variable declaration is split: the declarators after
+    /// the first are inserted as separate lines after lineIndex, and lineIndex is advanced past
+    /// them. This line then handles only names[0].
+    /// </summary>
+    public static void ConvertFieldDeclaration(ref string line, string className, DeclarationContext context, bool renameVariables, System.Collections.Generic.List<string> lines, ref int lineIndex, LineConverter.MethodState state, out bool declarationFlag, out bool isInstanceMember, out string typeHint)
+    {
+        typeHint = ""; //type hint
+        var isStatic = StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1; //static
+        isInstanceMember = !isStatic;
+        var isFinal = StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1; //final
+
+        // A static final field counts as a constant only when it has an initializer. "static final
+        // int X;" is still registered as a non-constant field.
+        bool isConstant = isStatic && isFinal && line.IndexOf('=') > -1;
+        if (isStatic && isFinal)
+        {
+            // Normalizes the modifier order to "static final" so later text matching sees a single
+            // spelling.
+            line = StringHelper.ReplaceWord(line, Keywords.Final + " " + Keywords.Static, Keywords.Static + " " + Keywords.Final, false, true);
+        }
+
+        string modifiers, arraySuffix;
+        System.Collections.Generic.List<string> names;
+        bool hasInitializers;
+        System.Collections.Generic.List<string> initializers;
+        string typeArguments;
+        System.Collections.Generic.List<string> variableArraySuffixes;
+        bool hasVariableArraySuffix;
+        string typeName;
+        bool unusedFlag;
+
+        if (DeclarationParser.TryParseDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        {
+            bool isPrivate = StringHelper.IndexOfWord(line, Keywords.Private + " ", 0, true) > -1; //private
+            bool isProtected = !isPrivate && StringHelper.IndexOfWord(line, Keywords.Protected + " ", 0, true) > -1; //protected
+            bool isConstantField;
+            string effectiveArraySuffix, initialValue;
+
+            // The split lines reuse the full declared type and modifiers. For example, "int a = 1,
+            // b = 2;" yields a new line "int b = 2;", and this line keeps only "a". Each inserted
+            // line is converted when the loop reaches it.
+            if (names.Count > 1)
+            {
+                var fullType = typeName + typeArguments + arraySuffix;
+                var parts = StringHelper.SplitOutsideBrackets(line, ',', false);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    // lineIndex is a ref parameter. Advancing it keeps later insertions in source
+                    // order and tells the caller how many lines were added.
+                    lineIndex = lineIndex + 1;
+                    lines.Insert(lineIndex, StringHelper.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
+                }
+            }
+
+            isConstantField = isConstant;
+            if (hasVariableArraySuffix)
+            {
+                // A suffix on the variable ("int a[]") takes precedence over one on the type
+                // ("int[] a") when deciding whether the field is an array.
+                effectiveArraySuffix = variableArraySuffixes[0];
+            }
+            else
+            {
+                effectiveArraySuffix = arraySuffix;
+            }
+
+            if (Options.Output.AddTypeHints)
+            {
+                if (isStatic)
+                {
+                    // Static fields are hinted as ClassVar so Python type checkers treat them as
+                    // class attributes rather than instance attributes.
+                    typeHint = ": ClassVar[" + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false) + "]";
+                }
+                else
+                {
+                    typeHint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                }
+            }
+            else
+            {
+                typeHint = "";
+            }
+
+            if (hasInitializers && initializers[0].Length > 0)
+            {
+                var equalsIndex = initializers[0].IndexOf('=');
+                if (equalsIndex > -1)
+                {
+                    // initializers[0] holds the "= expr" text. Only what follows the first '=' is
+                    // kept as the value. An initializer without '=' gives an empty value.
+                    initialValue = initializers[0].Substring(equalsIndex + 1).TrimStart(System.Array.Empty<char>());
+                }
+                else
+                {
+                    initialValue = "";
+                }
+            }
+            else if (effectiveArraySuffix.Length > 0)
+            {
+                // Arrays with no initializer become None rather than an empty list, matching
+                // Java's null default for array fields.
+                initialValue = "None";
+            }
+            else if (TypeInfo.NeedsConstruction(typeName))
+            {
+                // This is still Java syntax ("new T()"). ConvertNewExpressions turns it into a
+                // Python call later.
+                initialValue = "new " + typeName + "()";
+            }
+            else
+            {
+                initialValue = DeclarationParser.GetDefaultValue(typeName);
+            }
+
+            // Static fields stay at class level as plain assignments. Instance fields in the
+            // FieldInitializers pass are queued for emission as "this." assignments, together with
+            // their type hint.
+            if (isStatic)
+            {
+                line = StringHelper.GetIndentation(line) + names[0] + " = " + initialValue + ";";
+            }
+            else if (context == DeclarationContext.FieldInitializers)
+            {
+                if (typeHint.Length > 0)
+                {
+                    // The hint travels as a trailing comment on the queued statement so it can be
+                    // recovered when the initializer is emitted.
+                    PendingFieldInitializers.Add("this." + names[0] + " = " + initialValue + "; //Dorbevo type hint: " + typeHint);
+                }
+                else
+                {
+                    PendingFieldInitializers.Add("this." + names[0] + " = " + initialValue + ";");
+                }
+            }
+
+            // Only the Members pass records the field in the conversion context, so each field is
+            // registered once even though the declaration is visited in several passes.
+            if (context == DeclarationContext.Members)
+            {
+                ConversionContext.Current.AddField(names[0], isPrivate, isProtected, className, isConstantField, isStatic, typeArguments, effectiveArraySuffix, typeName, renameVariables);
+
+                if (isStatic)
+                {
+                    var currentClass = ConversionContext.Current.CurrentClass;
+                    if (currentClass != null)
+                    {
+                        currentClass.AddConstant(names[0], effectiveArraySuffix.Length > 0, SymbolSource.UserCode, isPrivate);
+                        // The early return skips the local-rename branch below. Static members are
+                        // recorded both as fields and as class constants.
+                        return;
+                    }
+                }
+            }
+            else
+            {
+                string newName;
+                VariableScope scope;
+
+                // Local renaming applies only in the Methods context, and never to variables
+                // scoped as NonLocal.
+                if (context == DeclarationContext.Methods && ConversionContext.Current.TryGetLocalRename(names[0], out newName, out scope) && scope != VariableScope.NonLocal)
+                {
+                    ConversionContext.Current.SetVariableScope(names[0], scope);
+                    if (renameVariables)
+                    {
+                        line = StringHelper.ReplaceWord(line, names[0], newName, false, true);
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Converts a local declaration into a Python assignment. It drops the Java type, adds an
+    /// optional hint, and supplies a default value when there is no initializer.
+    /// </summary>
+    public static void ConvertLocalDeclaration(ref string line, System.Collections.Generic.List<string> lines, ref int lineIndex, LineConverter.MethodState state, out string typeHint)
+    {
+        typeHint = "";
+        bool isFinal;
+
+        // A final local keeps its final status only when its initializer has several
+        // comma-separated parts or is an array initializer. In every other case "final" is dropped
+        // and a note records it.
+        if (StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1)
+        {
+            isFinal = true;
+            var equalsIndex = StringHelper.IndexOfOutsideLiterals(line, '=', 0);
+            if (equalsIndex > -1)
+            {
+                var initializer = line.Substring(equalsIndex + 1).Trim().TrimEnd(new char[] { ';', ' ' });
+                // For example, "final int x = 5;" loses "final", while "final int[] a = {1,2};"
+                // keeps it.
+                if (StringHelper.SplitOutsideBrackets(initializer, ',', false).Length == 1 && !ExpressionHelper.IsArrayInitializer(initializer))
+                {
+                    isFinal = false;
+                }
+            }
+            else
+            {
+                isFinal = false;
+            }
+
+            if (!isFinal)
+            {
+                line = StringHelper.ReplaceWord(line, Keywords.Final + " ", "", false, true);
+                ConversionNotes.Add(NoteKind.OriginalVariableMarkedFinal);
+            }
+        }
+        else
+        {
+            isFinal = false;
+        }
+
+        string modifiers, arraySuffix;
+        System.Collections.Generic.List<string> names;
+        bool hasInitializers;
+        System.Collections.Generic.List<string> initializers;
+        string typeArguments;
+        bool declarationFlag;
+        System.Collections.Generic.List<string> variableArraySuffixes;
+        bool hasVariableArraySuffix;
+        string typeName;
+        bool unusedFlag;
+
+        if (DeclarationParser.TryParseDeclaration(line, false, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        {
+            string effectiveArraySuffix;
+            bool isClassLiteral;
+            if (names.Count > 1)
+            {
+                var fullType = typeName + typeArguments + arraySuffix;
+                var parts = StringHelper.SplitOutsideBrackets(line, ',', false);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    lineIndex = lineIndex + 1;
+                    lines.Insert(lineIndex, StringHelper.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
+                }
+            }
+
+            if (hasVariableArraySuffix)
+            {
+                effectiveArraySuffix = variableArraySuffixes[0];
+            }
+            else
+            {
+                effectiveArraySuffix = arraySuffix;
+            }
+
+            // A non-array local of type java.lang.Class with a type argument is initialized as
+            // typeof(T) when it has no initializer.
+            isClassLiteral = typeName == "java.lang.Class" && typeArguments.Length > 0 && effectiveArraySuffix.Length == 0;
+            // From here on, the line is rebuilt from the indentation and the first name only. The
+            // original type text is discarded.
+            line = StringHelper.GetIndentation(line) + names[0];
+
+            if (Options.Output.AddTypeHints)
+            {
+                typeHint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+            }
+            else
+            {
+                typeHint = "";
+            }
+
+            // An initializer made only of whitespace is treated as absent.
+            if (hasInitializers && initializers[0].TrimStart(System.Array.Empty<char>()).Length > 0)
+            {
+                line = line + " " + initializers[0].TrimStart(System.Array.Empty<char>());
+            }
+            else if (effectiveArraySuffix.Length > 0)
+            {
+                line = line + " = None";
+            }
+            else if (isClassLiteral)
+            {
+                line = line + " = typeof(" + TypeMapper.MapType(typeArguments) + ")";
+            }
+            else if (TypeInfo.NeedsConstruction(typeName))
+            {
+                line = line + " = new " + typeName + "()";
+            }
+            else if (typeArguments.Length == 0)
+            {
+                line = line + " = " + DeclarationParser.GetDefaultValue(typeName);
+            }
+            else
+            {
+                line = line + " = None";
+            }
+
+            // Locals are registered at the current nesting depth, which is the number of scopes in
+            // state.Scopes.
+            ConversionContext.Current.AddLocal(names[0], state.Scopes.Count, isFinal, typeArguments, effectiveArraySuffix, typeName);
+        }
+    }
+
+    public static void RemoveAccessModifier(ref string line)
+    {
+        var accessModifier = MemberHelper.GetAccessModifier(line);
+
+        if (accessModifier.Length > 0)
+        {
+            line = StringHelper.ReplaceWord(line, accessModifier + " ", "", false, true);
+        }
+    }
+
+    /// <summary>
+    /// Turns a Java parameter list into a Python one. Types are removed, varargs become "*name",
+    /// registered parameters may be renamed, and hints are added when enabled. An empty list
+    /// returns an empty string.
+    /// </summary>
+    public static string ConvertParameters(string parameterList, bool registerVariables, bool useScopeDepth, int scopeDepth, LineConverter.MethodState state)
+    {
+        if (parameterList.Length > 0)
+        {
+            var parts = StringHelper.SplitOutsideBrackets(parameterList, ',', false);
+            var result = "";
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (i > 0)
+                {
+                    result = result + ", ";
+                }
+
+                var parameter = parts[i].Trim();
+                string name, arraySuffix, typeArguments, typeName;
+                bool isVarArgs, isFinal;
+
+                if (DeclarationParser.TryParseParameter(ref parameter, out name, out arraySuffix, out typeArguments, out typeName, out isVarArgs, out isFinal))
+                {
+                    if (isFinal && !App.SuppressParameterNotes)
+                    {
+                        ConversionNotes.Add(NoteKind.FinalParameter);
+                    }
+
+                    // A Class<T> parameter loses its type argument, so it is hinted and registered
+                    // as plain Class.
+                    if (typeArguments.Length > 0 && typeName == "java.lang.Class" && arraySuffix.Length == 0)
+                    {
+                        typeArguments = "";
+                    }
+
+                    if (registerVariables)
+                    {
+                        // Parameters are registered at depth 0 unless the caller supplies an
+                        // explicit scope depth.
+                        var variable = ConversionContext.Current.AddLocal(name, useScopeDepth ? scopeDepth : 0, false, typeArguments, arraySuffix, typeName);
+                        if (variable != null && variable.NewName.Length > 0)
+                        {
+                            name = variable.NewName;
+                        }
+                    }
+                }
+                else
+                {
+                    // If the parameter cannot be parsed, its text is kept as written. The type
+                    // fields then hold whatever the parser left in them, and that is what the hint
+                    // below uses.
+                    name = parameter;
+                }
+
+                if (isVarArgs)
+                {
+                    result = result + "*" + name.Trim();
+                }
+                else
+                {
+                    result = result + name.Trim();
+                }
+
+                if (Options.Output.AddTypeHints)
+                {
+                    var hint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                    result = result + hint;
+                }
+            }
+            return result;
+        }
+        return "";
+    }
+
+    /// <summary>
+    /// Rewrites a method or constructor header into Python form. The order of steps matters:
+    /// modifiers and the throws clause are stripped before the return type is read, the parameters
+    /// are converted before the generic type parameters are moved, and the return type text is
+    /// removed last.
+    /// </summary>
+    public static void ConvertMethodHeader(ref string line, string className, bool keepAccessModifier, out bool isSynchronized, out string methodName, out TypeReference returnType, bool registerParameters, LineConverter.MethodState state, out int parameterCount)
+    {
+        methodName = MemberHelper.GetMethodName(line);
+        returnType = null;
+        parameterCount = 0;
+
+        if (StringHelper.IndexOfWord(line, "strictfp ", 0, true) > -1)
+        {
+            line = StringHelper.ReplaceWord(line, "strictfp ", "", false, true);
+            ConversionNotes.Add(NoteKind.Strictfp);
+        }
+
+        if (StringHelper.IndexOfWord(line, "synchronized", 0, true) > -1)
+        {
+            line = StringHelper.ReplaceWord(line, "synchronized ", "", false, true);
+            isSynchronized = true;
+        }
+        else
+        {
+            isSynchronized = false;
+        }
+
+        var throwsIndex = StringHelper.IndexOfOutsideLiterals(line, Keywords.Throws, 0, false, true); //throws
+        if (throwsIndex > -1)
+        {
+            // The whole throws clause is cut off; only a conversion note remains.
+            line = line.Substring(0, throwsIndex).TrimEnd(System.Array.Empty<char>());
+            ConversionNotes.Add(NoteKind.MethodThrowsClause);
+        }
+
+        if (isSynchronized)
+        {
+            ConversionNotes.Add(NoteKind.SynchronizedMethod);
+        }
+
+        string removableText;
+
+        var returnTypeText = MemberHelper.GetReturnType(line, out removableText);
+
+        if (removableText.Length > 0)
+        {
+            // When the removable text sits between spaces, it is replaced with one space so the
+            // neighboring words do not run together.
+            if (StringHelper.IndexOfOutsideLiterals(line, " " + removableText + " ", 0, false, true) > -1)
+            {
+                line = StringHelper.ReplaceOutsideLiterals(line, " " + removableText + " ", " ", false, false, true);
+            }
+            else
+            {
+                line = StringHelper.ReplaceOutsideLiterals(line, removableText, "", false, false, true);
+            }
+        }
+
+        // A header counts as a constructor when its name equals the class name and it has no void.
+        // The checks further down can also set this for headers outside any class.
+        state.IsConstructor = className.Length > 0 && className == methodName && StringHelper.IndexOfWord(line, Keywords.Void, 0, true) == -1;
+
+        var openIndex = line.IndexOf('(');
+        if (openIndex > -1)
+        {
+            var closeIndex = Brackets.FindClosing(line, openIndex);
+            if (closeIndex > -1)
+            {
+                var parameters = ConvertParameters(Brackets.GetArgumentText(line, openIndex, closeIndex), registerParameters, false, -1, state);
+                if (parameters.Length > 0)
+                {
+                    line = StringUtil.ReplaceRange(line, openIndex + 1, closeIndex - openIndex - 1, parameters);
+                    parameterCount = StringHelper.SplitOutsideBrackets(parameters, ',', false).Length;
+                }
+            }
+        }
+
+        var angleIndex = line.IndexOf('<');
+        // Type parameters placed before the method name, as in "public <T> T get()", are moved to
+        // just before the '(' so that they follow the name.
+        if (angleIndex > -1 && angleIndex < openIndex) //check for generic method.
+        {
+            var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
+            if (angleCloseIndex > -1 && MemberHelper.ContainsOnlyModifiers(line.Substring(0, angleIndex).Trim()))
+            {
+                // If the original had no space before '<', the space after '>' is removed and
+                // openIndex is moved left by one to stay on the '('.
+                if (line[angleCloseIndex + 1] == ' ')
+                {
+                    if (angleIndex <= 0 || line[angleIndex - 1] != ' ')
+                    {
+                        line = line.Remove(angleCloseIndex + 1, 1);
+                        openIndex--;
+                    }
+                }
+
+                var typeParameters = line.Substring(angleIndex, 1 + angleCloseIndex - angleIndex);
+                // The insert happens before the removal. Since openIndex is to the right of
+                // angleIndex, the insert does not shift angleIndex.
+                line = line.Insert(openIndex, typeParameters);
+                line = line.Remove(angleIndex, typeParameters.Length);
+
+                if (line[angleIndex] == ' ')
+                {
+                    line = line.Remove(angleIndex, 1);
+                }
+
+                if (angleIndex > 0 && line[angleIndex - 1] != ' ')
+                {
+                    line = line.Insert(angleIndex, " ");
+                }
+
+                StringHelper.CollapseSpaces(ref line);
+                openIndex = line.IndexOf('(');
+            }
+        }
+
+        if (openIndex > -1)
+        {
+            var prefix = line.Substring(0, openIndex).Trim();
+            bool isConstructor = false;
+            var wordCount = StringHelper.SplitOutsideBrackets(prefix, ' ', false).Length;
+            // Outside a class, a prefix of one word (a bare name) or two words (an access modifier
+            // or static plus a name) is taken to be a constructor, since there is no return type.
+            if (className.Length == 0 && wordCount <= 2) //accessor+type.
+            {
+                if (wordCount == 2)
+                {
+                    var staticIndex = StringHelper.IndexOfWord(line, Keywords.Static, 0, true);
+                    if (MemberHelper.StartsWithAccessModifier(line) || (staticIndex > -1 && staticIndex < openIndex))
+                    {
+                        isConstructor = true;
+                    }
+                }
+                else if (wordCount == 1)
+                {
+                    isConstructor = true;
+                }
+
+                if (isConstructor)
+                {
+                    ConversionNotes.Add(NoteKind.ConstructorOutsideOfClass);
+                    state.IsConstructor = true;
+                }
+            }
+        }
+
+        if (!keepAccessModifier)
+        {
+            RemoveAccessModifier(ref line);
+        }
+
+        if (!state.IsConstructor)
+        {
+            if (returnTypeText == Keywords.Void)
+            {
+                if (Options.Output.AddTypeHints)
+                {
+                    // When hints are enabled, void methods get a None return hint.
+                    var hint = " -:> None";
+                    line = line + hint;
+                }
+            }
+            else
+            {
+                string typeName, typeArguments, arraySuffix;
+                ExpressionHelper.SplitType(returnTypeText, out typeName, out typeArguments, out arraySuffix);
+                returnType = new TypeReference(typeName, typeArguments, arraySuffix);
+
+                if (Options.Output.AddTypeHints)
+                {
+                    var hint = " -:> " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                    line = line + hint;
+                }
+            }
+        }
+
+        //remove the type portion of the line for methods.
+        if (!state.IsConstructor && returnTypeText.Length > 0)
+        {
+            // This runs after the hint is appended, so the return type text is removed by
+            // whole-word match wherever it is followed by a space.
+            line = StringHelper.ReplaceWord(line, returnTypeText + " ", "", false, true);
+            StringHelper.CollapseSpaces(ref line);
+        }
+    }
+
+    /// <summary>
+    /// Rewrites "x instanceof T" into "isinstance(x, T)". The line is scanned from right to left so
+    /// that replacements never shift occurrences that have not been visited yet.
+    /// </summary>
+    public static void ConvertInstanceOf(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, LineConverter.MethodState state)
+    {
+        int index = line.Length;
+        while (index > 0 && (index = StringHelper.LastIndexOfWord(line, "instanceof", index - 1, true)) > -1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            int afterKeyword = index + "instanceof".Length;
+            var typeText = ExpressionHelper.GetExpressionAfter(line, afterKeyword, ExpressionOptions.None);
+            // If no type follows the keyword, that occurrence is skipped. The scan continues to
+            // the left from the same index.
+            if (typeText.Length == 0)
+            {
+                continue;
+            }
+
+            if (App.TrackTypeUsage)
+            {
+                TypeUsage.Record(typeText.Trim());
+            }
+
+            var typeIndex = StringUtil.IndexOf(line, typeText, afterKeyword);
+            var operand = ExpressionHelper.GetExpressionBefore(line, index, ExpressionOptions.None);
+            bool patternHandled = false;
+            int typeEnd = typeIndex + typeText.Length;
+            if (typeEnd < line.Length)
+            {
+                var patternVariable = Identifiers.GetIdentifierAt(line, typeEnd);
+                // A non-reserved identifier right after the type means this is a pattern ("x
+                // instanceof T t"). It needs a separate check statement and assignment, because
+                // Python has no pattern variable.
+                if (patternVariable.Length > 0 && !ReservedWords.IsReserved(patternVariable))
+                {
+                    //pattern variable: declare it in a separate statement.
+                    if (lines != null && lineIndex > -1)
+                    {
+                        var operandText = ExpressionHelper.GetExpressionBefore(line, index, ExpressionOptions.None).Trim();
+                        // Patterns in a while header are not expanded, since statements inserted
+                        // before the loop would run only once. A note is added instead.
+                        if (operandText.Length > 0 && !StringHelper.MatchesAt(line, 0, Keywords.While, true, true, true))
+                        {
+                            var insertionPoint = ExpressionHelper.GetInsertionPoint(line);
+                            var tempName = TemporaryNames.Next;
+
+                            var checkStatement = LineConverter.ConvertStatement("boolean " + tempName + " = " + operand.Trim() + " instanceof " + typeText + ";", true, null, false);
+
+                            bool insertedInBlock;
+                            // If the statement went into a new if block, the next statement goes
+                            // into that same block so the two stay together.
+                            ExpressionHelper.InsertStatement(ref line, insertionPoint, output, checkStatement, lines, lineIndex, out insertedInBlock, state, "", "");
+                            if (insertedInBlock)
+                            {
+                                insertionPoint = InsertionPoint.IfBlock;
+                            }
+
+                            // The pattern variable becomes "tmp ? (T)x : null". It holds the cast
+                            // operand when the check passed and null otherwise.
+                            var assignment = typeText + " " + patternVariable + " = " + tempName + " ? (" + typeText.Trim() + ")" + operandText + " : null;";
+                            assignment = LineConverter.ConvertStatement(assignment, true, null, false);
+                            ExpressionHelper.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
+
+                            //replace 'operand instanceof Type variable' with the temporary variable.
+                            var replaceStart = StringUtil.LastIndexOf(line, operand.Trim(), index);
+                            // The replaced span runs from the operand to the end of the pattern
+                            // variable, so the whole "x instanceof T t" collapses to the temporary
+                            // name.
+                            var replaceEnd = StringUtil.IndexOf(line, patternVariable, typeEnd) + patternVariable.Length;
+
+                            line = StringUtil.ReplaceRange(line, replaceStart, replaceEnd - replaceStart, tempName);
+                            string typeName, typeArguments, arraySuffix;
+                            ExpressionHelper.SplitType(typeText, out typeName, out typeArguments, out arraySuffix);
+                            ConversionContext.Current.AddLocal(patternVariable, state.Scopes.Count, false, typeArguments, arraySuffix, typeName);
+                            patternHandled = true;
+                        }
+                    }
+
+                    if (!patternHandled)
+                    {
+                        ConversionNotes.Add(NoteKind.InstanceOfOperatorPatternVariable);
+                    }
+                }
+            }
+
+            if (!patternHandled)
+            {
+                int start = StringUtil.LastIndexOf(line, operand, index);
+                line = StringUtil.ReplaceRange(line, start, typeEnd - start, "isinstance(" + operand.Trim() + ", " + typeText + ")");
+            }
+        }
+    }
+
+    /// <summary>
+    /// Normalizes generic argument lists. Plain wildcards are dropped, "? extends X" becomes X,
+    /// super bounds are cut to the type, and "T extends X" is cut to T. A list with an unsupported
+    /// form is left unchanged.
+    /// </summary>
+    public static void ConvertGenericArguments(ref string line)
+    {
+        var index = -1;
+        while ((index = StringHelper.IndexOfOutsideLiterals(line, '<', index + 1)) > -1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            // A '<' followed by another '<' is a shift operator. Both characters are skipped.
+            if (line[index + 1] == '<') //skip bit operator.
+            {
+                index++;
+                continue;
+            }
+
+            int closeIndex;
+            if ((closeIndex = Brackets.FindClosingAngle(line, index)) > -1)
+            {
+                var argumentText = Brackets.GetArgumentText(line, index);
+                var arguments = "";
+                if (argumentText.Trim().Length > 0)
+                {
+                    bool unsupported = false;
+                    closeIndex = Brackets.FindClosingAngle(line, index);
+                    var parts = StringHelper.SplitOutsideBrackets(argumentText, ',', false);
+                    for (int i = 0; i < parts.Length; i++)
+                    {
+                        if (parts[i].Trim() != "?") //a plain wildcard is dropped.
+                        {
+                            if (StringUtil.StartsWith(parts[i].TrimStart(System.Array.Empty<char>()), "? extends "))
+                            {
+                                parts[i] = parts[i].TrimStart(System.Array.Empty<char>()).Substring("? extends ".Length);
+                            }
+
+                            if (arguments.Length > 0)
+                            {
+                                arguments = arguments + ", ";
+                            }
+                            var typeName = Identifiers.GetIdentifierAt(parts[i], 0);
+
+                            if (StringUtil.IndexOf(parts[i], " " + Keywords.Super) > -1)
+                            {
+                                ConversionNotes.Add(NoteKind.GenericSuperConstraint);
+                                parts[i] = typeName;
+                            }
+
+                            if (App.TrackTypeUsage)
+                            {
+                                TypeUsage.Record(typeName);
+                            }
+
+                            if (typeName != parts[i].Trim())
+                            {
+                                //handle arrays.
+                                if (StringUtil.StartsWith(StringUtil.RemoveWhitespace(parts[i]), typeName + "["))
+                                {
+                                    //only single-dimensional arrays are supported.
+                                    var bracketIndex = parts[i].IndexOf('[');
+                                    // Array arguments are supported only when a single bracket
+                                    // pair ends the argument. Multi-dimensional arrays mark the
+                                    // whole list as unsupported.
+                                    if (Brackets.FindClosingSquare(parts[i], bracketIndex) != parts[i].TrimEnd(System.Array.Empty<char>()).Length - 1)
+                                    {
+                                        unsupported = true;
+                                        break;
+                                    }
+                                }
+                                else if (StringHelper.MatchesAt(parts[i], 0, typeName + " " + Keywords.Extends, true, true, true)) //bounded type parameter - keep only the type itself.
+                                {
+                                    var extendsIndex = StringHelper.IndexOfWord(parts[i], Keywords.Extends, 0, true);
+                                    parts[i] = parts[i].Substring(0, extendsIndex).Trim();
+                                }
+                                else if (!StringUtil.StartsWith(StringUtil.RemoveWhitespace(parts[i]), typeName + "<"))
+                                {
+                                    unsupported = true;
+                                    break;
+                                }
+                            }
+                            arguments = arguments + parts[i].Trim();
+                        }
+                    }
+                    if (unsupported)
+                    {
+                        // The list is left as written, and scanning resumes after this '<'.
+                        continue;
+                    }
+                }
+                // A list whose arguments were all plain wildcards comes out empty. It is left
+                // unchanged rather than replaced with "<>".
+                if (arguments.Length > 0)
+                {
+                    line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, "<" + arguments + ">");
+                }
+            }
+        }
+    }
+
+    public static void ConvertCasts(ref string line)
+    {
+        if (line.IndexOf('(') == -1)
+        {
+            //common case return.
+            return;
+        }
+
+        int index = -1;
+        // A cast is looked for only where "((" appears, that is, a parenthesized type directly
+        // inside another parenthesis.
+        while ((index = StringHelper.IndexOfOutsideLiterals(line, "((", index + 1, false, true)) > -1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            var closeIndex = Brackets.FindClosing(line, index);
+            if (closeIndex == -1)
+            {
+                break;
+            }
+
+            int castEnd;
+            string castType, castOperand;
+            if (CodeScanner.TryParseCast(ref line, index + 1, out castEnd, out castType, out castOperand))
+            {
+                //is a cast.
+                var afterCast = closeIndex + 1;
+
+                string typeName, typeArguments, arraySuffix;
+                ExpressionHelper.SplitType(castType, out typeName, out typeArguments, out arraySuffix);
+
+                if (typeName.Length > 0 && Identifiers.IsTypeName(typeName))
+                {
+                    TypeConversion.Apply(new TypeConversion(typeName, typeArguments, arraySuffix, new TypeConversionOptions()), ref line, ref index, ref afterCast);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rewrites "new Type(...)" and "new Type&lt;...&gt;(...)" through TypeConversion. Lines
+    /// without a '.' are skipped early.
+    /// </summary>
+    public static void ConvertConstructorCalls(ref string line)
+    {
+        if (line.IndexOf('.') == -1)
+        {
+            //common case return.
+            return;
+        }
+
+        int index = -1;
+        while ((index = StringHelper.IndexOfWord(line, ReservedWords.New, index + 1, true)) > -1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            int afterKeyword = index + ReservedWords.New.Length;
+            if (afterKeyword != line.Length)
+            {
+                char nextChar = StringHelper.NextNonSpaceChar(line, afterKeyword);
+                // "new(" and "new=" are not object creation. They are identifiers or calls that
+                // happen to use the word.
+                if (nextChar == '(' || nextChar == '=')
+                {
+                    continue;
+                }
+
+                var typeName = Identifiers.GetIdentifierAt(line, afterKeyword + 1);
+                if (typeName.Length != 0)
+                {
+                    var parenIndex = line.IndexOf('(', index);
+                    if (parenIndex != -1)
+                    {
+                        string typeArguments;
+                        int argumentsIndex;
+                        int typeEnd = StringUtil.IndexOf(line, typeName, afterKeyword + 1) + typeName.Length;
+                        char followingChar = StringHelper.NextNonSpaceChar(line, typeEnd);
+                        int start, end, afterEnd;
+
+                        if (followingChar == '<')
+                        {
+                            var angleIndex = line.IndexOf('<', typeEnd);
+                            var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
+                            // Generic creations are converted only when '(' directly follows the
+                            // closing '>'.
+                            if (StringHelper.NextNonSpaceChar(line, angleCloseIndex + 1) != '(')
+                            {
+                                continue;
+                            }
+                            argumentsIndex = line.IndexOf('(', angleCloseIndex + 1);
+                            typeArguments = line.Substring(angleIndex, 1 + angleCloseIndex - angleIndex);
+                        }
+                        else
+                        {
+                            if (followingChar != '(')
+                            {
+                                continue;
+                            }
+                            argumentsIndex = parenIndex;
+                            typeArguments = "";
+                        }
+
+                        if (ExpressionHelper.TryFindInvocation(ref line, ref index, ref argumentsIndex, out start, out end))
+                        {
+                            var conversion = new TypeConversion(typeName, typeArguments, "", new TypeConversionOptions());
+                            afterEnd = end + 1;
+
+                            TypeConversion.Apply(conversion, ref line, ref start, ref afterEnd);
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Strips class modifiers and splits off the implements and extends clauses. Serializable sets
+    /// a flag and is not kept as an interface. Closeable also requires the helper interface.
+    /// </summary>
+    public static void ConvertClassHeader(ref string line, System.Collections.Generic.List<string> interfaces, out string baseClass, out bool isSerializable, out bool isFinal, out bool isStatic)
+    {
+        baseClass = "";
+        isSerializable = false;
+
+        isStatic = StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1; //static
+        // "final" is removed here, so the later isFinal check finds it only if the word remains in
+        // another spelling. The final isFinal result depends on this order.
+        line = StringHelper.ReplaceWord(line, "strictfp ", "", false, true);
+        line = StringHelper.ReplaceWord(line, "abstract ", "", false, true);
+        line = StringHelper.ReplaceWord(line, "final ", "", false, true);
+        if (isStatic)
+        {
+            line = StringHelper.ReplaceWord(line, Keywords.Static + " ", "", false, true);
+        }
+
+        var implementsIndex = StringHelper.IndexOfWord(line, Keywords.Implements, 0, true);
+        // An "implements" that appears inside angle brackets is ignored, because it belongs to a
+        // generic argument and not to the class clause.
+        if (implementsIndex > -1 && !Brackets.IsInside(line, implementsIndex, BracketKind.Angle))
+        {
+            var implemented = StringHelper.SplitOutsideBrackets(line.Substring(implementsIndex + Keywords.Implements.Length).Trim(), ',', false);
+            for (int i = 0; i < implemented.Length; i++)
+            {
+                if (implemented[i].Trim() == "Serializable" || implemented[i].Trim() == "java.io.Serializable")
+                {
+                    isSerializable = true;
+                }
+                else if (implemented[i].Trim() == "Closeable" || implemented[i].Trim() == "java.io.Closeable")
+                {
+                    interfaces.Add("Closeable");
+                    HelperClasses.Require(HelperClass.CloseableInterface);
+                }
+                else
+                {
+                    interfaces.Add(implemented[i].Trim());
+                }
+            }
+
+            // Implements is cut before extends is looked for, so the extends clause is the text
+            // left between "extends" and the end of the line.
+            line = line.Substring(0, implementsIndex).TrimEnd(System.Array.Empty<char>());
+        }
+
+        var extendsIndex = StringHelper.IndexOfWord(line, Keywords.Extends, 0, true); //extends
+        if (extendsIndex > -1 && !Brackets.IsInside(line, extendsIndex, BracketKind.Angle))
+        {
+            var extended = line.Substring(extendsIndex + Keywords.Extends.Length).Trim();
+            baseClass = ExpressionHelper.GetExpressionAfter(extended, -1, ExpressionOptions.None);
+            line = line.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
+        }
+
+        isFinal = StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1;
+        RemoveAccessModifier(ref line);
+    }
+
+    /// <summary>
+    /// Makes two passes over all lines. The first handles the configured comment sections and turns
+    /// block comments into line comments. The second converts doc comments. Lines marked "ignore"
+    /// are skipped by later stages.
+    /// </summary>
+    public static void ConvertComments(System.Collections.Generic.List<string> lines)
+    {
+        CodeScanner.PrepareLines(lines);
+
+        var inBlockComment = false;
+        var isFullLineBlock = false;
+        var inRemovedSection = false;
+        var inCommentedSection = false;
+        var docCommentState = false;
+        var commentedSectionStart = "<" + Options.Comments.CommentSectionTag + ">";
+        var commentedSectionEnd = "</" + Options.Comments.CommentSectionTag + ">";
+        var removedSectionStart = "<" + Options.Comments.RemoveSectionTag + ">";
+        var removedSectionEnd = "</" + Options.Comments.RemoveSectionTag + ">";
+
+        int index = -1;
+        while (index < lines.Count - 1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            ConversionNotes.BeginLine();
+            index++;
+            var insertIndex = index;
+            string line = lines[index].TrimEnd(new char[] { '\r' });
+
+            if (inRemovedSection) //inside a removed section, so check for its end.
+            {
+                // A removed section ends only on a line that starts with a line comment and holds
+                // the closing tag. Every line up to and including it is marked "ignore".
+                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true) && StringHelper.IndexOfOutsideLiterals(line, removedSectionEnd, 0, false, true) > -1)
+                {
+                    inRemovedSection = false;
+                }
+
+                lines[index] = "ignore";
+            }
+            else if (inCommentedSection)
+            {
+                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true) && StringHelper.IndexOfOutsideLiterals(line, commentedSectionEnd, 0, false, true) > -1)
+                {
+                    inCommentedSection = false;
+                    lines[index] = "ignore";
+                }
+                else
+                {
+                    lines[index] = CommentSyntax.CommentOut(line);
+                }
+            }
+            else
+            {
+                bool isCommentLine;
+                int insertedCount;
+                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+                {
+                    if (Options.Comments.RemoveSectionTag.Length > 0 && StringHelper.IndexOfOutsideLiterals(line, removedSectionStart, 0, false, true) > -1)
+                    {
+                        inRemovedSection = true;
+                        lines[index] = "ignore";
+                        continue;
+                    }
+                    else if (Options.Comments.CommentSectionTag.Length > 0 && !inBlockComment && StringHelper.IndexOfOutsideLiterals(line, commentedSectionStart, 0, false, true) > -1)
+                    {
+                        var commentIndex = StringUtil.IndexOf(line, CommentSyntax.SourceLineComment);
+                        if (StringHelper.MatchesAt(line, commentIndex + CommentSyntax.SourceLineComment.Length, commentedSectionStart, true, true, true))
+                        {
+                            inCommentedSection = true;
+                            lines[index] = "ignore";
+                            continue;
+                        }
+                    }
+                }
+
+                if (!inBlockComment)
+                {
+                    if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+                    {
+                        continue;
+                    }
+                    else if (line.Trim() == "/**/") //empty comment
+                    {
+                        lines[index] = "ignore";
+                        continue;
+                    }
+                }
+
+                ConvertBlockComment(ref line, lines, ref insertIndex, ref inBlockComment, ref isFullLineBlock, out isCommentLine);
+
+                //shift the index by the inserted notes.
+                ConversionNotes.InsertPending(lines, index, out insertedCount);
+                // Notes inserted above this line push it down, so the index is moved forward to
+                // keep writing the converted text over the right entry.
+                index += insertedCount;
+
+                lines[index] = line;
+            }
+        }
+
+        index = -1;
+        while (index < lines.Count - 1)
+        {
+            if (App.CancelRequested)
+            {
+                return;
+            }
+
+            index++;
+
+            var currentIndex = index;
+
+            var line = lines[index].TrimEnd(new char[] { '\r' });
+            if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+            {
+                DocComments.Convert(line, lines, index, ref currentIndex, ref docCommentState);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Turns block comment syntax on one line into line comments. The state kept between lines is
+    /// whether a block comment is open and whether it started at the line start. A '{' before an
+    /// open comment is split onto its own line so the brace stays as code.
+    /// </summary>
+    private static void ConvertBlockComment(ref string line, System.Collections.Generic.List<string> lines, ref int lineIndex, ref bool inBlockComment, ref bool isFullLineBlock, out bool isCommentLine)
+    {
+        isCommentLine = false;
+
+        if (inBlockComment)
+        {
+            var endIndex = StringUtil.IndexOf(line, "*/");
+            if (endIndex > -1)
+            {
+                //the last line of the block comment.
+                line = line.Remove(endIndex, 2);
+                line = "//" + line;
+                isCommentLine = true;
+
+                //end comment level.
+                inBlockComment = false;
+                isFullLineBlock = false;
+            }
+            else
+            {
+                //a full comment line - fully comment it out.
+                line = "//" + line;
+                isCommentLine = true;
+            }
+        }
+        else if (StringHelper.IndexOfOutsideLiterals(line, "/*", 0, false, true) > -1) //contains at least one open comment.
+        {
+            var lineCommentIndex = CommentSyntax.IndexOfLineComment(line);
+
+            var startIndex = -1;
+            while ((startIndex = StringHelper.IndexOfOutsideLiterals(line, "/*", startIndex + 1, false, true)) > -1)
+            {
+                if (App.CancelRequested)
+                {
+                    return;
+                }
+
+                //check that this block comment start is not inside a line comment.
+                if (lineCommentIndex <= -1 || lineCommentIndex >= startIndex)
+                {
+                    bool startsLine;
+                    if (StringHelper.MatchesAt(line, 0, "/*", true, true, true)) //start comment
+                    {
+                        startsLine = true;
+                    }
+                    else //mid-line comment
+                    {
+                        if (line[startIndex - 1] == '/')
+                        {
+                            break;
+                        }
+                        startsLine = false;
+                    }
+
+                    var endIndex = StringUtil.IndexOf(line, "*/", startIndex + 2);
+
+                    //handle shared end and start comment spot.
+                    if (endIndex > -1 && endIndex + 2 < line.Length && StringHelper.MatchesAt(line, endIndex + 2, "/*", false, true, true))
+                    {
+                        endIndex = StringUtil.IndexOf(line, "*/", endIndex + 2);
+                    }
+
+                    if (endIndex == -1)
+                    {
+                        //the remainder of the line is comment.
+                        inBlockComment = true;
+
+                        if (startsLine) //full line start comment.
+                        {
+                            if (isFullLineBlock)
+                            {
+                                line = "//" + line.Remove(startIndex, 2);
+                            }
+                            else
+                            {
+                                line = "//" + line.Remove(startIndex, 2);
+                                isFullLineBlock = true;
+                            }
+                            isCommentLine = true;
+                        }
+                        else //inner comment start
+                        {
+                            if (StringHelper.PreviousNonSpaceChar(line, startIndex - 1) == '{')
+                            {
+                                //move the opening brace and the comment to their own lines.
+                                var braceIndex = line.LastIndexOf('{', startIndex);
+                                var commentText = line.Substring(startIndex);
+
+                                // The brace and the comment text are inserted after the current
+                                // line, and lineIndex is advanced past both, so the caller knows
+                                // about the new lines.
+                                lineIndex = lineIndex + 1;
+                                lines.Insert(lineIndex, StringHelper.GetIndentation(line) + "{");
+                                lineIndex = lineIndex + 1;
+                                lines.Insert(lineIndex, StringHelper.GetIndentation(line) + commentText);
+
+                                line = line.Substring(0, braceIndex).TrimEnd(System.Array.Empty<char>());
+                                // The comment now sits on its own inserted line. The scan of this
+                                // line is done, and the comment is left to the pass over that
+                                // line.
+                                inBlockComment = false;
+
+                                return;
+                            }
+                            else
+                            {
+                                line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                            }
+                        }
+                    }
+                    else if (line.Length > endIndex + 2 && line.Substring(endIndex + 2).Trim().Length > 0)
+                    {
+                        //code follows the block comment on the same line.
+                        if (startsLine)
+                        {
+                            //keep only the code after the comment.
+                            line = StringHelper.GetIndentation(line) + line.Substring(endIndex + 2).Trim();
+                        }
+                        else
+                        {
+                            //inner comment - remove it.
+                            line = line.Substring(0, startIndex) + line.Substring(endIndex + 2);
+                            // Removing a comment inside a line can leave double spaces, which are
+                            // collapsed here.
+                            StringHelper.CollapseSpaces(ref line);
+                        }
+                    }
+                    else
+                    {
+                        //remove the ending characters too.
+                        if (startsLine)
+                        {
+                            line = line.Remove(endIndex, 2);
+                            line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                            isCommentLine = true;
+                        }
+                        else
+                        {
+                            line = line.Remove(endIndex, 2);
+                            line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rewrites "new" expressions. Array creations become list literals or sized lists. Boxed-type
+    /// constructors become their argument. Empty list and map constructors become [] and {}.
+    /// String, list and map types are renamed. Every other "new " is dropped so the call remains.
+    /// </summary>
+    public static void ConvertNewExpressions(ref string line)
+    {
+        var index = -1;
+        while ((index = StringHelper.IndexOfWord(line, "new ", index + 1, true)) > -1)
+        {
+            var rest = line.Substring(index + "new ".Length);
+            var typeName = Identifiers.GetIdentifierAt(rest, 0);
+
+            //remove generic arguments.
+            if (rest.StartsWith(typeName + "<") || rest.StartsWith(typeName + " <"))
+            {
+                var angleIndex = StringHelper.IndexOfOutsideLiterals(line, '<', index);
+                var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
+                if (angleCloseIndex > -1)
+                {
+                    line = line.Substring(0, angleIndex).TrimEnd(System.Array.Empty<char>()) + line.Substring(angleCloseIndex + 1).TrimStart(System.Array.Empty<char>());
+
+                    // rest is recomputed because the removed generic arguments shifted the text
+                    // after "new ".
+                    rest = line.Substring(index + "new ".Length);
+                }
+            }
+
+            if (rest.StartsWith(typeName + "[") || rest.StartsWith(typeName + " ["))
+            {
+                var bracketIndex = line.IndexOf('[', index);
+                var bracketCloseIndex = Brackets.FindClosingSquare(line, bracketIndex);
+
+                //array initializer.
+                if (StringHelper.NextNonSpaceChar(line, bracketCloseIndex + 1) == '{')
+                {
+                    var braceIndex = StringHelper.IndexOfOutsideLiterals(line, '{', bracketCloseIndex + 1);
+                    var braceCloseIndex = Brackets.FindClosing(line, braceIndex);
+                    if (braceCloseIndex > -1)
+                    {
+                        var elements = Brackets.GetEnclosedText(line, braceIndex, braceCloseIndex);
+                        if (elements.Trim().Length > 0)
+                        {
+                            elements = StringHelper.ReplaceOutsideLiterals(elements, "{", "[", true, false, true);
+                            elements = StringHelper.ReplaceOutsideLiterals(elements, "}", "]", true, false, true);
+
+                            line = StringUtil.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[" + elements.Trim() + "]");
+                        }
+                        else
+                        {
+                            line = StringUtil.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[]");
+                        }
+                    }
+
+                    // This removes "new Type[]" up to the brace, so "new int[]{1,2}" becomes
+                    // "[1,2]". Nested braces have already become brackets.
+                    line = line.Remove(index, braceIndex - index);
+                    StringHelper.CollapseSpaces(ref line);
+                    line = StringHelper.ReplaceOutsideLiterals(line, "=[", "= [", true, false, true);
+                    line = StringHelper.ReplaceOutsideLiterals(line, "( [", "([", true, false, true);
+                }
+                else
+                {
+                    //see if it has a size argument.
+                    string replacement;
+                    if (Brackets.GetEnclosedText(line, bracketIndex).Trim().Length > 0)
+                    {
+                        // "new int[n]" becomes a list of n default values of the element type.
+                        replacement = ArrayConversion.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), DeclarationParser.GetDefaultValue(typeName));
+                    }
+                    else
+                    {
+                        replacement = "[]";
+                    }
+
+                    line = StringUtil.ReplaceRange(line, index, 1 + bracketCloseIndex - index, replacement);
+                }
+                continue;
+            }
+
+            //the position after 'new'.
+            var afterNew = index + "new".Length;
+
+            string constructedType;
+
+            string expression = ExpressionHelper.GetExpressionAfter(line, afterNew, ExpressionOptions.None);
+            bool replacedWithLiteral = false;
+
+            if (StringUtil.EndsWith(expression, ')')) //constructor with args.
+            {
+                var argumentsOpenIndex = Brackets.FindOpening(expression, expression.Length - 1);
+
+                if (argumentsOpenIndex > -1)
+                {
+                    constructedType = expression.Substring(0, argumentsOpenIndex).TrimEnd(System.Array.Empty<char>());
+
+                    var argumentsCloseIndex = Brackets.FindClosing(expression, argumentsOpenIndex);
+                    if (argumentsCloseIndex > -1)
+                    {
+                        var expressionIndex = StringUtil.IndexOf(line, expression, afterNew);
+                        var expressionEnd = expressionIndex + expression.Length;
+                        if (TypeInfo.IsBoxedType(constructedType))
+                        {
+                            var argument = Brackets.GetEnclosedText(expression, argumentsOpenIndex, argumentsCloseIndex); //the argument to the constructor.
+
+                            var openIndex = line.IndexOf('(', index);
+                            var closeIndex = Brackets.FindClosing(line, openIndex);
+                            if (closeIndex > -1)
+                            {
+                                // For example, "new Integer(5)" becomes "5": the whole
+                                // construction is replaced by its argument.
+                                line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, argument);
+                                continue;
+                            }
+                        }
+                        else if (constructedType == "String")
+                        {
+                            line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "str");
+                        }
+                        else if (MemberHelper.IsListType(constructedType)) //collection
+                        {
+                            // Only a call with no arguments becomes a literal. A call with
+                            // arguments keeps its arguments and only the type name is renamed.
+                            if (expression == constructedType + "()")
+                            {
+                                replacedWithLiteral = true;
+                                line = StringUtil.ReplaceRange(line, index, expressionEnd - index, "[]");
+                            }
+                            else
+                            {
+                                line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "list");
+                            }
+                        }
+                        else if (PythonTypes.IsMapType(constructedType)) //map
+                        {
+                            if (expression == constructedType + "()")
+                            {
+                                replacedWithLiteral = true;
+                                line = StringUtil.ReplaceRange(line, index, expressionEnd - index, "{}");
+                            }
+                            else
+                            {
+                                line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "dict");
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    constructedType = expression;
+                }
+            }
+            else //no constructor with args.
+            {
+                constructedType = expression;
+            }
+
+            if (!replacedWithLiteral)
+            {
+                if (StringUtil.EndsWith(constructedType, '>')) //remove generic arguments.
+                {
+                    var angleIndex = line.IndexOf('<', afterNew);
+                    if (angleIndex > -1)
+                    {
+                        var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
+                        if (angleCloseIndex > -1)
+                        {
+                            line = line.Remove(angleIndex, 1 + angleCloseIndex - angleIndex);
+                        }
+                    }
+                }
+
+                // Removes the "new " keyword that is left after the type-specific changes. The
+                // literal cases have already removed it together with the type.
+                line = line.Remove(index, "new ".Length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Joins or converts lambdas whose body block begins on the next line. If nothing is converted,
+    /// the original code is returned unchanged, so the rebuilt text is used only when it is needed.
+    /// </summary>
+    public static string ConvertBlockLambdas(string code)
+    {
+        var lines = new System.Collections.Generic.List<string>(StringHelper.SplitLines(code));
+        var result = new System.Text.StringBuilder();
+
+        bool converted = false;
+
+        int lineIndex = -1;
+        while (lineIndex < lines.Count - 1)
+        {
+            if (App.CancelRequested)
+            {
+                return "";
+            }
+
+            ConversionNotes.BeginLine();
+
+            lineIndex++;
+            string line = lines[lineIndex].TrimEnd(new char[] { '\r' });
+
+            if (line.Equals("ignore"))
+            {
+                continue;
+            }
+
+            string trailingComment = "";
+            if (!StringHelper.MatchesAt(line, 0, CommentSyntax.LineComment, true, true, true))
+            {
+                CommentSyntax.SplitTrailingComment(ref line, out trailingComment);
+
+                var arrowIndex = -1;
+                while ((arrowIndex = StringHelper.IndexOfOutsideLiterals(line, "->", arrowIndex + 1, false, true)) > -1)
+                {
+                    int afterArrow = arrowIndex + "->".Length;
+
+                    // Only an arrow followed by '{' is treated as a block lambda. An arrow at the
+                    // very end of the line also qualifies, because its brace is on the next line.
+                    if (afterArrow < line.Length && StringHelper.NextNonSpaceChar(line, afterArrow) != '{')
+                    {
+                        continue; //it's not a block lambda.
+                    }
+
+                    // Arrows in switch case and default labels are not lambdas, so scanning this
+                    // line stops.
+                    if (StringHelper.MatchesAt(line, 0, "case", true, false, true) || StringHelper.MatchesAt(line, 0, "default", true, false, true))
+                    {
+                        break;
+                    }
+
+                    var openLine = ExpressionHelper.FindNextCodeLine(lines, lineIndex + 1);
+                    if (openLine > -1 && StringUtil.StartsWith(lines[openLine].TrimStart(System.Array.Empty<char>()), '{'))
+                    {
+                        converted = true;
+
+                        var closeLine = LambdaConverter.FindBlockEnd(lines, openLine);
+                        if (closeLine > -1)
+                        {
+                            bool joined = false;
+                            // A body of exactly one return line is joined inline. For example, "x
+                            // ->" { "return x+1;" } becomes "x -> x+1". The three lines are marked
+                            // "ignore".
+                            if (closeLine == openLine + 2)
+                            {
+                                string body = lines[openLine + 1].Trim();
+                                if (StringUtil.StartsWith(body, "return "))
+                                {
+                                    //a single return statement: join it to the lambda line.
+                                    line = line.Insert(arrowIndex + "->".Length, " " + body.Substring("return ".Length).TrimEnd(new char[] { ';', ' ' }));
+                                    joined = true;
+
+                                    //also join what follows the closing brace.
+                                    var closing = lines[closeLine].Trim();
+                                    if (closing.Length > 1)
+                                    {
+                                        line = line + closing.Substring(1);
+                                    }
+
+                                    lines[openLine] = "ignore";
+                                    lines[openLine + 1] = "ignore";
+                                    lines[closeLine] = "ignore";
+
+                                    if (closeLine + 1 < lines.Count)
+                                    {
+                                        var nextLine = lines[closeLine + 1].Trim();
+                                        if (StringUtil.StartsWith(nextLine, ')') || StringUtil.StartsWith(nextLine, ','))
+                                        {
+                                            // A line that begins with ')' or ',' right after the
+                                            // closing brace continues the enclosing call, so it is
+                                            // pulled onto the joined line.
+                                            line = line + nextLine;
+                                            lines[closeLine + 1] = "ignore";
+                                        }
+                                    }
+                                }
+                            }
+
+                            if (!joined)
+                            {
+                                ConversionNotes.Add(NoteKind.BlockLambda);
+
+                                LambdaConverter.ConvertBlockLambda(ref line, lines, lineIndex);
+
+                                //handle the lines following the block lambda, including further block lambdas.
+                                string previous = "";
+                                for (int followingIndex = closeLine + 1; followingIndex < lines.Count; followingIndex++)
+                                {
+                                    var following = lines[followingIndex].TrimStart(System.Array.Empty<char>());
+
+                                    if (following.TrimEnd(System.Array.Empty<char>()).Length == 0 || StringHelper.MatchesAt(following, 0, CommentSyntax.LineComment, true, true, true))
+                                    {
+                                        continue;
+                                    }
+
+                                    // Closing punctuation that follows a converted block lambda is
+                                    // commented out, because the lambda converter has already
+                                    // produced the enclosing call.
+                                    if (StringUtil.StartsWith(following, ')') || StringUtil.StartsWith(following, ',') || StringUtil.StartsWith(following, ';'))
+                                    {
+                                        lines[followingIndex] = CommentSyntax.CommentOut(lines[followingIndex]);
+                                    }
+                                    else if (StringUtil.StartsWith(following, '{') && StringUtil.EndsWith(previous.TrimEnd(System.Array.Empty<char>()), "->"))
+                                    {
+                                        var nestedClose = LambdaConverter.FindBlockEnd(lines, followingIndex);
+                                        LambdaConverter.ConvertNestedBlockLambda(lines, followingIndex - 1);
+                                        previous = lines[nestedClose].TrimStart(System.Array.Empty<char>());
+                                        continue;
+                                    }
+                                    else
+                                    {
+                                        break;
+                                    }
+
+                                    previous = following;
+                                }
+
+                                // Only the first block lambda on a line is converted. Later ones
+                                // are handled through the following-line loop above.
+                                break;
+                            }
+                        }
+                    }
+                }
+
+                ConversionNotes.AppendPending(result);
+            }
+
+            if (result.Length == 0)
+            {
+                result.Append(line);
+            }
+            else
+            {
+                result.Append("\r\n" + line);
+            }
+            if (trailingComment.Length > 0)
+            {
+                result.Append(" " + CommentSyntax.LineComment + trailingComment);
+            }
+        }
+
+        if (converted)
+        {
+            return result.ToString();
+        }
+
+        return code; //unchanged.
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Has only the None member.
+/// </summary>
+internal enum UnusedFlag
+{
+	None
+}

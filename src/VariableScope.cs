@@ -1,0 +1,4 @@
+/// <summary>
+/// Visibility reach of a variable declaration.
+/// </summary>
+internal enum VariableScope { Local, ClassLevel, Global }

@@ -1,0 +1,527 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+internal sealed class VariableType : VariableBase
+{
+	private readonly ValueConverter valueConverter;
+
+	private readonly bool hasGeneric; // flag indicating that a generic argument list was declared
+	private readonly bool isObjectReference; // flag indicating that the type is an object reference type
+	private readonly bool isString; // flag indicating that the type is String
+	private readonly bool isWrapper; // flag indicating that the type is a wrapper of a basic type
+	private readonly bool isDate; // flag indicating that the type was declared as Date
+	private readonly bool isCalendar; // flag indicating that the type was declared as Calendar
+	private readonly bool isLocalDateTime; // flag indicating that the type was declared as LocalDateTime
+	private readonly System.Collections.Generic.List<MemberMapping> memberMappings;
+	private bool isCollection; // flag indicating that the type is a Java Collections type
+	private bool isSet; // flag indicating that the type is HashSet or TreeSet
+	private bool isCollectionInterface; // flag indicating that the var Type was declared as Collection
+	private bool isAbstractList; // flag indicating that the var Type was declared as AbstractList
+
+	private VariableType arrayElementType;
+	private VariableType listElementType;
+
+	/// <summary>
+	/// Builds the type description for one declared variable; an empty type name returns at once
+	/// and leaves every flag false and the suffix properties unset.
+	/// </summary>
+	public VariableType(string type, string generic, string arraySuffix, ConversionContext context)
+	{
+		if (type.Length == 0)
+			return;
+
+		// A raw collection type with no generic list is treated as holding Object, so list element
+		// handling still has an element type to work with.
+		if (generic.Length == 0 && JavaCollections.IsCollectionType(type))
+			generic = "<Object>";
+
+		string mappedType, mappedGeneric;
+		if (TypeNames.TryMapType(type, generic, out mappedType, out mappedGeneric))
+		{
+			type = mappedType;
+			generic = mappedGeneric;
+		}
+
+		Type = type;
+		GenericSuffix = generic;
+		Context = context;
+
+		// Generic arguments are counted only when a generic list exists; otherwise GenericCount
+		// keeps its default.
+		hasGeneric = generic.Length > 0;
+		if (hasGeneric)
+			GenericCount = GenericHelper.CountArguments(GenericSuffix);
+
+		if (arraySuffix.Length > 0)
+		{
+			IsArray = true;
+			// The rank is the number of opening brackets, so a suffix of "[][]" gives rank 2.
+			ArrayRank = TextSearch.CountChar(arraySuffix, '[');
+			ArraySuffix = arraySuffix;
+		}
+
+		ClassDeclaration declaration;
+		bool declarationFound;
+		FindDeclaration(out declaration, out declarationFound);
+
+		TypeReference baseType;
+		if (declarationFound)
+			baseType = declaration.BaseType;
+		else
+			baseType = null;
+		memberMappings = GetMemberMappings(Type, GenericSuffix, baseType);
+
+		if (declarationFound && declaration.Kind == DeclarationKind.EnumType)
+			IsEnum = true;
+
+		BasicTypeKind basicType = BasicTypes.GetBasicType(Type);
+		if (basicType != BasicTypeKind.None)
+			isWrapper = WrapperTypes.IsWrapper(Type);
+
+		// String wins over the wrapper check, so a String variable gets string method conversion
+		// and not the object reference handling.
+		if (basicType == BasicTypeKind.String)
+			isString = true;
+		else if (WrapperTypes.IsWrapper(Type))
+			isObjectReference = true;
+		else if (!BasicTypes.IsPrimitive(basicType) && !ClassRegistry.Instance.IsValueType(Type))
+			isObjectReference = true;
+
+		// Date, LocalDateTime and Calendar are matched by both full and short name and are not
+		// passed to ClassifyType, so they never pick up collection flags.
+		if (Type == "java.util.Date" || Type == "Date")
+			isDate = true;
+		else if (Type == "java.time.LocalDateTime" || Type == "LocalDateTime")
+			isLocalDateTime = true;
+		else if (Type == "java.util.Calendar" || Type == "Calendar")
+			isCalendar = true;
+		else if (basicType == BasicTypeKind.None)
+		{
+			ClassifyType(Type);
+			// Supertypes are walked only for types outside the java. namespace; library types are
+			// classified by their own name alone.
+			if (!StringEdit.StartsWithText(Type, "java."))
+				CollectInheritedTypes(baseType, Type, GenericCount, declarationFound);
+		}
+
+		valueConverter = new ValueConverter(Type, GenericSuffix, ArraySuffix);
+
+		// An array builds its element type from the same base type with no array suffix, which is
+		// what AdvanceToElement returns after a full index.
+		if (ArraySuffix.Length > 0)
+			arrayElementType = new VariableType(Type, generic, "", Context);
+		else if (basicType == BasicTypeKind.None)
+			InitializeListElement();
+
+		// Must run after InitializeListElement, since IsList is set there.
+		IsSequence = IsList || isCollection;
+	}
+
+	/// <summary>
+	/// True when the variable can be indexed: arrays, strings and list or collection sequences.
+	/// </summary>
+	public bool IsIndexable
+	{
+		get
+		{
+			return IsArray || isString || IsSequence;
+		}
+	}
+
+	/// <summary>
+	/// Recursively walks the base class chain and implemented types and classifies each one, so a
+	/// user class extending a collection type gets that type's method conversions. The walk stops
+	/// at the first base type under java. or not found in the registry, and also when cancellation
+	/// is requested.
+	/// </summary>
+	private void CollectInheritedTypes(TypeReference baseType, string typeName, int genericCount, bool declarationFound)
+	{
+		if (baseType != null)
+		{
+			ClassifyType(baseType.Type);
+
+			ClassDeclaration foundClass;
+			if (!StringEdit.StartsWithText(baseType.Type, "java.") && ClassRegistry.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
+			{
+				System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
+				ClassRegistry.Instance.CollectSupertypes(foundClass.Name, foundClass.GenericCount, objects);
+
+				foreach (TypeReference obj in objects)
+					ClassifyType(obj.Type);
+
+				if (App.CancelRequested)
+					return;
+
+				CollectInheritedTypes(foundClass.BaseType, foundClass.Name, foundClass.GenericCount, true);
+			}
+		}
+
+
+		if (declarationFound)
+		{
+			System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
+			ClassRegistry.Instance.CollectImplementedTypes(typeName, genericCount, objects);
+
+			foreach (TypeReference obj in objects)
+				ClassifyType(obj.Type);
+		}
+	}
+
+	/// <summary>
+	/// Only the first matching category is set for each name, but repeated calls across supertypes
+	/// can set several flags on one variable; ConvertUsage checks them in a fixed order.
+	/// </summary>
+	private void ClassifyType(string typeName)
+	{
+		if (JavaCollections.IsCollectionType(typeName))
+			isCollection = true;
+		else if (SetTypes.IsSetType(typeName))
+			isSet = true;
+		else if (typeName == "java.util.Collection" || typeName == "Collection")
+			isCollectionInterface = true;
+		else if (typeName == "java.util.AbstractList" || typeName == "AbstractList")
+			isAbstractList = true;
+	}
+
+	public bool HasEnumElements
+	{
+		get
+		{
+			return listElementType != null && listElementType.IsEnum;
+		}
+	}
+
+	/// <summary>
+	/// A list with an empty element declaration is left as a non-list, so no element type is ever
+	/// returned for it.
+	/// </summary>
+	private void InitializeListElement()
+	{
+		if (GenericSuffix.Length > 0)
+		{
+			IsList = ConversionHelper.IsListType(Type);
+			if (IsList)
+			{
+				string elementDeclaration = GenericHelper.GetElementDeclaration(GenericSuffix);
+				if (elementDeclaration.Length == 0)
+				{
+					IsList = false;
+					return;
+				}
+				IsSequence = true;
+
+				string dataType, elementGeneric, elementArray;
+				ConversionHelper.SplitDeclaration(elementDeclaration, out dataType, out elementGeneric, out elementArray);
+				// The element type gets a fresh context and not this variable's context.
+				listElementType = new VariableType(dataType, elementGeneric, elementArray, new ConversionContext());
+			}
+		}
+	}
+
+	/// <summary>
+	/// Consumes one level of indexing after the variable name, extends varName and varEnd over it,
+	/// and returns the type reached. It returns null when nothing is indexed or the index does not
+	/// reach an element.
+	/// </summary>
+	private VariableType AdvanceToElement(ref string line, ref string varName, ref int varEnd, out ElementKind elementKind)
+	{
+		int varStart, finalBracket;
+		char nextChar;
+
+		elementKind = ElementKind.None;
+
+		if (IsArray) // if it is an array (this is false for Lists, which set IsList instead)
+		{
+			if (varEnd < line.Length && TextSearch.NextChar(line, varEnd) == '[')
+			{
+				varStart = line.IndexOf('[', varEnd);
+				nextChar = TextSearch.NextChar(line, varStart + 1);
+
+				// Empty or incomplete brackets such as "[]" or "[," are declarations and not
+				// element access, so they are skipped.
+				if (nextChar != ']' && nextChar != ',' && nextChar != '[')
+				{
+					int totalBrackets;
+					finalBracket = Brackets.FindFinalBracket(line, varStart, ArrayRank, out totalBrackets);
+					if (finalBracket > -1)
+					{
+						varEnd = finalBracket + 1;
+
+						// Only indexing with all ArrayRank brackets yields an element. Partial
+						// indexing of a multi-dimensional array yields a sub-array, and only its
+						// length property is renamed.
+						if (totalBrackets == ArrayRank)
+						{
+							varName += line.Substring(varStart, 1 + finalBracket - varStart);
+							if (arrayElementType != null)
+							{
+								elementKind = ElementKind.ArrayObjectType;
+								return arrayElementType;
+							}
+
+							return null;
+						}
+
+						MemberRenamer.RenameProperty(ref line, varEnd, "length", "Length");
+
+						return null;
+					}
+				}
+			}
+		}
+		else if (IsList)
+		{
+			if (listElementType == null)
+				return null;
+
+			if (varEnd < line.Length)
+			{
+				if (TextSearch.NextChar(line, varEnd) == '[')
+				{
+					varStart = line.IndexOf('[', varEnd);
+					finalBracket = Brackets.FindClosing(line, varStart);
+					if (finalBracket > -1)
+					{
+						// Unlike the array branch, this takes the text from varEnd and not from
+						// the bracket, so any gap before the bracket or the ".get(" call is kept
+						// in varName.
+						varName += line.Substring(varEnd, 1 + finalBracket - varEnd);
+						varEnd = finalBracket + 1;
+						elementKind = ElementKind.ListElement;
+						return listElementType;
+					}
+				}
+				else if (TextSearch.MatchesAt(line, varEnd, ".get(", true, true, true))
+				{
+					varStart = line.IndexOf('(', varEnd);
+					finalBracket = Brackets.FindClosing(line, varStart);
+					if (finalBracket > -1)
+					{
+						varName += line.Substring(varEnd, 1 + finalBracket - varEnd);
+						varEnd = finalBracket + 1;
+						elementKind = ElementKind.ListElement;
+						return listElementType;
+					}
+				}
+			}
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Converts one use of a variable in place. varStart and varEnd must cover the name; they are
+	/// moved to follow the name when the line changes length. The loop steps into array and list
+	/// elements one level per pass, so "a[i].get(j)" is handled at each level.
+	/// </summary>
+	public static void ConvertUsage(VariableType variable, ref string line, ref int varStart, ref int varEnd)
+	{
+		int nestedStart, nestedEnd;
+
+		bool parenthesized = ConversionHelper.IsParenthesized(line, varStart, varEnd);
+		// Widens the span to include the enclosing parentheses, and the finally block always
+		// restores the span, even on an early return.
+		if (parenthesized)
+		{
+			varEnd++;
+			varStart--;
+		}
+
+		try
+		{
+			string varName = line.Substring(varStart, varEnd - varStart);
+			// Inner uses are converted first. If that moved or removed this variable's text, the
+			// position is re-found and this pass stops, because the old offsets are no longer
+			// valid.
+			if (NestedAccess.TryFind(line, varStart, varEnd, out nestedStart, out nestedEnd))
+			{
+				if (App.CancelRequested)
+					return;
+
+				int nestedEndExclusive = nestedEnd + 1;
+				ConvertUsage(variable, ref line, ref nestedStart, ref nestedEndExclusive);
+
+				int originalStart = varStart;
+				int checkStart = TextSearch.FindNearest(line, varName, varStart, true);
+				if (checkStart != originalStart)
+				{
+					if (checkStart > -1)
+					{
+						varStart = checkStart;
+						varEnd = varStart + varName.Length;
+					}
+					return;
+				}
+			}
+
+			bool runOnceFlag = true;
+			// The first pass works on the variable itself; later passes go on only while the
+			// current level is a list or an array.
+			while (runOnceFlag || variable.IsList || variable.IsArray)
+			{
+				ElementKind elementKind;
+
+				if (runOnceFlag)
+					runOnceFlag = false;
+				else
+				{
+					variable = variable.AdvanceToElement(ref line, ref varName, ref varEnd, out elementKind);
+					if (variable == null)
+						return;
+				}
+
+				variable.valueConverter.ConvertAssignment(ref line, ref varStart, ref varEnd);
+
+				if (variable.IsArray) // if it is an array (this is false for Lists, which set IsList instead)
+				{
+
+					if (varEnd >= line.Length)
+						continue;
+
+					if (TextSearch.MatchesAt(line, varEnd, ".length", false, false, true))
+					{
+						// Example: "arr.length" becomes "len(arr)", and varStart moves 4
+						// characters to stay on the name.
+						line = StringEdit.ReplaceAt(line, varStart, varName.Length + ".length".Length, "len(" + varName + ")");
+						varStart += "len(".Length;
+						varEnd = varStart + varName.Length;
+						return;
+					}
+
+					if (MemberRenamer.RenameMethod(ref line, varEnd, "clone", "copy", 0))
+						return;
+
+					if (variable.ArrayRank > 1 && line.Contains(".length"))
+					{
+						char bracketOpen = '[', bracketClose = ']';
+						BracketKind bracketType = BracketKind.Square;
+						if (line.Contains(bracketClose + ".length") && TextSearch.NextChar(line, varEnd) == bracketOpen)
+						{
+							int bracketStart = line.IndexOf(bracketOpen, varEnd);
+							int bracketEnd = Brackets.FindClosingChain(line, bracketStart);
+							// A length read on a partly indexed multi-dimensional array, such as
+							// "m[i].length" with rank 2, becomes "len(m[i])". A fully indexed
+							// chain is left for element handling.
+							if (bracketEnd > -1 && bracketEnd + 1 < line.Length && TextSearch.MatchesAt(line, bracketEnd + 1, ".length", false, false, true) && Brackets.CountGroups(line.Substring(bracketStart, 1 + bracketEnd - bracketStart), bracketType) < variable.ArrayRank)
+							{
+								line = StringEdit.ReplaceAt(line, varStart, 1 + bracketEnd + ".length".Length - varStart, "len(" + line.Substring(varStart, 1 + bracketEnd - varStart) + ")");
+								varStart = StringEdit.IndexOfFrom(line, varName, varStart);
+								varEnd = varStart + varName.Length;
+								return;
+							}
+						}
+					}
+
+					continue;
+				}
+
+				if (variable.memberMappings != null)
+				{
+					MemberMapping mapping;
+					if (MemberMappingConverter.TryConvert(ref line, variable.memberMappings, varName, ref varStart, ref varEnd, out mapping))
+						return;
+				}
+
+				if (variable.isObjectReference) // if the type is an object reference type
+					ObjectMethods.Convert(ref line, varName, ref varStart, ref varEnd);
+
+				if (variable.isString) // if the var Type is String
+				{
+					MethodConverter.ConvertStringMethods(ref line, varName, ref varStart, ref varEnd);
+
+					if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, '[', true))
+					{
+						int arrayStart = varEnd;
+						// A quoted key inside the brackets is not treated as a character index, so
+						// it is not converted as a char value.
+						if (line[arrayStart + 1] != '"')
+						{
+							int arrayEnd = Brackets.FindClosing(line, arrayStart);
+							if (arrayEnd > -1)
+							{
+								int end = arrayEnd + 1;
+								int tempStart = varStart;
+								var tempVar = new ValueConverter("char", "", "");
+								tempVar.ConvertAssignment(ref line, ref varStart, ref end);
+								if (tempStart != varStart)
+									varEnd += (varStart - tempStart);
+							}
+						}
+					}
+				}
+				else if (variable.isWrapper) // if the type is a wrapper of a basic type
+					MethodConverter.ConvertWrapperMethods(ref line, varName, ref varStart, ref varEnd);
+
+				if (variable.isCollection) // if the underlying type of the var is from the Java Collections library
+				{
+					MethodConverter.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
+
+					if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, ".append(", false, true, true))
+					{
+						int parenStart = line.IndexOf('(', varEnd);
+						int parenEnd = Brackets.FindClosing(line, parenStart);
+						if (parenEnd > -1)
+						{
+							string parameters = Brackets.GetContents(line, parenStart, parenEnd);
+							// Only a single argument is converted, using the element type, so
+							// values appended to a typed list are rewritten the same way as a
+							// typed assignment.
+							if (parameters.Length > 0 && TextSearch.SplitTopLevel(parameters, ',', false).Length == 1)
+							{
+								if (variable.listElementType != null)
+								{
+									string value = parameters;
+									if (value.Length > 0 && variable.listElementType.valueConverter.TryConvertValue(ref value, false))
+										line = StringEdit.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, value);
+								}
+							}
+						}
+					}
+					else if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, ".insert(", false, true, true))
+					{
+						int parenStart = line.IndexOf('(', varEnd);
+						int parenEnd = Brackets.FindClosing(line, parenStart);
+						if (parenEnd > -1)
+						{
+							string parameters = Brackets.GetContents(line, parenStart, parenEnd);
+							if (parameters.Length > 0)
+							{
+								string[] split = TextSearch.SplitTopLevel(parameters, ',', false);
+								// Only the value argument of a two-argument insert is converted;
+								// the index is kept as written after trimming.
+								if (split.Length == 2 && variable.listElementType != null)
+								{
+									string value = split[1].Trim();
+									if (value.Length > 0 && variable.listElementType.valueConverter.TryConvertValue(ref value, false))
+										line = StringEdit.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, split[0].Trim() + ", " + value);
+								}
+							}
+						}
+					}
+				}
+				else if (variable.isSet) // if the underlying type of the var is HashSet or TreeSet
+					MethodConverter.ConvertSetMethods(ref line, varName, ref varStart, ref varEnd);
+				else if (variable.isCollectionInterface) // if the var Type is Collection
+					MethodConverter.ConvertCollectionInterfaceMethods(ref line, varName, ref varStart, ref varEnd);
+				else if (variable.isAbstractList) // if the var Type is AbstractList
+					MethodConverter.ConvertAbstractListMethods(ref line, varName, varStart, varEnd);
+				else if (variable.isDate) // if the var Type is Date
+					MethodConverter.ConvertDateMethods(ref line, varName, ref varStart, ref varEnd);
+				else if (variable.isCalendar) // if the var Type is Calendar
+					MethodConverter.ConvertCalendarMethods(ref line, varName, ref varStart, ref varEnd);
+				else if (variable.isLocalDateTime) // if the var Type is LocalDateTime
+					MethodConverter.ConvertLocalDateTimeMethods(ref line, varName, ref varStart, ref varEnd);
+			}
+		}
+		finally
+		{
+			if (parenthesized)
+			{
+				varStart++;
+				varEnd--;
+			}
+		}
+	}
+}
