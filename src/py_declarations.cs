@@ -55,11 +55,6 @@ internal enum FunctionalInterfaceType
     ToLongFunction
 }
 
-/// <summary>
-/// None is last here, unlike most enums in this file, so the default value is Round, not None.
-/// </summary>
-internal enum BracketType { Round, Square, Curly, Angle, None };
-
 //operator precedence values
 internal enum OperatorPrecedence
 {
@@ -164,18 +159,9 @@ internal enum SectionType
     PackageStatement
 }
 
-internal enum ScopeRelation { SameScope, SecondIsOutsideOfFirst, SecondIsNestedWithinFirst };
-
 internal enum NoteLevel { Note, Warning, ToDo };
 
-internal enum CollectionKind { ListType, DictionaryType, ArrayType };
-
-internal enum CodeOrigin { UserCode, CustomAssemblyCode, SystemAssemblyCode };
-
 internal enum MemberKind { None, Fields, Methods, Properties };
-
-//what kind of block a statement starts
-internal enum BlockType { NoBlock, IfBlock, ElseIfBlock, ForBlock, WhileBlock, DoWhileBlock, SwitchBlock, OtherBlock };
 
 /// <summary>
 /// None is last, so the default value is ArrayObjectType.
@@ -205,7 +191,3 @@ internal interface IIndexedText
 /// </summary>
 internal enum ReservedOption { None }
 
-/// <summary>
-/// HeaderState is first and is therefore the default state.
-/// </summary>
-internal enum ParseState { HeaderState, WaitingForClosingBrace };

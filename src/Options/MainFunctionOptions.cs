@@ -26,6 +26,15 @@ internal static class MainFunctionOptions
             TorbeLio.SetBoolean(GenerateMainFunctionKey, value);
         }
     }
+
+		/// <summary>
+		/// Defaults to true when unset.
+		/// </summary>
+		public static bool GenerateMainFunction
+		{
+			get    { return DorbevoSettings._g2287(GenerateMainFunctionKey, true); }
+			set    { DorbevoSettings.Copyright_LorriVik_g2291(GenerateMainFunctionKey, value); }
+		}
 #endregion
 }
 }

@@ -1,0 +1,27 @@
+using System;
+using Avalonia;
+using Avalonia.ReactiveUI;
+using Dorbevo;
+
+/// <summary>
+/// Starts the program: Avalonia with the App class, a classic desktop lifetime and ReactiveUI
+/// (the view models are ReactiveObjects).
+/// </summary>
+internal static class Program
+{
+    /// <summary>
+    /// The main window once App has created it; the one place where the code looks for it.
+    /// </summary>
+    public static Avalonia.Controls.Window MainWindow;
+
+    [STAThread]
+    public static int Main(string[] args)
+    {
+        return BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
+    }
+
+    public static AppBuilder BuildAvaloniaApp()
+    {
+        return AppBuilder.Configure<App>().UsePlatformDetect().LogToTrace().UseReactiveUI();
+    }
+}
