@@ -17,6 +17,9 @@ namespace Dorbevo
 
         public override void OnFrameworkInitializationCompleted()
         {
+            if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
+                desktop.MainWindow = new winMain();
+
             base.OnFrameworkInitializationCompleted();
         }
     }

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
+using Dorbevo;
+using JavaToPythonConverter;
 
 internal static class Form_Main
 {
@@ -31,13 +33,13 @@ internal static class Form_Main
         // comment or string literal does not trigger the refusal.
         if (AppCore.isASP || AppCore.isPHP)
         {
-            if (StringHelper.IndexOf(sourceCode, "page language") > -1 || StringHelper.IndexOf(sourceCode, "script language") > -1)
+            if (TextUtilities.IndexOf(sourceCode, "page language") > -1 || TextUtilities.IndexOf(sourceCode, "script language") > -1)
             {
                 // Must run before HandleExcludedStrings and the comment-token test, which rely on
                 // what it builds.
                 FormCustomCodeConversion.BuildAspPhpJavaScriptCode();
 
-                IReadOnlyList<string> lines = new List<string>(CodeText.ConvertToLinesArray(sourceCode));
+                IReadOnlyList<string> lines = new List<string>(TextUtilities.ConvertToLinesArray(sourceCode));
 
                 // Carries string state across lines for HandleExcludedStrings; its value is not
                 // read afterwards.
@@ -45,12 +47,12 @@ internal static class Form_Main
                 for (int i = 0; i < lines.Count; ++i)
                 {
                     string line = lines[i].Trim();
-                    if (line.Length == 0 || StringHelper.StartsWith(line, FormCustomCodeConversion.StartOfCommentToken))
+                    if (line.Length == 0 || TextUtilities.StartsWith(line, FormCustomCodeConversion.StartOfCommentToken))
                         continue;
 
                     FormCustomCodeConversion.HandleExcludedStrings(ref line, ref dummySingleQuote);
 
-                    if (CodeText.IndexOf(line, "page language", 0, false) > -1 || CodeText.IndexOf(line, "script language", 0, false) > -1)
+                    if (TextUtilities.IndexOf(line, "page language", 0, false) > -1 || TextUtilities.IndexOf(line, "script language", 0, false) > -1)
                     {
                         convertSnippetResult.message = "ASP.NET script is not converted by " + AppCore.ProductName + ".";
 
@@ -131,18 +133,18 @@ internal static class Form_Main
         // CRLF. Mixed endings with at least one CRLF are left mixed.
         if (code.Contains("\r\n"))
         {
-            FileHelper.WriteFile(filePath, code.Trim(), new UTF8Encoding(FileHelper.WriteByteOrderMark));
+            FileIO.WriteFile(filePath, code.Trim(), new UTF8Encoding(FileIO.WriteByteOrderMark));
             return;
         }
 
-        FileHelper.WriteFile(filePath, code.Trim().Replace("\n", "\r\n"), new UTF8Encoding(FileHelper.WriteByteOrderMark));
+        FileIO.WriteFile(filePath, code.Trim().Replace("\n", "\r\n"), new UTF8Encoding(FileIO.WriteByteOrderMark));
     }
 
     public static async Task RunConversionAsync(ConversionData conversionData)
     {
         // Busy state is cleared in finally so a failing conversion cannot leave the window stuck
         // busy.
-        MainWindowHost.SetBusy(true);
+        Program.MainWindow.SetBusy(true);
         try
         {
             // Conversion runs on the thread pool to keep the UI responsive.
@@ -150,19 +152,19 @@ internal static class Form_Main
         }
         finally
         {
-            MainWindowHost.SetBusy(false);
+            Program.MainWindow.SetBusy(false);
         }
     }
 
     public static async Task ConvertSample(bool showResult, Sample sample)
     {
-        if (await MainWindowHost.CheckCancelAsync())
+        if (await Program.MainWindow.CheckForConversionInProgress())
             return;
 
         string sourceCode = null;
         string targetCode = null;
         // Both values are filled in by the call; they start as null.
-        Samples.GetSourceAndTarget(sample, ref sourceCode, ref targetCode);
+        Samples.GetSourceAndTarget(sample.ToString(), out sourceCode, out targetCode);
 
         Dependencies.PrepareForConvert();
 
@@ -177,8 +179,8 @@ internal static class Form_Main
 
             if (showResult)
             {
-                MainWindowHost.MainWindow.SourceCode = sourceCode;
-                MainWindowHost.MainWindow.SetConvertedCode(convertedCode);
+                Program.MainWindow.SourceCode = sourceCode;
+                Program.MainWindow.SetConvertedCode(convertedCode);
             }
         }
         finally
@@ -189,7 +191,7 @@ internal static class Form_Main
 
     public static async Task ConvertSnippetAndShow(string sourceCode, string coding, string filenamesCommandLines, bool showMessages)
     {
-        if (await MainWindowHost.CheckCancelAsync())
+        if (await Program.MainWindow.CheckForConversionInProgress())
             return;
 
         // Whitespace-only input is rejected before the convert button is disabled, so nothing
@@ -198,15 +200,15 @@ internal static class Form_Main
         {
             if (showMessages)
             {
-                await MessageDialogs.ShowMessage(MainWindowHost.MainWindow, "Enter some " + AppCore.SourceLanguageName + " code to convert.");
-                MainWindowHost.MainWindow.FocusOnSnippetSource();
+                await MessageDialogs.ShowMessage(Program.MainWindow, "Enter some " + AppCore.SourceLanguageName + " code to convert.");
+                Program.MainWindow.FocusOnSnippetSource();
             }
             return;
         }
 
         // Re-enabled in finally, so an exception during conversion cannot leave snippet conversion
         // disabled.
-        MainWindowHost.MainWindow.SnippetConversionAllowed = false;
+        Program.MainWindow.SnippetConversionAllowed = false;
 
         try
         {
@@ -214,32 +216,32 @@ internal static class Form_Main
 
             if (convertSnippetResult.refreshForFreeEdition)
             {
-                MainWindowHost.MainWindow.RefreshForFreeEdition();
+                Program.MainWindow.RefreshForFreeEdition();
             }
 
             if (convertSnippetResult.message.Length > 0 && showMessages)
             {
-                await MessageDialogs.ShowMessage(MainWindowHost.MainWindow, convertSnippetResult.message);
+                await MessageDialogs.ShowMessage(Program.MainWindow, convertSnippetResult.message);
             }
 
             // Empty output clears the output pane instead of keeping the previous result.
             if (convertSnippetResult.outputCode.Length > 0)
             {
-                MainWindowHost.MainWindow.SetConvertedCode(convertSnippetResult.outputCode);
+                Program.MainWindow.SetConvertedCode(convertSnippetResult.outputCode);
             }
             else
             {
-                MainWindowHost.MainWindow.OutputCode = "";
+                Program.MainWindow.OutputCode = "";
             }
 
             if (FormNetSnippetConversion.RunAfterConversion)
             {
-                await MainWindowHost.AfterSnippetConversionAsync();
+                await Program.MainWindow.AfterSnippetConversionAsync();
             }
         }
         finally
         {
-            MainWindowHost.MainWindow.SnippetConversionAllowed = true;
+            Program.MainWindow.SnippetConversionAllowed = true;
         }
     }
 }

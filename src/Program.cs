@@ -12,7 +12,7 @@ internal static class Program
     /// <summary>
     /// The main window once App has created it; the one place where the code looks for it.
     /// </summary>
-    public static Avalonia.Controls.Window MainWindow;
+    public static winMain MainWindow;
 
     [STAThread]
     public static int Main(string[] args)

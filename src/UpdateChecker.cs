@@ -9,10 +9,10 @@ internal static class UpdateChecker
     #region Constructor
 
     /// <summary>
-    /// Both downloads run the first time any member of the class is touched, so that first access
-    /// blocks while the network is used, including the two-second pause before each retry.
+    /// Both downloads block while the network is used, including the two-second pause before each
+    /// retry, so the program runs this off the UI thread.
     /// </summary>
-    static UpdateChecker()
+    public static void CheckForUpdates()
     {
         CheckLatestBuild();
         DownloadBuildDates();
@@ -75,7 +75,7 @@ internal static class UpdateChecker
             {
 
                 // look for text like "The latest build of <b>Code Converter</b> is 2017-09-15."
-                int index = FindLatestBuildPosition(result, App.ProductName);
+                int index = FindLatestBuildPosition(result, Dorbevo.AppCore.ProductName);
 
                 if (index > -1)
                 {
@@ -191,7 +191,7 @@ internal static class UpdateChecker
     /// dates file, so the version must be longer than that or Substring throws.
     /// </summary>
     public const int VersionPrefixLength = 7;  // number of characters of data for a version number
-    private static string buildDatesText;
+    private static string buildDatesText = "";
     public const string SupportPageName = "support.html";
 
     private static string latestBuildDateText = "";
@@ -227,7 +227,7 @@ internal static class UpdateChecker
     /// <returns></returns>
     public static int FindCurrentVersionPosition(string s, string product_name)
     {
-        return StringHelper.Find(s, CurrentVersionText(product_name));
+        return TextUtilities.Find(s, CurrentVersionText(product_name));
     }
 
     /// <summary>
@@ -245,7 +245,7 @@ internal static class UpdateChecker
         if (PosLatestVersion > -1)
         {
             // is it in the form "The latest build is ..."?
-            int PosNumericVersion = StringHelper.Find(s, LatestBuildText, PosLatestVersion);
+            int PosNumericVersion = TextUtilities.Find(s, LatestBuildText, PosLatestVersion);
 
             if (PosNumericVersion > -1)
                 return PosNumericVersion + LatestBuildText.Length;
@@ -255,7 +255,7 @@ internal static class UpdateChecker
             // is it in the form "The latest build date for <b>Code Converter</b> is 2017-09-15."?
             string date_string = "The latest build date for <b>" + productName + "</b> is ";
 
-            int PosNumericUpdated = StringHelper.Find(s, date_string, 0);
+            int PosNumericUpdated = TextUtilities.Find(s, date_string, 0);
 
             if (PosNumericUpdated > -1)
                 return PosNumericUpdated + date_string.Length;
@@ -270,7 +270,7 @@ internal static class UpdateChecker
     /// </summary>
     public static string SiteUrl
     {
-        get { return "https://www.product-site.example"; }
+        get { return DorbevoSettings.GetString("site_url", "https://www.product-site.example").TrimEnd('/'); }
     }
 
     /// <summary>
@@ -347,7 +347,7 @@ internal static class UpdateChecker
         {
 
             string sLatestJavaRefactor = "-";
-            int PosLatestJavaRefactor = StringHelper.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + sLatestJavaRefactor);
+            int PosLatestJavaRefactor = TextUtilities.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + sLatestJavaRefactor);
 
             // A version prefix with no line in the file is reported as a debug version, not as an
             // error.
@@ -365,11 +365,11 @@ internal static class UpdateChecker
                     // 2017.29163.33716-0-17108-1:38 AM, 12/31/2017
 
                     // find the end of the current line
-                    int PosEndDate = StringHelper.Find(buildDatesText, "\r\n", PosStartDate);
+                    int PosEndDate = TextUtilities.Find(buildDatesText, "\r\n", PosStartDate);
 
                     // In case the file only uses LF as EOL
                     if (PosEndDate == -1)
-                        PosEndDate = StringHelper.Find(buildDatesText, "\n", PosStartDate);
+                        PosEndDate = TextUtilities.Find(buildDatesText, "\n", PosStartDate);
 
                     if (PosEndDate > -1)
                     {
@@ -379,7 +379,7 @@ internal static class UpdateChecker
 
                         // A leading "0-" means the file has no refactor date for this version; 0
                         // is returned together with NoRefactorDate set.
-                        if (StringHelper.StartsWith(latest_version_date, "0-"))
+                        if (TextUtilities.StartsWith(latest_version_date, "0-"))
                         {
                             // we don't have the date for the most recent refactor
                             NoRefactorDate = true;
@@ -435,7 +435,7 @@ internal static class UpdateChecker
         {
 
             string sLatestJavaRefactor = "-";
-            int PosLatestJavaRefactor = StringHelper.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + sLatestJavaRefactor);
+            int PosLatestJavaRefactor = TextUtilities.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + sLatestJavaRefactor);
 
             if (PosLatestJavaRefactor > -1)
             {
@@ -449,11 +449,11 @@ internal static class UpdateChecker
                     // 2017.29163.33716-0-17108-1:38 AM, 12/31/2017
 
                     // find the end of the current line
-                    int PosEndDate = StringHelper.Find(buildDatesText, "\r\n", PosStartDate);
+                    int PosEndDate = TextUtilities.Find(buildDatesText, "\r\n", PosStartDate);
 
                     // In case the file only uses LF as EOL
                     if (PosEndDate == -1)
-                        PosEndDate = StringHelper.Find(buildDatesText, "\n", PosStartDate);
+                        PosEndDate = TextUtilities.Find(buildDatesText, "\n", PosStartDate);
 
                     if (PosEndDate > -1)
                     {
@@ -522,17 +522,17 @@ internal static class UpdateChecker
             if (buildDatesText.Length > 0)
             {
 
-                int PosLatestJavaRefactor = StringHelper.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + "-");
+                int PosLatestJavaRefactor = TextUtilities.Find(buildDatesText, version.Substring(0, UpdateChecker.VersionPrefixLength) + "-");
 
                 if (PosLatestJavaRefactor > -1)
                 {
 
                     // find the end of the current line
-                    int PosEndLine = StringHelper.Find(buildDatesText, "\r\n", PosLatestJavaRefactor);
+                    int PosEndLine = TextUtilities.Find(buildDatesText, "\r\n", PosLatestJavaRefactor);
 
                     // In case the file only uses LF as EOL
                     if (PosEndLine == -1)
-                        PosEndLine = StringHelper.Find(buildDatesText, "\n", PosLatestJavaRefactor);
+                        PosEndLine = TextUtilities.Find(buildDatesText, "\n", PosLatestJavaRefactor);
 
                     if (PosEndLine > -1)
                     {
@@ -557,4 +557,35 @@ internal static class UpdateChecker
 
     #endregion
 
+}
+
+/// <summary>
+/// Counts the downloads under way, so the program can tell whether it is using the network.
+/// </summary>
+internal static class NetworkActivity
+{
+    private static int _count;
+
+    public static void Add()
+    {
+        System.Threading.Interlocked.Increment(ref _count);
+    }
+
+    public static void Remove()
+    {
+        System.Threading.Interlocked.Decrement(ref _count);
+    }
+
+    public static bool IsActive => _count > 0;
+}
+
+internal static class StringResources
+{
+    /// <summary>
+    /// The file on the web site that lists the build dates of the product's versions.
+    /// </summary>
+    public static string GetBuildDatesFileName()
+    {
+        return "build-dates.txt";
+    }
 }

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using DorbevoSoftwareSolutions;
+using JavaToPythonConverter;
 
 namespace Dorbevo
 {
@@ -37,7 +38,7 @@ namespace Dorbevo
             mnuFind.IsEnabled = p;
             // Find Again needs a previous search string, and Undo needs at least one edit to the
             // source text.
-            mnuFindAgain.IsEnabled = p && mostRecentFindState.HasSearchString;
+            mnuFindAgain.IsEnabled = p && TextSearch.HasPreviousSearch;
             mnuCut.IsEnabled = p;
             mnuCopy.IsEnabled = p;
             mnuPaste.IsEnabled = p;
@@ -78,7 +79,7 @@ namespace Dorbevo
         {
             // When Linux line endings are on, CRLF is turned into LF. The trailing "\r\n" added
             // below is still CRLF either way.
-            if (Options.Instance.useLinuxLineEndings)
+            if (Options.General.UseSlashNLineEndings)
                 code = LibCommon.FileService.ReplaceText(code, "\r\n", "\n", true, true);
 
             txtSnippetOutput.Text = code + "\r\n";
@@ -102,7 +103,7 @@ namespace Dorbevo
         private async void linkViewOutputFolder_LinkClicked(object sender, RoutedEventArgs e)
         {
             linkViewOutputFolder.IsVisited = true;
-            await ShellLauncher.LaunchWindowsFileExplorer(lastOutputFolder);
+            await AppCore.BrowseFolder(lastOutputFolder);
         }
 
         private async void linkConversionMessages_LinkClicked(object sender, RoutedEventArgs e)
@@ -117,11 +118,11 @@ namespace Dorbevo
             // is used in ClearClick.
             if (tabMain.SelectedIndex == 0)
             {
-                ShellLauncher.LaunchHelpFile("folder-conversion");
+                AppCore.DisplayHelpViaWeb("folder-conversion");
             }
             else if (tabMain.SelectedIndex == 1)
             {
-                ShellLauncher.LaunchHelpFile("file-and-snippet-conversion");
+                AppCore.DisplayHelpViaWeb("file-and-snippet-conversion");
             }
         }
 
@@ -129,7 +130,7 @@ namespace Dorbevo
         {
             if (await OptionsValidator.AbortForIncompleteOptions()) return;
             SetTextboxScrollViewers();
-            await SnippetConverter.ConvertSnippet(SourceCode, "", "", true);
+            await Form_Main.ConvertSnippetAndShow(SourceCode, "", "", true);
         }
 
         private void grdHistory_DoubleTapped(object sender, Avalonia.Input.TappedEventArgs e)
@@ -173,7 +174,7 @@ namespace Dorbevo
             // own feedback.
             if (multipleItems)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, "The repeat conversion of the selected items is complete.");
+                await MessageDialogs.ShowMessage(this, "The repeat conversion of the selected items is complete.");
             }
         }
 
@@ -246,7 +247,7 @@ namespace Dorbevo
             AppCore.MarkConversionAborted();
 
             WindowSizeService.SaveWindowSize(this, _lastNonMinimizedWindowState, _lastNormalStateWidth, _lastNormalStateHeight);
-            Options.Instance.syncScrolling = chkSyncScrolling.IsChecked.Value;
+            Options.General.SyncVerticalScrolling = chkSyncScrolling.IsChecked.Value;
             LastMainTab = tabMain.SelectedIndex;
 
             // These saves run after base.OnClosing and are awaited inside an async void. Closing
@@ -328,7 +329,7 @@ namespace Dorbevo
             // This flag is set before any awaited dialog. An unhandled exception from here on is
             // reported without the form name.
             _formShown = true;
-            AppLoader.Log("+ main form OnOpened");
+            TraceLog.Write("+ main form OnOpened");
 
             WindowSizeService.RestoreWindowSize(this);
 
@@ -342,13 +343,13 @@ namespace Dorbevo
             txtSnippetOutput.FontFamily = new FontFamily(font2);
             txtSnippetOutput.FontSize = size2;
 
-            grdHistory.Columns[0].Header = "Original " + AppCore.languageUpper + " Source";
+            grdHistory.Columns[0].Header = "Original " + AppCore.SourceLanguageName + " Source";
 
             grdHistory.Columns[1].Header = "Converted " + AppCore.targetLanguage + " Results";
 
             if (_bannedRegCode.Length > 0)
             {
-                await LibCommon.WinFormsService.ShowError(this, LicenseMessages.BannedMessage() + " (" + _bannedRegCode + "). " + LicenseMessages.SupportMessage() + ".");
+                await MessageDialogs.ShowError(this, LicenseMessages.BannedMessage() + " (" + _bannedRegCode + "). " + LicenseMessages.SupportMessage() + ".");
             }
 
             bool reregistrationDatePassed = false;
@@ -394,20 +395,20 @@ namespace Dorbevo
             {
                 if (daysUntilExpired == 0)
                 {
-                    await LibCommon.WinFormsService.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires today.");
+                    await MessageDialogs.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires today.");
                 }
                 else if (daysUntilExpired == 1)
                 {
-                    await LibCommon.WinFormsService.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires in one day.");
+                    await MessageDialogs.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires in one day.");
                 }
                 else if (daysUntilExpired > 1)
                 {
-                    await LibCommon.WinFormsService.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires in " + daysUntilExpired.ToString() + " days.");
+                    await MessageDialogs.ShowMessage(this, "Your license for " + AppCore.ProductName + " expires in " + daysUntilExpired.ToString() + " days.");
                 }
             }
             if (showUpdateAvailablePopupNotification)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, "A newer version of " + AppCore.ProductName + " is available.");
+                await MessageDialogs.ShowMessage(this, "A newer version of " + AppCore.ProductName + " is available.");
             }
 
             // The encoding dialog only appears on the first run, and only for a non-English UI
@@ -421,7 +422,7 @@ namespace Dorbevo
                 LibCommon.StringFileService.EncodingDialogShown = true;
             }
 
-            AppLoader.Log("- main form OnOpened");
+            TraceLog.Write("- main form OnOpened");
         }
 
         public void ClearClick()
@@ -567,7 +568,7 @@ namespace Dorbevo
             // silently.
             if (!Enum.TryParse(((MenuItem)sender).Tag.ToString(), out Sample sample)) return;
             SetTextboxScrollViewers();
-            await SnippetConverter.ConvertSample(true, sample);
+            await Form_Main.ConvertSample(true, sample);
         }
 
         private void InitializeBrowseConvertFunctions()
@@ -576,7 +577,7 @@ namespace Dorbevo
             optProject.IsVisible = false;
             txtProjectSource.IsVisible = false;
             cmdProjectBrowse.IsVisible = false;
-            lblSource.Content = AppCore.languageUpper + " source folder";
+            lblSource.Content = AppCore.SourceLanguageName + " source folder";
             lblTarget.Content = AppCore.targetLanguage + " output folder";
 
             SetProgressVisibility(false);
@@ -592,22 +593,22 @@ namespace Dorbevo
         {
             // The form name goes to the trace file and is only passed to the error dialog if the
             // main form has not been shown yet. The window closes after any unhandled exception.
-            string s = AppLoader.FormNameString;
+            string s = TraceLog.FormNameString;
             if (s.Length > 0)
             {
                 WriteTraceFile(s, e);
                 if (_formShown)
                 {
-                    await LibCommon.WinFormsService.ShowUnhandledException(this, e, "");
+                    await MessageDialogs.ShowUnhandledException(this, e, "");
                 }
                 else
                 {
-                    await LibCommon.WinFormsService.ShowUnhandledException(this, e, s);
+                    await MessageDialogs.ShowUnhandledException(this, e, s);
                 }
             }
             else
             {
-                await LibCommon.WinFormsService.ShowUnhandledException(this, e, "");
+                await MessageDialogs.ShowUnhandledException(this, e, "");
             }
             Close();
         }
@@ -618,9 +619,9 @@ namespace Dorbevo
             // Any old trace file is deleted, so only the most recent failure is kept.
             if (File.Exists(path)) File.Delete(path);
             if (e != null)
-                LibCommon.StringFileService.WriteAllText(path, "Exception:\n" + e.Message + "\n\n" + strace, Encoding.UTF8);
+                FileIO.WriteFile(path, "Exception:\n" + e.Message + "\n\n" + strace, Encoding.UTF8);
             else
-                LibCommon.StringFileService.WriteAllText(path, strace, Encoding.UTF8);
+                FileIO.WriteFile(path, strace, Encoding.UTF8);
         }
 
         private void InitializeMenuAndToolbar()
@@ -686,14 +687,14 @@ namespace Dorbevo
             if (w != null)
             {
                 await w.ShowDialog(this);
-                if (((OptionDialogBase)w).Result == DialogResult.OK)
+                if (((IDialogWindow)w).DialogResult == DialogResult.OK)
                 {
                     await RefreshForOptionChange(option);
                     // The snippet is only reconverted automatically when both panes already hold
                     // code and the changed option affects snippet output.
                     if (OptionDialogs.IsSnippetConversionContingent(option) && SourceCode.Length > 0 && OutputCode.Length > 0)
                     {
-                        await SnippetConverter.ConvertSnippet(SourceCode, "", "", false);
+                        await Form_Main.ConvertSnippetAndShow(SourceCode, "", "", false);
                     }
                 }
             }
@@ -735,7 +736,7 @@ namespace Dorbevo
             // The reconversion is deferred until every saved dialog is processed, so it runs at
             // most once however many options changed.
             if (redo) //only after all these dialogs are finished
-                await SnippetConverter.ConvertSnippet(SourceCode, "", "", false);
+                await Form_Main.ConvertSnippetAndShow(SourceCode, "", "", false);
         }
 
         private async Task RefreshForOptionChange(string option)
@@ -758,14 +759,14 @@ namespace Dorbevo
 
         private async void ImportOptions_Click(object sender, RoutedEventArgs e)
         {
-            await ImportOptionsFromUserSpecifiedFile();
+            await ImportOptionsAsync();
         }
 
         private async Task ExportOptionsToUserSpecifiedFile()
         {
             List<FileFilter> filters = new List<FileFilter>();
             filters.Add(new FileFilter("Option Files", new List<string> { "*.opt" }));
-            string fileToSave = await LibCommon.WinFormsService.GetSaveFilePath("Save " + AppCore.ProductName + " Options", filters, "opt".TrimStart('.'), UserSettings.FolderBrowserStartFolder, AppCore.ProductName.Replace('/', ' ') + ".opt", this);
+            string fileToSave = await MessageDialogs.ShowSaveFileDialogAsync("Save " + AppCore.ProductName + " Options", filters, "opt".TrimStart('.'), UserSettings.FolderBrowserStartFolder, AppCore.ProductName.Replace('/', ' ') + ".opt", this);
             if (fileToSave.Length > 0)
             {
                 try
@@ -774,7 +775,7 @@ namespace Dorbevo
                 }
                 catch (Exception ex)
                 {
-                    await LibCommon.WinFormsService.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + ex.Message + ".");
+                    await MessageDialogs.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + ex.Message + ".");
                 }
                 // The chosen folder is remembered even when saving fails, so the next dialog
                 // starts there.
@@ -788,10 +789,10 @@ namespace Dorbevo
             filters.Add(new FileFilter("Option Files", new List<string> { "*.opt" }));
             // The reset is refused unless the user picks a file to back up the current options
             // into first.
-            string fileToSave = await LibCommon.WinFormsService.GetSaveFilePath("Save Existing " + AppCore.ProductName + " Options", filters, "opt".TrimStart('.'), UserSettings.FolderBrowserStartFolder, AppCore.ProductName.Replace('/', ' ') + ".opt", this);
+            string fileToSave = await MessageDialogs.ShowSaveFileDialogAsync("Save Existing " + AppCore.ProductName + " Options", filters, "opt".TrimStart('.'), UserSettings.FolderBrowserStartFolder, AppCore.ProductName.Replace('/', ' ') + ".opt", this);
             if (fileToSave.Length == 0)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, "You must save your existing options before restoring the default settings.");
+                await MessageDialogs.ShowMessage(this, "You must save your existing options before restoring the default settings.");
                 return;
             }
             try
@@ -800,7 +801,7 @@ namespace Dorbevo
             }
             catch (Exception ex)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + ex.Message + ".");
+                await MessageDialogs.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + ex.Message + ".");
             }
         }
 
@@ -813,7 +814,7 @@ namespace Dorbevo
             }
             catch (Exception e)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + e.Message + ".");
+                await MessageDialogs.ShowMessage(this, AppCore.ProductName + " could not save the options file. Error: " + e.Message + ".");
             }
         }
 
@@ -826,7 +827,7 @@ namespace Dorbevo
             }
             catch (Exception e)
             {
-                await LibCommon.WinFormsService.ShowMessage(this, AppCore.ProductName + " could not save the user settings file. Error: " + e.Message + ".");
+                await MessageDialogs.ShowMessage(this, AppCore.ProductName + " could not save the user settings file. Error: " + e.Message + ".");
             }
         }
     }

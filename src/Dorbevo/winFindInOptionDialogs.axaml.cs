@@ -51,7 +51,7 @@ namespace Dorbevo
             // new result.
             cmdOpen.IsEnabled = false;
             if (result.Count == 0)
-                await DialogMessage.Show(this, "No results were found.");
+                await MessageDialogs.ShowMessage(this, "No results were found.");
         }
 
 
@@ -109,10 +109,10 @@ namespace Dorbevo
                 Window? optionForm = OptionDialogs.OpenOptionDialog(optionsTitle, tabIndex);
                 if (optionForm is not null)
                 {
-                    await optionForm.ShowDialog((Window)TheApp.CurrentMainWindow);
+                    await optionForm.ShowDialog((Window)Program.MainWindow);
                     // Only dialogs closed with Ok are recorded; the set ignores duplicates, so
                     // opening and saving the same dialog twice keeps one entry.
-                    if (((IDialogWindow)optionForm).DialogResult == DialogResult.Ok)
+                    if (((IDialogWindow)optionForm).DialogResult == DialogResult.OK)
                         _savedOptionsDialogs.Add(optionsTitle);
                 }
             }

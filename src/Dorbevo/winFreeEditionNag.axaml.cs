@@ -25,7 +25,7 @@ namespace Dorbevo
         {
             Title = ProductName + " " + FreeEditionTitle();
             lblPurchase.Content = PurchasingToConvertMoreThan_Times() + ":";
-            linkPurchasePage.Content = WebPages.PurchasePage;
+            linkPurchasePage.Content = _purchaseURL;
             lblMessage.Content = freeEditionRestriction;
         }
         public void cmdClose_Click(object? sender, RoutedEventArgs e)
@@ -36,7 +36,7 @@ namespace Dorbevo
         {
             linkPurchasePage.IsVisited = true;
             // The link's text is the address opened, so the shown and launched page always match.
-            BrowserLauncher.LaunchLink(linkPurchasePage.Content.ToString()!);
+            UpdateChecker.OpenUrl(linkPurchasePage.Content.ToString()!);
         }
     }
 }

@@ -20,41 +20,41 @@ internal partial class winMain: Window
     private async Task CheckNotRespondingAsync()
     {
         bool isNotResponding = default(bool);
-        AppCore._g222(ref isNotResponding);
+        AppCore.CheckNotResponding(ref isNotResponding);
 
         if (isNotResponding)
         {
-            await _g5._g9(this, "The converter is not responding - use the Task Manager to shut down the converter and contact " + AppCore.CompanyName);
+            await MessageDialogs.ShowMessage(this, "The converter is not responding - use the Task Manager to shut down the converter and contact " + AppCore.CompanyName);
         }
     }
 
     private async Task ImportOptionsAsync()
     {
         string fileName;
-        List<_g2> fileFilters;
+        List<FileFilter> fileFilters;
 
-        fileFilters = new List<_g2>();
-        fileFilters.Add(new _g2("Option Files", new List<string> {"*.opt"}));
+        fileFilters = new List<FileFilter>();
+        fileFilters.Add(new FileFilter("Option Files", new List<string> {"*.opt"}));
 
-        fileName = await _g5._g18("Import from " + AppCore.ProductName + " Options File", fileFilters, _g345.Copyright_Dorbevo_Software_Solutions_g351, this);
+        fileName = await MessageDialogs.ShowFileAsync("Import from " + AppCore.ProductName + " Options File", fileFilters, UserSettings.FolderBrowserStartFolder, this);
 
         if (fileName.Length > 0)
         {
             // The folder is remembered before the confirmation, so it is kept even when the user
             // declines the overwrite.
-            _g345.Copyright_Dorbevo_Software_Solutions_g351 = Path.GetDirectoryName(fileName);
+            UserSettings.FolderBrowserStartFolder = Path.GetDirectoryName(fileName);
 
             // Declining skips the import entirely, leaving the current options unchanged.
-            if (await _g5._g12(this, "The existing options will be overwritten - continue?"))
+            if (await MessageDialogs.AskYesNo(this, "The existing options will be overwritten - continue?"))
             {
                 bool isInvalidFormat = default(bool);
                 // The flag starts false, so the format message appears only when this call sets
                 // it.
-                _g1813._g1770(fileName, ref isInvalidFormat);
+                OptionsFile.Import(fileName, ref isInvalidFormat);
 
                 if (isInvalidFormat)
                 {
-                    await _g5._g9(this, "The file selected is not in the format expected for " + AppCore.ProductName + " options.");
+                    await MessageDialogs.ShowMessage(this, "The file selected is not in the format expected for " + AppCore.ProductName + " options.");
                 }
             }
         }

@@ -7,8 +7,6 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Interactivity;
-using CodeSnippetConverter;
-using Java_to_Python_Converter_Logic;
 
 namespace Dorbevo
 {
@@ -66,13 +64,13 @@ namespace Dorbevo
 
                         // The short file name and folder are passed so the check can refer to the
                         // dropped file.
-                        await CheckCode(SourceCode, _shortName, _folderName, true);
+                        await Form_Main.ConvertSnippetAndShow(SourceCode, _shortName, _folderName, true);
                     }
                 }
             }
             else
             {
-                await AppCore.ShowError(this, "Drag only single files at a time.");
+                await MessageDialogs.ShowError(this, "Drag only single files at a time.");
             }
         }
         #endregion
@@ -99,7 +97,7 @@ namespace Dorbevo
             string _originalFile = _a._sourceLocation;
             string _outputPath = _a._targetLocation;
 
-            await AppCore.DisplayTwoCodeFiles(_originalFile, _outputPath);
+            await CompareLauncher.LaunchFileCompareDialog(_originalFile, _outputPath);
         }
 
         private async void ctxViewDestinationFolder_Click(object? _p0, RoutedEventArgs e)
@@ -134,7 +132,7 @@ namespace Dorbevo
         {
             if (grdHistory.SelectedItems.Count == 1)
             {
-                await AppCore.DisplayConversionMessages(((AvaloniaMVVM.ViewModels.HistoryItem)grdHistory.SelectedItem)._targetLocation);
+                await CompareLauncher.LaunchConversionMessages(((AvaloniaMVVM.ViewModels.HistoryItem)grdHistory.SelectedItem)._targetLocation);
             }
         }
 
@@ -145,7 +143,7 @@ namespace Dorbevo
                 // Each selected entry is removed by its source location. The grid is refilled only
                 // after the loop, so SelectedItems does not change while it is being enumerated.
                 foreach (object _a in grdHistory.SelectedItems)
-                    History.HistoryClass.DeleteFromList(((AvaloniaMVVM.ViewModels.HistoryItem)_a)._sourceLocation);
+                    ConversionHistory.DeleteFromList(((AvaloniaMVVM.ViewModels.HistoryItem)_a)._sourceLocation);
 
                 FillHistory();
             }
@@ -153,7 +151,7 @@ namespace Dorbevo
 
         private void ctxClearEntireList_Click(object? _p0, RoutedEventArgs e)
         {
-            History.HistoryClass.ClearList();
+            ConversionHistory.ClearList();
 
             FillHistory();
         }
@@ -188,7 +186,7 @@ namespace Dorbevo
                 _initialDir = global::Java_to_Python_Studio.Properties.Settings.Default.LastUsedFolderTarget;
             }
 
-            string _sourceFolder = await AppCore.demoMessageBox.ShowFolderAsync("Select the " + AppCore.Platform_Full_Name + " source folder", _initialDir, this);
+            string _sourceFolder = await MessageDialogs.ShowFolderAsync("Select the " + AppCore.SourceLanguageName + " source folder", _initialDir, this);
 
             // An empty result means the dialog was cancelled, and the text box keeps its value.
             if (_sourceFolder.Length > 0)
@@ -226,11 +224,11 @@ namespace Dorbevo
 
                     string _dialogTitle;
                     if (AppCore._jsolutionForm || AppCore._jsolution)
-                        _dialogTitle = "Select the location for the converted " + AppCore._platformLongName + " project or solution";
+                        _dialogTitle = "Select the location for the converted " + AppCore.targetLanguage + " project or solution";
                     else
-                        _dialogTitle = "Select the location for the converted " + AppCore._platformLongName + " project";
+                        _dialogTitle = "Select the location for the converted " + AppCore.targetLanguage + " project";
 
-                    string _outputFolder = await AppCore.demoMessageBox.ShowFolderAsync(_dialogTitle, _initialDir, this);
+                    string _outputFolder = await MessageDialogs.ShowFolderAsync(_dialogTitle, _initialDir, this);
 
                     if (_outputFolder.Length > 0)
                     {
@@ -258,7 +256,7 @@ namespace Dorbevo
                     _initialDir = "";
                 }
 
-                string _outputFolder = await AppCore.demoMessageBox.ShowFolderAsync("Select the location for the converted " + AppCore._platformLongName + " files", _initialDir, this);
+                string _outputFolder = await MessageDialogs.ShowFolderAsync("Select the location for the converted " + AppCore.targetLanguage + " files", _initialDir, this);
 
                 if (_outputFolder.Length > 0)
                 {
@@ -426,7 +424,7 @@ namespace Dorbevo
                         {
                             if (System.IO.File.Exists(_projectName))
                             {
-                                txtTarget.Text = Path.GetDirectoryName(_projectName) + " - " + AppCore._platformLongName;
+                                txtTarget.Text = Path.GetDirectoryName(_projectName) + " - " + AppCore.targetLanguage;
                             }
                         }
                         return;
@@ -438,7 +436,7 @@ namespace Dorbevo
                     string _folderSource = txtFolderSource.Text.Trim().TrimEnd(new char[] { '\\', '/', ' ' });
                     if (System.IO.Directory.Exists(_folderSource))
                     {
-                        txtTarget.Text = _folderSource + " - " + AppCore._platformLongName;
+                        txtTarget.Text = _folderSource + " - " + AppCore.targetLanguage;
                     }
                 }
             }
@@ -482,20 +480,20 @@ namespace Dorbevo
             // the method does nothing.
             if (tabMain.SelectedIndex == 1)
             {
-                var _filters = new System.Collections.Generic.List<AggregateConverterAvalonia.FileFilterItem>();
-                _filters.Add(new AggregateConverterAvalonia.FileFilterItem("Source Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._sourceCodeFileExtension }));
-                _filters.Add(new AggregateConverterAvalonia.FileFilterItem("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
+                var _filters = new System.Collections.Generic.List<FileFilter>();
+                _filters.Add(new FileFilter("Source Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._sourceCodeFileExtension }));
+                _filters.Add(new FileFilter("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
 
                 string _initialDir = global::Java_to_Python_Studio.Properties.Settings.Default.LastUsedSnippetSourceFolder;
 
-                string _newFile = await AppCore.demoMessageBox.ShowFileAsync("Select a Code File to Convert", _filters, _initialDir, this);
+                string _newFile = await MessageDialogs.ShowFileAsync("Select a Code File to Convert", _filters, _initialDir, this);
 
                 // An empty path means the picker was cancelled.
                 if (_newFile.Length > 0)
                 {
                     if (!System.IO.File.Exists(_newFile))
                     {
-                        await AppCore.ShowError(this, "The source code file selected does not exist.");
+                        await MessageDialogs.ShowError(this, "The source code file selected does not exist.");
                         return;
                     }
 
@@ -604,17 +602,17 @@ namespace Dorbevo
 
         private async Task SaveSnippetClick()
         {
-            var _filters = new System.Collections.Generic.List<AggregateConverterAvalonia.FileFilterItem>();
-            _filters.Add(new AggregateConverterAvalonia.FileFilterItem(AppCore._platformLongName + " Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._outputCodeFileExtension }));
-            _filters.Add(new AggregateConverterAvalonia.FileFilterItem("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
+            var _filters = new System.Collections.Generic.List<FileFilter>();
+            _filters.Add(new FileFilter(AppCore.targetLanguage + " Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._outputCodeFileExtension }));
+            _filters.Add(new FileFilter("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
 
-            string _newFile = await AppCore.demoMessageBox.ShowSaveFileDialogAsync("Save " + AppCore._platformLongName + " Results", _filters, AppCore._outputCodeFileExtension, global::Java_to_Python_Studio.Properties.Settings.Default.LastUsedOutputSnippetFile, "", this);
+            string _newFile = await MessageDialogs.ShowSaveFileDialogAsync("Save " + AppCore.targetLanguage + " Results", _filters, AppCore._outputCodeFileExtension, AppSettings.LastSaveFolder, "", this);
 
             // An empty path means the save dialog was cancelled, and nothing is written.
             if (_newFile.Length == 0)
                 return;
 
-            FileIO.WriteTextFile(_newFile, txtSnippetOutput.Text);
+            Form_Main.SaveFile(_newFile, txtSnippetOutput.Text);
         }
         #endregion
 
@@ -626,7 +624,7 @@ namespace Dorbevo
         private async Task InstallLatestBuild()
         {
             // The free edition shows the premium renewal window instead of the update page.
-            if (AppCore.Free_Edition)
+            if (LicenseProcessing.IsFreeEdition)
             {
                 winPremiumEditionRenewal _a = new winPremiumEditionRenewal(false);
 
@@ -634,7 +632,7 @@ namespace Dorbevo
             }
             else
             {
-                AppCore.BrowseWebURL(AppCore._updateURL);
+                UpdateChecker.OpenUrl(AppCore._updateURL);
 
                 // The window closes right after the update page opens.
                 this.Close();   // close the app so the new version can install
@@ -700,7 +698,7 @@ namespace Dorbevo
             else if (tabMain.SelectedIndex == 1)
             {
                 SetTextboxScrollViewers();
-                await CheckCode(SourceCode, "", "", true);
+                await Form_Main.ConvertSnippetAndShow(SourceCode, "", "", true);
             }
         }
         #endregion
@@ -809,7 +807,7 @@ namespace Dorbevo
         {
             // Find Again runs only while a search is paused, meaning a previous Find is still
             // waiting to continue.
-            if (_optionsFind.SearchPaused)
+            if (TextSearch.HasPreviousSearch)
             {
                 if (_lastFocusWasSnippetSource)
                 {
@@ -862,7 +860,7 @@ namespace Dorbevo
 
         private void mnuWebSite_Click(object? _p0, RoutedEventArgs e)
         {
-            AppCore.BrowseWebURL(AppCore.URLWebSiteWinMain);
+            UpdateChecker.OpenUrl(AppCore.URLWebSiteWinMain);
         }
 
         private void mnuContactSupport_Click(object? _p0, RoutedEventArgs e)
@@ -872,12 +870,12 @@ namespace Dorbevo
 
         private void tbPurchase_Click(object? _p0, RoutedEventArgs e)
         {
-            AppCore.BrowseWebURL(AppCore._purchaseURL);
+            UpdateChecker.OpenUrl(AppCore._purchaseURL);
         }
 
         private void mnuPurchase_Click(object? _p0, RoutedEventArgs e)
         {
-            AppCore.BrowseWebURL(AppCore._purchaseURL);
+            UpdateChecker.OpenUrl(AppCore._purchaseURL);
         }
 
         [System.Diagnostics.DebuggerHidden()]
@@ -908,7 +906,7 @@ namespace Dorbevo
             {
                 txtSnippetSource.FontFamily = new Avalonia.Media.FontFamily(_a._selectedFontName);
                 txtSnippetSource.FontSize = _a._selectedFontSize;
-                FormattingOptions.WriteSourceCodeSettings(_a._selectedFontName, _a._selectedFontSize);
+                FontSettings.WriteSourceCodeSettings(_a._selectedFontName, _a._selectedFontSize);
             }
         }
 
@@ -921,7 +919,7 @@ namespace Dorbevo
             {
                 txtSnippetOutput.FontFamily = new Avalonia.Media.FontFamily(_a._selectedFontName);
                 txtSnippetOutput.FontSize = _a._selectedFontSize;
-                FormattingOptions.WriteConvertedCodeSettings(_a._selectedFontName, _a._selectedFontSize);
+                FontSettings.WriteConvertedCodeSettings(_a._selectedFontName, _a._selectedFontSize);
             }
         }
         #endregion

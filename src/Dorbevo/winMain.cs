@@ -56,7 +56,7 @@ namespace Dorbevo
 
       TraceLog.Write("+ main form constructor");
 
-      All.main_form = this;
+      Program.MainWindow = this;
 
       StartupChecks.CheckConvertIt();
       StartupChecks.GetOrCreateLogFilePath();
@@ -68,12 +68,12 @@ namespace Dorbevo
       System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
 
       SetMainCaption();
-      chkSyncScrolling.IsChecked = Options.optionsPacket.SyncVerticalScrolling;
+      chkSyncScrolling.IsChecked = Options.General.SyncVerticalScrolling;
 
       _sourceSearch = new TextSearch(txtSnippetSource, this);
       _outputSearch = new TextSearch(txtSnippetOutput, this);
 
-      if (AppCore.IsFreeEdition || AppCore.IsFolderEdition)
+      if (LicenseProcessing.IsFreeEdition || AppCore.IsFolderEdition)
         ((TabItem)tabMain.Items[0]).Header = "Folder Converter";
       else
         ((TabItem)tabMain.Items[0]).Header = "Project & Folder Converter";
@@ -270,6 +270,70 @@ namespace Dorbevo
         tbErase.IsEnabled = true;
         mnuClear.IsEnabled = true;
       }
+    }
+
+    /// <summary>
+    /// The caption follows this flag; it starts as the licence says.
+    /// </summary>
+    private bool _free = LicenseProcessing.IsFreeEdition;
+
+    /// <summary>
+    /// The target folder of the last folder conversion, for the result links.
+    /// </summary>
+    private string lastOutputFolder = "";
+
+    private bool _conversionInProgress;
+
+    /// <summary>
+    /// A snippet or folder conversion is running while this is set; AppCore hears of each change
+    /// so that a stalled conversion can be noticed.
+    /// </summary>
+    public void SetBusy(bool busy)
+    {
+      _conversionInProgress = busy;
+      if (busy)
+        AppCore.ConversionAborted = false;
+      AppCore.MarkActivity(busy);
+    }
+
+    /// <summary>
+    /// True, after telling the user, when a conversion is already running.
+    /// </summary>
+    public async System.Threading.Tasks.Task<bool> CheckForConversionInProgress()
+    {
+      if (!_conversionInProgress)
+        return false;
+      await MessageDialogs.ShowMessage(this, "A conversion is in progress - wait for it to finish or cancel it first.");
+      return true;
+    }
+
+    /// <summary>
+    /// Asks the running conversion to stop; it stops between files or stages.
+    /// </summary>
+    public System.Threading.Tasks.Task CancelConversion()
+    {
+      if (_conversionInProgress)
+        AppCore.MarkConversionAborted();
+      return System.Threading.Tasks.Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// A folder conversion into target has finished: the result links now act on it.
+    /// </summary>
+    public void ConversionCompleted(string target)
+    {
+      lastOutputFolder = target;
+      ConversionLinksEnabled = true;
+    }
+
+    /// <summary>
+    /// Runs after a snippet conversion that asked for it: the Free Edition notice when the
+    /// snippet was longer than the edition converts.
+    /// </summary>
+    public async System.Threading.Tasks.Task AfterSnippetConversionAsync()
+    {
+      FormNetSnippetConversion.RunAfterConversion = false;
+      await new winFreeEditionNag(FormNetSnippetConversion.FreeEditionRestriction).ShowDialog(this);
     }
   } // class winMain
 } // namespace

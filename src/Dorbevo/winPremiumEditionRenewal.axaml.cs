@@ -28,10 +28,10 @@ namespace Dorbevo
             {
                 chkBypassRenewalNotification.IsVisible = false;
             }
-            lblLatestBuildDate.Content = "The date of the latest available version is " + WebPages.LatestBuildDate;
+            lblLatestBuildDate.Content = "The date of the latest available version is " + UpdateChecker.LatestBuildDateText;
             lblBuildDateOfUserVersion.Content = InstalledCopyBuildDate;
             // DateTime.MinValue means no known expiry date, so the caption then omits the date.
-            DateTime expirationDate = ExpirationDate;
+            DateTime expirationDate = licenseExpirationDate;
             if(expirationDate != DateTime.MinValue)
             {
                 lblCaption.Content = "Your one-year subscription license expired " + expirationDate.ToLongDateString() + " - purchase a new license at";
@@ -40,7 +40,7 @@ namespace Dorbevo
             {
                 lblCaption.Content = "Your one-year subscription license has expired - purchase a new license at";
             }
-            linkRenewal.Content = WebPages.PurchasePage;
+            linkRenewal.Content = _purchaseURL;
         }
         public void cmdClose_Click(object sender, RoutedEventArgs e)
         {
@@ -56,7 +56,7 @@ namespace Dorbevo
         private void linkRenewal_Click(object sender, RoutedEventArgs e)
         {
             linkRenewal.IsVisited = true;
-            BrowserLauncher.LaunchLink(linkRenewal.Content.ToString()!);
+            UpdateChecker.OpenUrl(linkRenewal.Content.ToString()!);
         }
     }
 }

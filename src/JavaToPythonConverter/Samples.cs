@@ -42,6 +42,19 @@ namespace JavaToPythonConverter
             }
         }
 
+        /// <summary>
+        /// The name that the samples menu shows for a sample.
+        /// </summary>
+        public static string DisplayedName(Sample sample)
+        {
+            switch (sample)
+            {
+                case Sample.AnonymousInnerClasses: return "Anonymous Inner Classes";
+                case Sample.ExceptionHandling: return "Exception Handling";
+                default: return sample.ToString();
+            }
+        }
+
         static string EnumsSource()
         {
             // Inside a verbatim string a doubled quote yields one quote character, so the Java

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Dorbevo;
 
 namespace AvaloniaMVVM.ViewModels
 {
@@ -17,21 +18,21 @@ namespace AvaloniaMVVM.ViewModels
 
             for (int n = 0; n < messages.Count; n++)
             {
-                FileHelper.ReadFile(messages[n], out string inString);
+                FileIO.ReadOrImportTextFile(messages[n], out string inString);
                 
-                string[] lines = CodeText.ConvertToLinesArray(inString);
+                string[] lines = TextUtilities.ConvertToLinesArray(inString);
                 for (int i = 0; i < lines.Length; ++i)
                 {
                     // Recomputed per line but constant for the whole call.
-                    string created_comment_start = AppCore.usesHashComments ? "#" : FormCustomCodeConversion.CommentStartToken;
-                    if (CodeText.IsCommentStart(lines[i], 0, created_comment_start, true, true))
+                    string created_comment_start = AppCore.usesHashComments ? "#" : FormCustomCodeConversion.StartOfCommentToken;
+                    if (TextUtilities.IsCommentStart(lines[i], 0, created_comment_start, true, true))
                     {
                         // A token anywhere in the comment qualifies the line, but the label below
                         // is only applied when the token directly follows the comment start;
                         // otherwise the text is kept unlabelled.
-                        if (StringHelper.IndexOf(lines[i], Options.Tokens.WarningMessageToken) > -1
-                            || StringHelper.IndexOf(lines[i], Options.Tokens.NoteMessageToken) > -1
-                            || StringHelper.IndexOf(lines[i], Options.Tokens.TaskMessageToken) > -1)
+                        if (TextUtilities.IndexOf(lines[i], Options.Tokens.WarningMessageToken) > -1
+                            || TextUtilities.IndexOf(lines[i], Options.Tokens.NoteMessageToken) > -1
+                            || TextUtilities.IndexOf(lines[i], Options.Tokens.TaskMessageToken) > -1)
                         {
                             // Stored one-based; for example the first line of a file, index 0, is
                             // listed as line 1.
@@ -39,11 +40,11 @@ namespace AvaloniaMVVM.ViewModels
                             // Assumes the trimmed line begins with the comment start, which
                             // IsCommentStart checked, so the Substring cannot run past the end.
                             string strippedMessage = lines[i].TrimEnd('\r').Trim().Substring(created_comment_start.Length).TrimStart();
-                            if (StringHelper.StartsWith(strippedMessage, Options.Tokens.NoteMessageToken))
+                            if (TextUtilities.StartsWith(strippedMessage, Options.Tokens.NoteMessageToken))
                                 strippedMessage = "Note: " + strippedMessage.Substring(Options.Tokens.NoteMessageToken.Length);
-                            else if (StringHelper.StartsWith(strippedMessage, Options.Tokens.WarningMessageToken))
+                            else if (TextUtilities.StartsWith(strippedMessage, Options.Tokens.WarningMessageToken))
                                 strippedMessage = "Warning: " + strippedMessage.Substring(Options.Tokens.WarningMessageToken.Length);
-                            else if (StringHelper.StartsWith(strippedMessage, Options.Tokens.TaskMessageToken))
+                            else if (TextUtilities.StartsWith(strippedMessage, Options.Tokens.TaskMessageToken))
                                 strippedMessage = "Task: " + strippedMessage.Substring(Options.Tokens.TaskMessageToken.Length);
                             _messageList.Add(new Message(messages[n], lineNumber, strippedMessage));
                         }
