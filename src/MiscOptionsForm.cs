@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 
-internal class MiscOptionsForm : BaseDialog
+internal class MiscOptionsForm : GradientForm
 {
 
     #region Fields
@@ -42,9 +42,9 @@ internal class MiscOptionsForm : BaseDialog
         this.Text = "Miscellaneous Options";
 
         // The NumericUpDown range is 2 to 8, so a stored count outside that range throws here.
-        numNumberOfSpaces.Value = Options.Formatting.IndentationCount;
+        numNumberOfSpaces.Value = Options.General.NumberOfSpaces;
 
-        if (Options.Formatting.UseTabs)
+        if (Options.General.UseTabs)
             optTabs.Checked = true;
         else
             optSpaces.Checked = true;
@@ -53,19 +53,19 @@ internal class MiscOptionsForm : BaseDialog
         // enabled or disabled explicitly to match the stored setting.
         UpdateIndentControls();
 
-        if (Options.Formatting.UseLineFeedOnly)
+        if (Options.General.UseSlashNLineEndings)
             optSlashN.Checked = true;
         else
             optSlashRSlashN.Checked = true;
 
         // The control's maximum is 2, so a stored count above 2 or below 0 throws when assigned.
-        numPrivateUnderscores.Value = (decimal)Options.Naming.PrivateUnderscoreCount;
-        chkConstantsAllCaps.Checked =  Options.Naming.ConstantsAllCaps;
+        numPrivateUnderscores.Value = (decimal)Options.PythonTargetOptions.UnderscoresForPrivate;
+        chkConstantsAllCaps.Checked =  Options.PythonTargetOptions.AllCapsConstants;
 
-        chkAssumeImportJavaUtilForSnippetConversions.Checked = Options.Imports.AssumeImportJavaUtil;
-        chkCopyNonCodeFilesInFolderConversions.Checked = Options.Formatting.CopyNonCodeFilesInFolderConversions;
-        chkGeneratePythonMainFunction.Checked = Options.Conversion.GeneratePythonMain;
-        txtIgnoreImports.Text = Options.Imports.IgnoredImportPrefixes;
+        chkAssumeImportJavaUtilForSnippetConversions.Checked = Options.JavaSourceOptions.AssumeJavaUtilImport;
+        chkCopyNonCodeFilesInFolderConversions.Checked = Options.General.CopyNonCodeFiles;
+        chkGeneratePythonMainFunction.Checked = Options.MainFunctionOptions.GenerateMainFunctionCallingOriginalMainMethod;
+        txtIgnoreImports.Text = Options.JavaSourceOptions.IgnoreImports;
 
     }
 
@@ -82,7 +82,7 @@ internal class MiscOptionsForm : BaseDialog
     protected override void OnHelpButtonClicked(CancelEventArgs e)
     {
         base.OnHelpButtonClicked(e);
-        App.ShowHelp("misc-options");
+        Dorbevo.AppCore.DisplayHelpViaWeb("misc-options");
         // Cancelling the event stops the help cursor mode after the help page has been opened.
         e.Cancel = true;
     }
@@ -92,19 +92,19 @@ internal class MiscOptionsForm : BaseDialog
 
         // The indentation count is saved even when tabs are selected, so the spaces value is kept
         // for later use.
-        Options.Formatting.IndentationCount = (int)numNumberOfSpaces.Value;
-        Options.Formatting.UseTabs = optTabs.Checked;
-        Options.Formatting.UseLineFeedOnly = optSlashN.Checked;
+        Options.General.NumberOfSpaces = (int)numNumberOfSpaces.Value;
+        Options.General.UseTabs = optTabs.Checked;
+        Options.General.UseSlashNLineEndings = optSlashN.Checked;
 
-        Options.Naming.PrivateUnderscoreCount = (int)numPrivateUnderscores.Value;
-        Options.Naming.ConstantsAllCaps = chkConstantsAllCaps.Checked;
+        Options.PythonTargetOptions.UnderscoresForPrivate = (int)numPrivateUnderscores.Value;
+        Options.PythonTargetOptions.AllCapsConstants = chkConstantsAllCaps.Checked;
 
-        Options.Imports.AssumeImportJavaUtil = chkAssumeImportJavaUtilForSnippetConversions.Checked;
-        Options.Formatting.CopyNonCodeFilesInFolderConversions = chkCopyNonCodeFilesInFolderConversions.Checked;
-        Options.Conversion.GeneratePythonMain = chkGeneratePythonMainFunction.Checked;
+        Options.JavaSourceOptions.AssumeJavaUtilImport = chkAssumeImportJavaUtilForSnippetConversions.Checked;
+        Options.General.CopyNonCodeFiles = chkCopyNonCodeFilesInFolderConversions.Checked;
+        Options.MainFunctionOptions.GenerateMainFunctionCallingOriginalMainMethod = chkGeneratePythonMainFunction.Checked;
         // The prefixes are stored trimmed but not split; splitting on semicolons is left to the
         // consumer.
-        Options.Imports.IgnoredImportPrefixes = txtIgnoreImports.Text.Trim();
+        Options.JavaSourceOptions.IgnoreImports = txtIgnoreImports.Text.Trim();
 
         DialogResult = DialogResult.OK;
         Close();

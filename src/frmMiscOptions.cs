@@ -1,809 +1,505 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Windows.Forms;
-
 /// <summary>
-/// Dialog that loads the conversion settings from Options when built and writes them back only when
-/// OK is pressed. Cancel, Escape or closing the window leaves Options unchanged.
+/// Dialog that loads the general, Python, Java and output options into its controls on open and
+/// writes them back only when OK is clicked; Cancel leaves the options untouched.
 /// </summary>
-class frmMiscOptions : BaseForm
-	{
-		System.ComponentModel.IContainer components = null;
-		System.Windows.Forms.Panel panel1;
-		System.Windows.Forms.CheckBox chkAssumeImportJavaUtilForSnippetConversions;
-		System.Windows.Forms.Button cmdCancel;
-		System.Windows.Forms.Button cmdOK;
-		System.Windows.Forms.TextBox txtIgnoreImports;
-		System.Windows.Forms.Label lblIgnoreImports;
-		System.Windows.Forms.CheckBox chkCopyNonCodeFiles;
-		System.Windows.Forms.CheckBox chkGeneratePythonMainFunction;
-		System.Windows.Forms.CheckBox chkWalrusOperator;
-		System.Windows.Forms.CheckBox chkMatchCase;
-		System.Windows.Forms.CheckBox chkIncludeTypeHints;
-		System.Windows.Forms.CheckBox chkLimitOptionalTypeHintsToOuterLevel;
+internal class frmMiscOptions : GradientForm
+{
+    private System.ComponentModel.IContainer components = null;
+    private Panel panel1;
+    private CheckBox chkAssumeImportJavaUtilForSnippetConversions;
+    private Button cmdCancel;
+    private Button cmdOK;
+    private GroupBox groupBox3;
+    private Label lblIndentType;
+    private RadioButton optSpaces;
+    private RadioButton optTabs;
+    private Label lblNumberSpaces;
+    private NumericUpDown numNumberOfSpaces;
+    private GroupBox groupBox4;
+    private RadioButton optSlashN;
+    private RadioButton optSlashRSlashN;
+    private TextBox txtIgnoreImports;
+    private Label lblIgnoreImports;
+    private Label label1;
+    private NumericUpDown numPrivateUnderscores;
+    private CheckBox chkCopyNonCodeFiles;
+    private CheckBox chkConstantsAllCaps;
+    private CheckBox chkGeneratePythonMainFunction;
+    private CheckBox chkEnumItemAllCaps;
+    private CheckBox chkWalrusOperator;
+    private CheckBox chkMatchCase;
+    private CheckBox chkIncludeTypeHints;
+    private CheckBox chkLimitOptionalTypeHintsToOuterLevel;
 
-		public frmMiscOptions()
-		{
-			InitializeComponent();
-			this.Text = "Miscellaneous Options";
-
-			chkIncludeTypeHints.Checked = Options.PythonOptions.IncludeTypeHints;
-			// The "limit" box only reflects the stored setting while type hints are on. Otherwise
-			// it keeps its unchecked designer default and is greyed out.
-			if (Options.PythonOptions.IncludeTypeHints)
-				chkLimitOptionalTypeHintsToOuterLevel.Checked = Options.PythonOptions.LimitOptionalTypeHintsToOuterLevel;
-			else
-				chkLimitOptionalTypeHintsToOuterLevel.Enabled = false;
-            chkAssumeImportJavaUtilForSnippetConversions.Checked = Options.ImportOptions.AssumeImportJavaUtil;
-			chkCopyNonCodeFiles.Checked = Options.FolderOptions.CopyNonCodeFiles;
-			chkGeneratePythonMainFunction.Checked = Options.MainFunctionOptions.GenerateMainFunction;
-			chkWalrusOperator.Checked = Options.PythonOptions.UseWalrusOperator;
-			chkMatchCase.Checked = Options.PythonOptions.ConvertSwitchToMatchCase;
-			txtIgnoreImports.Text = Options.ImportOptions.IgnoredImportPrefixes;
-		}
-
-		/// <summary>
-		/// Opens the help page for this dialog.
-		/// </summary>
-		protected override void OnHelpButtonClicked(System.ComponentModel.CancelEventArgs e)
-		{
-			base.OnHelpButtonClicked(e);
-
-			AppHost.ShowHelp("misc-options");
-			// Cancelling stops the default question-mark cursor mode, since help has already been
-			// shown.
-			e.Cancel = true;
-		}
-
-		void cmdOK_Click(object sender, System.EventArgs e)
-		{
-			Options.PythonOptions.IncludeTypeHints = chkIncludeTypeHints.Checked;
-			// The "limit" setting is only saved while type hints are on. Turning hints off keeps
-			// the last stored value instead of saving the disabled, unchecked box.
-			if (chkIncludeTypeHints.Checked)
-				Options.PythonOptions.LimitOptionalTypeHintsToOuterLevel = chkLimitOptionalTypeHintsToOuterLevel.Checked;
-            Options.ImportOptions.AssumeImportJavaUtil = chkAssumeImportJavaUtilForSnippetConversions.Checked;
-			Options.FolderOptions.CopyNonCodeFiles = chkCopyNonCodeFiles.Checked;
-			Options.MainFunctionOptions.GenerateMainFunction = chkGeneratePythonMainFunction.Checked;
-			Options.PythonOptions.UseWalrusOperator = chkWalrusOperator.Checked;
-			Options.PythonOptions.ConvertSwitchToMatchCase = chkMatchCase.Checked;
-			// Stored trimmed, so leading or trailing spaces typed around the semicolon-delimited
-			// prefixes are not kept.
-			Options.ImportOptions.IgnoredImportPrefixes = txtIgnoreImports.Text.Trim();
-
-			// OK is the only path that sets an OK result. Cancel closes with the button's Cancel
-			// result and writes nothing.
-			this.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.Close();
-		}
-
-        void cmdCancel_Click(object sender, System.EventArgs e)
-		{
-			Close();
-		}
-
-		/// <summary>
-		/// Keeps the dependent box enabled only while type hints are on.
-		/// </summary>
-		void chkIncludeTypeHints_CheckedChanged(object sender, System.EventArgs e)
-		{
-			chkLimitOptionalTypeHintsToOuterLevel.Enabled = chkIncludeTypeHints.Checked;
-			// Re-enabling type hints always re-checks the dependent box, discarding any earlier
-			// choice made in this dialog.
-			if (chkIncludeTypeHints.Checked)
-				chkLimitOptionalTypeHintsToOuterLevel.Checked = true;
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && (components != null))
-				components.Dispose();
-			base.Dispose(disposing);
-		}
-
-		private void InitializeComponent()
-		{
-			this.cmdCancel = new System.Windows.Forms.Button();
-			this.cmdOK = new System.Windows.Forms.Button();
-			this.panel1 = new System.Windows.Forms.Panel();
-			this.chkLimitOptionalTypeHintsToOuterLevel = new System.Windows.Forms.CheckBox();
-			this.chkIncludeTypeHints = new System.Windows.Forms.CheckBox();
-			this.chkMatchCase = new System.Windows.Forms.CheckBox();
-			this.chkWalrusOperator = new System.Windows.Forms.CheckBox();
-			this.chkGeneratePythonMainFunction = new System.Windows.Forms.CheckBox();
-			this.chkCopyNonCodeFiles = new System.Windows.Forms.CheckBox();
-			this.txtIgnoreImports = new System.Windows.Forms.TextBox();
-			this.lblIgnoreImports = new System.Windows.Forms.Label();
-			this.chkAssumeImportJavaUtilForSnippetConversions = new System.Windows.Forms.CheckBox();
-			this.panel1.SuspendLayout();
-			this.SuspendLayout();
-			// 
-			// cmdCancel
-			// 
-			this.cmdCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.cmdCancel.Location = new System.Drawing.Point(602, 269);
-			this.cmdCancel.Name = "cmdCancel";
-			this.cmdCancel.Size = new System.Drawing.Size(100, 32);
-			this.cmdCancel.TabIndex = 30;
-			this.cmdCancel.Text = "Cancel";
-			this.cmdCancel.UseVisualStyleBackColor = true;
-            this.cmdCancel.Click += new System.EventHandler(this.cmdCancel_Click);
-			// 
-			// cmdOK
-			// 
-			this.cmdOK.Location = new System.Drawing.Point(497, 269);
-			this.cmdOK.Name = "cmdOK";
-			this.cmdOK.Size = new System.Drawing.Size(100, 32);
-			this.cmdOK.TabIndex = 29;
-			this.cmdOK.Text = "OK";
-			this.cmdOK.UseVisualStyleBackColor = true;
-			this.cmdOK.Click += new System.EventHandler(this.cmdOK_Click);
-			// 
-			// panel1
-			// 
-			this.panel1.BackColor = System.Drawing.SystemColors.Window;
-			this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.panel1.Controls.Add(this.chkLimitOptionalTypeHintsToOuterLevel);
-			this.panel1.Controls.Add(this.chkIncludeTypeHints);
-			this.panel1.Controls.Add(this.chkMatchCase);
-			this.panel1.Controls.Add(this.chkWalrusOperator);
-			this.panel1.Controls.Add(this.chkGeneratePythonMainFunction);
-			this.panel1.Controls.Add(this.chkCopyNonCodeFiles);
-			this.panel1.Controls.Add(this.txtIgnoreImports);
-			this.panel1.Controls.Add(this.lblIgnoreImports);
-			this.panel1.Controls.Add(this.chkAssumeImportJavaUtilForSnippetConversions);
-			this.panel1.Location = new System.Drawing.Point(15, 15);
-			this.panel1.Name = "panel1";
-			this.panel1.Size = new System.Drawing.Size(687, 243);
-			this.panel1.TabIndex = 0;
-			// 
-			// chkLimitOptionalTypeHintsToOuterLevel
-			// 
-			this.chkLimitOptionalTypeHintsToOuterLevel.Location = new System.Drawing.Point(42, 37);
-			this.chkLimitOptionalTypeHintsToOuterLevel.Name = "chkLimitOptionalTypeHintsToOuterLevel";
-			this.chkLimitOptionalTypeHintsToOuterLevel.Size = new System.Drawing.Size(396, 24);
-			this.chkLimitOptionalTypeHintsToOuterLevel.TabIndex = 5;
-			this.chkLimitOptionalTypeHintsToOuterLevel.Text = "Limit 'Optional' type hints to the outer level";
-			this.chkLimitOptionalTypeHintsToOuterLevel.UseVisualStyleBackColor = true;
-			// 
-			// chkIncludeTypeHints
-			// 
-			this.chkIncludeTypeHints.Location = new System.Drawing.Point(12, 12);
-			this.chkIncludeTypeHints.Name = "chkIncludeTypeHints";
-			this.chkIncludeTypeHints.Size = new System.Drawing.Size(231, 24);
-			this.chkIncludeTypeHints.TabIndex = 4;
-			this.chkIncludeTypeHints.Text = "Include type hints";
-			this.chkIncludeTypeHints.UseVisualStyleBackColor = true;
-			this.chkIncludeTypeHints.CheckedChanged += new System.EventHandler(this.chkIncludeTypeHints_CheckedChanged);
-			// 
-			// chkMatchCase
-			// 
-			this.chkMatchCase.Location = new System.Drawing.Point(12, 167);
-			this.chkMatchCase.Name = "chkMatchCase";
-			this.chkMatchCase.Size = new System.Drawing.Size(481, 24);
-			this.chkMatchCase.TabIndex = 13;
-			this.chkMatchCase.Text = "Convert 'switch/case' to Python 3.10 'match/case'";
-			this.chkMatchCase.UseVisualStyleBackColor = true;
-			// 
-			// chkWalrusOperator
-			// 
-			this.chkWalrusOperator.Location = new System.Drawing.Point(12, 142);
-			this.chkWalrusOperator.Name = "chkWalrusOperator";
-			this.chkWalrusOperator.Size = new System.Drawing.Size(667, 24);
-			this.chkWalrusOperator.TabIndex = 12;
-			this.chkWalrusOperator.Text = "Use the Python 3.8 'walrus operator' to handle assignments within expressions";
-			this.chkWalrusOperator.UseVisualStyleBackColor = true;
-			// 
-			// chkGeneratePythonMainFunction
-			// 
-			this.chkGeneratePythonMainFunction.Location = new System.Drawing.Point(12, 117);
-			this.chkGeneratePythonMainFunction.Name = "chkGeneratePythonMainFunction";
-			this.chkGeneratePythonMainFunction.Size = new System.Drawing.Size(644, 24);
-			this.chkGeneratePythonMainFunction.TabIndex = 11;
-			this.chkGeneratePythonMainFunction.Text = "Generate a Python 'main' function to call the original 'main' method, if found";
-			this.chkGeneratePythonMainFunction.UseVisualStyleBackColor = true;
-			// 
-			// chkCopyNonCodeFiles
-			// 
-			this.chkCopyNonCodeFiles.Location = new System.Drawing.Point(12, 92);
-			this.chkCopyNonCodeFiles.Name = "chkCopyNonCodeFiles";
-			this.chkCopyNonCodeFiles.Size = new System.Drawing.Size(426, 24);
-			this.chkCopyNonCodeFiles.TabIndex = 9;
-			this.chkCopyNonCodeFiles.Text = "Copy non-code files in folder conversions";
-			this.chkCopyNonCodeFiles.UseVisualStyleBackColor = true;
-			// 
-			// txtIgnoreImports
-			// 
-			this.txtIgnoreImports.Location = new System.Drawing.Point(499, 203);
-			this.txtIgnoreImports.Name = "txtIgnoreImports";
-			this.txtIgnoreImports.Size = new System.Drawing.Size(175, 22);
-			this.txtIgnoreImports.TabIndex = 16;
-			// 
-			// lblIgnoreImports
-			// 
-			this.lblIgnoreImports.Location = new System.Drawing.Point(12, 203);
-			this.lblIgnoreImports.Name = "lblIgnoreImports";
-			this.lblIgnoreImports.Size = new System.Drawing.Size(481, 20);
-			this.lblIgnoreImports.TabIndex = 15;
-			this.lblIgnoreImports.Text = "Ignore 'import' statements starting with (semi-colon delimited)";
-			// 
-			// chkAssumeImportJavaUtilForSnippetConversions
-			// 
-			this.chkAssumeImportJavaUtilForSnippetConversions.Location = new System.Drawing.Point(12, 67);
-			this.chkAssumeImportJavaUtilForSnippetConversions.Name = "chkAssumeImportJavaUtilForSnippetConversions";
-			this.chkAssumeImportJavaUtilForSnippetConversions.Size = new System.Drawing.Size(478, 24);
-			this.chkAssumeImportJavaUtilForSnippetConversions.TabIndex = 8;
-			this.chkAssumeImportJavaUtilForSnippetConversions.Text = "Assume 'import java.util.*' for snippet conversions";
-			this.chkAssumeImportJavaUtilForSnippetConversions.UseVisualStyleBackColor = true;
-			// 
-			// frmMiscOptions
-			// 
-			this.AcceptButton = this.cmdOK;
-			this.AutoScaleDimensions = new System.Drawing.SizeF(120F, 120F);
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.CancelButton = this.cmdCancel;
-			this.ClientSize = new System.Drawing.Size(717, 315);
-			this.Controls.Add(this.panel1);
-			this.Controls.Add(this.cmdCancel);
-			this.Controls.Add(this.cmdOK);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.HelpButton = true;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
-			this.Name = "frmMiscOptions";
-			this.ShowIcon = false;
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.Text = "<set at runtime>";
-			this.panel1.ResumeLayout(false);
-			this.panel1.PerformLayout();
-			this.ResumeLayout(false);
-
-		}
-	}
-
-    /// <summary>
-    /// Runs conversion jobs and the follow-up views of their results: remaining messages and folder
-    /// comparisons.
-    /// </summary>
-    static class ConversionRunner
+    public frmMiscOptions()
     {
+        InitializeComponent();
+        Text = "Miscellaneous Options";
 
-        private static ConversionJob currentJob;
-
-        /// <summary>
-        /// Runs one job to completion before returning, in both command-line and windowed modes.
-        /// </summary>
-        static public void RunConversion(ConversionJob p)
+        // Exactly one of the two line-ending radio buttons is checked here, so the saved value
+        // always maps to a definite choice.
+        if (Options.General.UseSlashNLineEndings)
         {
-            // The flag is cleared in the finally block, so it is reset even when the job throws.
-            AppHost.IsConverting = true;
-            try
-            {
-                currentJob = p;
-                // Progress<T> captures the current synchronization context when it is constructed.
-                // Creating the reporters here, on the UI thread, routes the job's reports back to
-                // the main form's thread.
-                currentJob.SetProgressReporters(new Progress<string>(AppHost.MainForm.ReportStatus),
-                    new Progress<string>(AppHost.MainForm.ReportDetail),
-                    new Progress<int>(AppHost.MainForm.ReportProgress),
-                    new Progress<int>(AppHost.MainForm.SetProgressMaximum));
-
-                // Without a window there is nothing to keep responsive, so the job runs directly
-                // on the calling thread.
-                if (AppHost.IsCommandLine)
-                    currentJob.Run();
-                else
-                {
-                    // The progress display is handed the job's Cancel method so the user can stop
-                    // the run.
-                    AppHost.MainForm.ShowProgress(currentJob.Cancel);
-                    System.Threading.Tasks.Task _task = new System.Threading.Tasks.Task(currentJob.Run);
-                    _task.Start();
-                    // Pumping messages while the task runs keeps the window responsive and lets
-                    // queued progress reports reach the form. The 10 ms sleep keeps the loop from
-                    // spinning a core.
-                    while (!_task.IsCompleted)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(10);
-                    }
-                }
-            }
-            finally
-            {
-                // The progress display is hidden only in windowed mode, matching where it was
-                // shown.
-                AppHost.IsConverting = false;
-                if (!AppHost.IsCommandLine)
-                    AppHost.MainForm.HideProgress();
-            }
+            optSlashN.Checked = true;
+        }
+        else
+        {
+            optSlashRSlashN.Checked = true;
         }
 
-        /// <summary>
-        /// Gathers the converted files under a folder and lists any conversion messages left in
-        /// them. A missing folder only produces a notice.
-        /// </summary>
-        static public void ShowConversionMessages(string path)
+        // The control allows 2 to 8 spaces; a stored value outside that range makes the assignment
+        // throw, since NumericUpDown rejects values beyond Minimum and Maximum.
+        numNumberOfSpaces.Value = Options.General.NumberOfSpaces;
+        if (Options.General.UseTabs)
         {
-            if (Directory.Exists(path))
-            {
-                try
-                {
-                    AppHost.BeginWaitCursor();
-
-                    List<string> list = (new List<string>());
-                    // C++ output is split across headers and sources, so both extensions are
-                    // collected. Other targets use a single extension.
-                    if (App.IsCppTarget)
-                    {
-                        FileUtility.AddFiles(path, "*.h", list);
-                        FileUtility.AddFiles(path, "*.cpp", list);
-                    }
-                    else
-                        FileUtility.AddFiles(path, "*" + App.TargetFileExtension, list);
-
-                    // The form reports through noMessages whether it found anything. It is
-                    // disposed whether or not it is shown.
-                    using (frmConversionMessages info = new frmConversionMessages(list, out bool noMessages))
-                    {
-                        if (noMessages)
-                            MessageBoxHelper.ShowMessage(AppHost.MainForm, "There are no remaining conversion messages for this item.");
-                        else
-                            info.ShowDialog(AppHost.MainForm);
-                    }
-                }
-                finally
-                {
-                    // Restores the cursor even if collecting files or building the form throws.
-                    AppHost.EndWaitCursor();
-                }
-            }
-            else
-                MessageBoxHelper.ShowMessage("The path " + path + " was not found.");
+            optTabs.Checked = true;
+        }
+        else
+        {
+            optSpaces.Checked = true;
         }
 
-        /// <summary>
-        /// Only the final branch opens the comparison window. The other branches check that the
-        /// given paths exist and report any that are missing.
-        /// </summary>
-        static public void CompareFolders(string source, string destination)
+        // Setting the radio buttons above may not raise the tabs handler when the state is
+        // unchanged, so the spaces controls are synced explicitly.
+        UpdateSpacesControls();
+
+        numPrivateUnderscores.Value = Options.PythonTargetOptions.UnderscoresForPrivate;
+        chkIncludeTypeHints.Checked = Options.PythonTargetOptions.IncludeTypeHints;
+        // When type hints are off the sub-option stays at its designer default and is disabled,
+        // and its stored value is not shown.
+        if (Options.PythonTargetOptions.IncludeTypeHints)
         {
-            if (App.CompareVariantA || App.CompareVariantB)
-            {
-                if (File.Exists(source))
-                {
-                    string parentDir = source;
-                    if (File.Exists(parentDir))
-                    {
-                        string parent = destination;
-                        if (!File.Exists(parent))
-                            MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + parent + " was not found.");
-                    }
-                    else
-                        MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + parentDir + " was not found.");
-                }
-                else if (Directory.Exists(source))
-                {
-                    CollectFiles(source, destination, out List<string> sourceFiles, out List<string> targetFiles);
-                }
-            }
-            else if (App.CompareVariantC || App.CompareVariantD)
-            {
-                if (File.Exists(source))
-                {
-                    string sourceParent = source;
-                    if (File.Exists(sourceParent))
-                    {
-                        string destinationParent = destination;
-                        if (!Directory.Exists(destinationParent))
-                            MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + destinationParent + " was not found.");
-                    }
-                    else
-                        MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + sourceParent + " was not found.");
-                }
-                else if (Directory.Exists(source))
-                {
-                    CollectFiles(source, destination, out List<string> sourceFiles, out List<string> targetFiles);
-                }
-            }
-            else
-            {
-                CollectFiles(source, destination, out List<string> sourceFiles, out List<string> targetFiles);
-
-                // When no source files were found, CollectFiles has already shown a notice, so no
-                // empty comparison window is opened.
-                if (sourceFiles.Count > 0)
-                {
-                    using (frmFolderComparison f = new frmFolderComparison(sourceFiles, targetFiles))
-                        f.ShowDialog(AppHost.MainForm);
-                }
-            }
+            chkLimitOptionalTypeHintsToOuterLevel.Checked = Options.PythonTargetOptions.LimitOptionalTypeHintsToOuterLevel;
         }
-
-        /// <summary>
-        /// Both lists are always non-null on return. The target folder is scanned only when the
-        /// source folder holds at least one source file. Each failure shows exactly one notice and
-        /// leaves the lists empty.
-        /// </summary>
-        static private void CollectFiles(string sourcepath, string destinationpath, out List<string> sourceFiles, out List<string> targetFiles)
+        else
         {
-            sourceFiles = new List<string>();
-            targetFiles = new List<string>();
-            if (Directory.Exists(sourcepath))
-            {
-                if (Directory.Exists(destinationpath))
-                {
-                    FileUtility.AddFiles(sourcepath, "*" + App.SourceFileExtension, sourceFiles);
-                    if (sourceFiles.Count > 0)
-                        FileUtility.AddFiles(destinationpath, "*" + App.TargetFileExtension, targetFiles);
-                    else
-                        MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + sourcepath + " did not contain any original source code files.");
-                }
-                else
-                    MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + destinationpath + " was not found.");
-            }
-            else
-                MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + sourcepath + " was not found.");
+            chkLimitOptionalTypeHintsToOuterLevel.Enabled = false;
         }
-    }
-
-    static class MessageDefinitions
-    {
-        /// <summary>
-        /// Fills the message table used to annotate converted code.
-        /// </summary>
-        static public void AddMessages(System.Collections.Generic.Dictionary<ConversionMessageType, ConversionMessage> messages)
-        {
-            // Defaults go in first, then the shared groups. Dictionary.Add throws on a duplicate
-            // key, so a type added here must not also be added by any of these calls.
-            ConversionMessages.AddDefaultMessages(messages);
-
-            ImportConversionMessages.AddMessages(messages);
-            PythonConversionMessages.AddMessages(messages);
-
-            messages.Add(ConversionMessageType.JavaFormatSpecifierCannotBeConverted, new ConversionMessage("The following line has a Java format specifier which cannot be directly translated to Python:", MessageCategory.Task));
-            messages.Add(ConversionMessageType.SettingFormatSpecifierMaximumStringWidth, new ConversionMessage("Python does not allow setting maximum string width in format specifiers:", MessageCategory.Task, true));
-            messages.Add(ConversionMessageType.JavaIsLetterVsPythonIsAlpha, new ConversionMessage("Java 'isLetter' is not identical to Python 'isalpha' (review Java and Python documentation):", MessageCategory.Warning, true));
-            messages.Add(ConversionMessageType.JavaIsLetterOrDigitVsPythonIsAlnum, new ConversionMessage("Java 'isLetterOrDigit' is not identical to Python 'isalnum' (review Java and Python documentation):", MessageCategory.Warning, true));
-            messages.Add(ConversionMessageType.FinalParameter, new ConversionMessage("There is no Python equivalent to Java's 'final' parameters:", MessageCategory.Task, true));
-            messages.Add(ConversionMessageType.UnsignedRightShift, new ConversionMessage("There is no Python equivalent to Java's unsigned right shift operator:", MessageCategory.Task));
-            messages.Add(ConversionMessageType.LabelsOrGotos, new ConversionMessage("There is no Python equivalent to Java labels and gotos:", MessageCategory.Task));
-            messages.Add(ConversionMessageType.JavaImportStaticCouldNotBeConverted, new ConversionMessage("Java 'import static' statements are not converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.SynchronizedMethod, new ConversionMessage("Synchronized methods are not converted by " + App.ProductName + ":", MessageCategory.Task, true));
-            messages.Add(ConversionMessageType.SynchronizedBlock, new ConversionMessage("Synchronized blocks are not converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.NativeInterface, new ConversionMessage("Java Native Interface methods are not converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.ComplexEnum, new ConversionMessage("Complex Java enums are not converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.AnnotationInterface, new ConversionMessage("There is no Python equivalent to Java annotation interfaces:", MessageCategory.Task));
-            messages.Add(ConversionMessageType.Annotations, new ConversionMessage("Java annotations have no direct Python equivalent:", MessageCategory.Task, true));
-            messages.Add(ConversionMessageType.MethodThrowsClause, new ConversionMessage("Method 'throws' clauses are not available in " + App.TargetLanguageName + ":", MessageCategory.Warning, true));
-            messages.Add(ConversionMessageType.LocalClass, new ConversionMessage("Local classes are not converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.SwitchExpressionNotConverted, new ConversionMessage("The following 'switch expression' cannot be converted by " + App.ProductName + ":", MessageCategory.Task));
-            messages.Add(ConversionMessageType.ConstructorOutsideOfClass, new ConversionMessage("The following constructor is declared outside of its associated class:", MessageCategory.Warning, true));
-        }
+        chkConstantsAllCaps.Checked = Options.PythonTargetOptions.AllCapsConstants;
+        chkEnumItemAllCaps.Checked = Options.PythonTargetOptions.AllCapsEnumItemNames;
+        chkAssumeImportJavaUtilForSnippetConversions.Checked = Options.JavaSourceOptions.AssumeJavaUtilImport;
+        chkCopyNonCodeFiles.Checked = Options.General.CopyNonCodeFiles;
+        chkGeneratePythonMainFunction.Checked = Options.MainFunctionOptions.GenerateMainFunctionCallingOriginalMainMethod;
+        chkWalrusOperator.Checked = Options.PythonTargetOptions.UseWalrusOperator;
+        chkMatchCase.Checked = Options.PythonTargetOptions.ConvertSwitchToMatchCase;
+        txtIgnoreImports.Text = Options.JavaSourceOptions.IgnoreImports;
     }
 
     /// <summary>
-    /// Entry on the per-file block stack. It records the block's kind, how far its parsing has got,
-    /// and any text to emit when the block closes.
+    /// The space count only matters for space indentation, so its label and spinner follow the
+    /// Spaces button.
     /// </summary>
-    sealed class CodeBlock
+    private void UpdateSpacesControls()
     {
-        public BlockType Kind { get; private set; }
-        public BlockState State { get; private set; }
-
-        public string ClosingText { get; private set; } = "";
-
-        /// <summary>
-        /// A new block starts in the header state unless a state is given.
-        /// </summary>
-        public CodeBlock(BlockType bt)
-        {
-            this.Kind = bt;
-            this.State = BlockState.HeaderState;
-        }
-
-        public CodeBlock(BlockType bt, BlockState st)
-        {
-            this.Kind = bt;
-            this.State = st;
-        }
-
-        public void SetClosingText(string v)
-        {
-            ClosingText = v;
-        }
-
-        public void SetWaitingForClosingBrace()
-        {
-            this.State = BlockState.WaitingForClosingBrace;
-        }
-
-        /// <summary>
-        /// Only else-if blocks change. Any other kind is left as it is.
-        /// </summary>
-        public void ConvertElseIfToElse()
-        {
-            if (this.Kind == BlockType.ElseIfBlock)
-                this.Kind = BlockType.ElseBlock;
-        }
+        lblNumberSpaces.Enabled = optSpaces.Checked;
+        numNumberOfSpaces.Enabled = optSpaces.Checked;
     }
 
-    static class BlockCloser
+    protected override void OnHelpButtonClicked(System.ComponentModel.CancelEventArgs e)
     {
-        /// <summary>
-        /// Set by CloseBlock and read by AppendClosingLine, so CloseBlock must have recorded a
-        /// block before AppendClosingLine is called.
-        /// </summary>
-        private static BlockCloser.ClosedBlock lastClosedBlock;
+        base.OnHelpButtonClicked(e);
 
-        static public void AppendClosingLine(string line, System.Text.StringBuilder output, ref string trailingComment, bool keepSemicolon)
+        // The help button would otherwise put the form into context-help mode; cancelling keeps
+        // the dialog open and usable.
+        Dorbevo.AppCore.DisplayHelpViaWeb("misc-options");
+
+        // ensure the dialog remains open
+        e.Cancel = true;
+    }
+
+    private void cmdOK_Click(object sender, EventArgs e)
+    {
+        Options.General.UseSlashNLineEndings = optSlashN.Checked;
+        Options.General.NumberOfSpaces = (int)numNumberOfSpaces.Value;
+        Options.General.UseTabs = optTabs.Checked;
+        Options.PythonTargetOptions.UnderscoresForPrivate = (int)numPrivateUnderscores.Value;
+        Options.PythonTargetOptions.IncludeTypeHints = chkIncludeTypeHints.Checked;
+        // With type hints off the sub-option's stored value is kept as it was, not overwritten by
+        // the disabled checkbox.
+        if (chkIncludeTypeHints.Checked)
         {
-            lastClosedBlock.AppendClosing(line, output, keepSemicolon);
-
-            // A trailing comment is written once after the closing text, then cleared so it is not
-            // emitted again.
-            if (trailingComment.Length > 0)
-            {
-                output.Append(" " + LanguageSymbols.LineComment + trailingComment);
-                trailingComment = "";
-            }
+            Options.PythonTargetOptions.LimitOptionalTypeHintsToOuterLevel = chkLimitOptionalTypeHintsToOuterLevel.Checked;
         }
+        Options.PythonTargetOptions.AllCapsConstants = chkConstantsAllCaps.Checked;
+        Options.PythonTargetOptions.AllCapsEnumItemNames = chkEnumItemAllCaps.Checked;
+        Options.JavaSourceOptions.AssumeJavaUtilImport = chkAssumeImportJavaUtilForSnippetConversions.Checked;
+        Options.General.CopyNonCodeFiles = chkCopyNonCodeFiles.Checked;
+        Options.MainFunctionOptions.GenerateMainFunctionCallingOriginalMainMethod = chkGeneratePythonMainFunction.Checked;
+        Options.PythonTargetOptions.UseWalrusOperator = chkWalrusOperator.Checked;
+        Options.PythonTargetOptions.ConvertSwitchToMatchCase = chkMatchCase.Checked;
+        // Trimmed so stray leading or trailing blanks are not saved as part of the
+        // semicolon-delimited prefix list.
+        Options.JavaSourceOptions.IgnoreImports = txtIgnoreImports.Text.Trim();
 
-        /// <summary>
-        /// Pops the innermost block and reports which kind of construct was closed.
-        /// </summary>
-        static public void CloseBlock(ConversionState.FileState state, bool onlyIfWaiting, out bool classClosed, out bool methodClosed, out bool interfaceClosed, out bool enumClosed)
-        {
-            classClosed = false;
-            methodClosed = false;
-            interfaceClosed = false;
-            enumClosed = false;
+        DialogResult = DialogResult.OK;
+        Close();
+    }
 
-            // An empty stack leaves every flag false and the last closed block unchanged.
-            if (state.BlockStack.Count == 0)
-                return;
-
-            // The block is popped even when onlyIfWaiting rejects it. In that case no flag is set
-            // and lastClosedBlock still refers to the previous block.
-            CodeBlock block = state.BlockStack.Pop();
-            if (!onlyIfWaiting || block.State == BlockState.WaitingForClosingBrace)
-            {
-                switch (block.Kind)
-                {
-                    case BlockType.MethodBlock:
-                        methodClosed = true;
-                        break;
-                    case BlockType.EnumBlock:
-                        // Leaving an enum clears the file's enum state, so later lines are no
-                        // longer read as constants.
-                        state.InEnum = false;
-                        enumClosed = true;
-                        break;
-                    case BlockType.InterfaceBlock:
-                        interfaceClosed = true;
-                        break;
-                    case BlockType.ClassBlock:
-                        classClosed = true;
-                        break;
-                }
-                lastClosedBlock = new ClosedBlock(block);
-            }
-        }
-
-        sealed class ClosedBlock
-        {
-            private readonly BlockType kind;
-            private readonly string closingText;
-
-            public ClosedBlock(CodeBlock b)
-            {
-                this.kind = b.Kind;
-                this.closingText = b.ClosingText;
-            }
-
-            /// <summary>
-            /// Writes the block's closing text, then carries over any code that shares the line
-            /// with the closing brace.
-            /// </summary>
-            public void AppendClosing(string line, System.Text.StringBuilder output, bool keepSemicolon)
-            {
-                if (this.closingText.Length > 0)
-                    output.Append(closingText);
-
-                // A bare "}" or "};" adds nothing more. For a line such as "} else {", the whole
-                // line goes on a new line. Unless keepSemicolon is set, every trailing ';' is
-                // removed, although a ';' followed by spaces stays.
-                if (line.Trim() != "}" && line.Trim() != "};")
-                {
-                    if (keepSemicolon)
-                        output.Append("\r\n" + line);
-                    else
-                        output.Append("\r\n" + line.TrimEnd(';'));
-                }
-            }
-        }
+    private void cmdCancel_Click(object sender, EventArgs e)
+    {
+        Close();
     }
 
     /// <summary>
-    /// Turns an enum declaration into a class deriving from Enum, with one assignment per constant.
-    /// Implicit values are numbered on from the last value seen.
+    /// Only the Tabs button raises this; since the two share a group, its change also covers Spaces
+    /// being checked.
     /// </summary>
-    sealed class EnumConverter
+    private void optTabs_CheckedChanged(object sender, EventArgs e)
     {
-        bool constantsEnded;
-        /// <summary>
-        /// Starting value for implicit numbering. Reset restores it for each new enum.
-        /// </summary>
-        private string lastValue = "-1";
-        bool isComplexEnum;
+        UpdateSpacesControls();
+    }
 
-        public EnumConverter()
+    private void chkIncludeTypeHints_CheckedChanged(object sender, EventArgs e)
+    {
+        chkLimitOptionalTypeHintsToOuterLevel.Enabled = chkIncludeTypeHints.Checked;
+        if (chkIncludeTypeHints.Checked)
         {
-        }
-
-        public void Reset()
-        {
-            isComplexEnum = false;
-            constantsEnded = false;
-            lastValue = "-1";
-        }
-
-        public void ConvertEnumHeader(ref string line, ConversionState.FileState state, ref LineType lineType, System.Collections.Generic.List<string> lines, int lineIndex, out bool commentedOut)
-        {
-            string enumName = DeclarationParser.GetTypeName(line);
-
-            string fullName;
-            // The name is qualified with the package so it matches the entries in the complex-enum
-            // registry.
-            if (PackageContext.Instance.PackageName.Length > 0)
-                fullName = PackageContext.Instance.PackageName + "." + enumName;
-            else
-                fullName = enumName;
-
-            this.isComplexEnum = ComplexEnumRegistry.Instance.Contains(fullName);
-            // A complex enum is commented out and reported. No block is pushed, so its closing
-            // brace is not treated as the end of an enum.
-            if (this.isComplexEnum)
-            {
-                ConversionMessages.Report(ConversionMessageType.ComplexEnum);
-                LineCommenter.CommentOut(ref line, lines, lineIndex);
-                commentedOut = true;
-                return;
-            }
-            else
-                commentedOut = false;
-
-            line = StringUtility.ReplaceCode(line, JavaKeywords.EnumKeyword + " ", "", false, true);
-            ModifierRemover.RemoveModifiers(ref line);
-            // The header is rebuilt from its indentation and name alone, so "public enum Color {"
-            // becomes "class Color(Enum):" and the brace is dropped.
-            line = StringUtility.GetIndentation(line) + "class " + enumName + "(Enum):";
-            state.BlockStack.Push(new CodeBlock(BlockType.EnumBlock));
-            lineType = LineType.ClassHeader;
-
-            // The reserved-word check runs on the finished header, so only the name is replaced.
-            if (ReservedWords.TryGetReplacement(enumName, out string val))
-                line = StringUtility.ReplaceCode(line, enumName, val, false, true);
-        }
-
-        public void ConvertEnumConstants(ref string line, ConversionState.FileState state, System.Collections.Generic.List<string> lines, int lineIndex, System.Text.StringBuilder output, ref string trailingComment, out bool handled, out bool skipLine)
-        {
-            handled = false;
-            skipLine = false;
-
-            if (state.IsComplexEnum)
-                return;
-
-            // Blank lines and lone braces are not constants and are left to the caller.
-            if (line.Trim().Length > 0 && line.Trim() != "{" && line.Trim() != "}")
-            {
-                if (!constantsEnded)
-                {
-                    // Before the constant list ends, a line holding '{' or "->" belongs to a
-                    // constant body. It is passed over here, though a ';' on it still ends the
-                    // constant list.
-                    if (StringUtility.IndexOfCode(line, '{', 0) > -1 || StringUtility.IndexOfCode(line, "->", 0, true, true) > -1)
-                    {
-                        if (CodeSearch.ContainsChar(line, ';'))
-                            constantsEnded = true;
-
-                        return;
-                    }
-                }
-
-                string[] constants;
-                bool isSkipped;
-                LineType constantLineType;
-                EnumConstantParser.Split(ref line, lines, lineIndex, out constants, out isSkipped, out constantLineType, this.constantsEnded);
-                if (isSkipped)
-                {
-                    skipLine = true;
-                    return;
-                }
-
-                // Once the constants have ended, lines the splitter cannot classify are left for
-                // normal conversion.
-                if (constantLineType == LineType.Undefined && constantsEnded)
-                    return;
-
-                if (constantLineType == LineType.RecordHeader)
-                {
-                    ConversionMessages.Report(ConversionMessageType.RecordsNotConverted);
-                    LineCommenter.CommentOut(ref line, lines, lineIndex);
-                    skipLine = true;
-                    return;
-                }
-
-                string spaces = StringUtility.GetIndentation(line);
-
-                for (int j = 0; j < constants.Length; j++)
-                {
-                    // A ';' ends the constant list, so the remaining lines are handled as members.
-                    if (CodeSearch.ContainsChar(constants[j], ';'))
-                        constantsEnded = true;
-
-                    string constant = (constants[j]).Trim().TrimEnd(';', ' ');
-
-                    // Empty pieces, for example after a trailing comma, produce no output.
-                    if (constant.Length == 0)
-                        continue;
-
-                    string varType;
-
-                    if (CodeSearch.ContainsText(constant, "@@"))
-                    {
-                        string markerText;
-                        bool unused;
-                        bool unused2;
-                        EnumConstantParser.ProcessMarkers(ref constant, out markerText, out unused, out unused2);
-                    }
-
-                    varType = IdentifierReader.ReadIdentifier(constant, 0);
-
-                    // For a constant with arguments, the number found scanning back from the end
-                    // becomes its value. The running value is updated only when that number parses
-                    // as an int, so numbering continues from the last integer.
-                    if (CodeSearch.ContainsChar(constant, ')'))
-                    {
-                        int largestNumericIndex = NumberScanner.FindNumberStart(constant, constant.Length - 1);
-                        if (largestNumericIndex > -1)
-                        {
-                            string num = NumberScanner.ExtractNumber(constant, largestNumericIndex, constant.Length - 1);
-
-                            if (int.TryParse(num, out int numAsInt))
-                                lastValue = numAsInt.ToString();
-
-                            constant = varType + " = " + num;
-                        }
-                    }
-                    else
-                    {
-                        int equalsLocation = constant.IndexOf('=');
-                        if (equalsLocation == -1)
-                        {
-                            // An unvalued constant continues the sequence. After "B = 5", the next
-                            // one gets the value NextValue gives for "5".
-                            string value = ValueHelper.NextValue(lastValue);
-                            constant = varType + " = " + value;
-                            lastValue = value;
-                        }
-                        else
-                            lastValue = constant.Substring(equalsLocation + 1).Trim();
-                    }
-
-                    output.Append("\r\n" + spaces + constant);
-                }
-
-                // The line's trailing comment follows the last constant emitted, not each one.
-                if (trailingComment.Length > 0)
-                {
-                    output.Append(" " + LanguageSymbols.LineComment + trailingComment);
-                    trailingComment = "";
-                }
-
-                handled = true;
-            }
+            // Turning type hints on always re-checks the sub-option, dropping any earlier
+            // unchecked choice.
+            chkLimitOptionalTypeHintsToOuterLevel.Checked = true;
         }
     }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && components != null)
+        {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
+    private void InitializeComponent()
+    {
+        this.cmdCancel = new System.Windows.Forms.Button();
+        this.cmdOK = new System.Windows.Forms.Button();
+        this.panel1 = new System.Windows.Forms.Panel();
+        this.chkIncludeTypeHints = new System.Windows.Forms.CheckBox();
+        this.chkMatchCase = new System.Windows.Forms.CheckBox();
+        this.chkWalrusOperator = new System.Windows.Forms.CheckBox();
+        this.chkEnumItemAllCaps = new System.Windows.Forms.CheckBox();
+        this.chkGeneratePythonMainFunction = new System.Windows.Forms.CheckBox();
+        this.chkConstantsAllCaps = new System.Windows.Forms.CheckBox();
+        this.chkCopyNonCodeFiles = new System.Windows.Forms.CheckBox();
+        this.label1 = new System.Windows.Forms.Label();
+        this.numPrivateUnderscores = new System.Windows.Forms.NumericUpDown();
+        this.txtIgnoreImports = new System.Windows.Forms.TextBox();
+        this.lblIgnoreImports = new System.Windows.Forms.Label();
+        this.groupBox4 = new System.Windows.Forms.GroupBox();
+        this.optSlashN = new System.Windows.Forms.RadioButton();
+        this.optSlashRSlashN = new System.Windows.Forms.RadioButton();
+        this.groupBox3 = new System.Windows.Forms.GroupBox();
+        this.lblIndentType = new System.Windows.Forms.Label();
+        this.optSpaces = new System.Windows.Forms.RadioButton();
+        this.optTabs = new System.Windows.Forms.RadioButton();
+        this.lblNumberSpaces = new System.Windows.Forms.Label();
+        this.numNumberOfSpaces = new System.Windows.Forms.NumericUpDown();
+        this.chkAssumeImportJavaUtilForSnippetConversions = new System.Windows.Forms.CheckBox();
+        this.chkLimitOptionalTypeHintsToOuterLevel = new System.Windows.Forms.CheckBox();
+        this.panel1.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)this.numPrivateUnderscores).BeginInit();
+        this.groupBox4.SuspendLayout();
+        this.groupBox3.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)this.numNumberOfSpaces).BeginInit();
+        this.SuspendLayout();
+        // 
+        // cmdCancel
+        // 
+        this.cmdCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+        this.cmdCancel.Location = new System.Drawing.Point(602, 555);
+        this.cmdCancel.Name = "cmdCancel";
+        this.cmdCancel.Size = new System.Drawing.Size(100, 32);
+        this.cmdCancel.TabIndex = 30;
+        this.cmdCancel.Text = "Cancel";
+        this.cmdCancel.UseVisualStyleBackColor = true;
+        this.cmdCancel.Click += new System.EventHandler(this.cmdCancel_Click);
+        // 
+        // cmdOK
+        // 
+        this.cmdOK.Location = new System.Drawing.Point(497, 555);
+        this.cmdOK.Name = "cmdOK";
+        this.cmdOK.Size = new System.Drawing.Size(100, 32);
+        this.cmdOK.TabIndex = 29;
+        this.cmdOK.Text = "OK";
+        this.cmdOK.UseVisualStyleBackColor = true;
+        this.cmdOK.Click += new System.EventHandler(this.cmdOK_Click);
+        // 
+        // panel1
+        // 
+        this.panel1.BackColor = System.Drawing.SystemColors.Window;
+        this.panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+        this.panel1.Controls.Add(this.chkLimitOptionalTypeHintsToOuterLevel);
+        this.panel1.Controls.Add(this.chkIncludeTypeHints);
+        this.panel1.Controls.Add(this.chkMatchCase);
+        this.panel1.Controls.Add(this.chkWalrusOperator);
+        this.panel1.Controls.Add(this.chkEnumItemAllCaps);
+        this.panel1.Controls.Add(this.chkGeneratePythonMainFunction);
+        this.panel1.Controls.Add(this.chkConstantsAllCaps);
+        this.panel1.Controls.Add(this.chkCopyNonCodeFiles);
+        this.panel1.Controls.Add(this.label1);
+        this.panel1.Controls.Add(this.numPrivateUnderscores);
+        this.panel1.Controls.Add(this.txtIgnoreImports);
+        this.panel1.Controls.Add(this.lblIgnoreImports);
+        this.panel1.Controls.Add(this.groupBox4);
+        this.panel1.Controls.Add(this.groupBox3);
+        this.panel1.Controls.Add(this.chkAssumeImportJavaUtilForSnippetConversions);
+        this.panel1.Location = new System.Drawing.Point(15, 15);
+        this.panel1.Name = "panel1";
+        this.panel1.Size = new System.Drawing.Size(687, 529);
+        this.panel1.TabIndex = 0;
+        // 
+        // chkIncludeTypeHints
+        // 
+        this.chkIncludeTypeHints.Location = new System.Drawing.Point(12, 246);
+        this.chkIncludeTypeHints.Name = "chkIncludeTypeHints";
+        this.chkIncludeTypeHints.Size = new System.Drawing.Size(231, 24);
+        this.chkIncludeTypeHints.TabIndex = 4;
+        this.chkIncludeTypeHints.Text = "Include type hints";
+        this.chkIncludeTypeHints.UseVisualStyleBackColor = true;
+        this.chkIncludeTypeHints.CheckedChanged += new System.EventHandler(this.chkIncludeTypeHints_CheckedChanged);
+        // 
+        // chkMatchCase
+        // 
+        this.chkMatchCase.Location = new System.Drawing.Point(12, 451);
+        this.chkMatchCase.Name = "chkMatchCase";
+        this.chkMatchCase.Size = new System.Drawing.Size(481, 24);
+        this.chkMatchCase.TabIndex = 13;
+        this.chkMatchCase.Text = "Convert \'switch/case\' to Python 3.10 \'match/case\'";
+        this.chkMatchCase.UseVisualStyleBackColor = true;
+        // 
+        // chkWalrusOperator
+        // 
+        this.chkWalrusOperator.Location = new System.Drawing.Point(12, 426);
+        this.chkWalrusOperator.Name = "chkWalrusOperator";
+        this.chkWalrusOperator.Size = new System.Drawing.Size(667, 24);
+        this.chkWalrusOperator.TabIndex = 12;
+        this.chkWalrusOperator.Text = "Use the Python 3.8 \'walrus operator\' to handle assignments within expressions";
+        this.chkWalrusOperator.UseVisualStyleBackColor = true;
+        // 
+        // chkEnumItemAllCaps
+        // 
+        this.chkEnumItemAllCaps.Location = new System.Drawing.Point(12, 326);
+        this.chkEnumItemAllCaps.Name = "chkEnumItemAllCaps";
+        this.chkEnumItemAllCaps.Size = new System.Drawing.Size(318, 24);
+        this.chkEnumItemAllCaps.TabIndex = 7;
+        this.chkEnumItemAllCaps.Text = "Convert enum items to all caps";
+        this.chkEnumItemAllCaps.UseVisualStyleBackColor = true;
+        // 
+        // chkGeneratePythonMainFunction
+        // 
+        this.chkGeneratePythonMainFunction.Location = new System.Drawing.Point(12, 401);
+        this.chkGeneratePythonMainFunction.Name = "chkGeneratePythonMainFunction";
+        this.chkGeneratePythonMainFunction.Size = new System.Drawing.Size(644, 24);
+        this.chkGeneratePythonMainFunction.TabIndex = 11;
+        this.chkGeneratePythonMainFunction.Text = "Generate a Python \'main\' function to call the original \'main\' method, if found";
+        this.chkGeneratePythonMainFunction.UseVisualStyleBackColor = true;
+        // 
+        // chkConstantsAllCaps
+        // 
+        this.chkConstantsAllCaps.Location = new System.Drawing.Point(12, 301);
+        this.chkConstantsAllCaps.Name = "chkConstantsAllCaps";
+        this.chkConstantsAllCaps.Size = new System.Drawing.Size(318, 24);
+        this.chkConstantsAllCaps.TabIndex = 6;
+        this.chkConstantsAllCaps.Text = "Convert constants to all caps";
+        this.chkConstantsAllCaps.UseVisualStyleBackColor = true;
+        // 
+        // chkCopyNonCodeFiles
+        // 
+        this.chkCopyNonCodeFiles.Location = new System.Drawing.Point(12, 376);
+        this.chkCopyNonCodeFiles.Name = "chkCopyNonCodeFiles";
+        this.chkCopyNonCodeFiles.Size = new System.Drawing.Size(426, 24);
+        this.chkCopyNonCodeFiles.TabIndex = 9;
+        this.chkCopyNonCodeFiles.Text = "Copy non-code files in folder conversions";
+        this.chkCopyNonCodeFiles.UseVisualStyleBackColor = true;
+        // 
+        // label1
+        // 
+        this.label1.Location = new System.Drawing.Point(12, 211);
+        this.label1.Name = "label1";
+        this.label1.Size = new System.Drawing.Size(395, 20);
+        this.label1.TabIndex = 2;
+        this.label1.Text = "Leading underscores for private members";
+        // 
+        // numPrivateUnderscores
+        // 
+        this.numPrivateUnderscores.Location = new System.Drawing.Point(434, 208);
+        this.numPrivateUnderscores.Maximum = new decimal(new int[] {
+            2,
+            0,
+            0,
+            0});
+        this.numPrivateUnderscores.Name = "numPrivateUnderscores";
+        this.numPrivateUnderscores.Size = new System.Drawing.Size(44, 22);
+        this.numPrivateUnderscores.TabIndex = 3;
+        this.numPrivateUnderscores.Value = new decimal(new int[] {
+            2,
+            0,
+            0,
+            0});
+        // 
+        // txtIgnoreImports
+        // 
+        this.txtIgnoreImports.Location = new System.Drawing.Point(499, 487);
+        this.txtIgnoreImports.Name = "txtIgnoreImports";
+        this.txtIgnoreImports.Size = new System.Drawing.Size(175, 22);
+        this.txtIgnoreImports.TabIndex = 16;
+        // 
+        // lblIgnoreImports
+        // 
+        this.lblIgnoreImports.Location = new System.Drawing.Point(12, 487);
+        this.lblIgnoreImports.Name = "lblIgnoreImports";
+        this.lblIgnoreImports.Size = new System.Drawing.Size(481, 20);
+        this.lblIgnoreImports.TabIndex = 15;
+        this.lblIgnoreImports.Text = "Ignore \'import\' statements starting with (semi-colon delimited)";
+        // 
+        // groupBox4
+        // 
+        this.groupBox4.Controls.Add(this.optSlashN);
+        this.groupBox4.Controls.Add(this.optSlashRSlashN);
+        this.groupBox4.Location = new System.Drawing.Point(12, 12);
+        this.groupBox4.Name = "groupBox4";
+        this.groupBox4.Size = new System.Drawing.Size(213, 65);
+        this.groupBox4.TabIndex = 0;
+        this.groupBox4.TabStop = false;
+        this.groupBox4.Text = "Line endings";
+        // 
+        // optSlashN
+        // 
+        this.optSlashN.Location = new System.Drawing.Point(123, 30);
+        this.optSlashN.Name = "optSlashN";
+        this.optSlashN.Size = new System.Drawing.Size(73, 24);
+        this.optSlashN.TabIndex = 1;
+        this.optSlashN.Text = "\\n";
+        this.optSlashN.UseVisualStyleBackColor = true;
+        // 
+        // optSlashRSlashN
+        // 
+        this.optSlashRSlashN.Location = new System.Drawing.Point(30, 30);
+        this.optSlashRSlashN.Name = "optSlashRSlashN";
+        this.optSlashRSlashN.Size = new System.Drawing.Size(80, 24);
+        this.optSlashRSlashN.TabIndex = 0;
+        this.optSlashRSlashN.Text = "\\r\\n";
+        this.optSlashRSlashN.UseVisualStyleBackColor = true;
+        // 
+        // groupBox3
+        // 
+        this.groupBox3.Controls.Add(this.lblIndentType);
+        this.groupBox3.Controls.Add(this.optSpaces);
+        this.groupBox3.Controls.Add(this.optTabs);
+        this.groupBox3.Controls.Add(this.lblNumberSpaces);
+        this.groupBox3.Controls.Add(this.numNumberOfSpaces);
+        this.groupBox3.Location = new System.Drawing.Point(12, 93);
+        this.groupBox3.Name = "groupBox3";
+        this.groupBox3.Size = new System.Drawing.Size(466, 100);
+        this.groupBox3.TabIndex = 1;
+        this.groupBox3.TabStop = false;
+        this.groupBox3.Text = "Indentation";
+        // 
+        // lblIndentType
+        // 
+        this.lblIndentType.Location = new System.Drawing.Point(30, 30);
+        this.lblIndentType.Name = "lblIndentType";
+        this.lblIndentType.Size = new System.Drawing.Size(201, 20);
+        this.lblIndentType.TabIndex = 0;
+        this.lblIndentType.Text = "Preferred type";
+        // 
+        // optSpaces
+        // 
+        this.optSpaces.Checked = true;
+        this.optSpaces.Location = new System.Drawing.Point(256, 28);
+        this.optSpaces.Name = "optSpaces";
+        this.optSpaces.Size = new System.Drawing.Size(110, 24);
+        this.optSpaces.TabIndex = 1;
+        this.optSpaces.TabStop = true;
+        this.optSpaces.Text = "Spaces";
+        this.optSpaces.UseVisualStyleBackColor = true;
+        // 
+        // optTabs
+        // 
+        this.optTabs.Location = new System.Drawing.Point(373, 28);
+        this.optTabs.Name = "optTabs";
+        this.optTabs.Size = new System.Drawing.Size(87, 24);
+        this.optTabs.TabIndex = 2;
+        this.optTabs.Text = "Tabs";
+        this.optTabs.UseVisualStyleBackColor = true;
+        this.optTabs.CheckedChanged += new System.EventHandler(this.optTabs_CheckedChanged);
+        // 
+        // lblNumberSpaces
+        // 
+        this.lblNumberSpaces.Location = new System.Drawing.Point(30, 65);
+        this.lblNumberSpaces.Name = "lblNumberSpaces";
+        this.lblNumberSpaces.Size = new System.Drawing.Size(201, 20);
+        this.lblNumberSpaces.TabIndex = 3;
+        this.lblNumberSpaces.Text = "Number of spaces";
+        // 
+        // numNumberOfSpaces
+        // 
+        this.numNumberOfSpaces.Location = new System.Drawing.Point(256, 62);
+        this.numNumberOfSpaces.Maximum = new decimal(new int[] {
+            8,
+            0,
+            0,
+            0});
+        this.numNumberOfSpaces.Minimum = new decimal(new int[] {
+            2,
+            0,
+            0,
+            0});
+        this.numNumberOfSpaces.Name = "numNumberOfSpaces";
+        this.numNumberOfSpaces.Size = new System.Drawing.Size(44, 22);
+        this.numNumberOfSpaces.TabIndex = 4;
+        this.numNumberOfSpaces.Value = new decimal(new int[] {
+            4,
+            0,
+            0,
+            0});
+        // 
+        // chkAssumeImportJavaUtilForSnippetConversions
+        // 
+        this.chkAssumeImportJavaUtilForSnippetConversions.Location = new System.Drawing.Point(12, 351);
+        this.chkAssumeImportJavaUtilForSnippetConversions.Name = "chkAssumeImportJavaUtilForSnippetConversions";
+        this.chkAssumeImportJavaUtilForSnippetConversions.Size = new System.Drawing.Size(478, 24);
+        this.chkAssumeImportJavaUtilForSnippetConversions.TabIndex = 8;
+        this.chkAssumeImportJavaUtilForSnippetConversions.Text = "Assume \'import java.util.*\' for snippet conversions";
+        this.chkAssumeImportJavaUtilForSnippetConversions.UseVisualStyleBackColor = true;
+        // 
+        // chkLimitOptionalTypeHintsToOuterLevel
+        // 
+        this.chkLimitOptionalTypeHintsToOuterLevel.Location = new System.Drawing.Point(42, 271);
+        this.chkLimitOptionalTypeHintsToOuterLevel.Name = "chkLimitOptionalTypeHintsToOuterLevel";
+        this.chkLimitOptionalTypeHintsToOuterLevel.Size = new System.Drawing.Size(396, 24);
+        this.chkLimitOptionalTypeHintsToOuterLevel.TabIndex = 5;
+        this.chkLimitOptionalTypeHintsToOuterLevel.Text = "Limit \'Optional\' type hints to the outer level";
+        this.chkLimitOptionalTypeHintsToOuterLevel.UseVisualStyleBackColor = true;
+        // 
+        // frmMiscOptions
+        // 
+        this.AcceptButton = this.cmdOK;
+        this.AutoScaleDimensions = new System.Drawing.SizeF(120F, 120F);
+        this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+        this.CancelButton = this.cmdCancel;
+        this.ClientSize = new System.Drawing.Size(717, 602);
+        this.Controls.Add(this.panel1);
+        this.Controls.Add(this.cmdCancel);
+        this.Controls.Add(this.cmdOK);
+        this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+        this.HelpButton = true;
+        this.MaximizeBox = false;
+        this.MinimizeBox = false;
+        this.Name = "frmMiscOptions";
+        this.ShowIcon = false;
+        this.ShowInTaskbar = false;
+        this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+        this.Text = "<set at runtime>";
+        this.panel1.ResumeLayout(false);
+        this.panel1.PerformLayout();
+        ((System.ComponentModel.ISupportInitialize)this.numPrivateUnderscores).EndInit();
+        this.groupBox4.ResumeLayout(false);
+        this.groupBox3.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)this.numNumberOfSpaces).EndInit();
+        this.ResumeLayout(false);
+
+    }
+}

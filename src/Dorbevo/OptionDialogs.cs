@@ -45,6 +45,7 @@ namespace Dorbevo
 
         private static readonly List<Entry> _dialogs = new List<Entry>
         {
+            new Entry { Name = "Miscellaneous Options", Create = tab => new WinFormsOptionDialog(new frmMiscOptions()), SnippetConversionContingent = true },
         };
 
         public static IEnumerable<string> Names => _dialogs.Select(d => d.Name);
@@ -83,6 +84,8 @@ namespace Dorbevo
         public static bool FindTextInOptionDialog(string term, Window dialog, out int tabIndex)
         {
             tabIndex = -1;
+            if (dialog is WinFormsOptionDialog hosted)
+                return ContainsText(hosted.Form, term);
             foreach (ILogical item in dialog.GetLogicalDescendants())
             {
                 string text = item is ContentControl content && content.Content is string s ? s
@@ -96,6 +99,18 @@ namespace Dorbevo
                         tabIndex = tabs.Items.IndexOf(tab);
                     return true;
                 }
+            }
+            return false;
+        }
+
+        private static bool ContainsText(System.Windows.Forms.Control control, string term)
+        {
+            if (!(control is System.Windows.Forms.TextBoxBase) && control.Text.IndexOf(term) > -1)
+                return true;
+            foreach (System.Windows.Forms.Control child in control.Controls)
+            {
+                if (ContainsText(child, term))
+                    return true;
             }
             return false;
         }

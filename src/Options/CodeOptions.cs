@@ -33,12 +33,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(UsePrimitivesForGenericTypeArgsKey, true);
+    		return DorbevoSettings.GetBoolean(UsePrimitivesForGenericTypeArgsKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(UsePrimitivesForGenericTypeArgsKey, value);
+            DorbevoSettings.SetBoolean(UsePrimitivesForGenericTypeArgsKey, value);
         }
     }
 
@@ -50,12 +50,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AssumeJavaUtilImportKey, true);
+    		return DorbevoSettings.GetBoolean(AssumeJavaUtilImportKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AssumeJavaUtilImportKey, value);
+            DorbevoSettings.SetBoolean(AssumeJavaUtilImportKey, value);
         }
     }
 
@@ -63,12 +63,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AssumeJavaUtilConcurrentImportKey, true);
+    		return DorbevoSettings.GetBoolean(AssumeJavaUtilConcurrentImportKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AssumeJavaUtilConcurrentImportKey, value);
+            DorbevoSettings.SetBoolean(AssumeJavaUtilConcurrentImportKey, value);
         }
     }
 
@@ -76,12 +76,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AssumeJavaUtilFunctionImportKey, true);
+    		return DorbevoSettings.GetBoolean(AssumeJavaUtilFunctionImportKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AssumeJavaUtilFunctionImportKey, value);
+            DorbevoSettings.SetBoolean(AssumeJavaUtilFunctionImportKey, value);
         }
     }
 
@@ -89,12 +89,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AssumeJavaUtilStreamImportKey, true);
+    		return DorbevoSettings.GetBoolean(AssumeJavaUtilStreamImportKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AssumeJavaUtilStreamImportKey, value);
+            DorbevoSettings.SetBoolean(AssumeJavaUtilStreamImportKey, value);
         }
     }
 
@@ -106,12 +106,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetString(DeleteCodeTagKey, "");
+    		return DorbevoSettings.GetString(DeleteCodeTagKey, "");
     	}
 
         set
         {
-            TorbeLio.SetString(DeleteCodeTagKey, value);
+            DorbevoSettings.SetString(DeleteCodeTagKey, value);
         }
     }
 
@@ -119,12 +119,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetString(CommentCodeTagKey, "");
+    		return DorbevoSettings.GetString(CommentCodeTagKey, "");
     	}
 
         set
         {
-            TorbeLio.SetString(CommentCodeTagKey, value);
+            DorbevoSettings.SetString(CommentCodeTagKey, value);
         }
     }
 
@@ -132,12 +132,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetString(ConvertAndUncommentCodeTagKey, "");
+    		return DorbevoSettings.GetString(ConvertAndUncommentCodeTagKey, "");
     	}
 
         set
         {
-            TorbeLio.SetString(ConvertAndUncommentCodeTagKey, value);
+            DorbevoSettings.SetString(ConvertAndUncommentCodeTagKey, value);
         }
     }
 
@@ -145,12 +145,12 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetString(UncommentCodeWithoutConversionTagKey, "");
+    		return DorbevoSettings.GetString(UncommentCodeWithoutConversionTagKey, "");
     	}
 
         set
         {
-            TorbeLio.SetString(UncommentCodeWithoutConversionTagKey, value);
+            DorbevoSettings.SetString(UncommentCodeWithoutConversionTagKey, value);
         }
     }
 
@@ -162,7 +162,7 @@ internal static class CodeOptions
     {
     	get
     	{
-    		return TorbeLio.GetString(IgnoreImportsKey, DefaultIgnoredImports);
+    		return DorbevoSettings.GetString(IgnoreImportsKey, DefaultIgnoredImports);
     	}
 
         // Normalizes before storing: entries are trimmed, blank entries dropped, and no leading or
@@ -191,7 +191,7 @@ internal static class CodeOptions
             result = result.TrimEnd(';');
             }
 
-            TorbeLio.SetString(IgnoreImportsKey, result);
+            DorbevoSettings.SetString(IgnoreImportsKey, result);
         }
     }
 
@@ -213,7 +213,7 @@ internal static class CodeOptions
                 // Appending "." means a prefix only matches a whole package segment: "java"
                 // matches "java.util.List" but the bare item "java" does not. The match position
                 // is not checked, so any occurrence counts, not only a leading one.
-                if (StringHelper.Find(item, import + ".", 0, true) > -1)
+                if (TextUtilities.Find(item, import + ".", 0, true) > -1)
                 {
                     return true;
                 }

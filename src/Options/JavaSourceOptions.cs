@@ -13,40 +13,40 @@ namespace Options
 		/// </summary>
 		public static bool UsePrimitivesForGenericTypeArgs
 		{
-			get    { return DorbevoSettings._g2287(UsePrimitivesForGenericTypeArgsKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(UsePrimitivesForGenericTypeArgsKey, value); }
+			get    { return DorbevoSettings.GetBoolean(UsePrimitivesForGenericTypeArgsKey, true); }
+			set    { DorbevoSettings.SetBoolean(UsePrimitivesForGenericTypeArgsKey, value); }
 		}
 
 		private const string AssumeJavaUtilImportKey = "assume_java.util_import_for_snippets";
 
 		public static bool AssumeJavaUtilImport
 		{
-			get    { return DorbevoSettings._g2287(AssumeJavaUtilImportKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(AssumeJavaUtilImportKey, value); }
+			get    { return DorbevoSettings.GetBoolean(AssumeJavaUtilImportKey, true); }
+			set    { DorbevoSettings.SetBoolean(AssumeJavaUtilImportKey, value); }
 		}
 
 		private const string AssumeJavaUtilConcurrentImportKey = "assume_java.util.concurrent_import_for_snippets";
 
 		public static bool AssumeJavaUtilConcurrentImport
 		{
-			get    { return DorbevoSettings._g2287(AssumeJavaUtilConcurrentImportKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(AssumeJavaUtilConcurrentImportKey, value); }
+			get    { return DorbevoSettings.GetBoolean(AssumeJavaUtilConcurrentImportKey, true); }
+			set    { DorbevoSettings.SetBoolean(AssumeJavaUtilConcurrentImportKey, value); }
 		}
 
 		private const string AssumeJavaUtilFunctionImportKey = "assume_java.util.function_import_for_snippets";
 
 		public static bool AssumeJavaUtilFunctionImport
 		{
-			get    { return DorbevoSettings._g2287(AssumeJavaUtilFunctionImportKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(AssumeJavaUtilFunctionImportKey, value); }
+			get    { return DorbevoSettings.GetBoolean(AssumeJavaUtilFunctionImportKey, true); }
+			set    { DorbevoSettings.SetBoolean(AssumeJavaUtilFunctionImportKey, value); }
 		}
 
 		private const string AssumeJavaUtilStreamImportKey = "assume_java.util.stream_import_for_snippets";
 
 		public static bool AssumeJavaUtilStreamImport
 		{
-			get    { return DorbevoSettings._g2287(AssumeJavaUtilStreamImportKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(AssumeJavaUtilStreamImportKey, value); }
+			get    { return DorbevoSettings.GetBoolean(AssumeJavaUtilStreamImportKey, true); }
+			set    { DorbevoSettings.SetBoolean(AssumeJavaUtilStreamImportKey, value); }
 		}
 
 		private const string DeleteCodeTagKey = "delete_code_tag";
@@ -57,32 +57,32 @@ namespace Options
 		/// </summary>
 		public static string DeleteCodeTag
 		{
-			get    { return DorbevoSettings.Copyright_LorriVik_g2286(DeleteCodeTagKey, ""); }
-			set    { DorbevoSettings._g2290(DeleteCodeTagKey, value); }
+			get    { return DorbevoSettings.GetString(DeleteCodeTagKey, ""); }
+			set    { DorbevoSettings.SetString(DeleteCodeTagKey, value); }
 		}
 
 		private const string CommentCodeTagKey = "comment_code_tag";
 
 		public static string CommentCodeTag
 		{
-			get    { return DorbevoSettings.Copyright_LorriVik_g2286(CommentCodeTagKey, ""); }
-			set    { DorbevoSettings._g2290(CommentCodeTagKey, value); }
+			get    { return DorbevoSettings.GetString(CommentCodeTagKey, ""); }
+			set    { DorbevoSettings.SetString(CommentCodeTagKey, value); }
 		}
 
 		private const string ConvertAndUncommentCodeInCommentsKey = "convert_and_uncomment_code_in_comments";
 
 		public static string ConvertAndUncommentCodeInComments
 		{
-			get    { return DorbevoSettings.Copyright_LorriVik_g2286(ConvertAndUncommentCodeInCommentsKey, ""); }
-			set    { DorbevoSettings._g2290(ConvertAndUncommentCodeInCommentsKey, value); }
+			get    { return DorbevoSettings.GetString(ConvertAndUncommentCodeInCommentsKey, ""); }
+			set    { DorbevoSettings.SetString(ConvertAndUncommentCodeInCommentsKey, value); }
 		}
 
 		private const string UncommentCodeInCommentsWithoutConversionKey = "uncomment_code_in_comments_without_conversion";
 
 		public static string UncommentCodeInCommentsWithoutConversion
 		{
-			get    { return DorbevoSettings.Copyright_LorriVik_g2286(UncommentCodeInCommentsWithoutConversionKey, ""); }
-			set    { DorbevoSettings._g2290(UncommentCodeInCommentsWithoutConversionKey, value); }
+			get    { return DorbevoSettings.GetString(UncommentCodeInCommentsWithoutConversionKey, ""); }
+			set    { DorbevoSettings.SetString(UncommentCodeInCommentsWithoutConversionKey, value); }
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace Options
 
 		public static string IgnoreImports
 		{
-			get    { return DorbevoSettings.Copyright_LorriVik_g2286(IgnoreImportsKey, DefaultIgnoredImports); }
+			get    { return DorbevoSettings.GetString(IgnoreImportsKey, DefaultIgnoredImports); }
 			// Normalizes the list before storing: entries are trimmed, empties dropped. Example: "
 			// java ; ;javax; " stores "java;javax". Empty input stores "".
 			set    {
@@ -122,7 +122,7 @@ namespace Options
 										tempImports = tempImports.TrimEnd(';');
 									}
 
-									DorbevoSettings._g2290(IgnoreImportsKey, tempImports);
+									DorbevoSettings.SetString(IgnoreImportsKey, tempImports);
 								}
 		}
 
@@ -139,7 +139,7 @@ namespace Options
 				string[] imports = IgnoreImports.Split(';');
 				
 				for (int i = 0; i < imports.Length; ++i)
-					if (_g1975.Copyright_LorriVik_g2021(importName, imports[i] + ".", 0, true) > -1)
+					if (TextUtilities.IndexOfWord(importName, imports[i] + ".", 0, true) > -1)
 						return true;
 			}
 

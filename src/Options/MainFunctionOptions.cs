@@ -18,12 +18,12 @@ internal static class MainFunctionOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(GenerateMainFunctionKey, true);
+    		return DorbevoSettings.GetBoolean(GenerateMainFunctionKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(GenerateMainFunctionKey, value);
+            DorbevoSettings.SetBoolean(GenerateMainFunctionKey, value);
         }
     }
 
@@ -32,8 +32,8 @@ internal static class MainFunctionOptions
 		/// </summary>
 		public static bool GenerateMainFunction
 		{
-			get    { return DorbevoSettings._g2287(GenerateMainFunctionKey, true); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(GenerateMainFunctionKey, value); }
+			get    { return DorbevoSettings.GetBoolean(GenerateMainFunctionKey, true); }
+			set    { DorbevoSettings.SetBoolean(GenerateMainFunctionKey, value); }
 		}
 #endregion
 }

@@ -21,12 +21,12 @@ internal static class NamingOptions
     {
         get
         {
-            return TorbeLio.GetInteger(UnderscoresForPrivateKey, 1);
+            return DorbevoSettings.GetInteger(UnderscoresForPrivateKey, 1);
         }
 
         set
         {
-            TorbeLio.SetInteger(UnderscoresForPrivateKey, value);
+            DorbevoSettings.SetInteger(UnderscoresForPrivateKey, value);
         }
     }
 
@@ -37,12 +37,12 @@ internal static class NamingOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AllCapsConstantsKey, true);
+    		return DorbevoSettings.GetBoolean(AllCapsConstantsKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AllCapsConstantsKey, value);
+            DorbevoSettings.SetBoolean(AllCapsConstantsKey, value);
         }
     }
 
@@ -50,12 +50,12 @@ internal static class NamingOptions
     {
     	get
     	{
-    		return TorbeLio.GetBoolean(AllCapsEnumItemNamesKey, true);
+    		return DorbevoSettings.GetBoolean(AllCapsEnumItemNamesKey, true);
     	}
 
         set
         {
-            TorbeLio.SetBoolean(AllCapsEnumItemNamesKey, value);
+            DorbevoSettings.SetBoolean(AllCapsEnumItemNamesKey, value);
         }
     }
 #endregion

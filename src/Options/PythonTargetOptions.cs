@@ -9,8 +9,8 @@ namespace Options
 
 		public static bool ClassesExplicitlyInheritObject
 		{
-			get    { return DorbevoSettings._g2287(ClassesExplicitlyInheritObjectKey, false); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(ClassesExplicitlyInheritObjectKey, value); }
+			get    { return DorbevoSettings.GetBoolean(ClassesExplicitlyInheritObjectKey, false); }
+			set    { DorbevoSettings.SetBoolean(ClassesExplicitlyInheritObjectKey, value); }
 		}
 
 		private const string UnderscoresForPrivateKey = "underscores_for_private";
@@ -21,16 +21,56 @@ namespace Options
 		/// </summary>
 		public static int UnderscoresForPrivate
 		{
-			get    { return DorbevoSettings._g2288(UnderscoresForPrivateKey, 2); }
-			set    { DorbevoSettings._g2292(UnderscoresForPrivateKey, value); }
+			get    { return DorbevoSettings.GetInteger(UnderscoresForPrivateKey, 2); }
+			set    { DorbevoSettings.SetInteger(UnderscoresForPrivateKey, value); }
 		}
 
 		private const string AllCapsConstantsKey = "all_caps_constants";
 
 		public static bool AllCapsConstants
 		{
-			get    { return DorbevoSettings._g2287(AllCapsConstantsKey, false); }
-			set    { DorbevoSettings.Copyright_LorriVik_g2291(AllCapsConstantsKey, value); }
+			get    { return DorbevoSettings.GetBoolean(AllCapsConstantsKey, false); }
+			set    { DorbevoSettings.SetBoolean(AllCapsConstantsKey, value); }
+		}
+
+		private const string AllCapsEnumItemNamesKey = "all_caps_enum_item_names";
+
+		public static bool AllCapsEnumItemNames
+		{
+			get    { return DorbevoSettings.GetBoolean(AllCapsEnumItemNamesKey, true); }
+			set    { DorbevoSettings.SetBoolean(AllCapsEnumItemNamesKey, value); }
+		}
+
+		private const string IncludeTypeHintsKey = "include_type_hints";
+
+		public static bool IncludeTypeHints
+		{
+			get    { return DorbevoSettings.GetBoolean(IncludeTypeHintsKey, false); }
+			set    { DorbevoSettings.SetBoolean(IncludeTypeHintsKey, value); }
+		}
+
+		private const string LimitOptionalTypeHintsToOuterLevelKey = "limit_optional_type_hints_to_outer_level";
+
+		public static bool LimitOptionalTypeHintsToOuterLevel
+		{
+			get    { return DorbevoSettings.GetBoolean(LimitOptionalTypeHintsToOuterLevelKey, true); }
+			set    { DorbevoSettings.SetBoolean(LimitOptionalTypeHintsToOuterLevelKey, value); }
+		}
+
+		private const string UseWalrusOperatorKey = "use_walrus_operator";
+
+		public static bool UseWalrusOperator
+		{
+			get    { return DorbevoSettings.GetBoolean(UseWalrusOperatorKey, false); }
+			set    { DorbevoSettings.SetBoolean(UseWalrusOperatorKey, value); }
+		}
+
+		private const string ConvertSwitchToMatchCaseKey = "convert_switch_to_match_case";
+
+		public static bool ConvertSwitchToMatchCase
+		{
+			get    { return DorbevoSettings.GetBoolean(ConvertSwitchToMatchCaseKey, false); }
+			set    { DorbevoSettings.SetBoolean(ConvertSwitchToMatchCaseKey, value); }
 		}
 	}
 }
