@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
+using System.Threading.Tasks;
 
 namespace Dorbevo
 {
@@ -18,9 +19,26 @@ namespace Dorbevo
         public override void OnFrameworkInitializationCompleted()
         {
             if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
-                desktop.MainWindow = new winMain();
+                OpenMainWindowAfterUpdateCheck(desktop);
 
             base.OnFrameworkInitializationCompleted();
+        }
+
+        /// <summary>
+        /// The update check downloads from the web site off the UI thread; the main window opens
+        /// when it has finished, or after five seconds without an answer.
+        /// </summary>
+        private static async void OpenMainWindowAfterUpdateCheck(IClassicDesktopStyleApplicationLifetime desktop)
+        {
+            Task check = Task.Run(() =>
+            {
+                UpdateChecker.CheckForUpdates();
+                AppCore.showUpdate = UpdateChecker.LatestBuildDate > System.DateTime.Parse(AppCore.InstalledCopyBuildDate);
+                AppCore.updateAvailable = UpdateChecker.IsUpdateFlagged(AppCore.Version, AppCore.ProductName);
+            });
+            await Task.WhenAny(check, Task.Delay(5000));
+            desktop.MainWindow = new winMain();
+            desktop.MainWindow.Show();
         }
     }
 }

@@ -165,7 +165,11 @@ internal static class UpdateChecker
     /// <param name="URL"></param>
     public static void OpenUrl(string URL)
     {
-        Process.Start(new ProcessStartInfo(URL) { UseShellExecute = true });
+        // Mono's shell execute finds no opener on Linux, so the desktop's opener is called there.
+        if (Environment.OSVersion.Platform == PlatformID.Unix)
+            Process.Start(new ProcessStartInfo("xdg-open", "\"" + URL.Replace("\"", "\\\"") + "\"") { UseShellExecute = false });
+        else
+            Process.Start(new ProcessStartInfo(URL) { UseShellExecute = true });
     }
 
     // returns -1 if the string isn't found

@@ -19,6 +19,8 @@ namespace Dorbevo
         public const string _outputCodeFileExtension = ".py";
         public const string _projectFileExtension = ".pyproj";
 
+        public static string Version => typeof(AppCore).Assembly.GetName().Version.ToString();
+
         // This converter reads Java and writes Python: no VB on either side, no properties in the
         // source, hash comments in the output, and no ASP or PHP pages.
         public const bool mbVBInput = false;

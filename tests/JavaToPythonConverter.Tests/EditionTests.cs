@@ -1,0 +1,53 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Dorbevo;
+using Xunit;
+
+public class EditionTests
+{
+    public EditionTests()
+    {
+        TestSetup.Init();
+    }
+
+    [Fact]
+    public void UnlockIsRefusedAndTheEditionStaysFree()
+    {
+        LicenseProcessing.Register("ABCD-1234-EFGH", out bool accepted);
+
+        Assert.False(accepted);
+        Assert.True(LicenseProcessing.IsFreeEdition);
+        Assert.False(AppCore.IsPremiumEdition);
+    }
+
+    [Fact]
+    public void UpdateCheckReadsTheLatestBuildAndTheFlaggedVersionFromTheSite()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string server = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "stubs", "update-server.py");
+        using (Process site = Process.Start(new ProcessStartInfo("python3", "\"" + server + "\" --port " + port + " --latest-build 2030-01-15 --flag-version 2026.12") { UseShellExecute = false }))
+        {
+            try
+            {
+                DorbevoSettings.SetString("site_url", "http://127.0.0.1:" + port);
+                Thread.Sleep(1500);
+                UpdateChecker.CheckForUpdates();
+
+                Assert.Equal(new DateTime(2030, 1, 15), UpdateChecker.LatestBuildDate);
+                Assert.True(UpdateChecker.IsUpdateFlagged("2026.12.14.0", AppCore.ProductName));
+                Assert.False(UpdateChecker.IsUpdateFlagged("2025.01.01.0", AppCore.ProductName));
+            }
+            finally
+            {
+                site.Kill();
+            }
+        }
+    }
+}
