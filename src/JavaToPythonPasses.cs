@@ -82,7 +82,7 @@ internal static class JavaToPythonPasses
             state = new JavaToPythonPasses.ConversionState();
             state.InMethodBody = inMethodBody;
         }
-        var javaLines = new List<string>(_g2199._g2225(code));
+        var javaLines = new List<string>(TextUtilities.ConvertToLinesArray(code));
         if (!isNested)
         {
             _g3323._g3324._g2102();
@@ -97,12 +97,12 @@ internal static class JavaToPythonPasses
                 state.InMethodBody = false;
                 int i = -1;
                 i++;
-                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "public void __init__()");
+                javaLines.Insert(i, PyFormatting.Indent + "public void __init__()");
                 i++;
-                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "{");
-                Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + _g3139.Copyright_Dorbevo_Software_Solutions_g3151);
+                javaLines.Insert(i, PyFormatting.Indent + "{");
+                Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref i, PyFormatting.Indent + PyFormatting.Indent);
                 i++;
-                javaLines.Insert(i, _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "}");
+                javaLines.Insert(i, PyFormatting.Indent + "}");
             }
         }
         bool addDebugInfo = _g647._g663;
@@ -134,14 +134,14 @@ internal static class JavaToPythonPasses
                 if (javaLine == "ignore") continue;
                 if (!isNested) App._g3(javaLine);
                 if (addDebugInfo) _g647._g665(javaLine, "MainPass", fileName, isNested);
-                if (!isNested || trackIndentation) _g2199._g2224 = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                if (!isNested || trackIndentation) TextUtilities.CurrentIndent = TextUtilities.GetIndentation(javaLine);
                 if (javaLine.Trim().Length > 0)
                 {
                     if (!isNested)
                         javaLine = _g1719._g1728(javaLine, state) + javaLine.TrimStart(System.Array.Empty<char>());
                     // Blank lines, "pass" lines and comment-only lines skip conversion but are
                     // still appended below.
-                    if (javaLine.TrimStart(System.Array.Empty<char>()) != "pass" && !_g2199._g2229(javaLine, 0, Copyright_Dorbevo_Software_Solutions_g116._g118, true, true, true))
+                    if (javaLine.TrimStart(System.Array.Empty<char>()) != "pass" && !TextUtilities.StartsWithAt(javaLine, 0, Comments.LineCommentToken, true, true, true))
                     {
                         // A true result means the line is fully handled. It is either dropped or
                         // already written to the output, so the append steps below must not run.
@@ -166,7 +166,7 @@ internal static class JavaToPythonPasses
                 // Foo:(Bar):".
                 if (headerComment.Length > 0)
                 {
-                    _g197._g255(ref headerComment);
+                    ReservedWords.ReplaceReservedWords(ref headerComment);
                     javaLine = javaLine.TrimEnd(new char[]{':'}) + headerComment + ":";
                     headerComment = "";
                 }
@@ -178,13 +178,13 @@ internal static class JavaToPythonPasses
                 else modifiedJavaCode.Append(Environment.NewLine + javaLine.TrimEnd(new char[] { ';' }));
 
                 if (comment.Length > 0)
-                    modifiedJavaCode.Append(" " + Copyright_Dorbevo_Software_Solutions_g116._g118 + comment);
+                    modifiedJavaCode.Append(" " + Comments.LineCommentToken + comment);
                 // Code that followed the closing "while(...)" of a do-while on the same line is
                 // converted as its own fragment with fresh state. It is emitted on the next line
                 // with this line's indentation.
                 if (isDoWhileEnd && trailingCode.Length > 0)
                 {
-                    string trailingLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + ConvertFragment(trailingCode, true, null, false).TrimStart(System.Array.Empty<char>());
+                    string trailingLine = TextUtilities.GetIndentation(javaLine) + ConvertFragment(trailingCode, true, null, false).TrimStart(System.Array.Empty<char>());
                     modifiedJavaCode.Append(Environment.NewLine + trailingLine);
                 }
                 // The do-while closing line closes its loop block here, because it is not a lone
@@ -228,14 +228,14 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static bool ConvertLine(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, ref int lineIndex, ref int javaLineNumber, StringBuilder modifiedJavaCode, _g787 importTracker, bool isNested, ref string comment, ref string headerComment, ref bool isDoWhileEnd, ref bool closedDoWhile, ref string trailingCode, ref string typeHintFieldDeclaration)
     {
-        _g1625 kind = _g1625.Other;
+        SectionType kind = SectionType.Other;
         bool isFieldDeclaration = false;
         bool inTry = false;
         _g308.Copyright_Dorbevo_Software_Solutions_g311();
-        Copyright_Dorbevo_Software_Solutions_g116._g125(ref javaLine, out comment);
+        Comments.SplitTrailingComment(ref javaLine, out comment);
         // A comment carrying the type-hint prefix is not kept as a comment. Its remainder becomes
         // the type hint that MainPass places before "=".
-        if (comment.Length > 0 && Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && _g2177._g2183(comment, "Dorbevo type hint: "))
+        if (comment.Length > 0 && Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && Ordinal.StartsWith(comment, "Dorbevo type hint: "))
         {
             typeHintFieldDeclaration = comment.Substring("Dorbevo type hint: ".Length);
             comment = "";
@@ -247,7 +247,7 @@ internal static class JavaToPythonPasses
 
         // Import lines skip these rewrites so that the qualified names stay intact for
         // ConvertImport.
-        if (!_g2199._g2229(javaLine, 0, "import ", true, true, true))
+        if (!TextUtilities.StartsWithAt(javaLine, 0, "import ", true, true, true))
         {
             Copyright_Dorbevo_Software_Solutions_g181.Copyright_Dorbevo_Software_Solutions_g191(ref javaLine, javaLines, lineIndex);
             Copyright_Dorbevo_Software_Solutions_g181._g190(ref javaLine);
@@ -270,8 +270,8 @@ internal static class JavaToPythonPasses
 
         if (isAnnotationInterface)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.AnnotationInterface);
-            javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.AnnotationInterface);
+            javaLine = Comments.CommentOut(javaLine);
             _g527._g530(javaLines, lineIndex);
             return false;
         }
@@ -284,13 +284,13 @@ internal static class JavaToPythonPasses
         if (skipLine) return true;
         if (isBlockStatement) return false;
 
-        bool endsWithSemicolon = _g2177._g2182(javaLine, ';');
+        bool endsWithSemicolon = Ordinal.EndsWith(javaLine, ';');
         // A lone ";" is an empty statement. It must become "pass" inside a body, because an empty
         // block there would not be valid. Outside a body it becomes an empty line.
         if (endsWithSemicolon && javaLine.Trim() == ";")
         {
             if (state.InMethodBody)
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "pass";
+                javaLine = TextUtilities.GetIndentation(javaLine) + "pass";
             else
                 javaLine = "";
             return false;
@@ -304,7 +304,7 @@ internal static class JavaToPythonPasses
             && !_g759._g767(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
         {
             _g527._g529(ref javaLine, javaLines, lineIndex);
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.AnonymousInnerClassCouldNotBeConverted);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.AnonymousInnerClassCouldNotBeConverted);
             return false;
         }
 
@@ -318,7 +318,7 @@ internal static class JavaToPythonPasses
             if (skipEnumLine) return true;
             if (enumLineConverted) return false;
         }
-        else if (_g3323._g3324._g2074 == _g322.InterfaceType && !state.InMethodBody)
+        else if (_g3323._g3324._g2074 == TypeKind.InterfaceType && !state.InMethodBody)
         {
             ConvertInterfaceMember(ref javaLine, state, javaLines, lineIndex, out handledAsInterfaceMember);
         }
@@ -340,33 +340,33 @@ internal static class JavaToPythonPasses
             // Inside a method body every line is treated as a statement. Declarations are
             // classified only at class level.
             if (state.InMethodBody)
-                kind = _g1625.Other;
+                kind = SectionType.Other;
             else
             {
                 kind = _g1627._g1643(javaLine, isCompleteStatement, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081());
                 switch (kind)
                 {
-                    case _g1625.AbstractMethodHeader:
+                    case SectionType.AbstractMethodHeader:
                         ConvertAbstractMethodHeader(ref javaLine, state, javaLines, lineIndex);
                         break;
-                    case _g1625.APIDeclaration:
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.NativeInterface);
-                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                    case SectionType.APIDeclaration:
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.NativeInterface);
+                        javaLine = Comments.CommentOut(javaLine);
                         return false;
-                    case _g1625.MethodHeader:
+                    case SectionType.MethodHeader:
                         ConvertMethodHeader(ref javaLine, state, javaLines, lineIndex, modifiedJavaCode);
                         break;
-                    case _g1625.ClassHeader:
+                    case SectionType.ClassHeader:
                         ConvertClassHeader(ref javaLine, state, javaLines, lineIndex, ref headerComment);
                         break;
-                    case _g1625.InterfaceHeader:
+                    case SectionType.InterfaceHeader:
                         ConvertInterfaceHeader(ref javaLine, state, javaLines, lineIndex, ref headerComment);
                         return false;
-                    case _g1625.RecordHeader:
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.RecordsNotConverted);
+                    case SectionType.RecordHeader:
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.RecordsNotConverted);
                         _g527._g529(ref javaLine, javaLines, lineIndex);
                         return false;
-                    case _g1625.EnumHeader:
+                    case SectionType.EnumHeader:
                         bool enumConverted;
                         // InEnum is set only when the enum converter did not already rewrite the
                         // whole enum itself. From then on enum lines go through EnumConverter
@@ -376,7 +376,7 @@ internal static class JavaToPythonPasses
                         state.InEnum = true;
                         state.RequiredImports._g619();
                         break;
-                    case _g1625.FieldDeclaration:
+                    case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
                         _g3342._g3344(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
                         // The field expanded into separate statements that were inserted into
@@ -386,7 +386,7 @@ internal static class JavaToPythonPasses
                         isFieldDeclaration = true;
                         _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
                         break;
-                    case _g1625.ImportStatement:
+                    case SectionType.ImportStatement:
                         bool importRemoved;
                         ConvertImport(ref javaLine, state, importTracker, out importRemoved);
                         // If the removed import sat between two blank lines, the following blank
@@ -402,7 +402,7 @@ internal static class JavaToPythonPasses
                             return true;
                         }
                         break;
-                    case _g1625.PackageStatement:
+                    case SectionType.PackageStatement:
                         if (App.Copyright_Dorbevo_Software_Solutions_g6)
                             _g770.Copyright_Dorbevo_Software_Solutions_g781();
                         // The package name is recorded for later name resolution, and the package
@@ -414,17 +414,17 @@ internal static class JavaToPythonPasses
             }
             // Statement path. Reaching it also marks the state as inside a method body, so that
             // later lines are not classified as declarations.
-            if (kind == _g1625.Other)
+            if (kind == SectionType.Other)
             {
                 state.InMethodBody = true;
-                if (_g2199._g2229(javaLine, 0, _g542._g549, true, false, true))
+                if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CLASS_KEYWORD, true, false, true))
                 {
-                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LocalClass);
+                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LocalClass);
                     _g527._g529(ref javaLine, javaLines, lineIndex);
                     return false;
                 }
                 bool isWhileLoop;
-                if (_g2199._g2229(javaLine, 0, "assert", true, false, true))
+                if (TextUtilities.StartsWithAt(javaLine, 0, "assert", true, false, true))
                     _g1594._g1600(ref javaLine);
                 else if (_g2378._g2449(javaLine))
                 {
@@ -439,17 +439,17 @@ internal static class JavaToPythonPasses
                     _g1719._g1744(ref javaLine);
                     javaLine += ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(_g3238.IfBlock));
+                    state.BlockStack.Push(new _g3239(CodeBlockKind.IfBlock));
                 }
                 else if (_g482.Copyright_Dorbevo_Software_Solutions_g501(javaLine))
                 {
                     // "else if" is rewritten to "elif" before the condition is converted and the
                     // ':' is appended.
-                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "else if", "elif", false, false, true);
+                    javaLine = TextUtilities.ReplaceCode(javaLine, "else if", "elif", false, false, true);
                     _g1719._g1744(ref javaLine);
                     javaLine += ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(_g3238.ElseIfBlock));
+                    state.BlockStack.Push(new _g3239(CodeBlockKind.ElseIfBlock));
                 }
                 else if (_g482._g503(javaLine))
                 {
@@ -461,7 +461,7 @@ internal static class JavaToPythonPasses
                     // continue is reached.
                     if (convertedToWhile)
                     {
-                        _g3239 whileBlock = new _g3239(_g3238.WhileBlock);
+                        _g3239 whileBlock = new _g3239(CodeBlockKind.WhileBlock);
                         string extraComment;
                         _g1719._g1755(ref javaLine, modifiedJavaCode, state.BlockStack.Count, out extraComment);
                         whileBlock._g3243(extraComment);
@@ -471,7 +471,7 @@ internal static class JavaToPythonPasses
                     else
                     {
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                        state.BlockStack.Push(new _g3239(_g3238.ForBlock));
+                        state.BlockStack.Push(new _g3239(CodeBlockKind.ForBlock));
                     }
                 }
                 else if (_g482._g502(javaLine, out isWhileLoop, out isDoWhileEnd))
@@ -480,23 +480,23 @@ internal static class JavaToPythonPasses
                     // one level deeper, which the lone-";" rule above turns into "pass".
                     if (isWhileLoop)
                     {
-                        if (_g2177._g2182(javaLine, ';'))
+                        if (Ordinal.EndsWith(javaLine, ';'))
                         {
-                            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + ";");
+                            javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + ";");
                             javaLine = javaLine.TrimEnd(new char[]{';'});
                         }
                         _g482._g514(javaLines, lineIndex);
-                        state.BlockStack.Push(new _g3239(_g3238.WhileBlock));
+                        state.BlockStack.Push(new _g3239(CodeBlockKind.WhileBlock));
                         _g1719._g1744(ref javaLine);
                         javaLine += ":";
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                     }
-                    else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek()._g3240 == _g3238.DoWhileBlock)
+                    else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek()._g3240 == CodeBlockKind.DoWhileBlock)
                     {
                         closedDoWhile = true;
                         int parenIndex = javaLine.IndexOf('(');
                         if (parenIndex > -1) {
-                            string loopCondition = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
+                            string loopCondition = Brackets.TextBetween(javaLine, parenIndex);
                             if (loopCondition.Length > 0) {
                                 // With "while(true)" the flag set to True at "do" never changes,
                                 // so this closing line is dropped and only the depth counter is
@@ -510,9 +510,9 @@ internal static class JavaToPythonPasses
                                 // Must use the same name that ConvertBlockStatement chose when the
                                 // loop opened, which was based on DoWhileDepth at that moment.
                                 if (state.DoWhileDepth > 1)
-                                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "loop_condition" + state.DoWhileDepth.ToString() + " = " + loopCondition;
+                                    javaLine = TextUtilities.GetIndentation(javaLine) + "loop_condition" + state.DoWhileDepth.ToString() + " = " + loopCondition;
                                 else
-                                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "loop_condition = " + loopCondition;
+                                    javaLine = TextUtilities.GetIndentation(javaLine) + "loop_condition = " + loopCondition;
                             }
                         }
 
@@ -521,31 +521,31 @@ internal static class JavaToPythonPasses
                         state.DoWhileDepth--;
                     }
                 }
-                else if (_g2199._g2229(javaLine, 0, _g542._g583, true, false, true))
+                else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.RETURN_KEYWORD, true, false, true))
                 {
                     // The return value is rewritten only when the method's return type is known
                     // and _g3454 reports a change.
                     if (state.ReturnType != null)
                     {
-                        int returnPos = _g2177._g2188(javaLine, _g542._g583);
+                        int returnPos = Ordinal.IndexOf(javaLine, JavaKeywords.RETURN_KEYWORD);
                         if (returnPos > -1)
                         {
-                            string value = javaLine.Substring(returnPos + _g542._g583.Length).TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';', ' '});
+                            string value = javaLine.Substring(returnPos + JavaKeywords.RETURN_KEYWORD.Length).TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';', ' '});
                             if (state.ReturnType._g3454(ref value, false))
-                                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g542._g583 + " " + value + ";";
+                                javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.RETURN_KEYWORD + " " + value + ";";
                         }
                     }
                 }
-                else if (_g2199._g2229(javaLine, 0, _g542._g548, true, false, true))
+                else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CATCH_KEYWORD, true, false, true))
                 {
                     ConvertCatch(ref javaLine, state, javaLines, lineIndex);
                 }
-                else if (!_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g591, true, false, true))
+                else if (!TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.THROW_KEYWORD, true, false, true))
                 {
-                    if (isCompleteStatement && _g2199._g2229(javaLine, 0, _g542._g589, true, false, true))
+                    if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.SWITCH_KEYWORD, true, false, true))
                     {
                         // switch
-                        _g3239 switchBlock = new _g3239(_g3238.SwitchBlock);
+                        _g3239 switchBlock = new _g3239(CodeBlockKind.SwitchBlock);
                         state.BlockStack.Push(switchBlock);
                         // The switch block and its converter are pushed together. A closing brace
                         // pops both, so these two stacks must stay paired.
@@ -557,11 +557,11 @@ internal static class JavaToPythonPasses
                             _g1719._g1727(ref javaLine);
                         else return true;
                     }
-                    else if (_g2199._g2229(javaLine, 0, _g542._g547, true, false, true))
+                    else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CASE_KEYWORD, true, false, true))
                     {
                         // case
                         _g1594.Copyright_Dorbevo_Software_Solutions_g1596(ref javaLine);
-                        if (_g2177._g2182(javaLine, ':'))
+                        if (Ordinal.EndsWith(javaLine, ':'))
                         {
                             bool caseConverted;
                             _g1719._g1752(ref javaLine, state.SwitchStack, javaLines, lineIndex, out caseConverted);
@@ -570,38 +570,38 @@ internal static class JavaToPythonPasses
                             if (caseConverted) return true;
                         }
                     }
-                    else if (_g2177._g2178(javaLine) == _g542._g552 + ":")
+                    else if (Ordinal.RemoveWhitespace(javaLine) == JavaKeywords.DEFAULT_KEYWORD + ":")
                     {
                         // default
                         bool defaultConverted;
                         _g1719._g1753(ref javaLine, javaLines, ref lineIndex, modifiedJavaCode, state.SwitchStack, out defaultConverted);
                         return defaultConverted;
                     }
-                    else if (_g2177._g2182(javaLine, ':') && Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1571(javaLine.TrimEnd(new char[]{':'}).Trim()))
+                    else if (Ordinal.EndsWith(javaLine, ':') && Identifiers.IsIdentifier(javaLine.TrimEnd(new char[]{':'}).Trim()))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
-                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
-                    else if (_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g546, true, false, true))
+                    else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.BREAK_KEYWORD, true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
-                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
-                    else if (_g2199._g2229(javaLine, 0, _g542.Copyright_Dorbevo_Software_Solutions_g551, true, false, true))
+                    else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CONTINUE_KEYWORD, true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.LabelsOrGotos);
-                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
-                    else if (_g2199._g2229(javaLine, 0, "synchronized", true, false, true))
+                    else if (TextUtilities.StartsWithAt(javaLine, 0, "synchronized", true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.SynchronizedBlock);
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.SynchronizedBlock);
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                        state.BlockStack.Push(new _g3239(_g3238.SynchronizedBlock));
+                        state.BlockStack.Push(new _g3239(CodeBlockKind.SynchronizedBlock));
                     }
-                    else if (isCompleteStatement && _g2199._g2229(javaLine, 0, _g542._g594, true, false, true))
+                    else if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.TRY_KEYWORD, true, false, true))
                     {
                         bool tryConverted;
                         // A restructured try-with-resources has already inserted new lines and
@@ -620,23 +620,23 @@ internal static class JavaToPythonPasses
             }
             // Only statements, fields and method headers reach this step. Class, interface and
             // enum headers skip it.
-            if (kind == _g1625.Other || kind == _g1625.FieldDeclaration || kind == _g1625.AbstractMethodHeader || kind == _g1625.MethodHeader)
+            if (kind == SectionType.Other || kind == SectionType.FieldDeclaration || kind == SectionType.AbstractMethodHeader || kind == SectionType.MethodHeader)
             {
                 _g770._g740(ref javaLine, inTry || isFieldDeclaration);
             }
 
-            if (kind == _g1625.Other || kind == _g1625.FieldDeclaration)
+            if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
             {
                 if (App.Copyright_Dorbevo_Software_Solutions_g6)
                 {
                     _g108._g114(javaLine);
-                    if (kind == _g1625.Other) _g108._g115(javaLine);
+                    if (kind == SectionType.Other) _g108._g115(javaLine);
                 }
                 _g1594.Copyright_Dorbevo_Software_Solutions_g1606(ref javaLine);
                 _g3342._g3349(ref javaLine, modifiedJavaCode, javaLines, lineIndex, state);
                 // ".class.getName()" becomes ".__name__" before the member and type rewrites
                 // below, which would otherwise see the ".class" form.
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, ".class.getName()", ".__name__", true, false, true);
+                javaLine = TextUtilities.ReplaceCode(javaLine, ".class.getName()", ".__name__", true, false, true);
                 _g1719.Copyright_Dorbevo_Software_Solutions_g1731(ref javaLine, isFieldDeclaration || inTry);
                 _g3460._g3324._g1785(ref javaLine, false);
                 _g3460._g3324._g1784(ref javaLine, false);
@@ -645,7 +645,7 @@ internal static class JavaToPythonPasses
                 _g3460._g3324._g3428(ref javaLine, className, inTry || isFieldDeclaration, state);
                 _g3460._g3324._g3429(ref javaLine, className, inTry || isFieldDeclaration, state);
                 _g3460._g3324._g3469(ref javaLine, className, inTry || isFieldDeclaration, state);
-                if (kind == _g1625.Other)
+                if (kind == SectionType.Other)
                     _g3460._g3324._g3430(ref javaLine, className, inTry, state);
                 _g3460._g3324._g3410(ref javaLine, className, inTry || isFieldDeclaration, state);
                 _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3411(ref javaLine, className, inTry || isFieldDeclaration, state);
@@ -656,7 +656,7 @@ internal static class JavaToPythonPasses
                 _g1719._g1730(ref javaLine);
             }
         }
-        if (kind == _g1625.Other)
+        if (kind == SectionType.Other)
         {
             if (!isNested) _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3466();
             _g1719._g1738(ref javaLine);
@@ -670,7 +670,7 @@ internal static class JavaToPythonPasses
             _g3288._g3295(ref javaLine, importTracker, state.RequiredImports);
             // Any use of "math." adds the math import, which is emitted at the end of a top-level
             // pass.
-            if (_g2199._g2253(javaLine, "math.", 0, true) > -1)
+            if (TextUtilities.IndexOfWord(javaLine, "math.", 0, true) > -1)
                 state.RequiredImports._g622();
             _g1594._g1610(ref javaLine);
             _g3288.Copyright_Dorbevo_Software_Solutions_g3296(ref javaLine, importTracker);
@@ -679,8 +679,8 @@ internal static class JavaToPythonPasses
             _g3288._g3297(ref javaLine);
             _g3288.Copyright_Dorbevo_Software_Solutions_g3301(ref javaLine, state.RequiredImports);
         }
-        _g197._g255(ref javaLine);
-        if (kind == _g1625.Other || kind == _g1625.FieldDeclaration)
+        ReservedWords.ReplaceReservedWords(ref javaLine);
+        if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
         {
             _g1719._g1733(ref javaLine);
             _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
@@ -697,7 +697,7 @@ internal static class JavaToPythonPasses
     {
         int startingTickCount = Environment.TickCount;
         var modifiedJavaCode = new StringBuilder();
-        var javaLines = new List<string>(_g2199._g2225(code));
+        var javaLines = new List<string>(TextUtilities.ConvertToLinesArray(code));
         int lineCount = 0;
         bool addDebugInfo = _g647._g663;
         int j = -1;
@@ -721,10 +721,10 @@ internal static class JavaToPythonPasses
                     // A comment-only line longer than one character gets '#' in place of "//" and
                     // skips the keyword rewrites. A single character is too short to be a "//"
                     // comment.
-                    if (javaLine.Trim().Length > 1 && _g2199._g2229(javaLine, 0, Copyright_Dorbevo_Software_Solutions_g116._g118, true, true, true))
+                    if (javaLine.Trim().Length > 1 && TextUtilities.StartsWithAt(javaLine, 0, Comments.LineCommentToken, true, true, true))
                     {
                         commentOnly = true;
-                        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "//", "#", false, false, true);
+                        javaLine = TextUtilities.ReplaceCode(javaLine, "//", "#", false, false, true);
                         javaLine = Options._g1757._g1762(javaLine);
                     }
                     if (javaLine.Trim().Length > 1 && !commentOnly)
@@ -735,39 +735,39 @@ internal static class JavaToPythonPasses
                         App.Copyright_Dorbevo_Software_Solutions_g1(javaLine);
                         // The trailing comment is taken off first so that the keyword rewrites
                         // below do not change the comment text.
-                        Copyright_Dorbevo_Software_Solutions_g116._g125(ref javaLine, out javaLineComment);
+                        Comments.SplitTrailingComment(ref javaLine, out javaLineComment);
 
                         // Order matters here. "null" must already be "None" before the comparison
                         // rewrites run, and the versions with a leading space run first so that "
                         // == None" gains no extra space. For example, "x == null" becomes "x is
                         // None".
-                        javaLine = _g2199._g2247(javaLine, "throw", "raise", true, true);
-                        javaLine = _g2199._g2247(javaLine, "true", "True", true, true);
-                        javaLine = _g2199._g2247(javaLine, "false", "False", true, true);
-                        javaLine = _g2199._g2247(javaLine, "this", "self", true, true);
-                        javaLine = _g2199._g2247(javaLine, "null", "None", true, true);
-                        javaLine = _g2199._g2247(javaLine, " == None", " is None", true, true);
-                        javaLine = _g2199._g2247(javaLine, "== None", " is None", true, true);
-                        javaLine = _g2199._g2247(javaLine, " != None", " is not None", true, true);
-                        javaLine = _g2199._g2247(javaLine, "!= None", " is not None", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "throw", "raise", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "true", "True", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "false", "False", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "this", "self", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "null", "None", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, " == None", " is None", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "== None", " is None", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, " != None", " is not None", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "!= None", " is not None", true, true);
                         // Constructor calls are rewritten before the loop below. After that, the
                         // only occurrences left to handle are ones followed by '.'.
-                        javaLine = _g2199._g2247(javaLine, "super(", "super().__init__(", true, true);
+                        javaLine = TextUtilities.ReplaceWord(javaLine, "super(", "super().__init__(", true, true);
 
                         int superIndex = -1;
                         // A member access on the parent is rewritten by whether a call follows.
                         // With a call, "()" is added after the keyword. For a field, the keyword
                         // becomes "self". The search restarts after each hit.
-                        while ((superIndex = _g2199._g2253(javaLine, _g542._g588, superIndex + 1, true)) > -1)
+                        while ((superIndex = TextUtilities.IndexOfWord(javaLine, JavaKeywords.SUPER_KEYWORD, superIndex + 1, true)) > -1)
                         {
-                            if (superIndex + _g542._g588.Length < javaLine.Length && javaLine[superIndex + _g542._g588.Length] == '.')
+                            if (superIndex + JavaKeywords.SUPER_KEYWORD.Length < javaLine.Length && javaLine[superIndex + JavaKeywords.SUPER_KEYWORD.Length] == '.')
                             {
-                                int memberStart = superIndex + _g542._g588.Length + 1;
-                                string memberName = Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1576(javaLine.Substring(memberStart), 0);
-                                if (_g2199._g2268(javaLine, memberStart + memberName.Length) == '(')
-                                    javaLine = _g2177._g2179(javaLine, superIndex, _g542._g588.Length, _g542._g588 + "()");
+                                int memberStart = superIndex + JavaKeywords.SUPER_KEYWORD.Length + 1;
+                                string memberName = Identifiers.GetIdentifierAt(javaLine.Substring(memberStart), 0);
+                                if (TextUtilities.NextNonSpaceChar(javaLine, memberStart + memberName.Length) == '(')
+                                    javaLine = Ordinal.ReplaceAt(javaLine, superIndex, JavaKeywords.SUPER_KEYWORD.Length, JavaKeywords.SUPER_KEYWORD + "()");
                                 else
-                                    javaLine = _g2177._g2179(javaLine, superIndex, _g542._g588.Length, "self");
+                                    javaLine = Ordinal.ReplaceAt(javaLine, superIndex, JavaKeywords.SUPER_KEYWORD.Length, "self");
                             }
                         }
 
@@ -779,24 +779,24 @@ internal static class JavaToPythonPasses
                         int arrowIndex = -1;
                         // The search requires an index greater than 0, because an arrow at the
                         // very start has no parameter before it.
-                        while ((arrowIndex = _g2199._g2252(javaLine, "->", arrowIndex + 1, false, true)) > 0)
+                        while ((arrowIndex = TextUtilities.IndexOfCode(javaLine, "->", arrowIndex + 1, false, true)) > 0)
                         {
                             if (App._g62) break;
                             // The parenthesized form drops each parameter's type and keeps only
                             // the name. For example, "(int a, b) ->" becomes "lambda a, b :", and
                             // "() ->" becomes "lambda :".
-                            if (_g2199._g2270(javaLine, arrowIndex - 1) == ')')
+                            if (TextUtilities.PreviousNonSpaceChar(javaLine, arrowIndex - 1) == ')')
                             {
                                 // Handle any parentheses before the lambda operator, such as a cast.
                                 int endingParen = javaLine.LastIndexOf(')', arrowIndex - 1);
-                                int startingParen = _g275._g288(javaLine, endingParen);
+                                int startingParen = Brackets.FindOpening(javaLine, endingParen);
                                 if (startingParen > -1)
                                 {
-                                    string lambdaParameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, startingParen, endingParen);
+                                    string lambdaParameters = Brackets.TextBetween(javaLine, startingParen, endingParen);
                                     if (lambdaParameters.Length > 0)
                                     {
                                         string parameterList = "";
-                                        string[] parameters = _g2199._g2249(lambdaParameters, ',', false);
+                                        string[] parameters = TextUtilities.SplitOutsideBrackets(lambdaParameters, ',', false);
                                         for (int k = 0; k < parameters.Length; k++)
                                         {
                                             if (k > 0) parameterList += ", ";
@@ -804,23 +804,23 @@ internal static class JavaToPythonPasses
                                             string parameterName;
                                             // Ignore the type if present.
                                             if (parameter.Contains(" "))
-                                                parameterName = Copyright_Dorbevo_Software_Solutions_g1566._g1572(parameter, -1);
+                                                parameterName = Identifiers.LastWord(parameter, -1);
                                             else parameterName = parameter;
                                             parameterList += parameterName;
                                         }
-                                        javaLine = _g2177._g2179(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda " + parameterList + " :");
+                                        javaLine = Ordinal.ReplaceAt(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda " + parameterList + " :");
                                     }
-                                    else javaLine = _g2177._g2179(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda :");
+                                    else javaLine = Ordinal.ReplaceAt(javaLine, startingParen, arrowIndex + "->".Length - startingParen, "lambda :");
                                 }
                             }
                             else
                             {
                                 // The single-parameter form turns "x ->" into "lambda x :".
-                                string lambdaParameter = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine, arrowIndex - 1);
+                                string lambdaParameter = Identifiers.IdentifierEndingAt(javaLine, arrowIndex - 1);
                                 if (lambdaParameter.Length > 0)
                                 {
-                                    int begin = _g2177._g2190(javaLine, lambdaParameter, arrowIndex - 1);
-                                    javaLine = _g2177._g2179(javaLine, begin, arrowIndex + "->".Length - begin, "lambda " + lambdaParameter + " :");
+                                    int begin = Ordinal.LastIndexOf(javaLine, lambdaParameter, arrowIndex - 1);
+                                    javaLine = Ordinal.ReplaceAt(javaLine, begin, arrowIndex + "->".Length - begin, "lambda " + lambdaParameter + " :");
                                 }
                             }
                         }
@@ -830,9 +830,9 @@ internal static class JavaToPythonPasses
                         // here.
                         if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766)
                         {
-                            int markerIndex = _g2177._g2190(javaLine, "-:>");
+                            int markerIndex = Ordinal.LastIndexOf(javaLine, "-:>");
                             if (markerIndex > -1)
-                                javaLine = _g2177._g2179(javaLine, markerIndex, "-:>".Length, "->");
+                                javaLine = Ordinal.ReplaceAt(javaLine, markerIndex, "-:>".Length, "->");
                         }
 
                         _g1719._g1743(ref javaLine);
@@ -845,7 +845,7 @@ internal static class JavaToPythonPasses
 
                     // This rewrite and the option step below also apply to comment-only lines,
                     // which skipped the keyword rewrites above.
-                    javaLine = _g2199._g2279(javaLine);
+                    javaLine = TextUtilities.NormalizeFinalLine(javaLine);
 
                     if (!commentOnly)
                         Options._g1757.Copyright_Dorbevo_Software_Solutions_g1771(ref javaLine);
@@ -862,7 +862,7 @@ internal static class JavaToPythonPasses
                 // contain it followed by anything.
                 if (javaLine.IndexOf('.') > -1 && javaLine.Length > "DorbevoGlobalScope".Length)
                 {
-                    javaLine = _g2199._g2247(javaLine, "DorbevoGlobalScope.", "global::", true, true);
+                    javaLine = TextUtilities.ReplaceWord(javaLine, "DorbevoGlobalScope.", "global::", true, true);
                 }
 
                 if (!commentOnly)
@@ -910,7 +910,7 @@ internal static class JavaToPythonPasses
         // level less than the closing line, so it lands at class level.
         if (state.NeedsStaticInitializerCall)
         {
-            output.Append(Environment.NewLine + Environment.NewLine + _g2199._g2282(_g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine), _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length) + "_static_initializer()");
+            output.Append(Environment.NewLine + Environment.NewLine + TextUtilities.Outdent(TextUtilities.GetIndentation(javaLine), PyFormatting.Indent.Length) + "_static_initializer()");
             state.NeedsStaticInitializerCall = false;
         }
         _g308._g315();
@@ -925,8 +925,8 @@ internal static class JavaToPythonPasses
     {
         state.InMethodBody = true;
         // Treated as static when the modifier text is found anywhere in the header.
-        state.IsStaticMethod = _g2199._g2253(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586, 0, true) > -1;
-        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+        state.IsStaticMethod = TextUtilities.IndexOfWord(javaLine, JavaKeywords.STATIC_KEYWORD, 0, true) > -1;
+        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
         _g1719._g1724(state.GenericTypeParameters);
         bool returnsVoid;
         string methodName;
@@ -934,7 +934,7 @@ internal static class JavaToPythonPasses
         int parameterCount;
         _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
         if (!state.IsConstructor && methodName.Length > 0 && _g3460._g3324._g2339(methodName) > 1)
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.MethodOverloads);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
         if (returnType != null)
@@ -945,22 +945,22 @@ internal static class JavaToPythonPasses
         if (state.IsConstructor)
         {
             int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
-            if (openingBraceIndex > -1 && _g2199._g2229(javaLines[openingBraceIndex], 0, '{', true))
+            if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
                 bool addOuterInstance = !state.IsStaticMethod && !state.InEnum && _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g3341;
                 int firstStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
                 string firstStatement = javaLines[firstStatementIndex];
-                string bodyIndent = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                string bodyIndent = TextUtilities.GetIndentation(javaLine);
                 // The header's indentation is taken as the body indentation. When _g2077 is above
                 // zero and the indentation is longer than one level, one level is taken off.
-                if (_g3323._g3324._g2077 > 0 && bodyIndent.Length > _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length)
-                    bodyIndent = bodyIndent.Substring(_g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length);
+                if (_g3323._g3324._g2077 > 0 && bodyIndent.Length > PyFormatting.Indent.Length)
+                    bodyIndent = bodyIndent.Substring(PyFormatting.Indent.Length);
 
                 // A delegating "this(...)" call is looked for first. "super(...)" is considered
                 // only when there is no such call, so callsThis and callsSuper are never both
                 // true.
-                bool callsThis = _g2199._g2229(firstStatement, 0, _g542._g590 + "(", true, true, true);
-                bool callsSuper = !callsThis && _g2199._g2229(firstStatement, 0, _g542._g588 + "(", true, true, true);
+                bool callsThis = TextUtilities.StartsWithAt(firstStatement, 0, JavaKeywords.THIS_KEYWORD + "(", true, true, true);
+                bool callsSuper = !callsThis && TextUtilities.StartsWithAt(firstStatement, 0, JavaKeywords.SUPER_KEYWORD + "(", true, true, true);
                 int insertIndex;
                 // With no explicit call, any new lines go right after the brace. When the base
                 // class has an implicit constructor that needs the outer instance, a parent call
@@ -979,7 +979,7 @@ internal static class JavaToPythonPasses
                                 // Implicit super class constructor call.
                                 string outerArgument = _g1594._g1605(baseClass._g465, _g3323._g3324._g2084);
                                 insertIndex = firstStatementIndex;
-                                javaLines.Insert(insertIndex, _g542._g588 + "(" + outerArgument + ");");
+                                javaLines.Insert(insertIndex, JavaKeywords.SUPER_KEYWORD + "(" + outerArgument + ");");
                             }
                         }
                     }
@@ -995,7 +995,7 @@ internal static class JavaToPythonPasses
                             // example, "this(a)" becomes "this(<outer>, a)", and "this()" becomes
                             // "this(<outer>)".
                             int parenIndex = firstStatement.IndexOf('(');
-                            if (_g275._g280(firstStatement, parenIndex).Length == 0)
+                            if (Brackets.InnerText(firstStatement, parenIndex).Length == 0)
                                 firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603);
                             else
                                 firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603 + ", ");
@@ -1012,14 +1012,14 @@ internal static class JavaToPythonPasses
                                 // the outer argument. It is built as a creation expression so that
                                 // _g1785 adds the right arguments, and the text from its '(' is
                                 // then put back after the call keyword.
-                                if (!_g2199._g2229(arguments, 1, _g1594._g1603, true, true, true))
+                                if (!TextUtilities.StartsWithAt(arguments, 1, _g1594._g1603, true, true, true))
                                 {
                                     string creation = "x = new " + baseClass._g467 + baseClass._g468 + arguments;
                                     _g3460._g3324._g1785(ref creation, false);
                                     int creationParen = creation.IndexOf('(');
                                     if (creationParen > -1)
                                     {
-                                        firstStatement = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(firstStatement) + _g542._g588 + creation.Substring(creationParen);
+                                        firstStatement = TextUtilities.GetIndentation(firstStatement) + JavaKeywords.SUPER_KEYWORD + creation.Substring(creationParen);
                                         javaLines[firstStatementIndex] = firstStatement;
                                     }
                                 }
@@ -1034,8 +1034,8 @@ internal static class JavaToPythonPasses
                 if (addOuterInstance)
                 {
                     int headerParen = javaLine.IndexOf('(');
-                    string parameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, headerParen);
-                    if (_g2177._g2188(parameters, _g1594._g1603) == -1)
+                    string parameters = Brackets.TextBetween(javaLine, headerParen);
+                    if (Ordinal.IndexOf(parameters, _g1594._g1603) == -1)
                     {
                         string outerType = _g3323._g3324._g2112;
                         if (parameters.Length == 0)
@@ -1044,7 +1044,7 @@ internal static class JavaToPythonPasses
                             javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603 + ", ");
 
                         insertIndex++;
-                        javaLines.Insert(insertIndex, bodyIndent + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
+                        javaLines.Insert(insertIndex, bodyIndent + PyFormatting.Indent + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
                         _g3460._g3324._g3462(_g1594._g1603, 0, false, outerType, "", _g3323._g3324._g2084);
 
                         if (Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
@@ -1068,10 +1068,10 @@ internal static class JavaToPythonPasses
                         else if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
                         {
                             int nextStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
-                            if (nextStatementIndex > -1 && !_g2177._g2183(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
+                            if (nextStatementIndex > -1 && !Ordinal.StartsWith(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
                             {
                                 openingBraceIndex++;
-                                javaLines.Insert(openingBraceIndex, bodyIndent + "this." + _g3139.Copyright_Dorbevo_Software_Solutions_g3156 + "();");
+                                javaLines.Insert(openingBraceIndex, bodyIndent + "this." + PyFormatting.InitializerMethodName + "();");
                                 openingBraceIndex++;
                                 javaLines.Insert(openingBraceIndex, "");
                             }
@@ -1080,17 +1080,17 @@ internal static class JavaToPythonPasses
                 }
             }
         }
-        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
+        javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         bool isMain = false;
         // Treated as the entry point only when the method is static, named main and has exactly
         // one parameter.
-        if (state.IsStaticMethod && methodName == "main" && _g2199._g2229(javaLine, 0, "static main(", true, true, true))
+        if (state.IsStaticMethod && methodName == "main" && TextUtilities.StartsWithAt(javaLine, 0, "static main(", true, true, true))
         {
             int parenIndex = javaLine.IndexOf('(');
-            if (_g275._g283(javaLine, parenIndex) > -1)
+            if (Brackets.FindClosing(javaLine, parenIndex) > -1)
             {
-                string parameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
-                if (parameters.Length > 0 && _g2199._g2249(parameters, ',', false).Length == 1)
+                string parameters = Brackets.TextBetween(javaLine, parenIndex);
+                if (parameters.Length > 0 && TextUtilities.SplitOutsideBrackets(parameters, ',', false).Length == 1)
                 {
                     isMain = true;
                     if (Options._g3358._g3360)
@@ -1105,7 +1105,7 @@ internal static class JavaToPythonPasses
         {
             if (renameKind != _g3459.None)
                 _g3460._g3324._g3474(methodName, renameKind);
-            javaLine = _g2199._g2247(javaLine, methodName, newMethodName, false, true);
+            javaLine = TextUtilities.ReplaceWord(javaLine, methodName, newMethodName, false, true);
             methodName = newMethodName;
         }
 
@@ -1114,8 +1114,8 @@ internal static class JavaToPythonPasses
         if (state.IsStaticMethod)
         {
             if (!state.IsConstructor)
-                output.Append(Environment.NewLine + _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "@staticmethod");
-            javaLine = _g2199._g2247(javaLine, "static ", "", false, true);
+                output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + "@staticmethod");
+            javaLine = TextUtilities.ReplaceWord(javaLine, "static ", "", false, true);
         }
         else
         {
@@ -1126,10 +1126,10 @@ internal static class JavaToPythonPasses
                 {
                     _g3419 constructors = _g3460._g3324._g2300;
                     if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.MultipleConstructors);
-                    javaLine = _g2199._g2247(javaLine, className, "__init__", false, true);
+                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MultipleConstructors);
+                    javaLine = TextUtilities.ReplaceWord(javaLine, className, "__init__", false, true);
                 }
-                else javaLine = _g2199._g2247(javaLine, methodName, "__init__", false, true);
+                else javaLine = TextUtilities.ReplaceWord(javaLine, methodName, "__init__", false, true);
             }
             else
             {
@@ -1140,16 +1140,16 @@ internal static class JavaToPythonPasses
             int selfParen = javaLine.IndexOf('(');
             if (selfParen > -1)
             {
-                if (_g2199._g2268(javaLine, selfParen + 1) == ')')
+                if (TextUtilities.NextNonSpaceChar(javaLine, selfParen + 1) == ')')
                     javaLine = javaLine.Insert(selfParen + 1, "self");
                 else javaLine = javaLine.Insert(selfParen + 1, "self, ");
             }
         }
 
-        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
+        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
 
-        state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+        state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
     }
 
     /// <summary>
@@ -1160,7 +1160,7 @@ internal static class JavaToPythonPasses
     {
         convertedToWhile = false;
         int parenIndex = javaLine.IndexOf('(');
-        if (_g2199._g2252(_g275._g280(javaLine, parenIndex), ';', 0) > -1)
+        if (TextUtilities.IndexOfCode(Brackets.InnerText(javaLine, parenIndex), ';', 0) > -1)
         {
             // for-loop
             string initializer, condition, updater;
@@ -1176,20 +1176,20 @@ internal static class JavaToPythonPasses
             }
             // A counting loop over a collection that starts at 0 with step +1 and ends at
             // ".size()" becomes enumerate(). The element itself is discarded as "_".
-            if (enumeratedCollection.Length > 0 && step == "+1" && startValue == "0" && _g2177._g2185(endValue, ".size()"))
+            if (enumeratedCollection.Length > 0 && step == "+1" && startValue == "0" && Ordinal.EndsWith(endValue, ".size()"))
             {
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + loopVariable + ", _ in enumerate(" + enumeratedCollection + "):";
+                javaLine = TextUtilities.GetIndentation(javaLine) + "for " + loopVariable + ", _ in enumerate(" + enumeratedCollection + "):";
                 return;
             }
             // For example, "for (int i = 0; i < n; i++)" gives "for i in range(0, n):". The step
             // is written only when it is not "+1".
-            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + loopVariable + " in range(" + startValue + ", " + endValue;
+            javaLine = TextUtilities.GetIndentation(javaLine) + "for " + loopVariable + " in range(" + startValue + ", " + endValue;
             if (step != "+1") javaLine = javaLine + ", " + step;
             javaLine = javaLine + "):";
             return;
         }
         // for-each
-        int colonIndex = _g2199._g2253(javaLine, ":", 0, true);
+        int colonIndex = TextUtilities.IndexOfWord(javaLine, ":", 0, true);
         int declarationStart = parenIndex + 1;
         string declaration = javaLine.Substring(declarationStart, colonIndex - declarationStart).Trim();
         string iteratedCollection = javaLine.Substring(colonIndex + 1).TrimStart(System.Array.Empty<char>());
@@ -1220,17 +1220,17 @@ internal static class JavaToPythonPasses
             string collectionText = javaLine.Substring(colonIndex + 1).Trim();
             string collectionExpression = collectionText.Substring(0, collectionText.Length - 1);
             string foundTypeName, foundTypeArguments, foundTypeSuffix;
-            if (_g2177._g2185(collectionExpression, ".keySet()"))
+            if (Ordinal.EndsWith(collectionExpression, ".keySet()"))
             {
                 if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".keySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                     elementTypeName = _g1538._g1544(foundTypeArguments, 0);
             }
-            else if (_g2177._g2185(collectionExpression, ".values()"))
+            else if (Ordinal.EndsWith(collectionExpression, ".values()"))
             {
                 if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".values()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                     elementTypeName = _g1538._g1544(foundTypeArguments, 1);
             }
-            else if (_g2177._g2185(collectionExpression, ".entrySet()"))
+            else if (Ordinal.EndsWith(collectionExpression, ".entrySet()"))
             {
                 if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".entrySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                 {
@@ -1260,7 +1260,7 @@ internal static class JavaToPythonPasses
             }
         }
         _g3460._g3324._g3462(variableName, state.BlockStack.Count + 1, false, typeArgumentsText, typeSuffixText, elementTypeName);
-        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "for " + variableName + " in " + iteratedCollection + ":";
+        javaLine = TextUtilities.GetIndentation(javaLine) + "for " + variableName + " in " + iteratedCollection + ":";
     }
 
     /// <summary>
@@ -1272,7 +1272,7 @@ internal static class JavaToPythonPasses
         isRemoved = false;
         // A static import is never converted. Unless it is already tracked or filtered out, it is
         // commented out, and its module may be registered first.
-        if (_g2199._g2253(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586, 0, true) > -1)
+        if (TextUtilities.IndexOfWord(javaLine, JavaKeywords.STATIC_KEYWORD, 0, true) > -1)
         {
             // import static
             if (importTracker.Copyright_Dorbevo_Software_Solutions_g796(javaLine))
@@ -1287,19 +1287,19 @@ internal static class JavaToPythonPasses
             }
 
             string moduleName;
-            if (_g770._g779(Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !_g770._g784(moduleName))
+            if (_g770._g779(Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !_g770._g784(moduleName))
                 _g770._g780(moduleName);
 
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.JavaImportStaticCouldNotBeConverted);
-            javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.JavaImportStaticCouldNotBeConverted);
+            javaLine = Comments.CommentOut(javaLine);
             return;
         }
 
         // import
         if (javaLine.Contains(".*"))
         {
-            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, ".*", "", false, false, true);
-            string importedPackage = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{ ';' }), -1);
+            javaLine = TextUtilities.ReplaceCode(javaLine, ".*", "", false, false, true);
+            string importedPackage = Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{ ';' }), -1);
 
             if (_g770._g784(importedPackage))
             {
@@ -1321,7 +1321,7 @@ internal static class JavaToPythonPasses
                 return;
             }
 
-            string qualifiedName = Copyright_Dorbevo_Software_Solutions_g1566._g1573(javaLine.TrimEnd(new char[]{';',' '}), -1);
+            string qualifiedName = Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';',' '}), -1);
             int lastDot = qualifiedName.LastIndexOf('.');
             // When _g1788 reports the name and the name has a dot, the import is rewritten to
             // import the part before the last dot.
@@ -1329,9 +1329,9 @@ internal static class JavaToPythonPasses
             {
                 // Import the containing module or package instead of the class.
                 string importedPackage = qualifiedName.Substring(0, lastDot);
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "import " + importedPackage + ";";
+                javaLine = TextUtilities.GetIndentation(javaLine) + "import " + importedPackage + ";";
             }
-            else if (Copyright_Dorbevo_Software_Solutions_g2861._g2977(Copyright_Dorbevo_Software_Solutions_g1566._g1572(javaLine.TrimEnd(new char[]{';',' '}), -1), qualifiedName))
+            else if (Copyright_Dorbevo_Software_Solutions_g2861._g2977(Identifiers.LastWord(javaLine.TrimEnd(new char[]{';',' '}), -1), qualifiedName))
             {
                 isRemoved = true;
                 return;
@@ -1364,7 +1364,7 @@ internal static class JavaToPythonPasses
                     }
                     else
                     {
-                        javaLine = Copyright_Dorbevo_Software_Solutions_g116._g127(javaLine);
+                        javaLine = Comments.CommentOut(javaLine);
                         return;
                     }
                 }
@@ -1393,13 +1393,13 @@ internal static class JavaToPythonPasses
             {
                 _g3239 topBlock;
                 if (state.BlockStack.Count > 0) topBlock = state.BlockStack.Peek();
-                else topBlock = new _g3239(_g3238.UnknownBlock);
+                else topBlock = new _g3239(CodeBlockKind.UnknownBlock);
                 // A brace that no header is waiting for either starts an initializer block or
                 // opens an unnamed block. When a header is waiting, the brace is consumed into
                 // that block.
                 if (state.BlockStack.Count == 0 || topBlock.Copyright_Dorbevo_Software_Solutions_g3241 != Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
                 {
-                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || _g3323._g3324._g2074 == _g322.InterfaceType || state.InEnum))
+                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || _g3323._g3324._g2074 == TypeKind.InterfaceType || state.InEnum))
                     {
                         if (_g3323._g3324._g3340)
                             _g1594.Copyright_Dorbevo_Software_Solutions_g1616(javaLines, lineIndex);
@@ -1412,7 +1412,7 @@ internal static class JavaToPythonPasses
                         // one and the loop's increment re-reads the same position.
                         lineIndex = lineIndex - 1;
                     }
-                    else state.BlockStack.Push(new _g3239(_g3238.UnknownBlock, Copyright_Dorbevo_Software_Solutions_g481.WaitingForClosingBrace));
+                    else state.BlockStack.Push(new _g3239(CodeBlockKind.UnknownBlock, Copyright_Dorbevo_Software_Solutions_g481.WaitingForClosingBrace));
                 }
                 else if (topBlock.Copyright_Dorbevo_Software_Solutions_g3241 == Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
                     topBlock._g3244();
@@ -1425,7 +1425,7 @@ internal static class JavaToPythonPasses
                 {
                     // The switch converter is popped together with its block, which keeps the two
                     // stacks paired.
-                    if (state.BlockStack.Peek()._g3240 == _g3238.SwitchBlock && state.SwitchStack.Count > 0) state.SwitchStack.Pop();
+                    if (state.BlockStack.Peek()._g3240 == CodeBlockKind.SwitchBlock && state.SwitchStack.Count > 0) state.SwitchStack.Pop();
                     bool closedClass, closedMethod, closedNestedClass, closedEnum;
                     Copyright_Dorbevo_Software_Solutions_g3246.Copyright_Dorbevo_Software_Solutions_g3251(state, true, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
                     if (closedMethod)
@@ -1433,7 +1433,7 @@ internal static class JavaToPythonPasses
                     if (closedClass)
                     {
                         _g308._g310();
-                        if (_g2177._g2188(_g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g759._g762) == -1)
+                        if (Ordinal.IndexOf(_g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g759._g762) == -1)
                         {
                             _g759._g764();
                         }
@@ -1460,7 +1460,7 @@ internal static class JavaToPythonPasses
             {
                 javaLine = javaLine + ":";
                 _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                state.BlockStack.Push(new _g3239(_g3238.ElseBlock));
+                state.BlockStack.Push(new _g3239(CodeBlockKind.ElseBlock));
                 return;
             }
             if (isBreak)
@@ -1470,9 +1470,9 @@ internal static class JavaToPythonPasses
                 // target language's case branches do not fall through.
                 _g3239[] stackAsArray = state.BlockStack.ToArray();
                 bool inSwitch;
-                if (stackAsArray.Length >= 1 && stackAsArray[0]._g3240 == _g3238.SwitchBlock)
+                if (stackAsArray.Length >= 1 && stackAsArray[0]._g3240 == CodeBlockKind.SwitchBlock)
                     inSwitch = true;
-                else if (stackAsArray.Length >= 2 && stackAsArray[1]._g3240 == _g3238.SwitchBlock && stackAsArray[0]._g3240 == _g3238.UnknownBlock)
+                else if (stackAsArray.Length >= 2 && stackAsArray[1]._g3240 == CodeBlockKind.SwitchBlock && stackAsArray[0]._g3240 == CodeBlockKind.UnknownBlock)
                     inSwitch = true;
                 else
                     inSwitch = false;
@@ -1490,7 +1490,7 @@ internal static class JavaToPythonPasses
                 _g3239 loopBlock = _g3277._g3278(state.BlockStack);
                 if (loopBlock != null && loopBlock._g3242.Length > 0)
                 {
-                    output.Append(Environment.NewLine + _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + loopBlock._g3242.TrimStart(System.Array.Empty<char>()));
+                    output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock._g3242.TrimStart(System.Array.Empty<char>()));
                     return;
                 }
             }
@@ -1501,14 +1501,14 @@ internal static class JavaToPythonPasses
                     state.InMethodBody = true;
                     javaLine = javaLine + ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(_g3238.TryBlock));
+                    state.BlockStack.Push(new _g3239(CodeBlockKind.TryBlock));
                     return;
                 }
                 if (isFinally)
                 {
                     javaLine = javaLine + ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(_g3238.FinallyBlock));
+                    state.BlockStack.Push(new _g3239(CodeBlockKind.FinallyBlock));
                     return;
                 }
                 // A do-while opens as "loop_condition = True" followed by "while loop_condition:".
@@ -1518,7 +1518,7 @@ internal static class JavaToPythonPasses
                     state.InMethodBody = true;
                     _g482._g514(javaLines, lineIndex);
                     state.DoWhileDepth++;
-                    string indentation = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                    string indentation = TextUtilities.GetIndentation(javaLine);
                     if (state.DoWhileDepth > 1)
                     {
                         output.Append(Environment.NewLine + indentation + "loop_condition" + state.DoWhileDepth.ToString() + " = True");
@@ -1530,7 +1530,7 @@ internal static class JavaToPythonPasses
                         javaLine = indentation + "while loop_condition:";
                     }
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, true);
-                    state.BlockStack.Push(new _g3239(_g3238.DoWhileBlock));
+                    state.BlockStack.Push(new _g3239(CodeBlockKind.DoWhileBlock));
                 }
             }
         }
@@ -1543,20 +1543,20 @@ internal static class JavaToPythonPasses
     private static void ConvertLambdaParameters(ref string javaLine, JavaToPythonPasses.ConversionState state)
     {
         int arrowIndex = -1;
-        while ((arrowIndex = _g2199._g2252(javaLine, "->", arrowIndex + 1, false, true)) > 0)
+        while ((arrowIndex = TextUtilities.IndexOfCode(javaLine, "->", arrowIndex + 1, false, true)) > 0)
         {
             if (App._g62) return;
-            if (_g2199._g2270(javaLine, arrowIndex - 1) == ')')
+            if (TextUtilities.PreviousNonSpaceChar(javaLine, arrowIndex - 1) == ')')
             {
                 int endingParen = javaLine.LastIndexOf(')', arrowIndex - 1);
-                int startingParen = _g275._g288(javaLine, endingParen);
+                int startingParen = Brackets.FindOpening(javaLine, endingParen);
                 if (startingParen > -1)
                 {
-                    string lambdaParameters = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, startingParen, endingParen);
-                    if (lambdaParameters.Length > 0 && !_g2177._g2185(javaLine, "->"))
+                    string lambdaParameters = Brackets.TextBetween(javaLine, startingParen, endingParen);
+                    if (lambdaParameters.Length > 0 && !Ordinal.EndsWith(javaLine, "->"))
                     {
                         string convertedParameters = _g3342._g3347(lambdaParameters, true, true, -1, state);
-                        javaLine = _g2177._g2179(javaLine, startingParen + 1, endingParen - startingParen - 1, convertedParameters);
+                        javaLine = Ordinal.ReplaceAt(javaLine, startingParen + 1, endingParen - startingParen - 1, convertedParameters);
                     }
                 }
             }
@@ -1573,11 +1573,11 @@ internal static class JavaToPythonPasses
         int parenIndex = javaLine.IndexOf('(');
         if (parenIndex > -1)
         {
-            string catchParameter = _g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex);
+            string catchParameter = Brackets.TextBetween(javaLine, parenIndex);
             if (catchParameter.IndexOf('|') > -1)
             {
-                string[] exceptionTypes = _g2199._g2249(catchParameter, '|', false);
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except (";
+                string[] exceptionTypes = TextUtilities.SplitOutsideBrackets(catchParameter, '|', false);
+                javaLine = TextUtilities.GetIndentation(javaLine) + "except (";
                 for (int k = 0; k < exceptionTypes.Length; k++)
                 {
                     if (k > 0) javaLine = javaLine + ", ";
@@ -1595,15 +1595,15 @@ internal static class JavaToPythonPasses
             }
             else
             {
-                if (_g2177._g2183(catchParameter, _g542._g560 + " "))
+                if (Ordinal.StartsWith(catchParameter, JavaKeywords.FINAL_KEYWORD + " "))
                 {
-                    catchParameter = catchParameter.Substring(_g542.Copyright_Dorbevo_Software_Solutions_g561.Length + 1);
-                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2246(javaLine, "(final ", "(", false, false, true);
-                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.FinalCatchParameter);
+                    catchParameter = catchParameter.Substring(JavaKeywords.FINAL_KEYWORD.Length + 1);
+                    javaLine = TextUtilities.ReplaceCode(javaLine, "(final ", "(", false, false, true);
+                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.FinalCatchParameter);
                 }
                 if (catchParameter.Contains(" "))
                 {
-                    string variableName = Copyright_Dorbevo_Software_Solutions_g1566._g1572(catchParameter, -1);
+                    string variableName = Identifiers.LastWord(catchParameter, -1);
                     int lastSpace = catchParameter.LastIndexOf(' ');
                     string typeName, typeArguments, typeSuffix;
                     _g2378._g2418(catchParameter.Substring(0, lastSpace).TrimEnd(System.Array.Empty<char>()), out typeName, out typeArguments, out typeSuffix);
@@ -1612,14 +1612,14 @@ internal static class JavaToPythonPasses
                     // use it.
                     if (_g527._g534(javaLines, variableName, lineIndex + 1, false, false, out usageIndex, "", false))
                         _g3460._g3324._g3462(variableName, state.BlockStack.Count, false, typeArguments, typeSuffix, typeName);
-                    javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except " + typeName + " as " + variableName + ":";
+                    javaLine = TextUtilities.GetIndentation(javaLine) + "except " + typeName + " as " + variableName + ":";
                 }
-                else javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except " + catchParameter + ":";
+                else javaLine = TextUtilities.GetIndentation(javaLine) + "except " + catchParameter + ":";
             }
         }
-        else javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "except:";
+        else javaLine = TextUtilities.GetIndentation(javaLine) + "except:";
         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-        state.BlockStack.Push(new _g3239(_g3238.CatchBlock));
+        state.BlockStack.Push(new _g3239(CodeBlockKind.CatchBlock));
     }
 
     /// <summary>
@@ -1628,27 +1628,27 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static void ConvertAbstractMethodHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex)
     {
-        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
         _g1719._g1724(state.GenericTypeParameters);
-        javaLine = _g2199._g2247(javaLine, "abstract ", "", false, true);
+        javaLine = TextUtilities.ReplaceWord(javaLine, "abstract ", "", false, true);
         bool returnsVoid;
         string methodName;
         _g462 returnType;
         int parameterCount;
         _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
-        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
+        javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         state.InMethodBody = true;
-        javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
-        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "}");
-        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "pass");
-        javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "{");
+        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+        javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "}");
+        javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
+        javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "{");
         // The lines just inserted close this method through the normal brace path.
         _g3323._g3324._g2103();
 
         int parenIndex = javaLine.IndexOf('(');
         if (parenIndex > -1)
         {
-            if (_g2199._g2268(javaLine, parenIndex + 1) == ')')
+            if (TextUtilities.NextNonSpaceChar(javaLine, parenIndex + 1) == ')')
                 javaLine = javaLine.Insert(parenIndex + 1, "self");
             else javaLine = javaLine.Insert(parenIndex + 1, "self, ");
         }
@@ -1657,8 +1657,8 @@ internal static class JavaToPythonPasses
 
         string newMethodName;
         if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
-            javaLine = _g2199._g2247(javaLine, methodName + "(", newMethodName + "(", false, true);
-        state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+            javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
+        state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
     }
 
     /// <summary>
@@ -1669,10 +1669,10 @@ internal static class JavaToPythonPasses
     {
         _g308._g310();
         // Remove 'non-sealed' modifier.
-        int nonSealedIndex = _g2199._g2253(javaLine, "non-sealed ", 0, true);
+        int nonSealedIndex = TextUtilities.IndexOfWord(javaLine, "non-sealed ", 0, true);
         if (nonSealedIndex > -1)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.NonSealedClass);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.NonSealedClass);
             javaLine = javaLine.Remove(nonSealedIndex, "non-sealed ".Length);
         }
 
@@ -1684,9 +1684,9 @@ internal static class JavaToPythonPasses
         List<string> interfaces = new List<string>();
         string className = _g1627._g1653(javaLine);
         string newClassName;
-        if (_g197._g238(className, out newClassName))
+        if (ReservedWords.TryGetReplacement(className, out newClassName))
         {
-            javaLine = _g2199._g2247(javaLine, className, newClassName, false, true);
+            javaLine = TextUtilities.ReplaceWord(javaLine, className, newClassName, false, true);
         }
 
         string baseClass;
@@ -1694,7 +1694,7 @@ internal static class JavaToPythonPasses
         _g3342._g3353(ref javaLine, interfaces, out baseClass, out isFinal, out isAbstract, out isStatic);
         javaLine = RemoveGenericParameters(javaLine);
 
-        state.BlockStack.Push(new _g3239(_g3238.ClassBlock));
+        state.BlockStack.Push(new _g3239(CodeBlockKind.ClassBlock));
         bool isTopLevel = _g3323._g3324._g2073 == 0;
         var baseClassNames = new System.Collections.Generic.HashSet<_g464>();
         // For a name containing _g762, the implemented interfaces are recorded as bases. Any other
@@ -1721,7 +1721,7 @@ internal static class JavaToPythonPasses
 
         string superClassName, superClassTypeArguments;
         _g2378._g2417(baseClass, out superClassName, out superClassTypeArguments);
-        _g3323._g3324._g3334(className, typeParameters, typeParameterBounds, _g322.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
+        _g3323._g3324._g3334(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
 
         _g3323._g3324._g2104(superClassName, superClassTypeArguments);
         _g3323._g3324._g2118(superClassName, _g1538._g1547(superClassTypeArguments));
@@ -1750,11 +1750,11 @@ internal static class JavaToPythonPasses
         {
             // Add a constructor in case the class has initializer blocks.
             int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
-            if (openingBraceIndex > -1 && _g2199._g2229(javaLines[openingBraceIndex], 0, '{', true))
+            if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
-                string memberIndent = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151;
-                if (_g3323._g3324._g2077 > 0 && memberIndent.Length > _g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length)
-                    memberIndent = memberIndent.Substring(_g3139.Copyright_Dorbevo_Software_Solutions_g3151.Length);
+                string memberIndent = TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent;
+                if (_g3323._g3324._g2077 > 0 && memberIndent.Length > PyFormatting.Indent.Length)
+                    memberIndent = memberIndent.Substring(PyFormatting.Indent.Length);
 
                 _g3419 constructors = _g3460._g3324._g2300;
                 // A default constructor runs the initializer blocks when the class has no outer
@@ -1777,7 +1777,7 @@ internal static class JavaToPythonPasses
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, "");
                     openingBraceIndex++;
-                    javaLines.Insert(openingBraceIndex, memberIndent + "public void " + _g3139.Copyright_Dorbevo_Software_Solutions_g3156 + "()");
+                    javaLines.Insert(openingBraceIndex, memberIndent + "public void " + PyFormatting.InitializerMethodName + "()");
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "{");
                     Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, memberIndent);
@@ -1819,24 +1819,24 @@ internal static class JavaToPythonPasses
         // the short ones, so whether a qualified name still matches depends on _g2247.
         if (bases.Length > 0)
         {
-            bases = _g2199._g2247(bases, "ArrayList", "list", false, true);
-            bases = _g2199._g2247(bases, "java.util.ArrayList", "list", false, true);
-            bases = _g2199._g2247(bases, "List", "list", false, true);
-            bases = _g2199._g2247(bases, "java.util.List", "list", false, true);
-            bases = _g2199._g2247(bases, "Vector", "list", false, true);
-            bases = _g2199._g2247(bases, "java.util.Vector", "list", false, true);
-            bases = _g2199._g2247(bases, "HashMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.HashMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "Hashtable", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.Hashtable", "dict", false, true);
-            bases = _g2199._g2247(bases, "Map", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.Map", "dict", false, true);
-            bases = _g2199._g2247(bases, "ConcurrentHashMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.concurrent.ConcurrentHashMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "TreeMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.TreeMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "SortedMap", "dict", false, true);
-            bases = _g2199._g2247(bases, "java.util.SortedMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "ArrayList", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.ArrayList", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "List", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.List", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "Vector", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.Vector", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "HashMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.HashMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "Hashtable", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.Hashtable", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "Map", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.Map", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "ConcurrentHashMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.concurrent.ConcurrentHashMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "TreeMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.TreeMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "SortedMap", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.SortedMap", "dict", false, true);
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";
@@ -1849,47 +1849,47 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static void ConvertInterfaceHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, ref string baseList)
     {
-        int sealedIndex = _g2199._g2253(javaLine, "sealed interface", 0, true);
+        int sealedIndex = TextUtilities.IndexOfWord(javaLine, "sealed interface", 0, true);
         if (sealedIndex > -1)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(_g472.SealedInterface);
+            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.SealedInterface);
             javaLine = javaLine.Remove(sealedIndex, "sealed ".Length);
-            int permitsIndex = _g2199._g2253(javaLine, "permits", 0, true);
+            int permitsIndex = TextUtilities.IndexOfWord(javaLine, "permits", 0, true);
             if (permitsIndex > -1)
                 javaLine = javaLine.Substring(0, permitsIndex).TrimEnd(System.Array.Empty<char>());
         }
 
         string interfaceName = _g1627._g1655(javaLine);
         string newInterfaceName;
-        if (_g197._g238(interfaceName, out newInterfaceName))
-            javaLine = _g2199._g2247(javaLine, interfaceName, newInterfaceName, false, true);
-        javaLine = _g2199._g2247(javaLine, "interface", "class", false, true);
+        if (ReservedWords.TryGetReplacement(interfaceName, out newInterfaceName))
+            javaLine = TextUtilities.ReplaceWord(javaLine, interfaceName, newInterfaceName, false, true);
+        javaLine = TextUtilities.ReplaceWord(javaLine, "interface", "class", false, true);
 
         List<string> typeParameters;
         Dictionary<string, List<string>> typeParameterBounds;
         _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
         _g1719._g1725(state.GenericTypeParameters, typeParameters);
-        _g3323._g3324._g3334(interfaceName, typeParameters, typeParameterBounds, _g322.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<_g464>());
+        _g3323._g3324._g3334(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<_g464>());
 
         _g3342.Copyright_Dorbevo_Software_Solutions_g3346(ref javaLine);
 
-        javaLine = _g2199._g2247(javaLine, _g542._g560 + " ", "", false, true);
-        javaLine = _g2199._g2247(javaLine, _g542.Copyright_Dorbevo_Software_Solutions_g586 + " ", "", false, true);
-        state.BlockStack.Push(new _g3239(_g3238.InterfaceBlock));
+        javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
+        javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
+        state.BlockStack.Push(new _g3239(CodeBlockKind.InterfaceBlock));
 
         string bases = "";
-        int extendsIndex = _g2199._g2253(javaLine, _g542._g557, 0, true);
+        int extendsIndex = TextUtilities.IndexOfWord(javaLine, JavaKeywords.EXTENDS_KEYWORD, 0, true);
         if (extendsIndex > -1)
         {
             // The extends keyword counts only outside angle brackets, so a bound such as "<T
             // extends X>" is not read as a base.
-            if (!_g275._g294(javaLine, extendsIndex, _g273.Angle))
+            if (!Brackets.IsInside(javaLine, extendsIndex, BracketType.Angle))
             {
-                string extendedList = javaLine.Substring(extendsIndex + _g542._g557.Length).Trim();
+                string extendedList = javaLine.Substring(extendsIndex + JavaKeywords.EXTENDS_KEYWORD.Length).Trim();
                 javaLine = javaLine.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
                 javaLine = RemoveGenericParameters(javaLine);
 
-                string[] extendedInterfaces = _g2199._g2249(extendedList, ',', false);
+                string[] extendedInterfaces = TextUtilities.SplitOutsideBrackets(extendedList, ',', false);
                 for (int k = 0; k < extendedInterfaces.Length; k++)
                 {
                     if (bases.Length > 0) bases += ", ";
@@ -1915,11 +1915,11 @@ internal static class JavaToPythonPasses
 
         if (bases.Length > 0)
         {
-            bases = _g2199._g2247(bases, "List", "list", false, true);
-            bases = _g2199._g2247(bases, "java.util.List", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "List", "list", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.List", "list", false, true);
             // Unlike class headers, Map here is mapped to "dictionary".
-            bases = _g2199._g2247(bases, "Map", "dictionary", false, true);
-            bases = _g2199._g2247(bases, "java.util.Map", "dictionary", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "Map", "dictionary", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.Map", "dictionary", false, true);
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";
@@ -1932,9 +1932,9 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static string RemoveGenericParameters(string typeText)
     {
-        if (_g2177._g2182(typeText, '>'))
+        if (Ordinal.EndsWith(typeText, '>'))
         {
-            int genericStart = _g275.Copyright_Dorbevo_Software_Solutions_g306(typeText, typeText.Length - 1);
+            int genericStart = Brackets.FindOpeningAngle(typeText, typeText.Length - 1);
             if (genericStart > -1)
                 return typeText.Substring(0, genericStart).TrimEnd(System.Array.Empty<char>());
             else return typeText;
@@ -1949,47 +1949,47 @@ internal static class JavaToPythonPasses
     private static void ConvertInterfaceMember(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, out bool isConverted)
     {
         isConverted = false;
-        _g1625 memberKind = _g1627._g1643(javaLine, _g527._g532(javaLine, javaLines, lineIndex), "");
+        SectionType memberKind = _g1627._g1643(javaLine, _g527._g532(javaLine, javaLines, lineIndex), "");
         if (_g1627._g1674(memberKind)) return;
-        else if (memberKind == _g1625.MethodHeader)
+        else if (memberKind == SectionType.MethodHeader)
         {
             if (_g1627._g1657(javaLine).Length == 0)
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g542._g580 + " " + javaLine.TrimStart(System.Array.Empty<char>());
+                javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.PUBLIC_KEYWORD + " " + javaLine.TrimStart(System.Array.Empty<char>());
             if (_g1627._g1640(javaLine, javaLines, lineIndex))
             {
-                javaLine = _g2199._g2247(javaLine, _g542._g552 + " ", "", false, true);
+                javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.DEFAULT_KEYWORD + " ", "", false, true);
                 return;
             }
         }
-        else if (memberKind == _g1625.FieldDeclaration)
+        else if (memberKind == SectionType.FieldDeclaration)
         {
             // "final" is removed and "static" is added after the access modifier, or placed at the
             // front when there is none.
-            javaLine = _g2199._g2247(javaLine, "final ", "", false, true);
-            if (_g2199._g2253(javaLine, "static", 0, true) == -1)
+            javaLine = TextUtilities.ReplaceWord(javaLine, "final ", "", false, true);
+            if (TextUtilities.IndexOfWord(javaLine, "static", 0, true) == -1)
             {
                 string accessModifier = _g1627._g1657(javaLine);
                 if (accessModifier.Length > 0)
                 {
-                    int modifierIndex = _g2199._g2253(javaLine, accessModifier, 0, true);
-                    javaLine = _g2177._g2179(javaLine, modifierIndex, accessModifier.Length, accessModifier + " static");
+                    int modifierIndex = TextUtilities.IndexOfWord(javaLine, accessModifier, 0, true);
+                    javaLine = Ordinal.ReplaceAt(javaLine, modifierIndex, accessModifier.Length, accessModifier + " static");
                     return;
                 }
-                javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "static " + javaLine.TrimStart(System.Array.Empty<char>());
+                javaLine = TextUtilities.GetIndentation(javaLine) + "static " + javaLine.TrimStart(System.Array.Empty<char>());
                 return;
             }
         }
-        else if (memberKind == _g1625.Other)
+        else if (memberKind == SectionType.Other)
         {
             isConverted = true;
-            if (javaLine.Contains(_g542._g580))
+            if (javaLine.Contains(JavaKeywords.PUBLIC_KEYWORD))
             {
-                javaLine = _g2199._g2247(javaLine, _g542._g580 + " ", "", false, true);
+                javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.PUBLIC_KEYWORD + " ", "", false, true);
             }
-            if (javaLine.Contains(_g542._g543))
-                javaLine = _g2199._g2247(javaLine, _g542._g543 + " ", "", false, true);
+            if (javaLine.Contains(JavaKeywords.ABSTRACT_KEYWORD))
+                javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.ABSTRACT_KEYWORD + " ", "", false, true);
 
-            _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(_g2199._g2242(javaLines, lineIndex));
+            _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
             _g1719._g1724(state.GenericTypeParameters);
             bool returnsVoid;
             string methodName;
@@ -1997,17 +1997,17 @@ internal static class JavaToPythonPasses
             int parameterCount;
             _g3342._g3348(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
             state.InMethodBody = true;
-            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+            javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
             // Inserted in reverse order at lineIndex + 1, so the lines appear as "{", "pass", "}".
-            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "}");
-            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + "pass");
-            javaLines.Insert(lineIndex + 1, _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "{");
+            javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "}");
+            javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
+            javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "{");
             _g3323._g3324._g2103();
 
             int parenIndex = javaLine.IndexOf('(');
             if (parenIndex > -1)
             {
-                if (_g2199._g2268(javaLine, parenIndex + 1) == ')')
+                if (TextUtilities.NextNonSpaceChar(javaLine, parenIndex + 1) == ')')
                     javaLine = javaLine.Insert(parenIndex + 1, "self");
                 else javaLine = javaLine.Insert(parenIndex + 1, "self, ");
             }
@@ -2015,8 +2015,8 @@ internal static class JavaToPythonPasses
             javaLine = javaLine + ":";
             string newMethodName;
             if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
-                javaLine = _g2199._g2247(javaLine, methodName + "(", newMethodName + "(", false, true);
-            state.BlockStack.Push(new _g3239(_g3238.MethodBlock));
+                javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
+            state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
         }
     }
 
@@ -2042,9 +2042,9 @@ internal static class JavaToPythonPasses
                 // Wrap the statement in a plain try block and convert it again.
                 for (int k = lineIndex; k <= closingBraceIndex; k++)
                     if (javaLines[k].Length > 0)
-                        javaLines[k] = _g3139.Copyright_Dorbevo_Software_Solutions_g3151 + javaLines[k];
+                        javaLines[k] = PyFormatting.Indent + javaLines[k];
 
-                string indentation = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine);
+                string indentation = TextUtilities.GetIndentation(javaLine);
                 javaLines.Insert(closingBraceIndex + 1, indentation + "}");
                 // Both Inserts are at lineIndex, so the order becomes "try", "{", then the
                 // original line. The closing brace was added first, because these inserts move the
@@ -2056,10 +2056,10 @@ internal static class JavaToPythonPasses
                 return;
             }
             // Convert to a with-statement.
-            state.BlockStack.Push(new _g3239(_g3238.TryWithResourceManagementBlock));
+            state.BlockStack.Push(new _g3239(CodeBlockKind.TryWithResourceManagementBlock));
 
             int parenIndex = javaLine.IndexOf('(');
-            string[] resources = _g2199._g2249(_g275.Copyright_Dorbevo_Software_Solutions_g281(javaLine, parenIndex), ';', false);
+            string[] resources = TextUtilities.SplitOutsideBrackets(Brackets.TextBetween(javaLine, parenIndex), ';', false);
             string withItems = "";
 
             // "Type r = open()" becomes "open() as r". An '=' inside round brackets is not treated
@@ -2069,21 +2069,21 @@ internal static class JavaToPythonPasses
                 if (k > 0) withItems += ", ";
                 string resource = resources[k].Trim();
 
-                string resourceName = Copyright_Dorbevo_Software_Solutions_g1566.Copyright_Dorbevo_Software_Solutions_g1576(resource, 0);
+                string resourceName = Identifiers.GetIdentifierAt(resource, 0);
                 if (resource == resourceName) withItems += resource;
                 else
                 {
                     int assignIndex = resource.IndexOf('=');
-                    if (assignIndex > -1 && !_g275._g294(resource, assignIndex, _g273.Round))
+                    if (assignIndex > -1 && !Brackets.IsInside(resource, assignIndex, BracketType.Round))
                     {
-                        string variableName = Copyright_Dorbevo_Software_Solutions_g1566._g1573(resource, assignIndex - 1);
+                        string variableName = Identifiers.IdentifierEndingAt(resource, assignIndex - 1);
                         string initializer = resource.Substring(assignIndex + 1).TrimStart(System.Array.Empty<char>());
                         withItems = withItems + initializer + " as " + variableName;
                     }
                     else withItems += resource;
                 }
             }
-            javaLine = _g2199.Copyright_Dorbevo_Software_Solutions_g2221(javaLine) + "with " + withItems + ":";
+            javaLine = TextUtilities.GetIndentation(javaLine) + "with " + withItems + ":";
             _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
         }
     }

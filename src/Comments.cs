@@ -1,0 +1,29 @@
+/// <summary>
+/// Java line comments during the conversion; the final pass turns the token into '#'.
+/// </summary>
+internal static class Comments
+{
+    public const string LineCommentToken = "//";
+
+    /// <summary>
+    /// Takes a trailing comment off the line: comment gets the text after the token, and the
+    /// line keeps the code before it.
+    /// </summary>
+    public static void SplitTrailingComment(ref string line, out string comment)
+    {
+        comment = "";
+        int index = TextUtilities.IndexOfCode(line, LineCommentToken, 0, false, true);
+        if (index < 0 || line.Substring(0, index).Trim().Length == 0)
+            return;
+        comment = line.Substring(index + LineCommentToken.Length);
+        line = line.Substring(0, index).TrimEnd();
+    }
+
+    /// <summary>
+    /// The line as a comment, at its own indentation.
+    /// </summary>
+    public static string CommentOut(string line)
+    {
+        return TextUtilities.GetIndentation(line) + LineCommentToken + line.TrimStart();
+    }
+}

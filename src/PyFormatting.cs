@@ -1,0 +1,18 @@
+/// <summary>
+/// The layout of the Python that the converter writes.
+/// </summary>
+internal static class PyFormatting
+{
+    /// <summary>
+    /// One level of indentation, as the indentation options say.
+    /// </summary>
+    public static string Indent
+    {
+        get { return Options.General.UseTabs ? "\t" : new string(' ', Options.General.NumberOfSpaces); }
+    }
+
+    /// <summary>
+    /// The method that a converted class calls from its constructors to set its instance fields.
+    /// </summary>
+    public const string InitializerMethodName = "_initialize_instance_fields";
+}
