@@ -48,6 +48,8 @@ namespace AggregateConverterAvalonia
             window.TurnOnProgress(codeFiles.Count);
             int messages = 0;
             bool completed = false;
+            string error = null;
+            General_Functions.BeginConversion();
             try
             {
                 window.SetPass("Converting");
@@ -56,7 +58,9 @@ namespace AggregateConverterAvalonia
                     string relative = codeFiles[i].Substring(fullSource.Length + 1);
                     window.SetFile(relative);
                     string output = Path.Combine(fullTarget, Path.ChangeExtension(relative, AppCore._outputCodeFileExtension));
+                    var time = System.Diagnostics.Stopwatch.StartNew();
                     messages += await Task.Run(() => ConvertFile(codeFiles[i], output));
+                    General_Functions.RecordFileProcessed(relative, time);
                     window.SetProgress(i + 1);
                     AppCore.MarkActivity(true);
                 }
@@ -76,16 +80,17 @@ namespace AggregateConverterAvalonia
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
-                window.TurnOffProgress();
-                window.SetBusy(false);
-                return await Refuse(silent, "The conversion stopped: " + e.Message);
+                error = "The conversion stopped: " + e.Message;
             }
             finally
             {
                 window.TurnOffProgress();
                 window.SetBusy(false);
+                General_Functions.EndConversion(AppCore.ConversionAborted);
             }
 
+            if (error != null)
+                return await Refuse(silent, error);
             if (!completed)
             {
                 if (!silent)

@@ -46,6 +46,8 @@ namespace Dorbevo
         private static readonly List<Entry> _dialogs = new List<Entry>
         {
             new Entry { Name = "Miscellaneous Options", Create = tab => new WinFormsOptionDialog(new frmMiscOptions()), SnippetConversionContingent = true },
+            new Entry { Name = "Custom String Replacements", Create = tab => new winCustomStringReplacements(), SnippetConversionContingent = true },
+            new Entry { Name = "Diagnostic Options", Create = tab => new winDiagnostics(), SnippetConversionContingent = false },
         };
 
         public static IEnumerable<string> Names => _dialogs.Select(d => d.Name);

@@ -101,31 +101,39 @@ namespace Dorbevo
     }
 
     /// <summary>
-    /// Keeps the main window's size and state between runs.
+    /// Keeps the size and state of the main window and of resizable dialogs between runs, under
+    /// the window's class name.
     /// </summary>
     internal static class WindowSizeService
     {
         public static void RestoreWindowSize(Window window)
         {
-            int width = DorbevoSettings.GetInteger("main_window_width", 0);
-            int height = DorbevoSettings.GetInteger("main_window_height", 0);
+            string name = window.GetType().Name;
+            int width = DorbevoSettings.GetInteger(name + "_width", 0);
+            int height = DorbevoSettings.GetInteger(name + "_height", 0);
             if (width >= window.MinWidth && height >= window.MinHeight)
             {
                 window.Width = width;
                 window.Height = height;
             }
-            if (DorbevoSettings.GetString("main_window_state", "") == WindowState.Maximized.ToString())
+            if (DorbevoSettings.GetString(name + "_state", "") == WindowState.Maximized.ToString())
                 window.WindowState = WindowState.Maximized;
         }
 
         public static void SaveWindowSize(Window window, WindowState state, int normalWidth, int normalHeight)
         {
+            string name = window.GetType().Name;
             if (normalWidth > 0 && normalHeight > 0)
             {
-                DorbevoSettings.SetInteger("main_window_width", normalWidth);
-                DorbevoSettings.SetInteger("main_window_height", normalHeight);
+                DorbevoSettings.SetInteger(name + "_width", normalWidth);
+                DorbevoSettings.SetInteger(name + "_height", normalHeight);
             }
-            DorbevoSettings.SetString("main_window_state", state.ToString());
+            DorbevoSettings.SetString(name + "_state", state.ToString());
+        }
+
+        public static void SaveWindowSize(Window window)
+        {
+            SaveWindowSize(window, window.WindowState, (int)window.Width, (int)window.Height);
         }
     }
 

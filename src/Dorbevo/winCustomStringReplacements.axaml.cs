@@ -7,7 +7,7 @@ using DynamicData;
 
 namespace Dorbevo
 {
-    internal partial class winCustomStringReplacements : Window, Copyright_Dorbevo_Software_Solutions_g1
+    internal partial class winCustomStringReplacements : Window, IDialogWindow
     {
         #region Variables
 
@@ -15,7 +15,7 @@ namespace Dorbevo
         /// Stays Cancel unless OK is pressed, so closing the window by any other means reports a
         /// cancelled dialog.
         /// </summary>
-        public _g0 _g0 { get; set; } = _g0.Cancel;
+        public DialogResult DialogResult { get; set; } = DialogResult.Cancel;
 
         private readonly CustomStringReplacementsViewModel _viewModel;
         
@@ -61,7 +61,7 @@ namespace Dorbevo
 
             // Skipped in design mode, matching the constructor, since the designer has no real
             // window state.
-            Copyright_Dorbevo_Software_Solutions_g21._g34(this);
+            WindowSizeService.RestoreWindowSize(this);
         }
 
         #endregion
@@ -71,7 +71,7 @@ namespace Dorbevo
         protected override void OnClosing(WindowClosingEventArgs e)
         {
             base.OnClosing(e);
-            Copyright_Dorbevo_Software_Solutions_g21._g35(this);
+            WindowSizeService.SaveWindowSize(this);
         }
 
         #endregion
@@ -102,7 +102,7 @@ namespace Dorbevo
             {
                 if (grdReplacements.SelectedItem != null)
                 {
-                    Copyright_Dorbevo_Software_Solutions_g571 iStringReplacement = grdReplacements.SelectedItem as Copyright_Dorbevo_Software_Solutions_g571;
+                    StringReplacement iStringReplacement = grdReplacements.SelectedItem as StringReplacement;
                     int index = grdReplacements.SelectedIndex;
                     _viewModel._stringReplacementList.RemoveAt(index);
                     _viewModel._stringReplacementList.Insert(index + 1, iStringReplacement);
@@ -135,7 +135,7 @@ namespace Dorbevo
             {
                 if (grdReplacements.SelectedItem != null)
                 {
-                    Copyright_Dorbevo_Software_Solutions_g571 iStringReplacement = grdReplacements.SelectedItem as Copyright_Dorbevo_Software_Solutions_g571;
+                    StringReplacement iStringReplacement = grdReplacements.SelectedItem as StringReplacement;
                     int index = grdReplacements.SelectedIndex;
                     _viewModel._stringReplacementList.RemoveAt(index);
                     _viewModel._stringReplacementList.Insert(index - 1, iStringReplacement);
@@ -172,14 +172,14 @@ namespace Dorbevo
         {
             // A new rule starts blank and inactive, so adding it does not change conversions until
             // the user turns it on.
-            Copyright_Dorbevo_Software_Solutions_g571 iNewStringReplacement = new Copyright_Dorbevo_Software_Solutions_g571("", "", IsRegex: true, MatchCase: true, MatchWholeWord: true, IsIncludeComments: true, IsIncludeStringLiterals: false, IsActive: false, IsPreConversion: false);
+            StringReplacement iNewStringReplacement = new StringReplacement("", "", IsRegex: true, MatchCase: true, MatchWholeWord: true, IsIncludeComments: true, IsIncludeStringLiterals: false, IsActive: false, IsPreConversion: false);
 
             winCustomStringReplacementItem frmCustomStringReplacementItem = new winCustomStringReplacementItem(iNewStringReplacement);
             await frmCustomStringReplacementItem.ShowDialog(this);
 
             // The list changes only when the item dialog was confirmed; closing it any other way
             // leaves the rules untouched.
-            if (frmCustomStringReplacementItem._g0 == _g0.OK)
+            if (frmCustomStringReplacementItem.DialogResult == DialogResult.OK)
             {
                 _viewModel._stringReplacementList.Add(frmCustomStringReplacementItem.NewStringReplacement);
 
@@ -217,12 +217,12 @@ namespace Dorbevo
         {
             if (grdReplacements.SelectedItem != null)
             {
-                Copyright_Dorbevo_Software_Solutions_g571 iExistingStringReplacement = grdReplacements.SelectedItem as Copyright_Dorbevo_Software_Solutions_g571;
+                StringReplacement iExistingStringReplacement = grdReplacements.SelectedItem as StringReplacement;
 
                 winCustomStringReplacementItem frmCustomStringReplacementItem = new winCustomStringReplacementItem(iExistingStringReplacement);
                 await frmCustomStringReplacementItem.ShowDialog(this);
 
-                if (frmCustomStringReplacementItem._g0 == _g0.OK)
+                if (frmCustomStringReplacementItem.DialogResult == DialogResult.OK)
                 {
                     // Replaces the item in place so the rule keeps its position in the ordered
                     // list.
@@ -242,7 +242,7 @@ namespace Dorbevo
         {
             if (grdReplacements.SelectedItem != null)
             {
-                _viewModel._stringReplacementList.Remove(grdReplacements.SelectedItem as Copyright_Dorbevo_Software_Solutions_g571);
+                _viewModel._stringReplacementList.Remove(grdReplacements.SelectedItem as StringReplacement);
 
                 grdReplacements.DataContext = null; //Set it to null first to allow updates to the grid.
                 grdReplacements.DataContext = _viewModel;
@@ -270,8 +270,8 @@ namespace Dorbevo
         {
             // Saves a copy of the list, so later changes to the view model's collection do not
             // alter the saved rules.
-            _g1813._g1862(new System.Collections.Generic.List<Copyright_Dorbevo_Software_Solutions_g571>(_viewModel._stringReplacementList));
-            this._g0 = _g0.OK;
+            FormCustomStringReplacements.StringReplacements = new System.Collections.Generic.List<StringReplacement>(_viewModel._stringReplacementList);
+            this.DialogResult = DialogResult.OK;
             this.Close();
         }
 
@@ -292,7 +292,7 @@ namespace Dorbevo
 
         public void linkHelp_Click(object sender, RoutedEventArgs e)
         {
-            _g88.Copyright_Dorbevo_Software_Solutions_g91("custom-string-replacements");
+            AppCore.DisplayHelpViaWeb("custom-string-replacements");
             
             linkHelp.IsVisited = true;
         }

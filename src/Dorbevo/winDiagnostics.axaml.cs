@@ -13,7 +13,7 @@ namespace Dorbevo
         /// Stays Cancel unless OK is clicked, so closing the window any other way reports Cancel to
         /// the caller.
         /// </summary>
-        public Dialog_Result _Dialog_Result { get; set; } = Dialog_Result.Cancel;
+        public DialogResult DialogResult { get; set; } = DialogResult.Cancel;
         public winDiagnostics()
         {
             InitializeComponent();
@@ -49,14 +49,14 @@ namespace Dorbevo
             if (General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed && System.IO.File.Exists(General_Functions._Last_Cancelled_Conversion_File_Name))
             {
                 String Last_Conversion_Lines_Parsed;
-                Dorbevo.FileIO.File.ReadAllText(General_Functions._Last_Cancelled_Conversion_File_Name, out Last_Conversion_Lines_Parsed);
+                Dorbevo.FileIO.ReadOrImportTextFile(General_Functions._Last_Cancelled_Conversion_File_Name, out Last_Conversion_Lines_Parsed);
                 txtLastCancelledConversionLinesParsed.Text = Last_Conversion_Lines_Parsed;
             }
 
             if (General_Functions._Process_By_File_And_Record_Time && System.IO.File.Exists(General_Functions._Last_Conversion_Process_File_Name))
             {
                 String Last_Converted_Files_Process_Info;
-                Dorbevo.FileIO.File.ReadAllText(General_Functions._Last_Conversion_Process_File_Name, out Last_Converted_Files_Process_Info);
+                Dorbevo.FileIO.ReadOrImportTextFile(General_Functions._Last_Conversion_Process_File_Name, out Last_Converted_Files_Process_Info);
                 txtLastConversionProcess.Text = Last_Converted_Files_Process_Info;
             }
         }
@@ -72,7 +72,7 @@ namespace Dorbevo
             // The "!" assumes the check boxes never reach the indeterminate (null) state.
             General_Functions._Process_By_File_And_Record_Time = chkRecordProcessByFileAndTime.IsChecked!.Value;
             General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed = chkRecordLastLinesParsed.IsChecked!.Value;
-            _Dialog_Result = Dialog_Result.OK;
+            DialogResult = DialogResult.OK;
             this.Close();
         }
 
@@ -90,7 +90,7 @@ namespace Dorbevo
 
         public void linkHelp_Click(object _p0, RoutedEventArgs e)
         {
-            PlatformSpecific.Open_Help_Topic("diagnostic-options");
+            AppCore.DisplayHelpViaWeb("diagnostic-options");
             // Marks the link as visited once the help topic has been asked for.
             linkHelp.IsVisited = true;
         }

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using Dorbevo;
 
 namespace AvaloniaMVVM.ViewModels
 {
