@@ -47,6 +47,7 @@ namespace Dorbevo
         {
             new Entry { Name = "Miscellaneous Options", Create = tab => new WinFormsOptionDialog(new frmMiscOptions()), SnippetConversionContingent = true },
             new Entry { Name = "Custom String Replacements", Create = tab => new winCustomStringReplacements(), SnippetConversionContingent = true },
+            new Entry { Name = "Type and Member Replacements", Create = tab => new winTypeAndMemberReplacements(), SnippetConversionContingent = true },
             new Entry { Name = "Diagnostic Options", Create = tab => new winDiagnostics(), SnippetConversionContingent = false },
         };
 

@@ -697,8 +697,7 @@ namespace Dorbevo
             }
             else if (tabMain.SelectedIndex == 1)
             {
-                SetTextboxScrollViewers();
-                await Form_Main.ConvertSnippetAndShow(SourceCode, "", "", true);
+                await ConvertSnippetClick();
             }
         }
         #endregion

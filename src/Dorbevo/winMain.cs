@@ -89,6 +89,7 @@ namespace Dorbevo
       AddSampleAndTestMenuItems();
 
       ActivateAggregateTab();
+      tabMain.SelectedIndex = LastMainTab;
 
       // Direct and Bubble routing let drops on child controls also reach the snippet drop handler.
       AddHandler(DragDrop.DropEvent, txtSnippetSource_DragDrop, RoutingStrategies.Direct | RoutingStrategies.Bubble);
@@ -157,6 +158,7 @@ namespace Dorbevo
       if (tabMain.SelectedIndex == 0)
       {
         ActivateAggregateTab();
+      tabMain.SelectedIndex = LastMainTab;
       }
       else if (tabMain.SelectedIndex == 1)
       {

@@ -164,7 +164,7 @@ namespace Dorbevo
 
             // The search is case-insensitive and matches 'instance' anywhere in the text,
             // including inside a longer token, so any such substring triggers these checks.
-            if (StringHelper.IndexOf(txtNewArgumentOrdering.Text, "instance", 0, true) > -1)
+            if (TextUtilities.IndexOf(txtNewArgumentOrdering.Text, "instance", 0, true) > -1)
             {
                 if (!originalInstance)
                 {
@@ -370,7 +370,7 @@ namespace Dorbevo
 
         public void linkHelp_Click(object sender, RoutedEventArgs e)
         {
-            HelpViewer.ShowTopic("type-and-member-replacements");
+            AppCore.DisplayHelpViaWeb("type-and-member-replacements");
             linkHelp.IsVisited = true;
         }
     }

@@ -95,13 +95,13 @@ internal partial class winTypeReplacement : Window
 
         if (originalType.Length == 0)
         {
-            await TsMessageBox.MessageBoxTemp(this, 
+            await MessageDialogs.ShowMessage(this, 
                 "Enter an original fully qualified type name.");
             txtOriginalType.Focus();
         }
         else if (chkReplaceTypeName.IsChecked!.Value && replacementType.Length == 0)
         {
-            await TsMessageBox.MessageBoxTemp(this, 
+            await MessageDialogs.ShowMessage(this, 
                 "Enter a replacement type name.");
             txtReplacementType.Focus();
         }
@@ -114,35 +114,35 @@ internal partial class winTypeReplacement : Window
             // opened with is allowed, so editing a rule without renaming it passes.
             if (_clonedTypesWithReplacements.ContainsKey(originalType) && originalType != _oldOriginalType)
             {
-                await TsMessageBox.MessageBoxTemp(this, 
+                await MessageDialogs.ShowMessage(this, 
                     "You have already entered a type with this name.");
                 txtOriginalType.Focus();
             }
             else if (AppCore.mbVBInput && originalType.IndexOf('<') > -1)   // VB native generics
             {
-                await TsMessageBox.MessageBoxTemp(this, 
+                await MessageDialogs.ShowMessage(this, 
                     "Specify the original type with a VB-format generic.");
                 txtOriginalType.Focus();
             }
             else if (!AppCore.mbVBInput && originalType.IndexOf('(') > -1)  // Java or C# native generics
             {
-                await TsMessageBox.MessageBoxTemp(this, 
+                await MessageDialogs.ShowMessage(this, 
                     "Specify the original type with a "
-                    + AppCore.msLangJavaLabel
+                    + AppCore.SourceLanguageName
                     + "-format generic.");
                 txtOriginalType.Focus();
             }
             else if (AppCore.mbVBOutput && replacementType.IndexOf('<') > -1)   // VB native generics
             {
-                await TsMessageBox.MessageBoxTemp(this, 
+                await MessageDialogs.ShowMessage(this, 
                     "Specify the replacement type with a VB-format generic.");
                 txtReplacementType.Focus();
             }
             else if (!AppCore.mbVBOutput && replacementType.IndexOf('(') > -1)  // Java or C# native generics
             {
-                await TsMessageBox.MessageBoxTemp(this, 
+                await MessageDialogs.ShowMessage(this, 
                     "Specify the replacement type with a "
-                    + AppCore.msLangCsLabel
+                    + AppCore.targetLanguage
                     + "-format generic.");
                 txtReplacementType.Focus();
             }
@@ -180,7 +180,7 @@ internal partial class winTypeReplacement : Window
                     // test is anchored on that occurrence.
                     if (Dorbevo_Software_Solutions_Utility.IsWildcardGeneric(originalType, genericWildcard))
                     {
-                        await TsMessageBox.MessageBoxTemp(this, 
+                        await MessageDialogs.ShowMessage(this, 
                             "The wildcard character '?' can only be used to indicate a type in a generic type specifier.");
                         txtOriginalType.Focus();
                         return;
@@ -209,7 +209,7 @@ internal partial class winTypeReplacement : Window
                         genericWildcard = replacementType.IndexOf('?');
                         if (Dorbevo_Software_Solutions_Utility.IsWildcardGeneric(replacementType, genericWildcard))
                         {
-                            await TsMessageBox.MessageBoxTemp(this, 
+                            await MessageDialogs.ShowMessage(this, 
                                 "The wildcard character '?' can only be used to indicate a type in a generic type specifier.");
                             txtReplacementType.Focus();
                             return;
@@ -236,7 +236,7 @@ internal partial class winTypeReplacement : Window
                                 // index 1.
                                 if (replacementSubClasses[index].Trim() == "?" && (index >= originalSubClasses.Length || originalSubClasses[index].Trim() != "?"))
                                 {
-                                    await TsMessageBox.MessageBoxTemp(this, 
+                                    await MessageDialogs.ShowMessage(this, 
                                         "The wildcard character '?' can only be used in the replacement generic type specifier in the same position as an original generic type specifier wildcard.");
                                     txtReplacementType.Focus();
                                     return;
@@ -251,7 +251,7 @@ internal partial class winTypeReplacement : Window
                     // to match.
                     if (replacementType.IndexOf('?') > -1)
                     {
-                        await TsMessageBox.MessageBoxTemp(this, 
+                        await MessageDialogs.ShowMessage(this, 
                             "The wildcard character '?' can only be used in the replacement type if it is specified in the original type.");
                         txtReplacementType.Focus();
                         return;
