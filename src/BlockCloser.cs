@@ -1,4 +1,5 @@
 using System.Text;
+using JavaToPythonConverter;
 
 /// <summary>
 ///   Common methods for closing converted blocks.
@@ -20,12 +21,12 @@ internal static class BlockCloser
         _lastClosedBlock.AppendTo(cfi, sb, keepSemicolon);
         if (trailingComment.Length > 0)
         {
-            sb.Append(" " + PyIdentifiers.HashStr + trailingComment);
+            sb.Append(" " + Comments.LineCommentToken + trailingComment);
             trailingComment = "";
         }
     }
 
-    public static void PopBlock(CodeGenerator.FileState state,
+    public static void PopBlock(JavaToPythonPasses.ConversionState state,
         bool onlyIfWaitingForClosingBrace,
         out bool closedClass, out bool closedMethod, out bool closedInterface, out bool closedEnum)
     {
@@ -40,14 +41,14 @@ internal static class BlockCloser
         // The block is popped even when the status check fails; in that case it is dropped without
         // being recorded as closed or setting any flag.
         StackedClassOrBlockDescriptor block = state.BlockStack.Pop();
-        if (!onlyIfWaitingForClosingBrace || block.Status == PendingClassStatus.WaitingForClosingBrace)
+        if (!onlyIfWaitingForClosingBrace || block.Status == ParseState.WaitingForClosingBrace)
         {
             switch (block.JavaContext)
             {
-                case JavaContext.MethodBlock: closedMethod = true; break;
-                case JavaContext.EnumBlock: state.InEnumBlock = false; closedEnum = true; break;
-                case JavaContext.InterfaceBlock: state.InInterfaceBlock = false; closedInterface = true; break;
-                case JavaContext.ClassBlock: closedClass = true; break;
+                case CodeBlockKind.MethodBlock: closedMethod = true; break;
+                case CodeBlockKind.EnumBlock: state.InEnum = false; closedEnum = true; break;
+                case CodeBlockKind.InterfaceBlock: closedInterface = true; break;
+                case CodeBlockKind.ClassBlock: closedClass = true; break;
                 default: break;
             }
             _lastClosedBlock = new BlockCloser.ClosedBlock(block);
@@ -56,7 +57,7 @@ internal static class BlockCloser
 
     private class ClosedBlock
     {
-        private readonly JavaContext _javaContext;
+        private readonly CodeBlockKind _javaContext;
         private readonly string _pendingText;
 
         public ClosedBlock(StackedClassOrBlockDescriptor block)

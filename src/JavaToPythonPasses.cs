@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using JavaToPythonConverter;
 
 /// <summary>
 /// Holds the per-file conversion state and the passes that rewrite the source one line at a time.
@@ -26,7 +27,7 @@ internal static class JavaToPythonPasses
         /// Every construct that opens a block pushes an entry here. Closing braces pop it, so
         /// pushes and pops must stay matched across all converters.
         /// </summary>
-        public System.Collections.Generic.Stack<_g3239> BlockStack = new System.Collections.Generic.Stack<_g3239>();
+        public System.Collections.Generic.Stack<StackedClassOrBlockDescriptor> BlockStack = new System.Collections.Generic.Stack<StackedClassOrBlockDescriptor>();
         public System.Collections.Generic.Dictionary<string, string> ImportedTypes = new System.Collections.Generic.Dictionary<string, string>();
         public bool IsStaticMethod;
         public _g3252 EnumConverter = new _g3252();
@@ -92,7 +93,7 @@ internal static class JavaToPythonPasses
             // Wraps the whole input in a synthetic "__init__" method whose body comes from _g3284.
             // InMethodBody is cleared so that the inserted header is classified as a method
             // header.
-            if (App.Copyright_Dorbevo_Software_Solutions_g6 && Copyright_Dorbevo_Software_Solutions_g3281._g3287)
+            if (App.IsSnippetConversion && Copyright_Dorbevo_Software_Solutions_g3281._g3287)
             {
                 state.InMethodBody = false;
                 int i = -1;
@@ -114,7 +115,7 @@ internal static class JavaToPythonPasses
         {
             // When this flag is set the pass stops and returns an empty string, so any partial
             // output is discarded.
-            if (App._g62) return "";
+            if (App.IsCancelled) return "";
             if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
             string comment = "";
             string headerComment = "";
@@ -132,7 +133,7 @@ internal static class JavaToPythonPasses
                 // "ignore" is a marker written by earlier steps, such as a removed import or a
                 // do-while ending in "(true)". Such lines produce no output.
                 if (javaLine == "ignore") continue;
-                if (!isNested) App._g3(javaLine);
+                if (!isNested) App.SetCurrentSourceLine(javaLine);
                 if (addDebugInfo) _g647._g665(javaLine, "MainPass", fileName, isNested);
                 if (!isNested || trackIndentation) TextUtilities.CurrentIndent = TextUtilities.GetIndentation(javaLine);
                 if (javaLine.Trim().Length > 0)
@@ -192,11 +193,11 @@ internal static class JavaToPythonPasses
                 if (closedDoWhile && state.BlockStack.Count > 0)
                 {
                     bool closedClass, closedMethod, closedNestedClass, closedEnum;
-                    Copyright_Dorbevo_Software_Solutions_g3246.Copyright_Dorbevo_Software_Solutions_g3251(state, false, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
+                    BlockCloser.PopBlock(state, false, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
                     _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
                 }
 
-                if (state.InMethodBody && !isNested && App.Copyright_Dorbevo_Software_Solutions_g6 && _g2378._g2430(javaLines, j + 1) == -1)
+                if (state.InMethodBody && !isNested && App.IsSnippetConversion && _g2378._g2430(javaLines, j + 1) == -1)
                 {
                     // This has the effect of adding caller info for files consisting only of field declarations.
                     CloseMethod(state, javaLine, javaLines, ref javaLineNumber, modifiedJavaCode);
@@ -243,7 +244,7 @@ internal static class JavaToPythonPasses
         _g3460._g3324._g1782(ref javaLine, state.ImportedTypes);
         _g3460._g3324._g1782(ref javaLine, state.ImportedMembers);
 
-        if (!isNested) App.Copyright_Dorbevo_Software_Solutions_g1(javaLine);
+        if (!isNested) App.SetCurrentLine(javaLine);
 
         // Import lines skip these rewrites so that the qualified names stay intact for
         // ConvertImport.
@@ -403,7 +404,7 @@ internal static class JavaToPythonPasses
                         }
                         break;
                     case SectionType.PackageStatement:
-                        if (App.Copyright_Dorbevo_Software_Solutions_g6)
+                        if (App.IsSnippetConversion)
                             _g770.Copyright_Dorbevo_Software_Solutions_g781();
                         // The package name is recorded for later name resolution, and the package
                         // line itself never reaches the output.
@@ -439,7 +440,7 @@ internal static class JavaToPythonPasses
                     _g1719._g1744(ref javaLine);
                     javaLine += ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(CodeBlockKind.IfBlock));
+                    state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.IfBlock));
                 }
                 else if (_g482.Copyright_Dorbevo_Software_Solutions_g501(javaLine))
                 {
@@ -449,7 +450,7 @@ internal static class JavaToPythonPasses
                     _g1719._g1744(ref javaLine);
                     javaLine += ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(CodeBlockKind.ElseIfBlock));
+                    state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseIfBlock));
                 }
                 else if (_g482._g503(javaLine))
                 {
@@ -461,17 +462,17 @@ internal static class JavaToPythonPasses
                     // continue is reached.
                     if (convertedToWhile)
                     {
-                        _g3239 whileBlock = new _g3239(CodeBlockKind.WhileBlock);
+                        StackedClassOrBlockDescriptor whileBlock = new StackedClassOrBlockDescriptor(CodeBlockKind.WhileBlock);
                         string extraComment;
                         _g1719._g1755(ref javaLine, modifiedJavaCode, state.BlockStack.Count, out extraComment);
-                        whileBlock._g3243(extraComment);
+                        whileBlock.SetPendingText(extraComment);
                         if (extraComment.Length == 0) _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                         state.BlockStack.Push(whileBlock);
                     }
                     else
                     {
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                        state.BlockStack.Push(new _g3239(CodeBlockKind.ForBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ForBlock));
                     }
                 }
                 else if (_g482._g502(javaLine, out isWhileLoop, out isDoWhileEnd))
@@ -486,12 +487,12 @@ internal static class JavaToPythonPasses
                             javaLine = javaLine.TrimEnd(new char[]{';'});
                         }
                         _g482._g514(javaLines, lineIndex);
-                        state.BlockStack.Push(new _g3239(CodeBlockKind.WhileBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.WhileBlock));
                         _g1719._g1744(ref javaLine);
                         javaLine += ":";
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                     }
-                    else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek()._g3240 == CodeBlockKind.DoWhileBlock)
+                    else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek().JavaContext == CodeBlockKind.DoWhileBlock)
                     {
                         closedDoWhile = true;
                         int parenIndex = javaLine.IndexOf('(');
@@ -545,7 +546,7 @@ internal static class JavaToPythonPasses
                     if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.SWITCH_KEYWORD, true, false, true))
                     {
                         // switch
-                        _g3239 switchBlock = new _g3239(CodeBlockKind.SwitchBlock);
+                        StackedClassOrBlockDescriptor switchBlock = new StackedClassOrBlockDescriptor(CodeBlockKind.SwitchBlock);
                         state.BlockStack.Push(switchBlock);
                         // The switch block and its converter are pushed together. A closing brace
                         // pops both, so these two stacks must stay paired.
@@ -599,7 +600,7 @@ internal static class JavaToPythonPasses
                     {
                         Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.SynchronizedBlock);
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                        state.BlockStack.Push(new _g3239(CodeBlockKind.SynchronizedBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.SynchronizedBlock));
                     }
                     else if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.TRY_KEYWORD, true, false, true))
                     {
@@ -627,7 +628,7 @@ internal static class JavaToPythonPasses
 
             if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
             {
-                if (App.Copyright_Dorbevo_Software_Solutions_g6)
+                if (App.IsSnippetConversion)
                 {
                     _g108._g114(javaLine);
                     if (kind == SectionType.Other) _g108._g115(javaLine);
@@ -703,7 +704,7 @@ internal static class JavaToPythonPasses
         int j = -1;
         while (j < (javaLines.Count - 1))
         {
-            if (App._g62) return "";
+            if (App.IsCancelled) return "";
             j++;
             int javaLineNumber = j;
             string javaLine = javaLines[j].TrimEnd(new char[]{'\r'});
@@ -731,8 +732,8 @@ internal static class JavaToPythonPasses
                     {
                         // When the line limit applies and App._g57 reports the limit reached, the
                         // pass stops. The lines collected so far are still returned.
-                        if (!ignoreLineLimit && App._g4) { if (App._g57(++lineCount, modifiedJavaCode)) break; }
-                        App.Copyright_Dorbevo_Software_Solutions_g1(javaLine);
+                        if (!ignoreLineLimit && App.LineLimitActive) { if (App.LineLimitReached(++lineCount, modifiedJavaCode)) break; }
+                        App.SetCurrentLine(javaLine);
                         // The trailing comment is taken off first so that the keyword rewrites
                         // below do not change the comment text.
                         Comments.SplitTrailingComment(ref javaLine, out javaLineComment);
@@ -781,7 +782,7 @@ internal static class JavaToPythonPasses
                         // very start has no parameter before it.
                         while ((arrowIndex = TextUtilities.IndexOfCode(javaLine, "->", arrowIndex + 1, false, true)) > 0)
                         {
-                            if (App._g62) break;
+                            if (App.IsCancelled) break;
                             // The parenthesized form drops each parameter's type and keeps only
                             // the name. For example, "(int a, b) ->" becomes "lambda a, b :", and
                             // "() ->" becomes "lambda :".
@@ -1149,7 +1150,7 @@ internal static class JavaToPythonPasses
         javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
 
-        state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
+        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
     }
 
     /// <summary>
@@ -1391,13 +1392,13 @@ internal static class JavaToPythonPasses
         {
             if (isOpeningBrace)
             {
-                _g3239 topBlock;
+                StackedClassOrBlockDescriptor topBlock;
                 if (state.BlockStack.Count > 0) topBlock = state.BlockStack.Peek();
-                else topBlock = new _g3239(CodeBlockKind.UnknownBlock);
+                else topBlock = new StackedClassOrBlockDescriptor(CodeBlockKind.UnknownBlock);
                 // A brace that no header is waiting for either starts an initializer block or
                 // opens an unnamed block. When a header is waiting, the brace is consumed into
                 // that block.
-                if (state.BlockStack.Count == 0 || topBlock.Copyright_Dorbevo_Software_Solutions_g3241 != Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
+                if (state.BlockStack.Count == 0 || topBlock.Status != ParseState.HeaderState)
                 {
                     if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || _g3323._g3324._g2074 == TypeKind.InterfaceType || state.InEnum))
                     {
@@ -1412,10 +1413,10 @@ internal static class JavaToPythonPasses
                         // one and the loop's increment re-reads the same position.
                         lineIndex = lineIndex - 1;
                     }
-                    else state.BlockStack.Push(new _g3239(CodeBlockKind.UnknownBlock, Copyright_Dorbevo_Software_Solutions_g481.WaitingForClosingBrace));
+                    else state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.UnknownBlock, ParseState.WaitingForClosingBrace));
                 }
-                else if (topBlock.Copyright_Dorbevo_Software_Solutions_g3241 == Copyright_Dorbevo_Software_Solutions_g481.WaitingForOpeningBrace)
-                    topBlock._g3244();
+                else if (topBlock.Status == ParseState.HeaderState)
+                    topBlock.FinishedProcessingBlockInfo();
                 skipLine = true;
                 return;
             }
@@ -1425,9 +1426,9 @@ internal static class JavaToPythonPasses
                 {
                     // The switch converter is popped together with its block, which keeps the two
                     // stacks paired.
-                    if (state.BlockStack.Peek()._g3240 == CodeBlockKind.SwitchBlock && state.SwitchStack.Count > 0) state.SwitchStack.Pop();
+                    if (state.BlockStack.Peek().JavaContext == CodeBlockKind.SwitchBlock && state.SwitchStack.Count > 0) state.SwitchStack.Pop();
                     bool closedClass, closedMethod, closedNestedClass, closedEnum;
-                    Copyright_Dorbevo_Software_Solutions_g3246.Copyright_Dorbevo_Software_Solutions_g3251(state, true, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
+                    BlockCloser.PopBlock(state, true, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
                     if (closedMethod)
                         CloseMethod(state, javaLine, javaLines, ref javaLineNumber, output);
                     if (closedClass)
@@ -1440,7 +1441,7 @@ internal static class JavaToPythonPasses
                     }
                     if (closedClass || closedNestedClass) _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2076();
                     if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876._g1892(output);
-                    Copyright_Dorbevo_Software_Solutions_g3246._g3250(javaLine, output, ref comment, state.InMethodBody);
+                    BlockCloser.AppendClosingLine(javaLine, output, ref comment, state.InMethodBody);
 
                     _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
 
@@ -1460,7 +1461,7 @@ internal static class JavaToPythonPasses
             {
                 javaLine = javaLine + ":";
                 _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                state.BlockStack.Push(new _g3239(CodeBlockKind.ElseBlock));
+                state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseBlock));
                 return;
             }
             if (isBreak)
@@ -1468,11 +1469,11 @@ internal static class JavaToPythonPasses
                 // ToArray lists the top of the stack first. A break is dropped when it sits
                 // directly in a switch or in a braced case block inside a switch, because the
                 // target language's case branches do not fall through.
-                _g3239[] stackAsArray = state.BlockStack.ToArray();
+                StackedClassOrBlockDescriptor[] stackAsArray = state.BlockStack.ToArray();
                 bool inSwitch;
-                if (stackAsArray.Length >= 1 && stackAsArray[0]._g3240 == CodeBlockKind.SwitchBlock)
+                if (stackAsArray.Length >= 1 && stackAsArray[0].JavaContext == CodeBlockKind.SwitchBlock)
                     inSwitch = true;
-                else if (stackAsArray.Length >= 2 && stackAsArray[1]._g3240 == CodeBlockKind.SwitchBlock && stackAsArray[0]._g3240 == CodeBlockKind.UnknownBlock)
+                else if (stackAsArray.Length >= 2 && stackAsArray[1].JavaContext == CodeBlockKind.SwitchBlock && stackAsArray[0].JavaContext == CodeBlockKind.UnknownBlock)
                     inSwitch = true;
                 else
                     inSwitch = false;
@@ -1487,10 +1488,10 @@ internal static class JavaToPythonPasses
                 // If the nearest loop has stored text, such as the update step of a for-loop
                 // turned into a while, that text is emitted before the continue so that the step
                 // is not skipped.
-                _g3239 loopBlock = _g3277._g3278(state.BlockStack);
-                if (loopBlock != null && loopBlock._g3242.Length > 0)
+                StackedClassOrBlockDescriptor loopBlock = _g3277._g3278(state.BlockStack);
+                if (loopBlock != null && loopBlock.PendingText.Length > 0)
                 {
-                    output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock._g3242.TrimStart(System.Array.Empty<char>()));
+                    output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock.PendingText.TrimStart(System.Array.Empty<char>()));
                     return;
                 }
             }
@@ -1501,14 +1502,14 @@ internal static class JavaToPythonPasses
                     state.InMethodBody = true;
                     javaLine = javaLine + ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(CodeBlockKind.TryBlock));
+                    state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.TryBlock));
                     return;
                 }
                 if (isFinally)
                 {
                     javaLine = javaLine + ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-                    state.BlockStack.Push(new _g3239(CodeBlockKind.FinallyBlock));
+                    state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.FinallyBlock));
                     return;
                 }
                 // A do-while opens as "loop_condition = True" followed by "while loop_condition:".
@@ -1530,7 +1531,7 @@ internal static class JavaToPythonPasses
                         javaLine = indentation + "while loop_condition:";
                     }
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, true);
-                    state.BlockStack.Push(new _g3239(CodeBlockKind.DoWhileBlock));
+                    state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.DoWhileBlock));
                 }
             }
         }
@@ -1545,7 +1546,7 @@ internal static class JavaToPythonPasses
         int arrowIndex = -1;
         while ((arrowIndex = TextUtilities.IndexOfCode(javaLine, "->", arrowIndex + 1, false, true)) > 0)
         {
-            if (App._g62) return;
+            if (App.IsCancelled) return;
             if (TextUtilities.PreviousNonSpaceChar(javaLine, arrowIndex - 1) == ')')
             {
                 int endingParen = javaLine.LastIndexOf(')', arrowIndex - 1);
@@ -1619,7 +1620,7 @@ internal static class JavaToPythonPasses
         }
         else javaLine = TextUtilities.GetIndentation(javaLine) + "except:";
         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
-        state.BlockStack.Push(new _g3239(CodeBlockKind.CatchBlock));
+        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.CatchBlock));
     }
 
     /// <summary>
@@ -1658,7 +1659,7 @@ internal static class JavaToPythonPasses
         string newMethodName;
         if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
             javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
-        state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
+        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
     }
 
     /// <summary>
@@ -1694,7 +1695,7 @@ internal static class JavaToPythonPasses
         _g3342._g3353(ref javaLine, interfaces, out baseClass, out isFinal, out isAbstract, out isStatic);
         javaLine = RemoveGenericParameters(javaLine);
 
-        state.BlockStack.Push(new _g3239(CodeBlockKind.ClassBlock));
+        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ClassBlock));
         bool isTopLevel = _g3323._g3324._g2073 == 0;
         var baseClassNames = new System.Collections.Generic.HashSet<_g464>();
         // For a name containing _g762, the implemented interfaces are recorded as bases. Any other
@@ -1875,7 +1876,7 @@ internal static class JavaToPythonPasses
 
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
-        state.BlockStack.Push(new _g3239(CodeBlockKind.InterfaceBlock));
+        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.InterfaceBlock));
 
         string bases = "";
         int extendsIndex = TextUtilities.IndexOfWord(javaLine, JavaKeywords.EXTENDS_KEYWORD, 0, true);
@@ -2016,7 +2017,7 @@ internal static class JavaToPythonPasses
             string newMethodName;
             if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
                 javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
-            state.BlockStack.Push(new _g3239(CodeBlockKind.MethodBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
         }
     }
 
@@ -2056,7 +2057,7 @@ internal static class JavaToPythonPasses
                 return;
             }
             // Convert to a with-statement.
-            state.BlockStack.Push(new _g3239(CodeBlockKind.TryWithResourceManagementBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.TryWithResourceManagementBlock));
 
             int parenIndex = javaLine.IndexOf('(');
             string[] resources = TextUtilities.SplitOutsideBrackets(Brackets.TextBetween(javaLine, parenIndex), ';', false);

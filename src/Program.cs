@@ -22,6 +22,6 @@ internal static class Program
 
     public static AppBuilder BuildAvaloniaApp()
     {
-        return AppBuilder.Configure<App>().UsePlatformDetect().LogToTrace().UseReactiveUI();
+        return AppBuilder.Configure<Dorbevo.App>().UsePlatformDetect().LogToTrace().UseReactiveUI();
     }
 }

@@ -1,3 +1,5 @@
+using JavaToPythonConverter;
+
 /// <summary>
 ///   Describes a class or block on the stack of open blocks and its closing state.
 /// </summary>
@@ -7,31 +9,31 @@ internal class StackedClassOrBlockDescriptor
     /// A new block starts in HeaderState and moves to WaitingForClosingBrace once its header has
     /// been processed.
     /// </summary>
-    public StackedClassOrBlockDescriptor(JavaContext javaContextBlock)
+    public StackedClassOrBlockDescriptor(CodeBlockKind javaContextBlock)
     {
         JavaContext = javaContextBlock;
-        Status = PendingClassStatus.HeaderState;
+        Status = ParseState.HeaderState;
     }
 
-    public StackedClassOrBlockDescriptor(JavaContext javaContextBlock, PendingClassStatus pendingClassStatus)
+    public StackedClassOrBlockDescriptor(CodeBlockKind javaContextBlock, ParseState pendingClassStatus)
     {
         JavaContext = javaContextBlock;
         Status = pendingClassStatus;
     }
 
-    public PendingClassStatus Status { get; private set; }
-    public JavaContext JavaContext { get; private set; }
+    public ParseState Status { get; private set; }
+    public CodeBlockKind JavaContext { get; private set; }
     public string PendingText { get; private set; } = "";
 
     public void SetPendingText(string pendingText) { PendingText = pendingText; }
 
-    public void FinishedProcessingBlockInfo() { Status = PendingClassStatus.WaitingForClosingBrace; }
+    public void FinishedProcessingBlockInfo() { Status = ParseState.WaitingForClosingBrace; }
 
     /// <summary>
     /// Used so that a later block can tell it follows an else chain; only ElseIfBlock changes.
     /// </summary>
     public void SetElseIfBlockContextToElseBlockIfNeeded()
     {
-        if (JavaContext == JavaContext.ElseIfBlock) JavaContext = JavaContext.ElseBlock;
+        if (JavaContext == CodeBlockKind.ElseIfBlock) JavaContext = CodeBlockKind.ElseBlock;
     }
 }

@@ -1,0 +1,66 @@
+using System.Text;
+using Dorbevo;
+
+/// <summary>
+/// The state of the conversion that the engine reads: cancellation, snippet or whole-file
+/// conversion, the Free Edition's line limit, and the line being converted.
+/// </summary>
+internal static class App
+{
+    public static string ProductName => AppCore.ProductName;
+    public static string CurrentLanguageName => AppCore.targetLanguage;
+    public static string HeaderFileExtension => AppCore._outputCodeFileExtension;
+
+    /// <summary>
+    /// A cancel asked for in the main window; the passes stop at their next check.
+    /// </summary>
+    public static bool IsCancelled => AppCore.ConversionAborted;
+
+    public static volatile bool IsConverting;
+
+    /// <summary>
+    /// A snippet (rather than a whole file of a folder or a sample) is being converted.
+    /// </summary>
+    public static bool IsSnippetConversion;
+
+    public static bool IsLoadingSample;
+
+    public static bool IsFreeEdition => LicenseProcessing.IsFreeEdition;
+
+    /// <summary>
+    /// The Free Edition converts snippets up to its line limit.
+    /// </summary>
+    public static bool LineLimitActive => IsFreeEdition && IsSnippetConversion;
+
+    /// <summary>
+    /// True once the converted line count passes the limit: the output then ends with a note
+    /// that says so, and the main window shows the Free Edition notice after the conversion.
+    /// </summary>
+    public static bool LineLimitReached(int lineCount, StringBuilder output)
+    {
+        if (lineCount <= LicenseProcessing.FreeEditionLineLimit)
+            return false;
+        string restriction = "The Free Edition converts up to " + LicenseProcessing.FreeEditionLineLimit + " lines of a snippet at a time.";
+        output.Append((output.Length > 0 ? System.Environment.NewLine : "") + "# " + restriction);
+        FormNetSnippetConversion.FreeEditionRestriction = restriction;
+        FormNetSnippetConversion.RunAfterConversion = true;
+        return true;
+    }
+
+    /// <summary>
+    /// The source line and the partly converted line that the engine works on, for the
+    /// messages of a failed conversion.
+    /// </summary>
+    public static string CurrentSourceLine { get; private set; } = "";
+    public static string CurrentLine { get; private set; } = "";
+
+    public static void SetCurrentSourceLine(string line)
+    {
+        CurrentSourceLine = line;
+    }
+
+    public static void SetCurrentLine(string line)
+    {
+        CurrentLine = line;
+    }
+}
