@@ -30,7 +30,7 @@ internal static class JavaToPythonPasses
         public System.Collections.Generic.Stack<StackedClassOrBlockDescriptor> BlockStack = new System.Collections.Generic.Stack<StackedClassOrBlockDescriptor>();
         public System.Collections.Generic.Dictionary<string, string> ImportedTypes = new System.Collections.Generic.Dictionary<string, string>();
         public bool IsStaticMethod;
-        public _g3252 EnumConverter = new _g3252();
+        public EnumConverter EnumConverter = new EnumConverter();
         public System.Collections.Generic.HashSet<string> GenericTypeParameters = new System.Collections.Generic.HashSet<string>();
         public Copyright_Dorbevo_Software_Solutions_g601 RequiredImports = new Copyright_Dorbevo_Software_Solutions_g601();
         public _g3450 ReturnType;
@@ -93,7 +93,7 @@ internal static class JavaToPythonPasses
             // Wraps the whole input in a synthetic "__init__" method whose body comes from _g3284.
             // InMethodBody is cleared so that the inserted header is classified as a method
             // header.
-            if (App.IsSnippetConversion && Copyright_Dorbevo_Software_Solutions_g3281._g3287)
+            if (App.IsSnippetConversion && InstanceFieldTracker.HasTopLevelInstanceFields)
             {
                 state.InMethodBody = false;
                 int i = -1;
@@ -101,7 +101,7 @@ internal static class JavaToPythonPasses
                 javaLines.Insert(i, PyFormatting.Indent + "public void __init__()");
                 i++;
                 javaLines.Insert(i, PyFormatting.Indent + "{");
-                Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref i, PyFormatting.Indent + PyFormatting.Indent);
+                InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref i, PyFormatting.Indent + PyFormatting.Indent);
                 i++;
                 javaLines.Insert(i, PyFormatting.Indent + "}");
             }
@@ -194,7 +194,7 @@ internal static class JavaToPythonPasses
                 {
                     bool closedClass, closedMethod, closedNestedClass, closedEnum;
                     BlockCloser.PopBlock(state, false, out closedClass, out closedMethod, out closedNestedClass, out closedEnum);
-                    _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+                    TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
                 }
 
                 if (state.InMethodBody && !isNested && App.IsSnippetConversion && _g2378._g2430(javaLines, j + 1) == -1)
@@ -241,8 +241,8 @@ internal static class JavaToPythonPasses
             typeHintFieldDeclaration = comment.Substring("Dorbevo type hint: ".Length);
             comment = "";
         }
-        _g3460._g3324._g1782(ref javaLine, state.ImportedTypes);
-        _g3460._g3324._g1782(ref javaLine, state.ImportedMembers);
+        TargetData.Instance._g1782(ref javaLine, state.ImportedTypes);
+        TargetData.Instance._g1782(ref javaLine, state.ImportedMembers);
 
         if (!isNested) App.SetCurrentLine(javaLine);
 
@@ -277,7 +277,7 @@ internal static class JavaToPythonPasses
             return false;
         }
 
-        _g3342._g3350(ref javaLine);
+        StatementConversions.ConvertGenericArguments(ref javaLine);
 
         bool isBlockStatement, skipLine;
         ConvertBlockStatement(ref javaLine, state, out isBlockStatement, out skipLine, isNested, modifiedJavaCode, javaLines, ref lineIndex, ref javaLineNumber, ref comment);
@@ -315,7 +315,7 @@ internal static class JavaToPythonPasses
         if (state.InEnum)
         {
             bool skipEnumLine, enumLineConverted;
-            state.EnumConverter._g3258(ref javaLine, state, javaLines, lineIndex, modifiedJavaCode, ref comment, out skipEnumLine, out enumLineConverted);
+            state.EnumConverter.ConvertEnumConstants(ref javaLine, state, javaLines, lineIndex, modifiedJavaCode, ref comment, out skipEnumLine, out enumLineConverted);
             if (skipEnumLine) return true;
             if (enumLineConverted) return false;
         }
@@ -372,14 +372,14 @@ internal static class JavaToPythonPasses
                         // InEnum is set only when the enum converter did not already rewrite the
                         // whole enum itself. From then on enum lines go through EnumConverter
                         // until the closing brace clears the flag.
-                        state.EnumConverter._g3257(ref javaLine, state, ref kind, javaLines, lineIndex, out enumConverted);
+                        state.EnumConverter.ConvertEnumHeader(ref javaLine, state, ref kind, javaLines, lineIndex, out enumConverted);
                         if (enumConverted) return false;
                         state.InEnum = true;
                         state.RequiredImports._g619();
                         break;
                     case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
-                        _g3342._g3344(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
+                        StatementConversions.ConvertFieldDeclaration(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
                         // The field expanded into separate statements that were inserted into
                         // javaLines, so this original line is dropped.
                         if (convertedToStatements) return true;
@@ -431,7 +431,7 @@ internal static class JavaToPythonPasses
                 {
                     // inTry is passed to the later rewrites as the same flag that field
                     // declarations use.
-                    _g3342._g3345(ref javaLine, javaLines, ref javaLineNumber, state, out typeHintFieldDeclaration);
+                    StatementConversions.ConvertLocalDeclaration(ref javaLine, javaLines, ref javaLineNumber, state, out typeHintFieldDeclaration);
                     inTry = true;
                 }
                 else if (_g482._g500(javaLine))
@@ -616,8 +616,8 @@ internal static class JavaToPythonPasses
                 _g1719._g1749(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
                 string suffix = _g3323._g3324._g2107;
                 if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
-                _g3342._g3352(ref javaLine);
-                _g3342.Copyright_Dorbevo_Software_Solutions_g3351(ref javaLine);
+                StatementConversions.ConvertConstructorCalls(ref javaLine);
+                StatementConversions.ConvertCasts(ref javaLine);
             }
             // Only statements, fields and method headers reach this step. Class, interface and
             // enum headers skip it.
@@ -634,57 +634,57 @@ internal static class JavaToPythonPasses
                     if (kind == SectionType.Other) _g108._g115(javaLine);
                 }
                 _g1594.Copyright_Dorbevo_Software_Solutions_g1606(ref javaLine);
-                _g3342._g3349(ref javaLine, modifiedJavaCode, javaLines, lineIndex, state);
+                StatementConversions.ConvertInstanceOf(ref javaLine, modifiedJavaCode, javaLines, lineIndex, state);
                 // ".class.getName()" becomes ".__name__" before the member and type rewrites
                 // below, which would otherwise see the ".class" form.
                 javaLine = TextUtilities.ReplaceCode(javaLine, ".class.getName()", ".__name__", true, false, true);
                 _g1719.Copyright_Dorbevo_Software_Solutions_g1731(ref javaLine, isFieldDeclaration || inTry);
-                _g3460._g3324._g1785(ref javaLine, false);
-                _g3460._g3324._g1784(ref javaLine, false);
+                TargetData.Instance._g1785(ref javaLine, false);
+                TargetData.Instance._g1784(ref javaLine, false);
                 _g1594._g1617(ref javaLine);
                 string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
-                _g3460._g3324._g3428(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3460._g3324._g3429(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3460._g3324._g3469(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceOuterMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceQualifiedMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
                 if (kind == SectionType.Other)
-                    _g3460._g3324._g3430(ref javaLine, className, inTry, state);
-                _g3460._g3324._g3410(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3411(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3460._g3324._g3470(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3471(ref javaLine, className, inTry || isFieldDeclaration, state);
-                _g3288._g3292(ref javaLine);
+                    TargetData.Instance.ReplaceLocalVariables(ref javaLine, className, inTry, state);
+                TargetData.Instance.ReplaceMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceOuterMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceConstructorCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
+                TargetData.Instance.ReplaceQualifiedMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
+                JavaLibraryConversion.ConvertArrayMethods(ref javaLine);
                 _g1719._g1745(ref javaLine);
                 _g1719._g1730(ref javaLine);
             }
         }
         if (kind == SectionType.Other)
         {
-            if (!isNested) _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g3466();
+            if (!isNested) TargetData.Instance.RemoveOutOfScopeVariables();
             _g1719._g1738(ref javaLine);
             _g1719._g1739(ref javaLine);
             _g130._g143(ref javaLine, inTry);
-            _g3288.Copyright_Dorbevo_Software_Solutions_g3316(ref javaLine);
+            JavaLibraryConversion.ConvertStringStaticMethods(ref javaLine);
             _g3288._g3298(ref javaLine);
-            _g3288.Copyright_Dorbevo_Software_Solutions_g3291(ref javaLine);
-            _g3288._g3300(ref javaLine, state.RequiredImports);
-            _g3342._g3343(ref javaLine);
-            _g3288._g3295(ref javaLine, importTracker, state.RequiredImports);
+            JavaLibraryConversion.ConvertEnumMethods(ref javaLine);
+            JavaLibraryConversion.ConvertObjectMethods(ref javaLine, state.RequiredImports);
+            StatementConversions.ConvertEnumMethods(ref javaLine);
+            JavaLibraryConversion.ConvertMathMethods(ref javaLine, importTracker, state.RequiredImports);
             // Any use of "math." adds the math import, which is emitted at the end of a top-level
             // pass.
             if (TextUtilities.IndexOfWord(javaLine, "math.", 0, true) > -1)
                 state.RequiredImports._g622();
             _g1594._g1610(ref javaLine);
-            _g3288.Copyright_Dorbevo_Software_Solutions_g3296(ref javaLine, importTracker);
-            _g3288._g3293(ref javaLine, importTracker);
-            _g3288._g3320(ref javaLine);
-            _g3288._g3297(ref javaLine);
-            _g3288.Copyright_Dorbevo_Software_Solutions_g3301(ref javaLine, state.RequiredImports);
+            JavaLibraryConversion.ConvertCharacterMethods(ref javaLine, importTracker);
+            JavaLibraryConversion.ConvertConsoleMethods(ref javaLine, importTracker);
+            JavaLibraryConversion.ConvertStringLiterals(ref javaLine);
+            JavaLibraryConversion.ConvertWrapperMethods(ref javaLine);
+            JavaLibraryConversion.ConvertDateTimeTypes(ref javaLine, state.RequiredImports);
         }
         ReservedWords.ReplaceReservedWords(ref javaLine);
         if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
         {
             _g1719._g1733(ref javaLine);
-            _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
+            StatementConversions.ConvertNewExpressions(ref javaLine);
             _g1719._g1729(ref javaLine);
         }
         return false;
@@ -933,8 +933,8 @@ internal static class JavaToPythonPasses
         string methodName;
         _g462 returnType;
         int parameterCount;
-        _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
-        if (!state.IsConstructor && methodName.Length > 0 && _g3460._g3324._g2339(methodName) > 1)
+        StatementConversions.ConvertMethodHeader(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
+        if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance._g2339(methodName) > 1)
             Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
@@ -971,10 +971,10 @@ internal static class JavaToPythonPasses
                     insertIndex = openingBraceIndex;
                     if (addOuterInstance)
                     {
-                        _g464 baseClass = _g3460._g3324._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                        _g464 baseClass = TargetData.Instance._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
                         if (baseClass != null)
                         {
-                            _g3419 baseConstructors = _g3460._g3324._g2302(baseClass._g467);
+                            _g3419 baseConstructors = TargetData.Instance._g2302(baseClass._g467);
                             if (baseConstructors != null && baseConstructors._g2149)
                             {
                                 // Implicit super class constructor call.
@@ -1004,7 +1004,7 @@ internal static class JavaToPythonPasses
                         }
                         else if (callsSuper)
                         {
-                            _g464 baseClass = _g3460._g3324._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                            _g464 baseClass = TargetData.Instance._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
                             if (baseClass != null)
                             {
                                 int parenIndex = firstStatement.IndexOf('(');
@@ -1016,7 +1016,7 @@ internal static class JavaToPythonPasses
                                 if (!TextUtilities.StartsWithAt(arguments, 1, _g1594._g1603, true, true, true))
                                 {
                                     string creation = "x = new " + baseClass._g467 + baseClass._g468 + arguments;
-                                    _g3460._g3324._g1785(ref creation, false);
+                                    TargetData.Instance._g1785(ref creation, false);
                                     int creationParen = creation.IndexOf('(');
                                     if (creationParen > -1)
                                     {
@@ -1046,9 +1046,9 @@ internal static class JavaToPythonPasses
 
                         insertIndex++;
                         javaLines.Insert(insertIndex, bodyIndent + PyFormatting.Indent + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
-                        _g3460._g3324._g3462(_g1594._g1603, 0, false, outerType, "", _g3323._g3324._g2084);
+                        TargetData.Instance.AddLocalVariable(_g1594._g1603, 0, false, outerType, "", _g3323._g3324._g2084);
 
-                        if (Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+                        if (InstanceFieldTracker.CurrentClassHasInstanceFields)
                         {
                             insertIndex++;
                             javaLines.Insert(insertIndex, "");
@@ -1059,13 +1059,13 @@ internal static class JavaToPythonPasses
                 // With several constructors, each one calls the shared initializer method unless
                 // it delegates through "this(", because the delegated constructor already makes
                 // that call. A single constructor has the initializer lines inlined instead.
-                if (!state.IsStaticMethod && Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+                if (!state.IsStaticMethod && InstanceFieldTracker.CurrentClassHasInstanceFields)
                 {
-                    _g3419 constructors = _g3460._g3324._g2300;
+                    _g3419 constructors = TargetData.Instance._g2300;
                     if (constructors != null)
                     {
                         if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 == 1)
-                            Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, bodyIndent);
+                            InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, bodyIndent);
                         else if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
                         {
                             int nextStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
@@ -1095,17 +1095,17 @@ internal static class JavaToPythonPasses
                 {
                     isMain = true;
                     if (Options._g3358._g3360)
-                        _g3260.Copyright_Dorbevo_Software_Solutions_g3276();
+                        ConversionErrorManager.CreateMainFunction();
                 }
             }
         }
         string newMethodName;
         _g3459 renameKind;
         // The entry point and constructors are never renamed.
-        if (!isMain && !state.IsConstructor && _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName, out renameKind))
+        if (!isMain && !state.IsConstructor && TargetData.Instance.TryGetCurrentMethodNewName(out newMethodName, out renameKind))
         {
             if (renameKind != _g3459.None)
-                _g3460._g3324._g3474(methodName, renameKind);
+                TargetData.Instance.SetAccessLevel(methodName, renameKind);
             javaLine = TextUtilities.ReplaceWord(javaLine, methodName, newMethodName, false, true);
             methodName = newMethodName;
         }
@@ -1125,7 +1125,7 @@ internal static class JavaToPythonPasses
                 string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
                 if (className.Length > 0)
                 {
-                    _g3419 constructors = _g3460._g3324._g2300;
+                    _g3419 constructors = TargetData.Instance._g2300;
                     if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
                         Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MultipleConstructors);
                     javaLine = TextUtilities.ReplaceWord(javaLine, className, "__init__", false, true);
@@ -1173,7 +1173,7 @@ internal static class JavaToPythonPasses
             {
                 string typeName, typeArguments, typeSuffix;
                 _g2378._g2418(loopVariableType, out typeName, out typeArguments, out typeSuffix);
-                _g3460._g3324._g3462(loopVariable, state.BlockStack.Count + 1, false, typeArguments, typeSuffix, typeName);
+                TargetData.Instance.AddLocalVariable(loopVariable, state.BlockStack.Count + 1, false, typeArguments, typeSuffix, typeName);
             }
             // A counting loop over a collection that starts at 0 with step +1 and ends at
             // ".size()" becomes enumerate(). The element itself is discarded as "_".
@@ -1206,7 +1206,7 @@ internal static class JavaToPythonPasses
         string elementTypeName;
         bool isInferredType;
         // If the declaration cannot be parsed, the line is returned unchanged.
-        if (_g3277._g3280(declaration, false, out declaredType, out typeSuffixText, out variableNames, out hasInitializers, out initializers, out typeArgumentsText, out isArray, out dimensions, out isFinal, out elementTypeName, out isInferredType))
+        if (VariableDeclarations.ParseVariableDeclaration(declaration, false, out declaredType, out typeSuffixText, out variableNames, out hasInitializers, out initializers, out typeArgumentsText, out isArray, out dimensions, out isFinal, out elementTypeName, out isInferredType))
         {
             variableName = variableNames[0];
         }
@@ -1260,7 +1260,7 @@ internal static class JavaToPythonPasses
                 }
             }
         }
-        _g3460._g3324._g3462(variableName, state.BlockStack.Count + 1, false, typeArgumentsText, typeSuffixText, elementTypeName);
+        TargetData.Instance.AddLocalVariable(variableName, state.BlockStack.Count + 1, false, typeArgumentsText, typeSuffixText, elementTypeName);
         javaLine = TextUtilities.GetIndentation(javaLine) + "for " + variableName + " in " + iteratedCollection + ":";
     }
 
@@ -1326,7 +1326,7 @@ internal static class JavaToPythonPasses
             int lastDot = qualifiedName.LastIndexOf('.');
             // When _g1788 reports the name and the name has a dot, the import is rewritten to
             // import the part before the last dot.
-            if (_g3460._g3324._g1788(qualifiedName) && lastDot > -1)
+            if (TargetData.Instance._g1788(qualifiedName) && lastDot > -1)
             {
                 // Import the containing module or package instead of the class.
                 string importedPackage = qualifiedName.Substring(0, lastDot);
@@ -1443,18 +1443,18 @@ internal static class JavaToPythonPasses
                     if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876._g1892(output);
                     BlockCloser.AppendClosingLine(javaLine, output, ref comment, state.InMethodBody);
 
-                    _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+                    TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
 
                     if (closedEnum)
                     {
                         state.InEnum = false;
-                        state.EnumConverter.Copyright_Dorbevo_Software_Solutions_g3256();
+                        state.EnumConverter.Reset();
                     }
                     skipLine = true;
                     return;
                 }
                 // A closing brace with no open block is dropped without output.
-                _g3460._g3324.Copyright_Dorbevo_Software_Solutions_g506(state.BlockStack.Count + 1);
+                TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
                 return;
             }
             if (isElse)
@@ -1488,7 +1488,7 @@ internal static class JavaToPythonPasses
                 // If the nearest loop has stored text, such as the update step of a for-loop
                 // turned into a while, that text is emitted before the continue so that the step
                 // is not skipped.
-                StackedClassOrBlockDescriptor loopBlock = _g3277._g3278(state.BlockStack);
+                StackedClassOrBlockDescriptor loopBlock = VariableDeclarations.FindNearestLoopBlock(state.BlockStack);
                 if (loopBlock != null && loopBlock.PendingText.Length > 0)
                 {
                     output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock.PendingText.TrimStart(System.Array.Empty<char>()));
@@ -1556,7 +1556,7 @@ internal static class JavaToPythonPasses
                     string lambdaParameters = Brackets.TextBetween(javaLine, startingParen, endingParen);
                     if (lambdaParameters.Length > 0 && !Ordinal.EndsWith(javaLine, "->"))
                     {
-                        string convertedParameters = _g3342._g3347(lambdaParameters, true, true, -1, state);
+                        string convertedParameters = StatementConversions.ConvertParameters(lambdaParameters, true, true, -1, state);
                         javaLine = Ordinal.ReplaceAt(javaLine, startingParen + 1, endingParen - startingParen - 1, convertedParameters);
                     }
                 }
@@ -1612,7 +1612,7 @@ internal static class JavaToPythonPasses
                     // The exception variable is registered for type lookups only when later lines
                     // use it.
                     if (_g527._g534(javaLines, variableName, lineIndex + 1, false, false, out usageIndex, "", false))
-                        _g3460._g3324._g3462(variableName, state.BlockStack.Count, false, typeArguments, typeSuffix, typeName);
+                        TargetData.Instance.AddLocalVariable(variableName, state.BlockStack.Count, false, typeArguments, typeSuffix, typeName);
                     javaLine = TextUtilities.GetIndentation(javaLine) + "except " + typeName + " as " + variableName + ":";
                 }
                 else javaLine = TextUtilities.GetIndentation(javaLine) + "except " + catchParameter + ":";
@@ -1636,7 +1636,7 @@ internal static class JavaToPythonPasses
         string methodName;
         _g462 returnType;
         int parameterCount;
-        _g3342._g3348(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+        StatementConversions.ConvertMethodHeader(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         state.InMethodBody = true;
         javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
@@ -1657,7 +1657,7 @@ internal static class JavaToPythonPasses
         javaLine = javaLine + ":";
 
         string newMethodName;
-        if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
+        if (TargetData.Instance.TryGetCurrentMethodNewName(out newMethodName))
             javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
     }
@@ -1692,7 +1692,7 @@ internal static class JavaToPythonPasses
 
         string baseClass;
         bool isFinal, isAbstract, isStatic;
-        _g3342._g3353(ref javaLine, interfaces, out baseClass, out isFinal, out isAbstract, out isStatic);
+        StatementConversions.ConvertClassHeader(ref javaLine, interfaces, out baseClass, out isFinal, out isAbstract, out isStatic);
         javaLine = RemoveGenericParameters(javaLine);
 
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ClassBlock));
@@ -1717,7 +1717,7 @@ internal static class JavaToPythonPasses
             string namespaceName = _g3323._g3324._g2090;
             string qualifiedClassName = (namespaceName.Length == 0) ? className : namespaceName + "." + className;
             int typeParameterCount = typeParameters == null ? 0 : typeParameters.Count;
-            _g3460._g3324._g2309(qualifiedClassName, typeParameterCount, baseClassNames);
+            TargetData.Instance._g2309(qualifiedClassName, typeParameterCount, baseClassNames);
         }
 
         string superClassName, superClassTypeArguments;
@@ -1747,7 +1747,7 @@ internal static class JavaToPythonPasses
         }
         else hasOuterInstance = false;
 
-        if (Copyright_Dorbevo_Software_Solutions_g3281.Copyright_Dorbevo_Software_Solutions_g3286)
+        if (InstanceFieldTracker.CurrentClassHasInstanceFields)
         {
             // Add a constructor in case the class has initializer blocks.
             int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
@@ -1757,7 +1757,7 @@ internal static class JavaToPythonPasses
                 if (_g3323._g3324._g2077 > 0 && memberIndent.Length > PyFormatting.Indent.Length)
                     memberIndent = memberIndent.Substring(PyFormatting.Indent.Length);
 
-                _g3419 constructors = _g3460._g3324._g2300;
+                _g3419 constructors = TargetData.Instance._g2300;
                 // A default constructor runs the initializer blocks when the class has no outer
                 // instance and _g2153 is false. When there are several constructors, a shared
                 // method is generated instead, which each constructor calls.
@@ -1769,7 +1769,7 @@ internal static class JavaToPythonPasses
                     javaLines.Insert(openingBraceIndex, memberIndent + "public " + _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081() + "()");
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "{");
-                    Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, memberIndent);
+                    InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, memberIndent);
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "}");
                 }
@@ -1781,7 +1781,7 @@ internal static class JavaToPythonPasses
                     javaLines.Insert(openingBraceIndex, memberIndent + "public void " + PyFormatting.InitializerMethodName + "()");
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "{");
-                    Copyright_Dorbevo_Software_Solutions_g3281._g3284(javaLines, ref openingBraceIndex, memberIndent);
+                    InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, memberIndent);
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "}");
                 }
@@ -1872,7 +1872,7 @@ internal static class JavaToPythonPasses
         _g1719._g1725(state.GenericTypeParameters, typeParameters);
         _g3323._g3324._g3334(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<_g464>());
 
-        _g3342.Copyright_Dorbevo_Software_Solutions_g3346(ref javaLine);
+        StatementConversions.RemoveAccessModifier(ref javaLine);
 
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
@@ -1996,7 +1996,7 @@ internal static class JavaToPythonPasses
             string methodName;
             _g462 returnType;
             int parameterCount;
-            _g3342._g3348(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+            StatementConversions.ConvertMethodHeader(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
             state.InMethodBody = true;
             javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
             // Inserted in reverse order at lineIndex + 1, so the lines appear as "{", "pass", "}".
@@ -2015,7 +2015,7 @@ internal static class JavaToPythonPasses
 
             javaLine = javaLine + ":";
             string newMethodName;
-            if (_g3460._g3324.Copyright_Dorbevo_Software_Solutions_g2336(out newMethodName))
+            if (TargetData.Instance.TryGetCurrentMethodNewName(out newMethodName))
                 javaLine = TextUtilities.ReplaceWord(javaLine, methodName + "(", newMethodName + "(", false, true);
             state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
         }
@@ -2085,7 +2085,7 @@ internal static class JavaToPythonPasses
                 }
             }
             javaLine = TextUtilities.GetIndentation(javaLine) + "with " + withItems + ":";
-            _g3342.Copyright_Dorbevo_Software_Solutions_g3356(ref javaLine);
+            StatementConversions.ConvertNewExpressions(ref javaLine);
         }
     }
 }
