@@ -86,7 +86,7 @@ internal static class JavaToPythonPasses
         var javaLines = new List<string>(TextUtilities.ConvertToLinesArray(code));
         if (!isNested)
         {
-            _g3323._g3324._g2102();
+            ConversionContext.Current.Reset();
             _g308._g309();
             _g308._g310();
             _g308._g315();
@@ -319,7 +319,7 @@ internal static class JavaToPythonPasses
             if (skipEnumLine) return true;
             if (enumLineConverted) return false;
         }
-        else if (_g3323._g3324._g2074 == TypeKind.InterfaceType && !state.InMethodBody)
+        else if (ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType && !state.InMethodBody)
         {
             ConvertInterfaceMember(ref javaLine, state, javaLines, lineIndex, out handledAsInterfaceMember);
         }
@@ -344,7 +344,7 @@ internal static class JavaToPythonPasses
                 kind = SectionType.Other;
             else
             {
-                kind = _g1627._g1643(javaLine, isCompleteStatement, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081());
+                kind = _g1627._g1643(javaLine, isCompleteStatement, ConversionContext.Current.ClassName());
                 switch (kind)
                 {
                     case SectionType.AbstractMethodHeader:
@@ -379,7 +379,7 @@ internal static class JavaToPythonPasses
                         break;
                     case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
-                        StatementConversions.ConvertFieldDeclaration(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
+                        StatementConversions.ConvertFieldDeclaration(ref javaLine, ConversionContext.Current.ClassName(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
                         // The field expanded into separate statements that were inserted into
                         // javaLines, so this original line is dropped.
                         if (convertedToStatements) return true;
@@ -409,7 +409,7 @@ internal static class JavaToPythonPasses
                         // The package name is recorded for later name resolution, and the package
                         // line itself never reaches the output.
                         string packageName = _g1627._g1665(javaLine);
-                        _g3323._g3324._g2078(packageName);
+                        ConversionContext.Current.SetPackage(packageName);
                         return true;
                 }
             }
@@ -614,7 +614,7 @@ internal static class JavaToPythonPasses
                 }
                 _g1719._g1734(ref javaLine);
                 _g1719._g1749(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
-                string suffix = _g3323._g3324._g2107;
+                string suffix = ConversionContext.Current.StatementQualifier;
                 if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
                 StatementConversions.ConvertConstructorCalls(ref javaLine);
                 StatementConversions.ConvertCasts(ref javaLine);
@@ -642,7 +642,7 @@ internal static class JavaToPythonPasses
                 TargetData.Instance._g1785(ref javaLine, false);
                 TargetData.Instance._g1784(ref javaLine, false);
                 _g1594._g1617(ref javaLine);
-                string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
+                string className = ConversionContext.Current.ClassName();
                 TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
                 TargetData.Instance.ReplaceOuterMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
                 TargetData.Instance.ReplaceQualifiedMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
@@ -902,7 +902,7 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static void CloseMethod(JavaToPythonPasses.ConversionState state, string javaLine, List<string> javaLines, ref int javaLineNumber, System.Text.StringBuilder output)
     {
-        _g3323._g3324._g2103();
+        ConversionContext.Current.MethodEnded();
         state.InMethodBody = false;
         state.IsConstructor = false;
         state.IsStaticMethod = false;
@@ -927,19 +927,19 @@ internal static class JavaToPythonPasses
         state.InMethodBody = true;
         // Treated as static when the modifier text is found anywhere in the header.
         state.IsStaticMethod = TextUtilities.IndexOfWord(javaLine, JavaKeywords.STATIC_KEYWORD, 0, true) > -1;
-        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
+        ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
         _g1719._g1724(state.GenericTypeParameters);
         bool returnsVoid;
         string methodName;
-        _g462 returnType;
+        TypeReference returnType;
         int parameterCount;
-        StatementConversions.ConvertMethodHeader(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
+        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
         if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance._g2339(methodName) > 1)
             Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
         if (returnType != null)
-            state.ReturnType = new _g3450(returnType._g259, returnType._g463, returnType._g260);
+            state.ReturnType = new _g3450(returnType.Name, returnType.TypeArguments, returnType.ArraySuffix);
         else state.ReturnType = null;
         // The constructor body is edited only when the next non-blank line is an opening brace.
         // The first statement in the body decides where new lines go.
@@ -948,13 +948,13 @@ internal static class JavaToPythonPasses
             int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
             if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
-                bool addOuterInstance = !state.IsStaticMethod && !state.InEnum && _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g3341;
+                bool addOuterInstance = !state.IsStaticMethod && !state.InEnum && ConversionContext.Current.NeedsOuterInstance;
                 int firstStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
                 string firstStatement = javaLines[firstStatementIndex];
                 string bodyIndent = TextUtilities.GetIndentation(javaLine);
                 // The header's indentation is taken as the body indentation. When _g2077 is above
                 // zero and the indentation is longer than one level, one level is taken off.
-                if (_g3323._g3324._g2077 > 0 && bodyIndent.Length > PyFormatting.Indent.Length)
+                if (ConversionContext.Current.NestedDepth > 0 && bodyIndent.Length > PyFormatting.Indent.Length)
                     bodyIndent = bodyIndent.Substring(PyFormatting.Indent.Length);
 
                 // A delegating "this(...)" call is looked for first. "super(...)" is considered
@@ -971,14 +971,14 @@ internal static class JavaToPythonPasses
                     insertIndex = openingBraceIndex;
                     if (addOuterInstance)
                     {
-                        _g464 baseClass = TargetData.Instance._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                        TypeReference baseClass = TargetData.Instance._g2315(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
                         if (baseClass != null)
                         {
-                            _g3419 baseConstructors = TargetData.Instance._g2302(baseClass._g467);
+                            _g3419 baseConstructors = TargetData.Instance._g2302(baseClass.Name);
                             if (baseConstructors != null && baseConstructors._g2149)
                             {
                                 // Implicit super class constructor call.
-                                string outerArgument = _g1594._g1605(baseClass._g465, _g3323._g3324._g2084);
+                                string outerArgument = _g1594._g1605(baseClass.QualifiedName, ConversionContext.Current.QualifiedTypeName);
                                 insertIndex = firstStatementIndex;
                                 javaLines.Insert(insertIndex, JavaKeywords.SUPER_KEYWORD + "(" + outerArgument + ");");
                             }
@@ -1004,7 +1004,7 @@ internal static class JavaToPythonPasses
                         }
                         else if (callsSuper)
                         {
-                            _g464 baseClass = TargetData.Instance._g2315(_g3323._g3324._g2090, _g3323._g3324._g2072);
+                            TypeReference baseClass = TargetData.Instance._g2315(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
                             if (baseClass != null)
                             {
                                 int parenIndex = firstStatement.IndexOf('(');
@@ -1015,7 +1015,7 @@ internal static class JavaToPythonPasses
                                 // then put back after the call keyword.
                                 if (!TextUtilities.StartsWithAt(arguments, 1, _g1594._g1603, true, true, true))
                                 {
-                                    string creation = "x = new " + baseClass._g467 + baseClass._g468 + arguments;
+                                    string creation = "x = new " + baseClass.Name + baseClass.TypeArguments + arguments;
                                     TargetData.Instance._g1785(ref creation, false);
                                     int creationParen = creation.IndexOf('(');
                                     if (creationParen > -1)
@@ -1038,7 +1038,7 @@ internal static class JavaToPythonPasses
                     string parameters = Brackets.TextBetween(javaLine, headerParen);
                     if (Ordinal.IndexOf(parameters, _g1594._g1603) == -1)
                     {
-                        string outerType = _g3323._g3324._g2112;
+                        string outerType = ConversionContext.Current.OuterTypeName;
                         if (parameters.Length == 0)
                             javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603);
                         else
@@ -1046,7 +1046,7 @@ internal static class JavaToPythonPasses
 
                         insertIndex++;
                         javaLines.Insert(insertIndex, bodyIndent + PyFormatting.Indent + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
-                        TargetData.Instance.AddLocalVariable(_g1594._g1603, 0, false, outerType, "", _g3323._g3324._g2084);
+                        TargetData.Instance.AddLocalVariable(_g1594._g1603, 0, false, outerType, "", ConversionContext.Current.QualifiedTypeName);
 
                         if (InstanceFieldTracker.CurrentClassHasInstanceFields)
                         {
@@ -1122,7 +1122,7 @@ internal static class JavaToPythonPasses
         {
             if (state.IsConstructor)
             {
-                string className = _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081();
+                string className = ConversionContext.Current.ClassName();
                 if (className.Length > 0)
                 {
                     _g3419 constructors = TargetData.Instance._g2300;
@@ -1400,9 +1400,9 @@ internal static class JavaToPythonPasses
                 // that block.
                 if (state.BlockStack.Count == 0 || topBlock.Status != ParseState.HeaderState)
                 {
-                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || _g3323._g3324._g2074 == TypeKind.InterfaceType || state.InEnum))
+                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType || state.InEnum))
                     {
-                        if (_g3323._g3324._g3340)
+                        if (ConversionContext.Current.InInitializerBlockMode)
                             _g1594.Copyright_Dorbevo_Software_Solutions_g1616(javaLines, lineIndex);
                         else
                         {
@@ -1434,12 +1434,12 @@ internal static class JavaToPythonPasses
                     if (closedClass)
                     {
                         _g308._g310();
-                        if (Ordinal.IndexOf(_g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), _g759._g762) == -1)
+                        if (Ordinal.IndexOf(ConversionContext.Current.ClassName(), _g759._g762) == -1)
                         {
                             _g759._g764();
                         }
                     }
-                    if (closedClass || closedNestedClass) _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2076();
+                    if (closedClass || closedNestedClass) ConversionContext.Current.PopType();
                     if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876._g1892(output);
                     BlockCloser.AppendClosingLine(javaLine, output, ref comment, state.InMethodBody);
 
@@ -1629,14 +1629,14 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static void ConvertAbstractMethodHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex)
     {
-        _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
+        ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
         _g1719._g1724(state.GenericTypeParameters);
         javaLine = TextUtilities.ReplaceWord(javaLine, "abstract ", "", false, true);
         bool returnsVoid;
         string methodName;
-        _g462 returnType;
+        TypeReference returnType;
         int parameterCount;
-        StatementConversions.ConvertMethodHeader(ref javaLine, _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         state.InMethodBody = true;
         javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
@@ -1644,7 +1644,7 @@ internal static class JavaToPythonPasses
         javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
         javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "{");
         // The lines just inserted close this method through the normal brace path.
-        _g3323._g3324._g2103();
+        ConversionContext.Current.MethodEnded();
 
         int parenIndex = javaLine.IndexOf('(');
         if (parenIndex > -1)
@@ -1696,8 +1696,8 @@ internal static class JavaToPythonPasses
         javaLine = RemoveGenericParameters(javaLine);
 
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ClassBlock));
-        bool isTopLevel = _g3323._g3324._g2073 == 0;
-        var baseClassNames = new System.Collections.Generic.HashSet<_g464>();
+        bool isTopLevel = ConversionContext.Current.TypeDepth == 0;
+        var baseClassNames = new System.Collections.Generic.HashSet<TypeReference>();
         // For a name containing _g762, the implemented interfaces are recorded as bases. Any other
         // class is registered under its fully qualified name.
         if (className.Contains(_g759._g762))
@@ -1708,13 +1708,13 @@ internal static class JavaToPythonPasses
                 {
                     string baseClassName, baseClassTypeArguments;
                     _g2378._g2417(item, out baseClassName, out baseClassTypeArguments);
-                    baseClassNames.Add(new _g464(_g2378.Copyright_Dorbevo_Software_Solutions_g2426(baseClassName), baseClassName, baseClassName, baseClassTypeArguments));
+                    baseClassNames.Add(new TypeReference(_g2378.Copyright_Dorbevo_Software_Solutions_g2426(baseClassName), baseClassName, baseClassName, baseClassTypeArguments));
                 }
             }
         }
         else
         {
-            string namespaceName = _g3323._g3324._g2090;
+            string namespaceName = ConversionContext.Current.PackageName;
             string qualifiedClassName = (namespaceName.Length == 0) ? className : namespaceName + "." + className;
             int typeParameterCount = typeParameters == null ? 0 : typeParameters.Count;
             TargetData.Instance._g2309(qualifiedClassName, typeParameterCount, baseClassNames);
@@ -1722,11 +1722,11 @@ internal static class JavaToPythonPasses
 
         string superClassName, superClassTypeArguments;
         _g2378._g2417(baseClass, out superClassName, out superClassTypeArguments);
-        _g3323._g3324._g3334(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
+        ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
 
-        _g3323._g3324._g2104(superClassName, superClassTypeArguments);
-        _g3323._g3324._g2118(superClassName, _g1538._g1547(superClassTypeArguments));
-        _g3323._g3324._g2114(interfaces);
+        ConversionContext.Current.SetBase(superClassName, superClassTypeArguments);
+        ConversionContext.Current.SetBaseTypeArgument(superClassName, _g1538._g1547(superClassTypeArguments));
+        ConversionContext.Current.SetInterfaces(interfaces);
 
         _g628._g640(className, _g1538._g1539(typeParameters));
         if (baseClass.Length > 0)
@@ -1754,7 +1754,7 @@ internal static class JavaToPythonPasses
             if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
                 string memberIndent = TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent;
-                if (_g3323._g3324._g2077 > 0 && memberIndent.Length > PyFormatting.Indent.Length)
+                if (ConversionContext.Current.NestedDepth > 0 && memberIndent.Length > PyFormatting.Indent.Length)
                     memberIndent = memberIndent.Substring(PyFormatting.Indent.Length);
 
                 _g3419 constructors = TargetData.Instance._g2300;
@@ -1766,7 +1766,7 @@ internal static class JavaToPythonPasses
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, "");
                     openingBraceIndex++;
-                    javaLines.Insert(openingBraceIndex, memberIndent + "public " + _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2081() + "()");
+                    javaLines.Insert(openingBraceIndex, memberIndent + "public " + ConversionContext.Current.ClassName() + "()");
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "{");
                     InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, memberIndent);
@@ -1870,7 +1870,7 @@ internal static class JavaToPythonPasses
         Dictionary<string, List<string>> typeParameterBounds;
         _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
         _g1719._g1725(state.GenericTypeParameters, typeParameters);
-        _g3323._g3324._g3334(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<_g464>());
+        ConversionContext.Current.PushType(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<TypeReference>());
 
         StatementConversions.RemoveAccessModifier(ref javaLine);
 
@@ -1990,11 +1990,11 @@ internal static class JavaToPythonPasses
             if (javaLine.Contains(JavaKeywords.ABSTRACT_KEYWORD))
                 javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.ABSTRACT_KEYWORD + " ", "", false, true);
 
-            _g3323._g3324.Copyright_Dorbevo_Software_Solutions_g2116(TextUtilities.GetStatementText(javaLines, lineIndex));
+            ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
             _g1719._g1724(state.GenericTypeParameters);
             bool returnsVoid;
             string methodName;
-            _g462 returnType;
+            TypeReference returnType;
             int parameterCount;
             StatementConversions.ConvertMethodHeader(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
             state.InMethodBody = true;
@@ -2003,7 +2003,7 @@ internal static class JavaToPythonPasses
             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "}");
             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "{");
-            _g3323._g3324._g2103();
+            ConversionContext.Current.MethodEnded();
 
             int parenIndex = javaLine.IndexOf('(');
             if (parenIndex > -1)
