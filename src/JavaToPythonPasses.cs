@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Dorbevo;
 using JavaToPythonConverter;
 
 /// <summary>
@@ -33,7 +34,7 @@ internal static class JavaToPythonPasses
         public EnumConverter EnumConverter = new EnumConverter();
         public System.Collections.Generic.HashSet<string> GenericTypeParameters = new System.Collections.Generic.HashSet<string>();
         public Copyright_Dorbevo_Software_Solutions_g601 RequiredImports = new Copyright_Dorbevo_Software_Solutions_g601();
-        public _g3450 ReturnType;
+        public ValueConverter ReturnType;
         /// <summary>
         /// Kept in step with the SwitchBlock entries in BlockStack. A closing brace pops this stack
         /// only when the block on top is a switch.
@@ -106,7 +107,7 @@ internal static class JavaToPythonPasses
                 javaLines.Insert(i, PyFormatting.Indent + "}");
             }
         }
-        bool addDebugInfo = _g647._g663;
+        bool addDebugInfo = General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed;
         // The index starts at -1 and is advanced inside the try block. Converters that insert
         // lines at j + 1 or move j through the ref parameter therefore steer which line is read
         // next. A "continue" still advances to the next index.
@@ -134,7 +135,7 @@ internal static class JavaToPythonPasses
                 // do-while ending in "(true)". Such lines produce no output.
                 if (javaLine == "ignore") continue;
                 if (!isNested) App.SetCurrentSourceLine(javaLine);
-                if (addDebugInfo) _g647._g665(javaLine, "MainPass", fileName, isNested);
+                if (addDebugInfo) General_Functions.RecordLineParsed(javaLine, "MainPass", fileName, isNested);
                 if (!isNested || trackIndentation) TextUtilities.CurrentIndent = TextUtilities.GetIndentation(javaLine);
                 if (javaLine.Trim().Length > 0)
                 {
@@ -217,7 +218,7 @@ internal static class JavaToPythonPasses
             state.RequiredImports._g627(modifiedJavaCode);
         }
         if (addDebugInfo)
-            _g647._g664(fileName, Environment.TickCount - startingTickCount, "MP");
+            General_Functions.RecordPassTime(fileName, Environment.TickCount - startingTickCount, "MP");
         return modifiedJavaCode.ToString();
     }
 
@@ -236,7 +237,7 @@ internal static class JavaToPythonPasses
         Comments.SplitTrailingComment(ref javaLine, out comment);
         // A comment carrying the type-hint prefix is not kept as a comment. Its remainder becomes
         // the type hint that MainPass places before "=".
-        if (comment.Length > 0 && Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && Ordinal.StartsWith(comment, "Dorbevo type hint: "))
+        if (comment.Length > 0 && Options.PythonTargetOptions.IncludeTypeHints && Ordinal.StartsWith(comment, "Dorbevo type hint: "))
         {
             typeHintFieldDeclaration = comment.Substring("Dorbevo type hint: ".Length);
             comment = "";
@@ -379,11 +380,11 @@ internal static class JavaToPythonPasses
                         break;
                     case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
-                        StatementConversions.ConvertFieldDeclaration(ref javaLine, ConversionContext.Current.ClassName(), _g1624.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
+                        StatementConversions.ConvertFieldDeclaration(ref javaLine, ConversionContext.Current.ClassName(), MemberSearchScope.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
                         // The field expanded into separate statements that were inserted into
                         // javaLines, so this original line is dropped.
                         if (convertedToStatements) return true;
-                        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766) state.RequiredImports._g615();
+                        if (Options.PythonTargetOptions.IncludeTypeHints) state.RequiredImports._g615();
                         isFieldDeclaration = true;
                         _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
                         break;
@@ -532,7 +533,7 @@ internal static class JavaToPythonPasses
                         if (returnPos > -1)
                         {
                             string value = javaLine.Substring(returnPos + JavaKeywords.RETURN_KEYWORD.Length).TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';', ' '});
-                            if (state.ReturnType._g3454(ref value, false))
+                            if (state.ReturnType.TryConvertValue(ref value, false))
                                 javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.RETURN_KEYWORD + " " + value + ";";
                         }
                     }
@@ -554,7 +555,7 @@ internal static class JavaToPythonPasses
                         state.SwitchStack.Push(switchConverter);
                         // When the option is off or _g1709 is false, the switch header line itself
                         // is not emitted.
-                        if (Options._g1757._g1764 && switchConverter._g1709)
+                        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && switchConverter._g1709)
                             _g1719._g1727(ref javaLine);
                         else return true;
                     }
@@ -700,7 +701,7 @@ internal static class JavaToPythonPasses
         var modifiedJavaCode = new StringBuilder();
         var javaLines = new List<string>(TextUtilities.ConvertToLinesArray(code));
         int lineCount = 0;
-        bool addDebugInfo = _g647._g663;
+        bool addDebugInfo = General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed;
         int j = -1;
         while (j < (javaLines.Count - 1))
         {
@@ -711,7 +712,7 @@ internal static class JavaToPythonPasses
             // Lines marked "ignore" by an earlier step are left out here too.
             if (javaLine == "ignore") continue;
             if (addDebugInfo)
-                _g647._g665(javaLine, "FinalPass", fileName, false);
+                General_Functions.RecordLineParsed(javaLine, "FinalPass", fileName, false);
             Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
             string javaLineComment = "";
             try
@@ -829,7 +830,7 @@ internal static class JavaToPythonPasses
                         // With type hints on, return-annotation arrows were written as "-:>" so
                         // that the lambda search above skipped them. They are restored to "->"
                         // here.
-                        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766)
+                        if (Options.PythonTargetOptions.IncludeTypeHints)
                         {
                             int markerIndex = Ordinal.LastIndexOf(javaLine, "-:>");
                             if (markerIndex > -1)
@@ -886,9 +887,9 @@ internal static class JavaToPythonPasses
         }
 
         string finalCode = modifiedJavaCode.ToString();
-        Copyright_Dorbevo_Software_Solutions_g2191._g2195(ref finalCode);
+        finalCode = FormCustomStringReplacements.Apply(finalCode, false);
         if (addDebugInfo)
-            _g647._g664(fileName, Environment.TickCount - startingTickCount, "FP");
+            General_Functions.RecordPassTime(fileName, Environment.TickCount - startingTickCount, "FP");
         // The file header is prepended only when a file name is given. Fragments converted without
         // a name never get it.
         if (fileName.Length > 0 && Options._g342.Copyright_Dorbevo_Software_Solutions_g351.Length > 0)
@@ -939,7 +940,7 @@ internal static class JavaToPythonPasses
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
         if (returnType != null)
-            state.ReturnType = new _g3450(returnType.Name, returnType.TypeArguments, returnType.ArraySuffix);
+            state.ReturnType = new ValueConverter(returnType.Name, returnType.TypeArguments, returnType.ArraySuffix);
         else state.ReturnType = null;
         // The constructor body is edited only when the next non-blank line is an opening brace.
         // The first statement in the body decides where new lines go.
@@ -1094,17 +1095,17 @@ internal static class JavaToPythonPasses
                 if (parameters.Length > 0 && TextUtilities.SplitOutsideBrackets(parameters, ',', false).Length == 1)
                 {
                     isMain = true;
-                    if (Options._g3358._g3360)
+                    if (Options.MainFunctionOptions.GenerateMainFunctionCallingOriginalMainMethod)
                         ConversionErrorManager.CreateMainFunction();
                 }
             }
         }
         string newMethodName;
-        _g3459 renameKind;
+        EnumeratedTargetCodeAccessLevels renameKind;
         // The entry point and constructors are never renamed.
         if (!isMain && !state.IsConstructor && TargetData.Instance.TryGetCurrentMethodNewName(out newMethodName, out renameKind))
         {
-            if (renameKind != _g3459.None)
+            if (renameKind != EnumeratedTargetCodeAccessLevels.None)
                 TargetData.Instance.SetAccessLevel(methodName, renameKind);
             javaLine = TextUtilities.ReplaceWord(javaLine, methodName, newMethodName, false, true);
             methodName = newMethodName;
@@ -1281,7 +1282,7 @@ internal static class JavaToPythonPasses
                 isRemoved = true;
                 return;
             }
-            if (Options._g1678._g1700(javaLine))
+            if (Options.JavaSourceOptions.IsIgnoredImport(javaLine))
             {
                 isRemoved = true;
                 return;
@@ -1375,7 +1376,7 @@ internal static class JavaToPythonPasses
                     javaLine = "from " + packageName + " import " + className;
             }
         }
-        if (Options._g1678._g1700(javaLine))
+        if (Options.JavaSourceOptions.IsIgnoredImport(javaLine))
             isRemoved = true;
     }
 
@@ -1804,7 +1805,7 @@ internal static class JavaToPythonPasses
             bases += interfaceList;
         }
         // Type parameters turn into a Generic[...] base, which requires the typing import.
-        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && typeParameters != null && typeParameters.Count > 0)
+        if (Options.PythonTargetOptions.IncludeTypeHints && typeParameters != null && typeParameters.Count > 0)
         {
             if (bases.Length > 0) bases += ", ";
             bases += "Generic[";
@@ -1901,7 +1902,7 @@ internal static class JavaToPythonPasses
         }
         else javaLine = RemoveGenericParameters(javaLine);
 
-        if (Options._g1757.Copyright_Dorbevo_Software_Solutions_g1766 && typeParameters != null && typeParameters.Count > 0)
+        if (Options.PythonTargetOptions.IncludeTypeHints && typeParameters != null && typeParameters.Count > 0)
         {
             if (bases.Length > 0) bases += ", ";
             bases += "Generic[";

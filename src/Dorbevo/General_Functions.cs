@@ -46,10 +46,22 @@ namespace Dorbevo
                 lock (_process) _process.AppendLine(file + "\t" + time.ElapsedMilliseconds + " ms");
         }
 
-        public static void RecordLineParsed(string line, string pass, string fileName)
+        /// <summary>
+        /// Records a line that a pass is about to convert; lines of nested fragments are marked.
+        /// </summary>
+        public static void RecordLineParsed(string line, string pass, string fileName, bool isNested)
         {
             if (_Record_Last_Cancelled_Conversion_Lines_Parsed)
-                lock (_linesParsed) _linesParsed.AppendLine(fileName + " " + pass + ": " + line);
+                lock (_linesParsed) _linesParsed.AppendLine(fileName + " " + pass + (isNested ? " (fragment)" : "") + ": " + line);
+        }
+
+        /// <summary>
+        /// Records how long a pass over a file took.
+        /// </summary>
+        public static void RecordPassTime(string fileName, int milliseconds, string pass)
+        {
+            if (_Process_By_File_And_Record_Time)
+                lock (_process) _process.AppendLine(fileName + "\t" + pass + "\t" + milliseconds + " ms");
         }
 
         /// <summary>
