@@ -33,7 +33,7 @@ internal static class JavaToPythonPasses
         public bool IsStaticMethod;
         public EnumConverter EnumConverter = new EnumConverter();
         public System.Collections.Generic.HashSet<string> GenericTypeParameters = new System.Collections.Generic.HashSet<string>();
-        public Copyright_Dorbevo_Software_Solutions_g601 RequiredImports = new Copyright_Dorbevo_Software_Solutions_g601();
+        public RequiredImports RequiredImports = new RequiredImports();
         public ValueConverter ReturnType;
         /// <summary>
         /// Kept in step with the SwitchBlock entries in BlockStack. A closing brace pops this stack
@@ -215,7 +215,7 @@ internal static class JavaToPythonPasses
         if (!isNested)
         {
             _g1719.Copyright_Dorbevo_Software_Solutions_g1726(state, modifiedJavaCode);
-            state.RequiredImports._g627(modifiedJavaCode);
+            state.RequiredImports.WriteImports(modifiedJavaCode);
         }
         if (addDebugInfo)
             General_Functions.RecordPassTime(fileName, Environment.TickCount - startingTickCount, "MP");
@@ -376,7 +376,7 @@ internal static class JavaToPythonPasses
                         state.EnumConverter.ConvertEnumHeader(ref javaLine, state, ref kind, javaLines, lineIndex, out enumConverted);
                         if (enumConverted) return false;
                         state.InEnum = true;
-                        state.RequiredImports._g619();
+                        state.RequiredImports.AddEnum();
                         break;
                     case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
@@ -384,7 +384,7 @@ internal static class JavaToPythonPasses
                         // The field expanded into separate statements that were inserted into
                         // javaLines, so this original line is dropped.
                         if (convertedToStatements) return true;
-                        if (Options.PythonTargetOptions.IncludeTypeHints) state.RequiredImports._g615();
+                        if (Options.PythonTargetOptions.IncludeTypeHints) state.RequiredImports.AddTyping();
                         isFieldDeclaration = true;
                         _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
                         break;
@@ -673,7 +673,7 @@ internal static class JavaToPythonPasses
             // Any use of "math." adds the math import, which is emitted at the end of a top-level
             // pass.
             if (TextUtilities.IndexOfWord(javaLine, "math.", 0, true) > -1)
-                state.RequiredImports._g622();
+                state.RequiredImports.AddMath();
             _g1594._g1610(ref javaLine);
             JavaLibraryConversion.ConvertCharacterMethods(ref javaLine, importTracker);
             JavaLibraryConversion.ConvertConsoleMethods(ref javaLine, importTracker);
@@ -1815,7 +1815,7 @@ internal static class JavaToPythonPasses
                 bases += typeParameters[k];
             }
             bases += "]";
-            state.RequiredImports._g620();
+            state.RequiredImports.AddGeneric();
         }
         // Collection types are mapped to built-ins. The longer qualified names are rewritten after
         // the short ones, so whether a qualified name still matches depends on _g2247.
@@ -1912,7 +1912,7 @@ internal static class JavaToPythonPasses
                 bases += typeParameters[k];
             }
             bases += "]";
-            state.RequiredImports._g620();
+            state.RequiredImports.AddGeneric();
         }
 
         if (bases.Length > 0)
