@@ -7,91 +7,91 @@ internal static class ErrorMessages
     /// a comment. Dictionary.Add throws on a duplicate key, so each ConversionError may be
     /// registered only once across this method and the three helpers it calls first.
     /// </summary>
-    public static void ConfigureErrors(Dictionary<ConversionError, ErrorConfig> errorConfigs)
+    public static void ConfigureErrors(Dictionary<ConversionNoteType, ErrorConfig> errorConfigs)
     {
         // The shared and statement/expression messages are registered before the Python-specific
         // ones; any key repeated below would throw at this point of setup.
         ConversionErrors.ConfigureErrors(errorConfigs);
         StatementErrorMessages.AddErrorMessages(errorConfigs);
         ExpressionErrorMessages.AddErrorMessages(errorConfigs);
-        errorConfigs.Add(ConversionError.JavaFormatSpecifierCannotBeConverted, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.JavaFormatSpecifierCannotBeConverted, new ErrorConfig(
             "The following line has a Java format specifier which cannot be directly translated to Python:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             false));
-        errorConfigs.Add(ConversionError.SettingFormatSpecifierMaximumStringWidth, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.SettingFormatSpecifierMaximumStringWidth, new ErrorConfig(
             "Python does not allow setting maximum string width in format specifiers:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.JavaIsLetterVsPythonIsAlpha, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.JavaIsLetterVsPythonIsAlpha, new ErrorConfig(
             "Java 'isLetter' is not identical to Python 'isalpha' (review Java and Python documentation):",
-            ConversionErrorLevel.Warning,
+            NoteLevel.Warning,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.JavaIsLetterOrDigitVsPythonIsAlnum, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.JavaIsLetterOrDigitVsPythonIsAlnum, new ErrorConfig(
             "Java 'isLetterOrDigit' is not identical to Python 'isalnum' (review Java and Python documentation):",
-            ConversionErrorLevel.Warning,
+            NoteLevel.Warning,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.FinalParameter, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.FinalParameter, new ErrorConfig(
             "There is no Python equivalent to Java's 'final' parameters:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.UnsignedRightShift, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.UnsignedRightShift, new ErrorConfig(
             "There is no Python equivalent to Java's unsigned right shift operator:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.LabelsOrGotos, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.LabelsOrGotos, new ErrorConfig(
             "There is no Python equivalent to Java labels and gotos:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.JavaImportStaticCouldNotBeConverted, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.JavaImportStaticCouldNotBeConverted, new ErrorConfig(
             "Java 'import static' statements are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.SynchronizedMethod, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.SynchronizedMethod, new ErrorConfig(
             "Synchronized methods are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.SynchronizedBlock, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.SynchronizedBlock, new ErrorConfig(
             "Synchronized blocks are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.NativeInterface, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.NativeInterface, new ErrorConfig(
             "Java Native Interface methods are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.BlockLambda, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.BlockLambda, new ErrorConfig(
             "Only expression lambdas are converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.ComplexEnum, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.ComplexEnum, new ErrorConfig(
             "Complex Java enums are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.AnnotationInterface, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.AnnotationInterface, new ErrorConfig(
             "There is no Python equivalent to Java annotation interfaces:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.Annotations, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.Annotations, new ErrorConfig(
             "Java annotations have no direct Python equivalent:",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: true));
         // Uses the current target language name rather than the product name, because the message
         // is about the language and not the tool.
-        errorConfigs.Add(ConversionError.MethodThrowsClause, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.MethodThrowsClause, new ErrorConfig(
             "Method 'throws' clauses are not available in " + App.CurrentLanguageName + ":",
-            ConversionErrorLevel.Warning,
+            NoteLevel.Warning,
             supportsErrorComments: true));
-        errorConfigs.Add(ConversionError.LocalClass, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.LocalClass, new ErrorConfig(
             "Local classes are not converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
-        errorConfigs.Add(ConversionError.SwitchExpressionNotConverted, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.SwitchExpressionNotConverted, new ErrorConfig(
             "The following 'switch expression' cannot be converted by " + App.ProductName + ":",
-            ConversionErrorLevel.ToDo,
+            NoteLevel.ToDo,
             supportsErrorComments: false));
         // Only a warning: the constructor is still converted, just away from its class.
-        errorConfigs.Add(ConversionError.ConstructorOutsideOfClass, new ErrorConfig(
+        errorConfigs.Add(ConversionNoteType.ConstructorOutsideOfClass, new ErrorConfig(
             "The following constructor is declared outside of its associated class:",
-            ConversionErrorLevel.Warning,
+            NoteLevel.Warning,
             supportsErrorComments: true));
     }
 }

@@ -117,7 +117,7 @@ internal static class JavaToPythonPasses
             // When this flag is set the pass stops and returns an empty string, so any partial
             // output is discarded.
             if (App.IsCancelled) return "";
-            if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
+            if (!isNested) ConversionErrors.BeginLine();
             string comment = "";
             string headerComment = "";
             bool closedDoWhile = false;
@@ -162,7 +162,7 @@ internal static class JavaToPythonPasses
                         javaLine += typeHintFieldDeclaration;
                 }
                 if (!isNested)
-                    Copyright_Dorbevo_Software_Solutions_g1876._g1892(modifiedJavaCode);
+                    ConversionErrors.WriteNotes(modifiedJavaCode);
                 // A class or interface header leaves its base list here. Any trailing ':' is
                 // removed first so the result reads "class Foo(Bar):" rather than "class
                 // Foo:(Bar):".
@@ -206,7 +206,7 @@ internal static class JavaToPythonPasses
             }
             catch (System.Exception ex)
             {
-                Copyright_Dorbevo_Software_Solutions_g1876._g1908(modifiedJavaCode, isNested, ex);
+                ConversionErrors.ReportException(modifiedJavaCode, isNested, ex);
             }
         }
 
@@ -272,7 +272,7 @@ internal static class JavaToPythonPasses
 
         if (isAnnotationInterface)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.AnnotationInterface);
+            ConversionErrors.AddError(ConversionNoteType.AnnotationInterface);
             javaLine = Comments.CommentOut(javaLine);
             _g527._g530(javaLines, lineIndex);
             return false;
@@ -306,7 +306,7 @@ internal static class JavaToPythonPasses
             && !_g759._g767(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
         {
             _g527._g529(ref javaLine, javaLines, lineIndex);
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.AnonymousInnerClassCouldNotBeConverted);
+            ConversionErrors.AddError(ConversionNoteType.AnonymousInnerClassCouldNotBeConverted);
             return false;
         }
 
@@ -352,7 +352,7 @@ internal static class JavaToPythonPasses
                         ConvertAbstractMethodHeader(ref javaLine, state, javaLines, lineIndex);
                         break;
                     case SectionType.APIDeclaration:
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.NativeInterface);
+                        ConversionErrors.AddError(ConversionNoteType.NativeInterface);
                         javaLine = Comments.CommentOut(javaLine);
                         return false;
                     case SectionType.MethodHeader:
@@ -365,7 +365,7 @@ internal static class JavaToPythonPasses
                         ConvertInterfaceHeader(ref javaLine, state, javaLines, lineIndex, ref headerComment);
                         return false;
                     case SectionType.RecordHeader:
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.RecordsNotConverted);
+                        ConversionErrors.AddError(ConversionNoteType.RecordsNotConverted);
                         _g527._g529(ref javaLine, javaLines, lineIndex);
                         return false;
                     case SectionType.EnumHeader:
@@ -421,7 +421,7 @@ internal static class JavaToPythonPasses
                 state.InMethodBody = true;
                 if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CLASS_KEYWORD, true, false, true))
                 {
-                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LocalClass);
+                    ConversionErrors.AddError(ConversionNoteType.LocalClass);
                     _g527._g529(ref javaLine, javaLines, lineIndex);
                     return false;
                 }
@@ -581,25 +581,25 @@ internal static class JavaToPythonPasses
                     }
                     else if (Ordinal.EndsWith(javaLine, ':') && Identifiers.IsIdentifier(javaLine.TrimEnd(new char[]{':'}).Trim()))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        ConversionErrors.AddError(ConversionNoteType.LabelsOrGotos);
                         javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
                     else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.BREAK_KEYWORD, true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        ConversionErrors.AddError(ConversionNoteType.LabelsOrGotos);
                         javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
                     else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CONTINUE_KEYWORD, true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.LabelsOrGotos);
+                        ConversionErrors.AddError(ConversionNoteType.LabelsOrGotos);
                         javaLine = Comments.CommentOut(javaLine);
                         return false;
                     }
                     else if (TextUtilities.StartsWithAt(javaLine, 0, "synchronized", true, false, true))
                     {
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.SynchronizedBlock);
+                        ConversionErrors.AddError(ConversionNoteType.SynchronizedBlock);
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.SynchronizedBlock));
                     }
@@ -713,7 +713,7 @@ internal static class JavaToPythonPasses
             if (javaLine == "ignore") continue;
             if (addDebugInfo)
                 General_Functions.RecordLineParsed(javaLine, "FinalPass", fileName, false);
-            Copyright_Dorbevo_Software_Solutions_g1876.Copyright_Dorbevo_Software_Solutions_g1891();
+            ConversionErrors.BeginLine();
             string javaLineComment = "";
             try
             {
@@ -842,7 +842,7 @@ internal static class JavaToPythonPasses
                         _g2378._g2408(ref javaLine);
                         Copyright_Dorbevo_Software_Solutions_g181._g184(ref javaLine);
 
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1893(modifiedJavaCode);
+                        ConversionErrors.WritePythonNotes(modifiedJavaCode);
                     }
 
                     // This rewrite and the option step below also apply to comment-only lines,
@@ -882,7 +882,7 @@ internal static class JavaToPythonPasses
             }
             catch
             {
-                Copyright_Dorbevo_Software_Solutions_g1876._g1909(modifiedJavaCode);
+                ConversionErrors.ReportFailure(modifiedJavaCode);
             }
         }
 
@@ -936,7 +936,7 @@ internal static class JavaToPythonPasses
         int parameterCount;
         StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
         if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance._g2339(methodName) > 1)
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MethodOverloads);
+            ConversionErrors.AddError(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
         if (returnType != null)
@@ -1128,7 +1128,7 @@ internal static class JavaToPythonPasses
                 {
                     _g3419 constructors = TargetData.Instance._g2300;
                     if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
-                        Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.MultipleConstructors);
+                        ConversionErrors.AddError(ConversionNoteType.MultipleConstructors);
                     javaLine = TextUtilities.ReplaceWord(javaLine, className, "__init__", false, true);
                 }
                 else javaLine = TextUtilities.ReplaceWord(javaLine, methodName, "__init__", false, true);
@@ -1292,7 +1292,7 @@ internal static class JavaToPythonPasses
             if (_g770._g779(Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !_g770._g784(moduleName))
                 _g770._g780(moduleName);
 
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.JavaImportStaticCouldNotBeConverted);
+            ConversionErrors.AddError(ConversionNoteType.JavaImportStaticCouldNotBeConverted);
             javaLine = Comments.CommentOut(javaLine);
             return;
         }
@@ -1441,7 +1441,7 @@ internal static class JavaToPythonPasses
                         }
                     }
                     if (closedClass || closedNestedClass) ConversionContext.Current.PopType();
-                    if (!isNested) Copyright_Dorbevo_Software_Solutions_g1876._g1892(output);
+                    if (!isNested) ConversionErrors.WriteNotes(output);
                     BlockCloser.AppendClosingLine(javaLine, output, ref comment, state.InMethodBody);
 
                     TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
@@ -1601,7 +1601,7 @@ internal static class JavaToPythonPasses
                 {
                     catchParameter = catchParameter.Substring(JavaKeywords.FINAL_KEYWORD.Length + 1);
                     javaLine = TextUtilities.ReplaceCode(javaLine, "(final ", "(", false, false, true);
-                    Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.FinalCatchParameter);
+                    ConversionErrors.AddError(ConversionNoteType.FinalCatchParameter);
                 }
                 if (catchParameter.Contains(" "))
                 {
@@ -1674,7 +1674,7 @@ internal static class JavaToPythonPasses
         int nonSealedIndex = TextUtilities.IndexOfWord(javaLine, "non-sealed ", 0, true);
         if (nonSealedIndex > -1)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.NonSealedClass);
+            ConversionErrors.AddError(ConversionNoteType.NonSealedClass);
             javaLine = javaLine.Remove(nonSealedIndex, "non-sealed ".Length);
         }
 
@@ -1854,7 +1854,7 @@ internal static class JavaToPythonPasses
         int sealedIndex = TextUtilities.IndexOfWord(javaLine, "sealed interface", 0, true);
         if (sealedIndex > -1)
         {
-            Copyright_Dorbevo_Software_Solutions_g1876._g1899(ConversionNoteType.SealedInterface);
+            ConversionErrors.AddError(ConversionNoteType.SealedInterface);
             javaLine = javaLine.Remove(sealedIndex, "sealed ".Length);
             int permitsIndex = TextUtilities.IndexOfWord(javaLine, "permits", 0, true);
             if (permitsIndex > -1)

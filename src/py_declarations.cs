@@ -119,7 +119,8 @@ internal enum ConversionNoteType
     LocalClass,
     MethodThrowsClause,
     SwitchExpressionNotConverted,
-    ConstructorOutsideOfClass
+    ConstructorOutsideOfClass,
+    MethodOverloads
 }
 
 internal enum DocTagType
