@@ -198,7 +198,7 @@ internal static class JavaToPythonPasses
                     TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
                 }
 
-                if (state.InMethodBody && !isNested && App.IsSnippetConversion && _g2378._g2430(javaLines, j + 1) == -1)
+                if (state.InMethodBody && !isNested && App.IsSnippetConversion && CodeAnalysis.NextNonBlankLine(javaLines, j + 1) == -1)
                 {
                     // This has the effect of adding caller info for files consisting only of field declarations.
                     CloseMethod(state, javaLine, javaLines, ref javaLineNumber, modifiedJavaCode);
@@ -274,7 +274,7 @@ internal static class JavaToPythonPasses
         {
             ConversionErrors.AddError(ConversionNoteType.AnnotationInterface);
             javaLine = Comments.CommentOut(javaLine);
-            _g527._g530(javaLines, lineIndex);
+            StatementReader.CommentOutRestOfDeclaration(javaLines, lineIndex);
             return false;
         }
 
@@ -305,7 +305,7 @@ internal static class JavaToPythonPasses
         if (_g759._g765(javaLine, javaLines, lineIndex, out anonymousBaseType, out anonymousArguments, out anonymousStart, out anonymousEnd, out anonymousBodyStart)
             && !_g759._g767(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
         {
-            _g527._g529(ref javaLine, javaLines, lineIndex);
+            StatementReader.CommentOutBlock(ref javaLine, javaLines, lineIndex);
             ConversionErrors.AddError(ConversionNoteType.AnonymousInnerClassCouldNotBeConverted);
             return false;
         }
@@ -338,14 +338,14 @@ internal static class JavaToPythonPasses
 
             // The semicolon removed by an earlier step is added back, so that the completeness
             // check sees the original statement.
-            bool isCompleteStatement = _g527._g532(javaLine + (endsWithSemicolon ? ";" : ""), javaLines, lineIndex);
+            bool isCompleteStatement = StatementReader.IsCompleteStatement(javaLine + (endsWithSemicolon ? ";" : ""), javaLines, lineIndex);
             // Inside a method body every line is treated as a statement. Declarations are
             // classified only at class level.
             if (state.InMethodBody)
                 kind = SectionType.Other;
             else
             {
-                kind = _g1627._g1643(javaLine, isCompleteStatement, ConversionContext.Current.ClassName());
+                kind = JavaSyntax.ClassifyLine(javaLine, isCompleteStatement, ConversionContext.Current.ClassName());
                 switch (kind)
                 {
                     case SectionType.AbstractMethodHeader:
@@ -366,7 +366,7 @@ internal static class JavaToPythonPasses
                         return false;
                     case SectionType.RecordHeader:
                         ConversionErrors.AddError(ConversionNoteType.RecordsNotConverted);
-                        _g527._g529(ref javaLine, javaLines, lineIndex);
+                        StatementReader.CommentOutBlock(ref javaLine, javaLines, lineIndex);
                         return false;
                     case SectionType.EnumHeader:
                         bool enumConverted;
@@ -409,7 +409,7 @@ internal static class JavaToPythonPasses
                             _g770.Copyright_Dorbevo_Software_Solutions_g781();
                         // The package name is recorded for later name resolution, and the package
                         // line itself never reaches the output.
-                        string packageName = _g1627._g1665(javaLine);
+                        string packageName = JavaSyntax.GetPackageName(javaLine);
                         ConversionContext.Current.SetPackage(packageName);
                         return true;
                 }
@@ -422,28 +422,28 @@ internal static class JavaToPythonPasses
                 if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CLASS_KEYWORD, true, false, true))
                 {
                     ConversionErrors.AddError(ConversionNoteType.LocalClass);
-                    _g527._g529(ref javaLine, javaLines, lineIndex);
+                    StatementReader.CommentOutBlock(ref javaLine, javaLines, lineIndex);
                     return false;
                 }
                 bool isWhileLoop;
                 if (TextUtilities.StartsWithAt(javaLine, 0, "assert", true, false, true))
                     _g1594._g1600(ref javaLine);
-                else if (_g2378._g2449(javaLine))
+                else if (CodeAnalysis.IsLocalDeclaration(javaLine))
                 {
                     // inTry is passed to the later rewrites as the same flag that field
                     // declarations use.
                     StatementConversions.ConvertLocalDeclaration(ref javaLine, javaLines, ref javaLineNumber, state, out typeHintFieldDeclaration);
                     inTry = true;
                 }
-                else if (_g482._g500(javaLine))
+                else if (ControlStatements.IsIf(javaLine))
                 {
-                    _g482._g514(javaLines, lineIndex);
+                    ControlStatements.EnsureBraces(javaLines, lineIndex);
                     _g1719._g1744(ref javaLine);
                     javaLine += ":";
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.IfBlock));
                 }
-                else if (_g482.Copyright_Dorbevo_Software_Solutions_g501(javaLine))
+                else if (ControlStatements.IsElseIf(javaLine))
                 {
                     // "else if" is rewritten to "elif" before the condition is converted and the
                     // ':' is appended.
@@ -453,9 +453,9 @@ internal static class JavaToPythonPasses
                     _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseIfBlock));
                 }
-                else if (_g482._g503(javaLine))
+                else if (ControlStatements.IsFor(javaLine))
                 {
-                    _g482._g514(javaLines, lineIndex);
+                    ControlStatements.EnsureBraces(javaLines, lineIndex);
                     bool convertedToWhile;
                     ConvertForLoop(ref javaLine, state, javaLines, lineIndex, out convertedToWhile);
                     // A for-loop that cannot map to range() becomes a while loop. Text returned in
@@ -476,7 +476,7 @@ internal static class JavaToPythonPasses
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ForBlock));
                     }
                 }
-                else if (_g482._g502(javaLine, out isWhileLoop, out isDoWhileEnd))
+                else if (ControlStatements.IsWhile(javaLine, out isWhileLoop, out isDoWhileEnd))
                 {
                     // A while whose header ends in ';' has an empty body. A ";" line is inserted
                     // one level deeper, which the lone-";" rule above turns into "pass".
@@ -487,7 +487,7 @@ internal static class JavaToPythonPasses
                             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + ";");
                             javaLine = javaLine.TrimEnd(new char[]{';'});
                         }
-                        _g482._g514(javaLines, lineIndex);
+                        ControlStatements.EnsureBraces(javaLines, lineIndex);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.WhileBlock));
                         _g1719._g1744(ref javaLine);
                         javaLine += ":";
@@ -946,11 +946,11 @@ internal static class JavaToPythonPasses
         // The first statement in the body decides where new lines go.
         if (state.IsConstructor)
         {
-            int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
+            int openingBraceIndex = CodeAnalysis.NextNonBlankLine(javaLines, lineIndex + 1);
             if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
                 bool addOuterInstance = !state.IsStaticMethod && !state.InEnum && ConversionContext.Current.NeedsOuterInstance;
-                int firstStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
+                int firstStatementIndex = CodeAnalysis.NextNonBlankLine(javaLines, openingBraceIndex + 1);
                 string firstStatement = javaLines[firstStatementIndex];
                 string bodyIndent = TextUtilities.GetIndentation(javaLine);
                 // The header's indentation is taken as the body indentation. When _g2077 is above
@@ -1069,7 +1069,7 @@ internal static class JavaToPythonPasses
                             InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, bodyIndent);
                         else if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
                         {
-                            int nextStatementIndex = _g2378._g2430(javaLines, openingBraceIndex + 1);
+                            int nextStatementIndex = CodeAnalysis.NextNonBlankLine(javaLines, openingBraceIndex + 1);
                             if (nextStatementIndex > -1 && !Ordinal.StartsWith(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
                             {
                                 openingBraceIndex++;
@@ -1166,14 +1166,14 @@ internal static class JavaToPythonPasses
         {
             // for-loop
             string initializer, condition, updater;
-            _g482._g494(javaLine, out initializer, out condition, out updater);
+            ControlStatements.SplitForHeader(javaLine, out initializer, out condition, out updater);
             string endValue, step, loopVariable, startValue, loopVariableType, enumeratedCollection;
             _g1719._g1740(initializer, condition, updater, javaLines, lineIndex, out convertedToWhile, out endValue, out step, out loopVariable, out startValue, out loopVariableType, out enumeratedCollection);
             if (convertedToWhile) return;
             if (loopVariableType.Length > 0)
             {
                 string typeName, typeArguments, typeSuffix;
-                _g2378._g2418(loopVariableType, out typeName, out typeArguments, out typeSuffix);
+                CodeAnalysis.SplitType(loopVariableType, out typeName, out typeArguments, out typeSuffix);
                 TargetData.Instance.AddLocalVariable(loopVariable, state.BlockStack.Count + 1, false, typeArguments, typeSuffix, typeName);
             }
             // A counting loop over a collection that starts at 0 with step +1 and ends at
@@ -1247,7 +1247,7 @@ internal static class JavaToPythonPasses
                 {
                     if (collectionTypeArguments.Length > 0 && (collectionType == "Iterable" || collectionType == "java.lang.Iterable"))
                     {
-                        _g2378._g2418(_g1538._g1553(collectionTypeArguments), out foundTypeName, out foundTypeArguments, out foundTypeSuffix);
+                        CodeAnalysis.SplitType(_g1538._g1553(collectionTypeArguments), out foundTypeName, out foundTypeArguments, out foundTypeSuffix);
                         elementTypeName = foundTypeName;
                         typeArgumentsText = foundTypeArguments;
                         typeSuffixText = foundTypeSuffix;
@@ -1316,7 +1316,7 @@ internal static class JavaToPythonPasses
         else if (javaLine.IndexOf('.') > -1)
         {
             bool isKnownImport;
-            _g1627._g1672(javaLine, state.ImportedTypes, state.ImportedMembers, out isKnownImport);
+            JavaSyntax.RegisterImport(javaLine, state.ImportedTypes, state.ImportedMembers, out isKnownImport);
             if (isKnownImport)
             {
                 isRemoved = true;
@@ -1388,7 +1388,7 @@ internal static class JavaToPythonPasses
     {
         skipLine = false;
         bool isTry, isFinally, isElse, isDo, isOpeningBrace, isClosingBrace, isBreak, isContinue;
-        _g1627._g1635(javaLine, state.InEnum, out isBlockStatement, out isTry, out isFinally, out isElse, out isDo, out isOpeningBrace, out isClosingBrace, out isBreak, out isContinue);
+        JavaSyntax.ClassifyBlockStatement(javaLine, state.InEnum, out isBlockStatement, out isTry, out isFinally, out isElse, out isDo, out isOpeningBrace, out isClosingBrace, out isBreak, out isContinue);
         if (isBlockStatement)
         {
             if (isOpeningBrace)
@@ -1401,7 +1401,7 @@ internal static class JavaToPythonPasses
                 // that block.
                 if (state.BlockStack.Count == 0 || topBlock.Status != ParseState.HeaderState)
                 {
-                    if (_g1627._g1652(javaLines, lineIndex, state.InMethodBody || ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType || state.InEnum))
+                    if (JavaSyntax.IsInitializerBlock(javaLines, lineIndex, state.InMethodBody || ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType || state.InEnum))
                     {
                         if (ConversionContext.Current.InInitializerBlockMode)
                             _g1594.Copyright_Dorbevo_Software_Solutions_g1616(javaLines, lineIndex);
@@ -1518,7 +1518,7 @@ internal static class JavaToPythonPasses
                 if (isDo)
                 {
                     state.InMethodBody = true;
-                    _g482._g514(javaLines, lineIndex);
+                    ControlStatements.EnsureBraces(javaLines, lineIndex);
                     state.DoWhileDepth++;
                     string indentation = TextUtilities.GetIndentation(javaLine);
                     if (state.DoWhileDepth > 1)
@@ -1608,11 +1608,11 @@ internal static class JavaToPythonPasses
                     string variableName = Identifiers.LastWord(catchParameter, -1);
                     int lastSpace = catchParameter.LastIndexOf(' ');
                     string typeName, typeArguments, typeSuffix;
-                    _g2378._g2418(catchParameter.Substring(0, lastSpace).TrimEnd(System.Array.Empty<char>()), out typeName, out typeArguments, out typeSuffix);
+                    CodeAnalysis.SplitType(catchParameter.Substring(0, lastSpace).TrimEnd(System.Array.Empty<char>()), out typeName, out typeArguments, out typeSuffix);
                     int usageIndex;
                     // The exception variable is registered for type lookups only when later lines
                     // use it.
-                    if (_g527._g534(javaLines, variableName, lineIndex + 1, false, false, out usageIndex, "", false))
+                    if (StatementReader.IsUsedLater(javaLines, variableName, lineIndex + 1, false, false, out usageIndex, "", false))
                         TargetData.Instance.AddLocalVariable(variableName, state.BlockStack.Count, false, typeArguments, typeSuffix, typeName);
                     javaLine = TextUtilities.GetIndentation(javaLine) + "except " + typeName + " as " + variableName + ":";
                 }
@@ -1684,7 +1684,7 @@ internal static class JavaToPythonPasses
         _g1719._g1725(state.GenericTypeParameters, typeParameters);
 
         List<string> interfaces = new List<string>();
-        string className = _g1627._g1653(javaLine);
+        string className = JavaSyntax.GetClassName(javaLine);
         string newClassName;
         if (ReservedWords.TryGetReplacement(className, out newClassName))
         {
@@ -1708,8 +1708,8 @@ internal static class JavaToPythonPasses
                 foreach (string item in interfaces)
                 {
                     string baseClassName, baseClassTypeArguments;
-                    _g2378._g2417(item, out baseClassName, out baseClassTypeArguments);
-                    baseClassNames.Add(new TypeReference(_g2378.Copyright_Dorbevo_Software_Solutions_g2426(baseClassName), baseClassName, baseClassName, baseClassTypeArguments));
+                    CodeAnalysis.SplitNameAndArguments(item, out baseClassName, out baseClassTypeArguments);
+                    baseClassNames.Add(new TypeReference(CodeAnalysis.QualifyName(baseClassName), baseClassName, baseClassName, baseClassTypeArguments));
                 }
             }
         }
@@ -1722,7 +1722,7 @@ internal static class JavaToPythonPasses
         }
 
         string superClassName, superClassTypeArguments;
-        _g2378._g2417(baseClass, out superClassName, out superClassTypeArguments);
+        CodeAnalysis.SplitNameAndArguments(baseClass, out superClassName, out superClassTypeArguments);
         ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
 
         ConversionContext.Current.SetBase(superClassName, superClassTypeArguments);
@@ -1751,7 +1751,7 @@ internal static class JavaToPythonPasses
         if (InstanceFieldTracker.CurrentClassHasInstanceFields)
         {
             // Add a constructor in case the class has initializer blocks.
-            int openingBraceIndex = _g2378._g2430(javaLines, lineIndex + 1);
+            int openingBraceIndex = CodeAnalysis.NextNonBlankLine(javaLines, lineIndex + 1);
             if (openingBraceIndex > -1 && TextUtilities.StartsWithAt(javaLines[openingBraceIndex], 0, '{', true))
             {
                 string memberIndent = TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent;
@@ -1861,7 +1861,7 @@ internal static class JavaToPythonPasses
                 javaLine = javaLine.Substring(0, permitsIndex).TrimEnd(System.Array.Empty<char>());
         }
 
-        string interfaceName = _g1627._g1655(javaLine);
+        string interfaceName = JavaSyntax.GetInterfaceName(javaLine);
         string newInterfaceName;
         if (ReservedWords.TryGetReplacement(interfaceName, out newInterfaceName))
             javaLine = TextUtilities.ReplaceWord(javaLine, interfaceName, newInterfaceName, false, true);
@@ -1951,13 +1951,13 @@ internal static class JavaToPythonPasses
     private static void ConvertInterfaceMember(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, out bool isConverted)
     {
         isConverted = false;
-        SectionType memberKind = _g1627._g1643(javaLine, _g527._g532(javaLine, javaLines, lineIndex), "");
-        if (_g1627._g1674(memberKind)) return;
+        SectionType memberKind = JavaSyntax.ClassifyLine(javaLine, StatementReader.IsCompleteStatement(javaLine, javaLines, lineIndex), "");
+        if (JavaSyntax.IsTypeDeclaration(memberKind)) return;
         else if (memberKind == SectionType.MethodHeader)
         {
-            if (_g1627._g1657(javaLine).Length == 0)
+            if (JavaSyntax.GetAccessModifier(javaLine).Length == 0)
                 javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.PUBLIC_KEYWORD + " " + javaLine.TrimStart(System.Array.Empty<char>());
-            if (_g1627._g1640(javaLine, javaLines, lineIndex))
+            if (JavaSyntax.HasDefaultBody(javaLine, javaLines, lineIndex))
             {
                 javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.DEFAULT_KEYWORD + " ", "", false, true);
                 return;
@@ -1970,7 +1970,7 @@ internal static class JavaToPythonPasses
             javaLine = TextUtilities.ReplaceWord(javaLine, "final ", "", false, true);
             if (TextUtilities.IndexOfWord(javaLine, "static", 0, true) == -1)
             {
-                string accessModifier = _g1627._g1657(javaLine);
+                string accessModifier = JavaSyntax.GetAccessModifier(javaLine);
                 if (accessModifier.Length > 0)
                 {
                     int modifierIndex = TextUtilities.IndexOfWord(javaLine, accessModifier, 0, true);
@@ -2032,11 +2032,11 @@ internal static class JavaToPythonPasses
         isRestructured = false;
         _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
         int statementEnd;
-        if (_g527._g532(javaLine, javaLines, lineIndex, out statementEnd))
+        if (StatementReader.IsCompleteStatement(javaLine, javaLines, lineIndex, out statementEnd))
         {
             int openingBraceIndex, closingBraceIndex, catchIndex;
             bool hasCatch, hasFinally;
-            _g1627._g1669(javaLines, lineIndex, out openingBraceIndex, out closingBraceIndex, out catchIndex, out hasCatch, out hasFinally);
+            JavaSyntax.GetTryExtents(javaLines, lineIndex, out openingBraceIndex, out closingBraceIndex, out catchIndex, out hasCatch, out hasFinally);
             isRestructured = hasCatch || hasFinally;
 
             if (isRestructured)
