@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Dorbevo;
 using JavaToPythonConverter;
@@ -39,7 +40,7 @@ internal static class JavaToPythonPasses
         /// Kept in step with the SwitchBlock entries in BlockStack. A closing brace pops this stack
         /// only when the block on top is a switch.
         /// </summary>
-        public System.Collections.Generic.Stack<_g1704> SwitchStack = new System.Collections.Generic.Stack<_g1704>();
+        public System.Collections.Generic.Stack<SwitchStatement> SwitchStack = new System.Collections.Generic.Stack<SwitchStatement>();
         public System.Collections.Generic.Dictionary<string, string> ImportedMembers = new System.Collections.Generic.Dictionary<string, string>();
         /// <summary>
         /// Counts open do-while loops so that nested loops get distinct flag variables. Depth 1
@@ -140,7 +141,7 @@ internal static class JavaToPythonPasses
                 if (javaLine.Trim().Length > 0)
                 {
                     if (!isNested)
-                        javaLine = _g1719._g1728(javaLine, state) + javaLine.TrimStart(System.Array.Empty<char>());
+                        javaLine = StatementConverter.GetBlockIndentation(javaLine, state) + javaLine.TrimStart(System.Array.Empty<char>());
                     // Blank lines, "pass" lines and comment-only lines skip conversion but are
                     // still appended below.
                     if (javaLine.TrimStart(System.Array.Empty<char>()) != "pass" && !TextUtilities.StartsWithAt(javaLine, 0, Comments.LineCommentToken, true, true, true))
@@ -214,7 +215,7 @@ internal static class JavaToPythonPasses
         // chance to register one.
         if (!isNested)
         {
-            _g1719.Copyright_Dorbevo_Software_Solutions_g1726(state, modifiedJavaCode);
+            StatementConverter.DeclareTypeVariables(state, modifiedJavaCode);
             state.RequiredImports.WriteImports(modifiedJavaCode);
         }
         if (addDebugInfo)
@@ -438,9 +439,9 @@ internal static class JavaToPythonPasses
                 else if (ControlStatements.IsIf(javaLine))
                 {
                     ControlStatements.EnsureBraces(javaLines, lineIndex);
-                    _g1719._g1744(ref javaLine);
+                    StatementConverter.ConvertCondition(ref javaLine);
                     javaLine += ":";
-                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.IfBlock));
                 }
                 else if (ControlStatements.IsElseIf(javaLine))
@@ -448,9 +449,9 @@ internal static class JavaToPythonPasses
                     // "else if" is rewritten to "elif" before the condition is converted and the
                     // ':' is appended.
                     javaLine = TextUtilities.ReplaceCode(javaLine, "else if", "elif", false, false, true);
-                    _g1719._g1744(ref javaLine);
+                    StatementConverter.ConvertCondition(ref javaLine);
                     javaLine += ":";
-                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseIfBlock));
                 }
                 else if (ControlStatements.IsFor(javaLine))
@@ -465,14 +466,14 @@ internal static class JavaToPythonPasses
                     {
                         StackedClassOrBlockDescriptor whileBlock = new StackedClassOrBlockDescriptor(CodeBlockKind.WhileBlock);
                         string extraComment;
-                        _g1719._g1755(ref javaLine, modifiedJavaCode, state.BlockStack.Count, out extraComment);
+                        StatementConverter.ConvertForToWhile(ref javaLine, modifiedJavaCode, state.BlockStack.Count, out extraComment);
                         whileBlock.SetPendingText(extraComment);
-                        if (extraComment.Length == 0) _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        if (extraComment.Length == 0) StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                         state.BlockStack.Push(whileBlock);
                     }
                     else
                     {
-                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ForBlock));
                     }
                 }
@@ -489,9 +490,9 @@ internal static class JavaToPythonPasses
                         }
                         ControlStatements.EnsureBraces(javaLines, lineIndex);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.WhileBlock));
-                        _g1719._g1744(ref javaLine);
+                        StatementConverter.ConvertCondition(ref javaLine);
                         javaLine += ":";
-                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                     }
                     else if (isDoWhileEnd && state.BlockStack.Count > 0 && state.BlockStack.Peek().JavaContext == CodeBlockKind.DoWhileBlock)
                     {
@@ -551,12 +552,12 @@ internal static class JavaToPythonPasses
                         state.BlockStack.Push(switchBlock);
                         // The switch block and its converter are pushed together. A closing brace
                         // pops both, so these two stacks must stay paired.
-                        _g1704 switchConverter = new _g1704(javaLine, javaLines, lineIndex);
+                        SwitchStatement switchConverter = new SwitchStatement(javaLine, javaLines, lineIndex);
                         state.SwitchStack.Push(switchConverter);
                         // When the option is off or _g1709 is false, the switch header line itself
                         // is not emitted.
-                        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && switchConverter._g1709)
-                            _g1719._g1727(ref javaLine);
+                        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && switchConverter.CanConvertToMatch)
+                            StatementConverter.ConvertSwitchToMatch(ref javaLine);
                         else return true;
                     }
                     else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CASE_KEYWORD, true, false, true))
@@ -566,7 +567,7 @@ internal static class JavaToPythonPasses
                         if (Ordinal.EndsWith(javaLine, ':'))
                         {
                             bool caseConverted;
-                            _g1719._g1752(ref javaLine, state.SwitchStack, javaLines, lineIndex, out caseConverted);
+                            StatementConverter.ConvertCaseLabel(ref javaLine, state.SwitchStack, javaLines, lineIndex, out caseConverted);
                             // A true result from _g1752 means the case label was fully handled, so
                             // the line is dropped.
                             if (caseConverted) return true;
@@ -576,7 +577,7 @@ internal static class JavaToPythonPasses
                     {
                         // default
                         bool defaultConverted;
-                        _g1719._g1753(ref javaLine, javaLines, ref lineIndex, modifiedJavaCode, state.SwitchStack, out defaultConverted);
+                        StatementConverter.ConvertDefaultCase(ref javaLine, javaLines, ref lineIndex, modifiedJavaCode, state.SwitchStack, out defaultConverted);
                         return defaultConverted;
                     }
                     else if (Ordinal.EndsWith(javaLine, ':') && Identifiers.IsIdentifier(javaLine.TrimEnd(new char[]{':'}).Trim()))
@@ -600,7 +601,7 @@ internal static class JavaToPythonPasses
                     else if (TextUtilities.StartsWithAt(javaLine, 0, "synchronized", true, false, true))
                     {
                         ConversionErrors.AddError(ConversionNoteType.SynchronizedBlock);
-                        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.SynchronizedBlock));
                     }
                     else if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.TRY_KEYWORD, true, false, true))
@@ -614,7 +615,7 @@ internal static class JavaToPythonPasses
                     }
                 }
                 _g1719._g1734(ref javaLine);
-                _g1719._g1749(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
+                StatementConverter.ConvertStatementTail(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
                 string suffix = ConversionContext.Current.StatementQualifier;
                 if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
                 StatementConversions.ConvertConstructorCalls(ref javaLine);
@@ -929,7 +930,7 @@ internal static class JavaToPythonPasses
         // Treated as static when the modifier text is found anywhere in the header.
         state.IsStaticMethod = TextUtilities.IndexOfWord(javaLine, JavaKeywords.STATIC_KEYWORD, 0, true) > -1;
         ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
-        _g1719._g1724(state.GenericTypeParameters);
+        StatementConverter.AddMethodTypeParameters(state.GenericTypeParameters);
         bool returnsVoid;
         string methodName;
         TypeReference returnType;
@@ -1149,7 +1150,7 @@ internal static class JavaToPythonPasses
         }
 
         javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
-        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
 
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
     }
@@ -1168,7 +1169,7 @@ internal static class JavaToPythonPasses
             string initializer, condition, updater;
             ControlStatements.SplitForHeader(javaLine, out initializer, out condition, out updater);
             string endValue, step, loopVariable, startValue, loopVariableType, enumeratedCollection;
-            _g1719._g1740(initializer, condition, updater, javaLines, lineIndex, out convertedToWhile, out endValue, out step, out loopVariable, out startValue, out loopVariableType, out enumeratedCollection);
+            StatementConverter.AnalyzeCountedFor(initializer, condition, updater, javaLines, lineIndex, out convertedToWhile, out endValue, out step, out loopVariable, out startValue, out loopVariableType, out enumeratedCollection);
             if (convertedToWhile) return;
             if (loopVariableType.Length > 0)
             {
@@ -1461,7 +1462,7 @@ internal static class JavaToPythonPasses
             if (isElse)
             {
                 javaLine = javaLine + ":";
-                _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                 state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseBlock));
                 return;
             }
@@ -1502,14 +1503,14 @@ internal static class JavaToPythonPasses
                 {
                     state.InMethodBody = true;
                     javaLine = javaLine + ":";
-                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.TryBlock));
                     return;
                 }
                 if (isFinally)
                 {
                     javaLine = javaLine + ":";
-                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+                    StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.FinallyBlock));
                     return;
                 }
@@ -1531,7 +1532,7 @@ internal static class JavaToPythonPasses
                         output.Append(Environment.NewLine + indentation + "loop_condition = True");
                         javaLine = indentation + "while loop_condition:";
                     }
-                    _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, true);
+                    StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, true);
                     state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.DoWhileBlock));
                 }
             }
@@ -1620,7 +1621,7 @@ internal static class JavaToPythonPasses
             }
         }
         else javaLine = TextUtilities.GetIndentation(javaLine) + "except:";
-        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.CatchBlock));
     }
 
@@ -1631,7 +1632,7 @@ internal static class JavaToPythonPasses
     private static void ConvertAbstractMethodHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex)
     {
         ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
-        _g1719._g1724(state.GenericTypeParameters);
+        StatementConverter.AddMethodTypeParameters(state.GenericTypeParameters);
         javaLine = TextUtilities.ReplaceWord(javaLine, "abstract ", "", false, true);
         bool returnsVoid;
         string methodName;
@@ -1681,7 +1682,7 @@ internal static class JavaToPythonPasses
         List<string> typeParameters;
         Dictionary<string, List<string>> typeParameterBounds;
         _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
-        _g1719._g1725(state.GenericTypeParameters, typeParameters);
+        StatementConverter.SetTypeParameters(state.GenericTypeParameters, typeParameters);
 
         List<string> interfaces = new List<string>();
         string className = JavaSyntax.GetClassName(javaLine);
@@ -1729,14 +1730,14 @@ internal static class JavaToPythonPasses
         ConversionContext.Current.SetBaseTypeArgument(superClassName, _g1538._g1547(superClassTypeArguments));
         ConversionContext.Current.SetInterfaces(interfaces);
 
-        _g628._g640(className, _g1538._g1539(typeParameters));
+        TypeHints.RecordTypeParameters(className, _g1538._g1539(typeParameters));
         if (baseClass.Length > 0)
         {
-            _g628._g640(superClassName, superClassTypeArguments);
+            TypeHints.RecordTypeParameters(superClassName, superClassTypeArguments);
         }
 
         if (interfaces != null)
-            _g628._g642(interfaces);
+            TypeHints.RecordInterfaces(interfaces);
 
         bool hasOuterInstance;
         // Nested classes that are not static carry an outer instance. A constructor that handles
@@ -1842,7 +1843,7 @@ internal static class JavaToPythonPasses
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";
-        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
     }
 
     /// <summary>
@@ -1870,7 +1871,7 @@ internal static class JavaToPythonPasses
         List<string> typeParameters;
         Dictionary<string, List<string>> typeParameterBounds;
         _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
-        _g1719._g1725(state.GenericTypeParameters, typeParameters);
+        StatementConverter.SetTypeParameters(state.GenericTypeParameters, typeParameters);
         ConversionContext.Current.PushType(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<TypeReference>());
 
         StatementConversions.RemoveAccessModifier(ref javaLine);
@@ -1925,7 +1926,7 @@ internal static class JavaToPythonPasses
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";
-        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
     }
 
     /// <summary>
@@ -1992,7 +1993,7 @@ internal static class JavaToPythonPasses
                 javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.ABSTRACT_KEYWORD + " ", "", false, true);
 
             ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(javaLines, lineIndex));
-            _g1719._g1724(state.GenericTypeParameters);
+            StatementConverter.AddMethodTypeParameters(state.GenericTypeParameters);
             bool returnsVoid;
             string methodName;
             TypeReference returnType;
@@ -2030,7 +2031,7 @@ internal static class JavaToPythonPasses
     private static void ConvertTryWithResources(ref string javaLine, List<string> javaLines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out bool isRestructured)
     {
         isRestructured = false;
-        _g1719.Copyright_Dorbevo_Software_Solutions_g1746(javaLines, lineIndex, false);
+        StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
         int statementEnd;
         if (StatementReader.IsCompleteStatement(javaLine, javaLines, lineIndex, out statementEnd))
         {
@@ -2088,5 +2089,262 @@ internal static class JavaToPythonPasses
             javaLine = TextUtilities.GetIndentation(javaLine) + "with " + withItems + ":";
             StatementConversions.ConvertNewExpressions(ref javaLine);
         }
+    }
+}
+
+/// <summary>
+/// Converts Java statements line by line: indentation by block depth, control headers, counted
+/// for-loops, switch labels, and the tail of a statement.
+/// </summary>
+internal static class StatementConverter
+{
+    /// <summary>
+    /// The indentation of a line from the blocks that are open: one level for each, with case
+    /// labels one level less than the statements under them.
+    /// </summary>
+    public static string GetBlockIndentation(string line, JavaToPythonPasses.ConversionState state)
+    {
+        int depth = state.BlockStack.Count(b => b.JavaContext != CodeBlockKind.UnknownBlock || b.Status == ParseState.WaitingForClosingBrace);
+        string code = line.Trim();
+        bool isLabel = TextUtilities.StartsWithAt(code, 0, "case", false, false, true) || Ordinal.RemoveWhitespace(code) == "default:";
+        bool matchCase = state.SwitchStack.Count > 0 && Options.PythonTargetOptions.ConvertSwitchToMatchCase && state.SwitchStack.Peek().CanConvertToMatch;
+        if (state.BlockStack.Count > 0 && state.BlockStack.Peek().JavaContext == CodeBlockKind.SwitchBlock)
+        {
+            // Without match/case the switch header is dropped, so its labels stand at its level;
+            // with it, the statements under a label go one level deeper still.
+            if (!matchCase && isLabel)
+                depth--;
+            else if (matchCase && !isLabel)
+                depth++;
+        }
+        if (code == "}" || code == "{")
+            depth = Math.Max(0, depth - 1);
+        return string.Concat(Enumerable.Repeat(PyFormatting.Indent, Math.Max(0, depth)));
+    }
+
+    /// <summary>
+    /// The type parameters that a method declares before its return type, as "&lt;T&gt; T
+    /// first(...)", join those of the class.
+    /// </summary>
+    public static void AddMethodTypeParameters(HashSet<string> typeParameters)
+    {
+        string declaration = JavaSyntax.RemoveModifiers(ConversionContext.Current.MethodDeclaration, out List<string> _);
+        if (!declaration.StartsWith("<"))
+            return;
+        foreach (string parameter in TextUtilities.SplitOutsideBrackets(Brackets.TextBetween(declaration, 0), ',', false))
+            typeParameters.Add(Identifiers.GetIdentifierAt(parameter, 0));
+    }
+
+    public static void SetTypeParameters(HashSet<string> typeParameters, List<string> classTypeParameters)
+    {
+        typeParameters.Clear();
+        if (classTypeParameters != null)
+            typeParameters.UnionWith(classTypeParameters);
+    }
+
+    /// <summary>
+    /// The class type parameters used as type hints need a TypeVar each.
+    /// </summary>
+    public static void DeclareTypeVariables(JavaToPythonPasses.ConversionState state, StringBuilder output)
+    {
+        if (!Options.PythonTargetOptions.IncludeTypeHints)
+            return;
+        foreach (string name in TypeHints.TypeVariables)
+            state.RequiredImports.AddTypeVariable(name);
+    }
+
+    /// <summary>
+    /// "switch (x)" becomes "match x:".
+    /// </summary>
+    public static void ConvertSwitchToMatch(ref string line)
+    {
+        line = TextUtilities.GetIndentation(line) + "match " + Brackets.InnerText(line, line.IndexOf('(')) + ":";
+    }
+
+    /// <summary>
+    /// The condition of an if, elif or while header loses its parentheses.
+    /// </summary>
+    public static void ConvertCondition(ref string line)
+    {
+        int open = line.IndexOf('(');
+        int close = Brackets.FindClosing(line, open);
+        if (open < 0 || close < 0)
+            return;
+        line = line.Substring(0, open).TrimEnd() + " " + line.Substring(open + 1, close - open - 1).Trim() + line.Substring(close + 1).TrimEnd().TrimEnd('{').TrimEnd();
+    }
+
+    /// <summary>
+    /// A header whose body is one statement without braces gets them, so every block is
+    /// closed by a brace line.
+    /// </summary>
+    public static void ConsumeHeaderBrace(List<string> lines, int index, bool isDo)
+    {
+        ControlStatements.EnsureBraces(lines, index);
+    }
+
+    /// <summary>
+    /// Reads a counted for-loop: it becomes range() when it counts one variable from a start to
+    /// an end by a constant step, and a while loop otherwise.
+    /// </summary>
+    public static void AnalyzeCountedFor(string initializer, string condition, string updater, List<string> lines, int index, out bool convertedToWhile, out string endValue, out string step, out string loopVariable, out string startValue, out string loopVariableType, out string enumeratedCollection)
+    {
+        convertedToWhile = true;
+        endValue = step = loopVariable = startValue = loopVariableType = enumeratedCollection = "";
+
+        string[] initializers = TextUtilities.SplitOutsideBrackets(initializer, ',', false);
+        if (initializers.Length != 1 || initializer.IndexOf('=') < 0)
+            return;
+        string left = initializer.Substring(0, initializer.IndexOf('=')).Trim();
+        startValue = initializer.Substring(initializer.IndexOf('=') + 1).Trim();
+        loopVariable = Identifiers.LastWord(left, -1);
+        loopVariableType = left.Substring(0, left.Length - loopVariable.Length).Trim();
+
+        string update = Ordinal.RemoveWhitespace(updater);
+        if (update == loopVariable + "++" || update == "++" + loopVariable) step = "+1";
+        else if (update == loopVariable + "--" || update == "--" + loopVariable) step = "-1";
+        else if (update.StartsWith(loopVariable + "+=") && int.TryParse(update.Substring(loopVariable.Length + 2), out int up)) step = "+" + up;
+        else if (update.StartsWith(loopVariable + "-=") && int.TryParse(update.Substring(loopVariable.Length + 2), out int down)) step = "-" + down;
+        else return;
+
+        string test = condition.Trim();
+        string[] operators = step.StartsWith("+") ? new[] { "<=", "<" } : new[] { ">=", ">" };
+        foreach (string op in operators)
+        {
+            int at = TextUtilities.IndexOfCode(test, op, 0, true, true);
+            if (at > -1 && test.Substring(0, at).Trim() == loopVariable)
+            {
+                endValue = test.Substring(at + op.Length).Trim();
+                if (op == "<=") endValue = endValue + " + 1";
+                else if (op == ">=") endValue = endValue + " - 1";
+                break;
+            }
+        }
+        if (endValue.Length == 0 || step == "+0" || step == "-0")
+            return;
+
+        // The loop variable must not change inside the body, or range() would count differently.
+        int braceLine = CodeAnalysis.NextNonBlankLine(lines, index + 1);
+        int endLine = braceLine > -1 && lines[braceLine].Trim() == "{" ? JavaSyntax.FindClosingBraceLine(lines, braceLine) : braceLine;
+        for (int i = index + 1; i <= endLine && i > 0 && i < lines.Count; i++)
+        {
+            string code = Ordinal.RemoveWhitespace(lines[i]);
+            if (code.Contains(loopVariable + "++") || code.Contains("++" + loopVariable) || code.Contains(loopVariable + "--") || code.Contains("--" + loopVariable)
+                || Regex(code, loopVariable))
+                return;
+        }
+        if (Ordinal.EndsWith(endValue, ".size()"))
+            enumeratedCollection = endValue.Substring(0, endValue.Length - ".size()".Length);
+        convertedToWhile = false;
+    }
+
+    private static bool Regex(string code, string variable)
+    {
+        return System.Text.RegularExpressions.Regex.IsMatch(code, @"(^|[^\w.$])" + System.Text.RegularExpressions.Regex.Escape(variable) + @"([+\-*/%&|^]|<<|>>)?=(?!=)");
+    }
+
+    /// <summary>
+    /// A for-loop that is not a range becomes "init; while cond:", with the update step kept as
+    /// the block's closing text (and written before each continue).
+    /// </summary>
+    public static void ConvertForToWhile(ref string line, StringBuilder output, int depth, out string updateText)
+    {
+        ControlStatements.SplitForHeader(line, out string initializer, out string condition, out string updater);
+        string indentation = TextUtilities.GetIndentation(line);
+        foreach (string part in TextUtilities.SplitOutsideBrackets(initializer, ',', false))
+            output.Append(Environment.NewLine + indentation + part);
+        line = indentation + "while " + (condition.Trim().Length > 0 ? condition.Trim() : "True") + ":";
+        updateText = "";
+        foreach (string part in TextUtilities.SplitOutsideBrackets(updater, ',', false))
+        {
+            string statement = part;
+            ConvertIncrement(ref statement);
+            updateText += Environment.NewLine + indentation + PyFormatting.Indent + statement;
+        }
+    }
+
+    /// <summary>
+    /// "i++" and "++i" as statements become "i += 1"; "i--" becomes "i -= 1".
+    /// </summary>
+    public static void ConvertIncrement(ref string statement)
+    {
+        string indentation = TextUtilities.GetIndentation(statement);
+        string code = statement.Trim().TrimEnd(';').Trim();
+        string name = null, op = null;
+        if (code.EndsWith("++") || code.EndsWith("--")) { name = code.Substring(0, code.Length - 2).Trim(); op = code.Substring(code.Length - 2); }
+        else if (code.StartsWith("++") || code.StartsWith("--")) { name = code.Substring(2).Trim(); op = code.Substring(0, 2); }
+        if (name != null && name.Length > 0 && name.Split('.', '[', ']').Where(p => p.Length > 0).All(p => Identifiers.IsIdentifier(p) || int.TryParse(p, out int _)))
+            statement = indentation + name + (op == "++" ? " += 1" : " -= 1");
+    }
+
+    /// <summary>
+    /// The end of a statement: an increment statement is rewritten, and code that follows the
+    /// "while (...);" ending a do-while is handed back as trailingCode.
+    /// </summary>
+    public static void ConvertStatementTail(ref string line, List<string> lines, int index, StringBuilder output, bool isDoWhileEnd, out string trailingCode, JavaToPythonPasses.ConversionState state, string unused)
+    {
+        trailingCode = "";
+        if (isDoWhileEnd)
+        {
+            int open = line.IndexOf('(');
+            int close = Brackets.FindClosing(line, open);
+            int semicolon = close < 0 ? -1 : line.IndexOf(';', close);
+            if (semicolon > -1 && semicolon + 1 < line.Length)
+            {
+                trailingCode = line.Substring(semicolon + 1).Trim();
+                line = line.Substring(0, semicolon + 1);
+            }
+            return;
+        }
+        ConvertIncrement(ref line);
+    }
+
+    /// <summary>
+    /// A case label becomes "if x == v:" (the first) or "elif x == v:"; labels without a body of
+    /// their own join the next one with "or". With match/case it stays "case v:".
+    /// </summary>
+    public static void ConvertCaseLabel(ref string line, Stack<SwitchStatement> switches, List<string> lines, int index, out bool handled)
+    {
+        handled = false;
+        if (switches.Count == 0)
+            return;
+        SwitchStatement current = switches.Peek();
+        string indentation = TextUtilities.GetIndentation(line);
+        string value = line.Trim().Substring("case".Length).Trim().TrimEnd(':').Trim();
+        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && current.CanConvertToMatch)
+        {
+            line = indentation + "case " + string.Join(" | ", TextUtilities.SplitOutsideBrackets(value, ',', false)) + ":";
+            return;
+        }
+        current.PendingLabels.AddRange(TextUtilities.SplitOutsideBrackets(value, ',', false));
+        int next = CodeAnalysis.NextNonBlankLine(lines, index + 1);
+        if (next > -1 && (TextUtilities.StartsWithAt(lines[next], 0, "case", true, false, true) || Ordinal.RemoveWhitespace(lines[next]) == "default:"))
+        {
+            handled = true;
+            return;
+        }
+        string test = string.Join(" or ", current.PendingLabels.Select(label => current.Expression + " == " + label));
+        current.PendingLabels.Clear();
+        line = indentation + (current.FirstCaseWritten ? "elif " : "if ") + test + ":";
+        current.FirstCaseWritten = true;
+    }
+
+    /// <summary>
+    /// "default:" becomes "else:" after other labels, or "case _:" with match/case; a default
+    /// that is the only label leaves its statements at the switch's level.
+    /// </summary>
+    public static void ConvertDefaultCase(ref string line, List<string> lines, ref int index, StringBuilder output, Stack<SwitchStatement> switches, out bool handled)
+    {
+        handled = false;
+        if (switches.Count == 0)
+            return;
+        SwitchStatement current = switches.Peek();
+        string indentation = TextUtilities.GetIndentation(line);
+        current.PendingLabels.Clear();
+        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && current.CanConvertToMatch)
+            line = indentation + "case _:";
+        else if (current.FirstCaseWritten)
+            line = indentation + "else:";
+        else
+            line = indentation + "if True:";
     }
 }
