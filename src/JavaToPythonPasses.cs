@@ -2180,6 +2180,16 @@ internal static class StatementConverter
     public static void ConsumeHeaderBrace(List<string> lines, int index, bool isDo)
     {
         ControlStatements.EnsureBraces(lines, index);
+        if (!isDo)
+            return;
+        // The "while (...);" that ends a do-while joins the brace that closes its body.
+        int close = JavaSyntax.FindClosingBraceLine(lines, CodeAnalysis.NextNonBlankLine(lines, index + 1));
+        int next = close < 0 ? -1 : CodeAnalysis.NextNonBlankLine(lines, close + 1);
+        if (next > -1 && lines[close].Trim() == "}" && TextUtilities.StartsWithAt(lines[next], 0, "while", true, false, true))
+        {
+            lines[close] = lines[close].TrimEnd() + " " + lines[next].Trim();
+            lines.RemoveAt(next);
+        }
     }
 
     /// <summary>
