@@ -1226,12 +1226,12 @@ internal static class JavaToPythonPasses
             if (Ordinal.EndsWith(collectionExpression, ".keySet()"))
             {
                 if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".keySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
-                    elementTypeName = _g1538._g1544(foundTypeArguments, 0);
+                    elementTypeName = GenericHelper.TypeArgumentAt(foundTypeArguments, 0);
             }
             else if (Ordinal.EndsWith(collectionExpression, ".values()"))
             {
                 if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".values()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
-                    elementTypeName = _g1538._g1544(foundTypeArguments, 1);
+                    elementTypeName = GenericHelper.TypeArgumentAt(foundTypeArguments, 1);
             }
             else if (Ordinal.EndsWith(collectionExpression, ".entrySet()"))
             {
@@ -1248,7 +1248,7 @@ internal static class JavaToPythonPasses
                 {
                     if (collectionTypeArguments.Length > 0 && (collectionType == "Iterable" || collectionType == "java.lang.Iterable"))
                     {
-                        CodeAnalysis.SplitType(_g1538._g1553(collectionTypeArguments), out foundTypeName, out foundTypeArguments, out foundTypeSuffix);
+                        CodeAnalysis.SplitType(GenericHelper.SingleTypeArgument(collectionTypeArguments), out foundTypeName, out foundTypeArguments, out foundTypeSuffix);
                         elementTypeName = foundTypeName;
                         typeArgumentsText = foundTypeArguments;
                         typeSuffixText = foundTypeSuffix;
@@ -1681,7 +1681,7 @@ internal static class JavaToPythonPasses
 
         List<string> typeParameters;
         Dictionary<string, List<string>> typeParameterBounds;
-        _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
+        GenericHelper.ParseTypeParameters(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
         StatementConverter.SetTypeParameters(state.GenericTypeParameters, typeParameters);
 
         List<string> interfaces = new List<string>();
@@ -1727,10 +1727,10 @@ internal static class JavaToPythonPasses
         ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
 
         ConversionContext.Current.SetBase(superClassName, superClassTypeArguments);
-        ConversionContext.Current.SetBaseTypeArgument(superClassName, _g1538._g1547(superClassTypeArguments));
+        ConversionContext.Current.SetBaseTypeArgument(superClassName, GenericHelper.FirstTypeArgument(superClassTypeArguments));
         ConversionContext.Current.SetInterfaces(interfaces);
 
-        TypeHints.RecordTypeParameters(className, _g1538._g1539(typeParameters));
+        TypeHints.RecordTypeParameters(className, GenericHelper.JoinTypeParameters(typeParameters));
         if (baseClass.Length > 0)
         {
             TypeHints.RecordTypeParameters(superClassName, superClassTypeArguments);
@@ -1870,7 +1870,7 @@ internal static class JavaToPythonPasses
 
         List<string> typeParameters;
         Dictionary<string, List<string>> typeParameterBounds;
-        _g1538._g1562(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
+        GenericHelper.ParseTypeParameters(javaLines[lineIndex], out typeParameters, out typeParameterBounds);
         StatementConverter.SetTypeParameters(state.GenericTypeParameters, typeParameters);
         ConversionContext.Current.PushType(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false, false, new System.Collections.Generic.HashSet<TypeReference>());
 
