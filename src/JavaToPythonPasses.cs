@@ -75,7 +75,7 @@ internal static class JavaToPythonPasses
     {
         int startingTickCount = Environment.TickCount;
         var modifiedJavaCode = new StringBuilder();
-        var importTracker = new _g787();
+        var importTracker = new StaticImports();
         JavaToPythonPasses.ConversionState state;
         // A nested call reuses the caller's state only when ConvertFragment supplied a non-null
         // one. Otherwise the fragment starts with its own empty state.
@@ -229,7 +229,7 @@ internal static class JavaToPythonPasses
     /// steps matters: block statements are handled before the kind of declaration is classified,
     /// and the kind decides which rewrites run after that.
     /// </summary>
-    private static bool ConvertLine(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, ref int lineIndex, ref int javaLineNumber, StringBuilder modifiedJavaCode, _g787 importTracker, bool isNested, ref string comment, ref string headerComment, ref bool isDoWhileEnd, ref bool closedDoWhile, ref string trailingCode, ref string typeHintFieldDeclaration)
+    private static bool ConvertLine(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, ref int lineIndex, ref int javaLineNumber, StringBuilder modifiedJavaCode, StaticImports importTracker, bool isNested, ref string comment, ref string headerComment, ref bool isDoWhileEnd, ref bool closedDoWhile, ref string trailingCode, ref string typeHintFieldDeclaration)
     {
         SectionType kind = SectionType.Other;
         bool isFieldDeclaration = false;
@@ -1270,7 +1270,7 @@ internal static class JavaToPythonPasses
     /// Rewrites one import. isRemoved tells the caller to drop the line, either because it needs no
     /// output or because it is already known.
     /// </summary>
-    private static void ConvertImport(ref string javaLine, JavaToPythonPasses.ConversionState state, _g787 importTracker, out bool isRemoved)
+    private static void ConvertImport(ref string javaLine, JavaToPythonPasses.ConversionState state, StaticImports importTracker, out bool isRemoved)
     {
         isRemoved = false;
         // A static import is never converted. Unless it is already tracked or filtered out, it is
@@ -1278,7 +1278,7 @@ internal static class JavaToPythonPasses
         if (TextUtilities.IndexOfWord(javaLine, JavaKeywords.STATIC_KEYWORD, 0, true) > -1)
         {
             // import static
-            if (importTracker.Copyright_Dorbevo_Software_Solutions_g796(javaLine))
+            if (importTracker.TryAdd(javaLine))
             {
                 isRemoved = true;
                 return;
