@@ -839,7 +839,7 @@ internal static class JavaToPythonPasses
                         }
 
                         _g1719._g1743(ref javaLine);
-                        _g1800._g1834(ref javaLine);
+                        Operators.ConvertOperators(ref javaLine);
                         _g2378._g2408(ref javaLine);
                         Copyright_Dorbevo_Software_Solutions_g181._g184(ref javaLine);
 

@@ -1,0 +1,144 @@
+using System.Text;
+
+/// <summary>
+/// Rewrites Java's logical and conditional operators in a converted line: &amp;&amp; and ||
+/// become "and" and "or", a negating '!' becomes "not", and "c ? a : b" becomes "a if c else b".
+/// String and character literals and comments are left alone.
+/// </summary>
+internal static class Operators
+{
+    public static void ConvertOperators(ref string line)
+    {
+        string indentation = TextUtilities.GetIndentation(line);
+        string code = line.Substring(indentation.Length);
+        int comment = TextUtilities.IndexOfCode(code, "#", 0, false, true);
+        string trailing = "";
+        if (comment > -1)
+        {
+            trailing = code.Substring(comment);
+            code = code.Substring(0, comment).TrimEnd();
+        }
+        code = ConvertLogical(code);
+        code = ConvertConditional(code);
+        line = indentation + code + (trailing.Length > 0 ? " " + trailing : "");
+    }
+
+    private static string ConvertLogical(string code)
+    {
+        byte[] map = TextUtilities.CodeMap(code);
+        var result = new StringBuilder(code.Length + 16);
+        for (int i = 0; i < code.Length; i++)
+        {
+            char c = code[i];
+            if (map[i] != 0)
+            {
+                result.Append(c);
+                continue;
+            }
+            if ((c == '&' || c == '|') && i + 1 < code.Length && code[i + 1] == c)
+            {
+                TrimEndSpaces(result);
+                result.Append(c == '&' ? " and " : " or ");
+                i++;
+                while (i + 1 < code.Length && code[i + 1] == ' ')
+                    i++;
+            }
+            else if (c == '!' && (i + 1 >= code.Length || code[i + 1] != '='))
+            {
+                if (result.Length > 0 && result[result.Length - 1] != ' ' && result[result.Length - 1] != '(')
+                    result.Append(' ');
+                result.Append("not ");
+                while (i + 1 < code.Length && code[i + 1] == ' ')
+                    i++;
+            }
+            else
+                result.Append(c);
+        }
+        return result.ToString();
+    }
+
+    private static void TrimEndSpaces(StringBuilder text)
+    {
+        while (text.Length > 0 && text[text.Length - 1] == ' ')
+            text.Length--;
+    }
+
+    /// <summary>
+    /// Converts each "c ? a : b" from the innermost brackets outward.
+    /// </summary>
+    private static string ConvertConditional(string code)
+    {
+        for (int guard = 0; guard < 50; guard++)
+        {
+            byte[] map = TextUtilities.CodeMap(code);
+            int question = -1;
+            for (int i = 0; i < code.Length; i++)
+            {
+                if (map[i] == 0 && code[i] == '?' && !Brackets.IsInside(code, i, BracketType.Angle))
+                    question = i;
+            }
+            if (question < 0)
+                return code;
+
+            // The conditional spans the bracket group that holds it, or the expression after '=',
+            // "return" or a ',' at the same depth.
+            int start = 0, end = code.Length;
+            int depth = 0;
+            for (int i = question - 1; i >= 0; i--)
+            {
+                if (map[i] != 0) continue;
+                char c = code[i];
+                if (c == ')' || c == ']' || c == '}') depth++;
+                else if (c == '(' || c == '[' || c == '{')
+                {
+                    if (depth == 0) { start = i + 1; break; }
+                    depth--;
+                }
+                else if (depth == 0 && (c == ',' || c == '?' || c == ':' || (c == '=' && (i == 0 || "=!<>".IndexOf(code[i - 1]) < 0) && (i + 1 >= code.Length || code[i + 1] != '='))))
+                {
+                    start = i + 1;
+                    break;
+                }
+            }
+            string head = code.Substring(start, question - start);
+            int returnAt = TextUtilities.IndexOfWord(head, "return", 0, true);
+            if (returnAt > -1 && head.Substring(0, returnAt).Trim().Length == 0)
+                start += returnAt + "return".Length;
+
+            int colon = -1;
+            depth = 0;
+            int nested = 0;
+            for (int i = question + 1; i < code.Length; i++)
+            {
+                if (map[i] != 0) continue;
+                char c = code[i];
+                if (c == '(' || c == '[' || c == '{') depth++;
+                else if (c == ')' || c == ']' || c == '}')
+                {
+                    if (depth == 0) { end = i; break; }
+                    depth--;
+                }
+                else if (depth == 0 && c == '?') nested++;
+                else if (depth == 0 && c == ':' && colon < 0)
+                {
+                    if (nested == 0) colon = i;
+                    else nested--;
+                }
+                else if (depth == 0 && (c == ',' || c == ':' || c == '?') && colon > -1) { end = i; break; }
+            }
+            if (colon < 0)
+                return code;
+            string condition = code.Substring(start, question - start).Trim();
+            string whenTrue = code.Substring(question + 1, colon - question - 1).Trim();
+            string whenFalse = code.Substring(colon + 1, end - colon - 1).Trim();
+            string before = code.Substring(0, start);
+            string conditional = whenTrue + " if " + condition + " else " + whenFalse;
+            // A conditional inside another one keeps its own parentheses.
+            string outer = before.TrimEnd();
+            if (outer.EndsWith("?") || outer.EndsWith(":"))
+                conditional = "(" + conditional + ")";
+            code = before + (before.Length > 0 && !before.EndsWith("(") && !before.EndsWith(" ") ? " " : "") + conditional + code.Substring(end);
+        }
+        return code;
+    }
+}
