@@ -774,7 +774,7 @@ internal static class JavaToPythonPasses
                             }
                         }
 
-                        Copyright_Dorbevo_Software_Solutions_g1951._g1984(ref javaLine);
+                        NumericLiterals.ConvertSuffixes(ref javaLine);
                         _g1719.Copyright_Dorbevo_Software_Solutions_g1741(ref javaLine);
 
                         if (_g2378._g2422(javaLine, javaLines, ref javaLineNumber, javaLineComment)) continue;
