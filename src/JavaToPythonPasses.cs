@@ -614,7 +614,7 @@ internal static class JavaToPythonPasses
                         return tryConverted;
                     }
                 }
-                _g1719._g1734(ref javaLine);
+                StatementConverter.ConvertArrayCreation(ref javaLine);
                 StatementConverter.ConvertStatementTail(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
                 string suffix = ConversionContext.Current.StatementQualifier;
                 if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
@@ -640,7 +640,7 @@ internal static class JavaToPythonPasses
                 // ".class.getName()" becomes ".__name__" before the member and type rewrites
                 // below, which would otherwise see the ".class" form.
                 javaLine = TextUtilities.ReplaceCode(javaLine, ".class.getName()", ".__name__", true, false, true);
-                _g1719.Copyright_Dorbevo_Software_Solutions_g1731(ref javaLine, isFieldDeclaration || inTry);
+                StatementConverter.ConvertAssignmentsWithinExpressions(ref javaLine, isFieldDeclaration || inTry);
                 TargetData.Instance._g1785(ref javaLine, false);
                 TargetData.Instance._g1784(ref javaLine, false);
                 _g1594._g1617(ref javaLine);
@@ -655,7 +655,7 @@ internal static class JavaToPythonPasses
                 TargetData.Instance.ReplaceConstructorCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
                 TargetData.Instance.ReplaceQualifiedMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
                 JavaLibraryConversion.ConvertArrayMethods(ref javaLine);
-                _g1719._g1745(ref javaLine);
+                StatementConverter.ConvertUnsignedRightShift(ref javaLine);
                 _g1719._g1730(ref javaLine);
             }
         }
@@ -2261,7 +2261,12 @@ internal static class StatementConverter
         ControlStatements.SplitForHeader(line, out string initializer, out string condition, out string updater);
         string indentation = TextUtilities.GetIndentation(line);
         foreach (string part in TextUtilities.SplitOutsideBrackets(initializer, ',', false))
-            output.Append(Environment.NewLine + indentation + part);
+        {
+            // "int i = 0" declares as well: the type goes, "i = 0" stays.
+            int equals = part.IndexOf('=');
+            string assignment = equals > 0 && JavaSyntax.IsDeclaration(part) ? Identifiers.LastWord(part.Substring(0, equals), -1) + " = " + part.Substring(equals + 1).Trim() : part.Trim();
+            output.Append(Environment.NewLine + indentation + assignment);
+        }
         line = indentation + "while " + (condition.Trim().Length > 0 ? condition.Trim() : "True") + ":";
         updateText = "";
         foreach (string part in TextUtilities.SplitOutsideBrackets(updater, ',', false))
@@ -2356,5 +2361,103 @@ internal static class StatementConverter
             line = indentation + "else:";
         else
             line = indentation + "if True:";
+    }
+
+    /// <summary>
+    /// "new int[n]" becomes "[0] * (n)", "new String[n]" "[None] * (n)", and "new T[] {a, b}"
+    /// the list "[a, b]".
+    /// </summary>
+    public static void ConvertArrayCreation(ref string line)
+    {
+        int start = -1;
+        while ((start = TextUtilities.IndexOfWord(line, "new", start + 1, true)) > -1)
+        {
+            int typeStart = start + "new".Length;
+            string typeName = Identifiers.GetIdentifierAt(line, typeStart);
+            int afterType = line.IndexOf(typeName, typeStart) + typeName.Length;
+            if (typeName.Length == 0 || afterType >= line.Length)
+                continue;
+            while (afterType < line.Length && line[afterType] == '.')
+            {
+                string more = Identifiers.GetIdentifierAt(line, afterType + 1);
+                afterType = line.IndexOf(more, afterType + 1) + more.Length;
+            }
+            int bracket = afterType;
+            while (bracket < line.Length && line[bracket] == ' ') bracket++;
+            if (bracket >= line.Length || line[bracket] != '[')
+                continue;
+            int close = Brackets.FindClosing(line, bracket);
+            if (close < 0)
+                continue;
+            var sizes = new List<string> { line.Substring(bracket + 1, close - bracket - 1).Trim() };
+            int end = close + 1;
+            while (end < line.Length && line[end] == '[')
+            {
+                int dimensionEnd = Brackets.FindClosing(line, end);
+                if (dimensionEnd < 0)
+                    break;
+                sizes.Add(line.Substring(end + 1, dimensionEnd - end - 1).Trim());
+                end = dimensionEnd + 1;
+            }
+            string size = sizes[0];
+            while (end < line.Length && line[end] == ' ')
+                end++;
+            if (size.Length == 0 && end < line.Length && line[end] == '{')
+            {
+                int braceEnd = Brackets.FindClosing(line, end);
+                if (braceEnd < 0)
+                    continue;
+                string items = line.Substring(end + 1, braceEnd - end - 1).Replace('{', '[').Replace('}', ']');
+                line = line.Substring(0, start) + "[" + items + "]" + line.Substring(braceEnd + 1);
+            }
+            else if (size.Length > 0)
+            {
+                string element = typeName == "boolean" ? "False" : typeName == "char" ? "'\\0'" : (typeName == "int" || typeName == "long" || typeName == "short" || typeName == "byte") ? "0" : (typeName == "double" || typeName == "float") ? "0.0" : "None";
+                // Inner dimensions are built once per outer element, so the rows are separate lists.
+                string list = sizes[sizes.Count - 1].Length > 0 ? "[" + element + "] * (" + sizes[sizes.Count - 1] + ")" : "None";
+                for (int k = sizes.Count - 2; k >= 0; k--)
+                    list = "[" + list + " for _ in range(" + sizes[k] + ")]";
+                line = line.Substring(0, start) + list + line.Substring(end);
+            }
+        }
+    }
+
+    /// <summary>
+    /// An assignment inside an expression, as in "while ((line = r.readLine()) != null)",
+    /// becomes the walrus operator ":=" when that option is on; otherwise it is left and noted.
+    /// </summary>
+    public static void ConvertAssignmentsWithinExpressions(ref string line, bool isDeclaration)
+    {
+        byte[] map = TextUtilities.CodeMap(line);
+        for (int i = 1; i < line.Length - 1; i++)
+        {
+            if (map[i] != 0 || line[i] != '=' || "=!<>+-*/%&|^:".IndexOf(line[i - 1]) > -1 || line[i + 1] == '=')
+                continue;
+            if (!Brackets.IsInside(line, i, BracketType.Round))
+                continue;
+            if (Options.PythonTargetOptions.UseWalrusOperator)
+            {
+                line = line.Substring(0, i) + ":=" + line.Substring(i + 1);
+                map = TextUtilities.CodeMap(line);
+                i++;
+            }
+            else
+            {
+                ConversionErrors.AddError(ConversionNoteType.AssignmentsWithinExpressionsNotConverted);
+                return;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Python has no unsigned right shift: "&gt;&gt;&gt;" becomes "&gt;&gt;" with a note.
+    /// </summary>
+    public static void ConvertUnsignedRightShift(ref string line)
+    {
+        if (TextUtilities.IndexOfCode(line, ">>>", 0, true, true) > -1)
+        {
+            line = TextUtilities.ReplaceCode(line, ">>>", ">>", false, true, true);
+            ConversionErrors.AddError(ConversionNoteType.UnsignedRightShift);
+        }
     }
 }

@@ -24,7 +24,7 @@ internal static class NumericLiterals
             if (!hex && (suffix == "f" || suffix == "F" || suffix == "d" || suffix == "D") && number.IndexOf('.') < 0 && number.IndexOfAny(new[] { 'e', 'E' }) < 0)
                 number += ".0";
             else if (!hex && number.Length > 1 && number[0] == '0' && char.IsDigit(number[1]) && number.IndexOf('.') < 0)
-                number = "0o" + number.TrimStart('0');
+                number = number.TrimStart('0').Length == 0 ? "0" : "0o" + number.TrimStart('0');
             result.Append(line, done, match.Index - done).Append(number);
             done = match.Index + match.Length;
         }
