@@ -23,9 +23,9 @@ namespace AggregateConverterAvalonia
             winMain window = Program.MainWindow;
 
             if (sourceFolder.Length == 0)
-                return await Refuse(silent, "Enter the " + AppCore.SourceLanguageName + " source folder.");
+                return await Refuse(silent, "Select a folder for the " + AppCore.SourceLanguageName + " source files.");
             if (!Directory.Exists(sourceFolder))
-                return await Refuse(silent, "The source folder " + sourceFolder + " does not exist.");
+                return await Refuse(silent, "The " + AppCore.SourceLanguageName + " source folder specified was not found.");
             if (targetFolder.Length == 0)
                 return await Refuse(silent, "Enter the " + AppCore.targetLanguage + " output folder.");
             string fullSource = Path.GetFullPath(sourceFolder).TrimEnd(Path.DirectorySeparatorChar);
@@ -41,6 +41,8 @@ namespace AggregateConverterAvalonia
 
             List<string> files = Directory.EnumerateFiles(fullSource, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).ToList();
             List<string> codeFiles = files.Where(IsCodeFile).ToList();
+            if (codeFiles.Count == 0)
+                return await Refuse(silent, "No " + AppCore.SourceLanguageName + " source files were found in the folder specified.");
             bool copyOthers = Options.General.CopyNonCodeFiles;
 
             window.SetBusy(true);
@@ -94,12 +96,14 @@ namespace AggregateConverterAvalonia
             if (!completed)
             {
                 if (!silent)
-                    await MessageDialogs.ShowMessage(window, "The conversion was cancelled.");
+                    await MessageDialogs.ShowMessage(window, "The folder conversion was cancelled.");
                 return false;
             }
 
             ConversionHistory.Add(fullSource, fullTarget, DateTime.Now, messages);
             window.ConversionCompleted(fullTarget);
+            if (App.IsFreeEdition && !silent)
+                await App.ShowFreeEditionNotice();
             if (!silent && !multiple)
                 await MessageDialogs.ShowMessage(window, "The conversion is complete: " + codeFiles.Count + " " + AppCore.SourceLanguageName + " file" + (codeFiles.Count == 1 ? "" : "s") + " converted.");
             return true;

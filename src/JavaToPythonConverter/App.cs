@@ -48,6 +48,14 @@ internal static class App
     }
 
     /// <summary>
+    /// The Free Edition's notice after a folder conversion, with the purchase link.
+    /// </summary>
+    public static System.Threading.Tasks.Task ShowFreeEditionNotice()
+    {
+        return new winFreeEditionNag("This folder was converted by the Free Edition of " + ProductName + ".").ShowDialog(Program.MainWindow);
+    }
+
+    /// <summary>
     /// The source line and the partly converted line that the engine works on, for the
     /// messages of a failed conversion.
     /// </summary>
