@@ -268,7 +268,7 @@ internal static class JavaToPythonPasses
 
         string annotationText;
         bool hasAnnotation, isAnnotationInterface, annotationRemoved;
-        _g1594._g1613(ref javaLine, isNested, state.InEnum,
+        JavaConstructs.ConvertAnnotations(ref javaLine, isNested, state.InEnum,
                       out annotationText, out hasAnnotation, out isAnnotationInterface, out annotationRemoved);
 
         if (isAnnotationInterface)
@@ -428,7 +428,7 @@ internal static class JavaToPythonPasses
                 }
                 bool isWhileLoop;
                 if (TextUtilities.StartsWithAt(javaLine, 0, "assert", true, false, true))
-                    _g1594._g1600(ref javaLine);
+                    JavaConstructs.ConvertAssert(ref javaLine);
                 else if (CodeAnalysis.IsLocalDeclaration(javaLine))
                 {
                     // inTry is passed to the later rewrites as the same flag that field
@@ -980,7 +980,7 @@ internal static class JavaToPythonPasses
                             if (baseConstructors != null && baseConstructors._g2149)
                             {
                                 // Implicit super class constructor call.
-                                string outerArgument = _g1594._g1605(baseClass.QualifiedName, ConversionContext.Current.QualifiedTypeName);
+                                string outerArgument = JavaConstructs.OuterArgument(baseClass.QualifiedName, ConversionContext.Current.QualifiedTypeName);
                                 insertIndex = firstStatementIndex;
                                 javaLines.Insert(insertIndex, JavaKeywords.SUPER_KEYWORD + "(" + outerArgument + ");");
                             }
@@ -999,9 +999,9 @@ internal static class JavaToPythonPasses
                             // "this(<outer>)".
                             int parenIndex = firstStatement.IndexOf('(');
                             if (Brackets.InnerText(firstStatement, parenIndex).Length == 0)
-                                firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603);
+                                firstStatement = firstStatement.Insert(parenIndex + 1, JavaConstructs.OuterInstanceName);
                             else
-                                firstStatement = firstStatement.Insert(parenIndex + 1, _g1594._g1603 + ", ");
+                                firstStatement = firstStatement.Insert(parenIndex + 1, JavaConstructs.OuterInstanceName + ", ");
                             javaLines[firstStatementIndex] = firstStatement;
                         }
                         else if (callsSuper)
@@ -1015,7 +1015,7 @@ internal static class JavaToPythonPasses
                                 // the outer argument. It is built as a creation expression so that
                                 // _g1785 adds the right arguments, and the text from its '(' is
                                 // then put back after the call keyword.
-                                if (!TextUtilities.StartsWithAt(arguments, 1, _g1594._g1603, true, true, true))
+                                if (!TextUtilities.StartsWithAt(arguments, 1, JavaConstructs.OuterInstanceName, true, true, true))
                                 {
                                     string creation = "x = new " + baseClass.Name + baseClass.TypeArguments + arguments;
                                     TargetData.Instance._g1785(ref creation, false);
@@ -1038,17 +1038,17 @@ internal static class JavaToPythonPasses
                 {
                     int headerParen = javaLine.IndexOf('(');
                     string parameters = Brackets.TextBetween(javaLine, headerParen);
-                    if (Ordinal.IndexOf(parameters, _g1594._g1603) == -1)
+                    if (Ordinal.IndexOf(parameters, JavaConstructs.OuterInstanceName) == -1)
                     {
                         string outerType = ConversionContext.Current.OuterTypeName;
                         if (parameters.Length == 0)
-                            javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603);
+                            javaLine = javaLine.Insert(headerParen + 1, JavaConstructs.OuterInstanceName);
                         else
-                            javaLine = javaLine.Insert(headerParen + 1, _g1594._g1603 + ", ");
+                            javaLine = javaLine.Insert(headerParen + 1, JavaConstructs.OuterInstanceName + ", ");
 
                         insertIndex++;
-                        javaLines.Insert(insertIndex, bodyIndent + PyFormatting.Indent + "this." + _g1594._g1603 + " = " + _g1594._g1603 + ";");
-                        TargetData.Instance.AddLocalVariable(_g1594._g1603, 0, false, outerType, "", ConversionContext.Current.QualifiedTypeName);
+                        javaLines.Insert(insertIndex, bodyIndent + PyFormatting.Indent + "this." + JavaConstructs.OuterInstanceName + " = " + JavaConstructs.OuterInstanceName + ";");
+                        TargetData.Instance.AddLocalVariable(JavaConstructs.OuterInstanceName, 0, false, outerType, "", ConversionContext.Current.QualifiedTypeName);
 
                         if (InstanceFieldTracker.CurrentClassHasInstanceFields)
                         {

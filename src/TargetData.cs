@@ -323,7 +323,7 @@ sealed class TargetData : TargetDataBase
 				if (outerType != null && outerType.IsInnerClass)
 				{
 					string outerName = TypeState.Instance.OuterTypeName;
-					parameterList = TypeState.Instance.TypePrefix + outerName + " " + ConverterNames.OuterInstance + (parameterList.Length > 0 ? ", " + parameterList : "");
+					parameterList = TypeState.Instance.TypePrefix + outerName + " " + JavaConstructs.OuterInstanceName + (parameterList.Length > 0 ? ", " + parameterList : "");
 				}
 			}
 
