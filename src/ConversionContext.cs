@@ -50,6 +50,17 @@ internal sealed class ConversionContext
         StatementQualifier = "";
     }
 
+    /// <summary>
+    /// The Python module that the converted file becomes: the file's name without extension,
+    /// "" for a snippet.
+    /// </summary>
+    public string ModuleName { get; set; } = "";
+
+    public string GetModuleName()
+    {
+        return ModuleName;
+    }
+
     public void SetPackage(string packageName)
     {
         PackageName = packageName;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Dorbevo;
+using JavaToPythonConverter;
 
 /// <summary>
 /// Tracks which helper classes and the main function were used during a conversion, and either
@@ -9,8 +11,8 @@ using System.Text;
 /// </summary>
 internal static class ConversionErrorManager
 {
-    private static readonly Dictionary<ErrorFile, ConversionErrorManagementObject> _errorFileDict =
-        new Dictionary<ErrorFile, ConversionErrorManagementObject>();
+    private static readonly Dictionary<HelperKind, ConversionErrorManagementObject> _errorFileDict =
+        new Dictionary<HelperKind, ConversionErrorManagementObject>();
 
     private static string _primaryCode;
     private static string _callToMain;
@@ -25,28 +27,28 @@ internal static class ConversionErrorManager
     {
         _errorFileDict.Clear();
 
-        _errorFileDict.Add(ErrorFile.ArrayHelper, new ConversionErrorManagementObject(
+        _errorFileDict.Add(HelperKind.ArrayHelper, new ConversionErrorManagementObject(
             JavaToPythonHelperClasses.ArrayHelperClassName,
             JavaToPythonHelperClasses.ArrayHelperClassName + App.HeaderFileExtension,
             JavaToPythonHelperClasses.ArrayHelperClassText));
 
-        _errorFileDict.Add(ErrorFile.CloseableInterface, new ConversionErrorManagementObject(
+        _errorFileDict.Add(HelperKind.CloseableInterface, new ConversionErrorManagementObject(
             JavaToPythonHelperClasses.CloseableInterfaceFileName,
             JavaToPythonHelperClasses.ClosesableInterfaceClassName + App.HeaderFileExtension,
             JavaToPythonHelperClasses.CloseableInterfaceClassText));
 
         // The main function has no class name, file name or fixed text; CreateMainFunction sets
         // its file name and generates its text.
-        _errorFileDict.Add(ErrorFile.MainFunction, new ConversionErrorManagementObject("", "", ""));
+        _errorFileDict.Add(HelperKind.MainFunction, new ConversionErrorManagementObject("", "", ""));
     }
 
-    public static void MarkErrorFileUsed(ErrorFile file) { if (_errorFileDict.ContainsKey(file)) _errorFileDict[file].MarkUsed(); }
+    public static void MarkErrorFileUsed(HelperKind file) { if (_errorFileDict.ContainsKey(file)) _errorFileDict[file].MarkUsed(); }
 
-    public static bool IsErrorFileUsed(ErrorFile file) { return _errorFileDict.ContainsKey(file) && _errorFileDict[file].FileIsUsed; }
+    public static bool IsErrorFileUsed(HelperKind file) { return _errorFileDict.ContainsKey(file) && _errorFileDict[file].FileIsUsed; }
 
-    public static void ResetErrorFiles() { foreach (ErrorFile file in _errorFileDict.Keys) _errorFileDict[file].ResetUsedFile(); }
+    public static void ResetErrorFiles() { foreach (HelperKind file in _errorFileDict.Keys) _errorFileDict[file].ResetUsedFile(); }
 
-    public static void SetFilename(ErrorFile file, string filename) { if (_errorFileDict.ContainsKey(file)) _errorFileDict[file].SetFilename(filename); }
+    public static void SetFilename(HelperKind file, string filename) { if (_errorFileDict.ContainsKey(file)) _errorFileDict[file].SetFilename(filename); }
 
     /// <summary>
     /// Appends each used helper to the converted text and clears its used flag, so a second call
@@ -54,18 +56,18 @@ internal static class ConversionErrorManager
     /// </summary>
     public static void AppendErrorContentToConvertedCode(ref string cfi)
     {
-        foreach (ErrorFile file in _errorFileDict.Keys)
+        foreach (HelperKind file in _errorFileDict.Keys)
         {
             if (!_errorFileDict[file].FileIsUsed)
                 continue;
 
             var sb = new StringBuilder();
             sb.Append("\r\n\r\n" +
-                "# " + (file == ErrorFile.MainFunction ? "Main function" : "Helper class") + " added by " + App.ProductName + ":");
+                "# " + (file == HelperKind.MainFunction ? "Main function" : "Helper class") + " added by " + App.ProductName + ":");
 
             // The main function text lives in _callToMain, not in TextContent, which stays empty
             // for that entry.
-            if (file == ErrorFile.MainFunction)
+            if (file == HelperKind.MainFunction)
                 sb.Append("\r\n\r\n" + _callToMain);
             else
                 sb.Append("\r\n\r\n" + _errorFileDict[file].TextContent);
@@ -87,19 +89,19 @@ internal static class ConversionErrorManager
         else if (folder.EndsWith("/"))
             folder = folder.TrimEnd('/');
 
-        foreach (ErrorFile file in _errorFileDict.Keys)
+        foreach (HelperKind file in _errorFileDict.Keys)
         {
             if (!_errorFileDict[file].FileIsUsed)
                 continue;
             string path = folder + Path.DirectorySeparatorChar + _errorFileDict[file].Filename;
             string content;
 
-            if (file == ErrorFile.MainFunction)
+            if (file == HelperKind.MainFunction)
                 content = _callToMain + "\r\n";
             else
                 content = _errorFileDict[file].TextContent + "\r\n";
 
-            StreamWriterWithEncoding.WriteAllText(path, content, new UTF8Encoding(StreamWriterWithEncoding.UseByteOrderMark));
+            FileIO.WriteFile(path, content, new UTF8Encoding(FileIO.WriteByteOrderMark));
         }
     }
 
@@ -107,7 +109,7 @@ internal static class ConversionErrorManager
     {
         get
         {
-            foreach (ErrorFile file in _errorFileDict.Keys)
+            foreach (HelperKind file in _errorFileDict.Keys)
                 if (_errorFileDict[file].FileIsUsed)
                     return true;
             return false;
@@ -122,18 +124,18 @@ internal static class ConversionErrorManager
     {
         _callToMain = "";
 
-        _primaryCode = PackageTracker.Instance.GetModuleName();
+        _primaryCode = ConversionContext.Current.GetModuleName();
 
         // A snippet with no module name falls back to "snippet", so the file becomes
         // "snippet_main" plus the header extension rather than a bare "_main".
         if (App.IsSnippetConversion && _primaryCode.Length == 0)
             _primaryCode = "snippet";
 
-        MarkErrorFileUsed(ErrorFile.MainFunction);
-        SetFilename(ErrorFile.MainFunction, _primaryCode.ToLower() + "_main" + App.HeaderFileExtension);
+        MarkErrorFileUsed(HelperKind.MainFunction);
+        SetFilename(HelperKind.MainFunction, _primaryCode.ToLower() + "_main" + App.HeaderFileExtension);
 
         // A non-empty package gives a qualified call, so package "app" produces "app.main([])".
-        string codeSpace = PackageTracker.Instance.PackageName;
+        string codeSpace = ConversionContext.Current.PackageName;
         if (codeSpace.Length > 0)
             codeSpace = codeSpace + ".";
 
@@ -176,5 +178,22 @@ internal static class ConversionErrorManager
         public void ResetUsedFile() { FileIsUsed = false; }
 
         public void SetFilename(string filename) { Filename = filename; }
+    }
+}
+
+/// <summary>
+/// The last step of a conversion: a snippet gets the helper classes and main function that it
+/// used appended; for a file, the folder conversion writes them beside the output instead.
+/// "ignore" marker lines go.
+/// </summary>
+internal static class OutputCleanup
+{
+    public static void Apply(ref string pythonCode)
+    {
+        if (App.IsSnippetConversion)
+            ConversionErrorManager.AppendErrorContentToConvertedCode(ref pythonCode);
+        var lines = new List<string>(TextUtilities.ConvertToLinesArray(pythonCode));
+        lines.RemoveAll(line => line == "ignore");
+        pythonCode = string.Join("\r\n", lines);
     }
 }

@@ -63,3 +63,35 @@ internal static class JavaToPythonHelperClasses
         }
     }
 }
+
+internal static class CopyrightInfo
+{
+    /// <summary>
+    /// The years of the copyright notice in the helper classes: the build year of this copy.
+    /// </summary>
+    public static string CopyrightYearRange(string productName)
+    {
+        return Dorbevo.LicenseProcessing.InstalledCopyBuildDate.Substring(0, 4);
+    }
+}
+
+/// <summary>
+/// The helper classes that a snippet conversion appended to its output.
+/// </summary>
+internal static class SnippetFiles
+{
+    private static readonly System.Collections.Generic.List<string> _fileNames = new System.Collections.Generic.List<string>();
+
+    public static System.Collections.Generic.IEnumerable<string> FileNames => _fileNames;
+
+    public static void Clear()
+    {
+        _fileNames.Clear();
+    }
+
+    public static void AddFileName(string className)
+    {
+        if (!_fileNames.Contains(className))
+            _fileNames.Add(className);
+    }
+}

@@ -62,6 +62,9 @@ namespace AggregateConverterAvalonia
                     string output = Path.Combine(fullTarget, Path.ChangeExtension(relative, AppCore._outputCodeFileExtension));
                     var time = System.Diagnostics.Stopwatch.StartNew();
                     messages += await Task.Run(() => ConvertFile(codeFiles[i], output));
+                    // The helper classes and main function that the file used go beside it.
+                    ConversionErrorManager.WriteErrorFiles(Path.GetDirectoryName(output));
+                    ConversionErrorManager.ResetErrorFiles();
                     General_Functions.RecordFileProcessed(relative, time);
                     window.SetProgress(i + 1);
                     AppCore.MarkActivity(true);
