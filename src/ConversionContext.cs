@@ -96,10 +96,7 @@ internal sealed class ConversionContext
     /// <summary>
     /// The name of the innermost type being declared, or "".
     /// </summary>
-    public string ClassName()
-    {
-        return Top?.Name ?? "";
-    }
+    public string ClassName => Top?.Name ?? "";
 
     public TypeKind CurrentTypeKind => Top?.Kind ?? TypeKind.None;
 

@@ -22,7 +22,7 @@ internal static class InstanceFieldTracker
     {
 
         // Either flag lets the detector treat line i as a field declaration.
-        if (FieldDetector.IsFieldDeclaration(l, i, b1 || b2))
+        if (JavaSyntax.IsFieldDeclaration(l, i, b1 || b2))
         {
 
             found = true;

@@ -132,6 +132,19 @@ internal static class JavaSyntax
     }
 
     /// <summary>
+    /// Whether line index declares an instance field, when the caller knows it stands at class
+    /// level.
+    /// </summary>
+    public static bool IsFieldDeclaration(List<string> lines, int index, bool atClassLevel)
+    {
+        if (!atClassLevel)
+            return false;
+        string line = lines[index];
+        return ClassifyLine(line, StatementReader.IsCompleteStatement(line, lines, index), ConversionContext.Current.ClassName) == SectionType.FieldDeclaration
+            && TextUtilities.IndexOfWord(line, "static", 0, true) < 0;
+    }
+
+    /// <summary>
     /// A brace at class level that no header waits for opens an instance initializer block.
     /// </summary>
     public static bool IsInitializerBlock(List<string> lines, int index, bool inBody)

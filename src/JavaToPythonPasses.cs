@@ -346,7 +346,7 @@ internal static class JavaToPythonPasses
                 kind = SectionType.Other;
             else
             {
-                kind = JavaSyntax.ClassifyLine(javaLine, isCompleteStatement, ConversionContext.Current.ClassName());
+                kind = JavaSyntax.ClassifyLine(javaLine, isCompleteStatement, ConversionContext.Current.ClassName);
                 switch (kind)
                 {
                     case SectionType.AbstractMethodHeader:
@@ -381,7 +381,7 @@ internal static class JavaToPythonPasses
                         break;
                     case SectionType.FieldDeclaration:
                         bool fieldHandled, convertedToStatements;
-                        StatementConversions.ConvertFieldDeclaration(ref javaLine, ConversionContext.Current.ClassName(), MemberSearchScope.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
+                        StatementConversions.ConvertFieldDeclaration(ref javaLine, ConversionContext.Current.ClassName, MemberSearchScope.None, false, javaLines, ref javaLineNumber, state, out fieldHandled, out convertedToStatements, out typeHintFieldDeclaration);
                         // The field expanded into separate statements that were inserted into
                         // javaLines, so this original line is dropped.
                         if (convertedToStatements) return true;
@@ -644,7 +644,7 @@ internal static class JavaToPythonPasses
                 TargetData.Instance._g1785(ref javaLine, false);
                 TargetData.Instance._g1784(ref javaLine, false);
                 _g1594._g1617(ref javaLine);
-                string className = ConversionContext.Current.ClassName();
+                string className = ConversionContext.Current.ClassName;
                 TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
                 TargetData.Instance.ReplaceOuterMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
                 TargetData.Instance.ReplaceQualifiedMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
@@ -935,7 +935,7 @@ internal static class JavaToPythonPasses
         string methodName;
         TypeReference returnType;
         int parameterCount;
-        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName(), false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
+        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName, false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
         if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance._g2339(methodName) > 1)
             ConversionErrors.AddError(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
@@ -1124,7 +1124,7 @@ internal static class JavaToPythonPasses
         {
             if (state.IsConstructor)
             {
-                string className = ConversionContext.Current.ClassName();
+                string className = ConversionContext.Current.ClassName;
                 if (className.Length > 0)
                 {
                     _g3419 constructors = TargetData.Instance._g2300;
@@ -1436,7 +1436,7 @@ internal static class JavaToPythonPasses
                     if (closedClass)
                     {
                         _g308._g310();
-                        if (Ordinal.IndexOf(ConversionContext.Current.ClassName(), _g759._g762) == -1)
+                        if (Ordinal.IndexOf(ConversionContext.Current.ClassName, _g759._g762) == -1)
                         {
                             _g759._g764();
                         }
@@ -1638,7 +1638,7 @@ internal static class JavaToPythonPasses
         string methodName;
         TypeReference returnType;
         int parameterCount;
-        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName(), false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
+        StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName, false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         state.InMethodBody = true;
         javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
@@ -1768,7 +1768,7 @@ internal static class JavaToPythonPasses
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, "");
                     openingBraceIndex++;
-                    javaLines.Insert(openingBraceIndex, memberIndent + "public " + ConversionContext.Current.ClassName() + "()");
+                    javaLines.Insert(openingBraceIndex, memberIndent + "public " + ConversionContext.Current.ClassName + "()");
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "{");
                     InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, memberIndent);

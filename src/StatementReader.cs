@@ -45,6 +45,20 @@ internal static class StatementReader
     }
 
     /// <summary>
+    /// Adds the lines of the statement that starts at index, up to the one that ends it.
+    /// </summary>
+    public static void GetStatementLines(List<string> lines, int index, List<string> statementLines)
+    {
+        for (int i = index; i < lines.Count; i++)
+        {
+            statementLines.Add(lines[i]);
+            string code = lines[i].Trim();
+            if (code.EndsWith(";") || code.EndsWith("{") || code.EndsWith("}"))
+                break;
+        }
+    }
+
+    /// <summary>
     /// Comments out the statement or block that starts at index: the line itself and, for a
     /// block, every line up to the brace that closes it.
     /// </summary>
