@@ -115,4 +115,22 @@ internal static class Brackets
         }
         return false;
     }
+
+    /// <summary>
+    /// The index just after the "[]" pairs (or "[n]" groups) that start at start.
+    /// </summary>
+    public static int FindEndOfArrayBrackets(string text, int start)
+    {
+        int index = text.IndexOf('[', start);
+        while (index > -1 && index < text.Length && text[index] == '[')
+        {
+            int close = FindClosing(text, index);
+            if (close < 0)
+                break;
+            index = close + 1;
+            while (index < text.Length && text[index] == ' ')
+                index++;
+        }
+        return index;
+    }
 }

@@ -74,4 +74,32 @@ internal static class CodeAnalysis
             return rest.IndexOf('=') > -1;
         return JavaSyntax.IsDeclaration(rest);
     }
+
+    /// <summary>
+    /// Splits a declaration without modifiers, "Map&lt;K, V&gt;[] a = x", into its type name,
+    /// type arguments, array suffix and the rest after the type.
+    /// </summary>
+    public static void SplitDeclaration(string declaration, out string typeName, out string typeArguments, out string arraySuffix, out string rest)
+    {
+        string text = declaration.Trim();
+        int end = 0;
+        while (end < text.Length && (TextUtilities.IsIdentifierChar(text[end]) || text[end] == '.'))
+            end++;
+        while (end < text.Length && text[end] == ' ' && end + 1 < text.Length && text[end + 1] == '<')
+            end++;
+        if (end < text.Length && text[end] == '<')
+        {
+            int close = Brackets.FindClosing(text, end);
+            end = close < 0 ? text.Length : close + 1;
+        }
+        int suffixEnd = end;
+        while (suffixEnd < text.Length && (text[suffixEnd] == '[' || text[suffixEnd] == ']' || text[suffixEnd] == ' ' || text[suffixEnd] == '.'))
+        {
+            if (text[suffixEnd] == ' ' && suffixEnd + 1 < text.Length && text[suffixEnd + 1] != '[' && text[suffixEnd + 1] != '.')
+                break;
+            suffixEnd++;
+        }
+        SplitType(text.Substring(0, suffixEnd), out typeName, out typeArguments, out arraySuffix);
+        rest = text.Substring(suffixEnd).Trim();
+    }
 }

@@ -15,6 +15,8 @@ internal static class JavaKeywords
     public const string FINAL_KEYWORD = "final";
     public const string IMPLEMENTS_KEYWORD = "implements";
     public const string INTERFACE_KEYWORD = "interface";
+    public const string PRIVATE_KEYWORD = "private";
+    public const string PROTECTED_KEYWORD = "protected";
     public const string PUBLIC_KEYWORD = "public";
     public const string RETURN_KEYWORD = "return";
     public const string STATIC_KEYWORD = "static";

@@ -64,13 +64,13 @@ static class VariableDeclarations
         if (isField)
         {
             // Get modifiers
-            while ((spaceIndex = TextUtil.IndexOfUnquoted(declaration, ' ', 0)) > -1)
+            while ((spaceIndex = TextUtilities.IndexOfCode(declaration, ' ', 0)) > -1)
             {
-                if (App.CancelRequested) { return false; }
+                if (App.IsCancelled) { return false; }
                 word = declaration.Substring(0, spaceIndex);
                 isModifier = false;
                 if (word.IndexOf('<') == -1)
-                    if (word == JavaKeywords.Protected || (word == JavaKeywords.Public || word == JavaKeywords.Private || word == JavaKeywords.Static) || word == JavaKeywords.Final || word == "volatile")
+                    if (word == JavaKeywords.PROTECTED_KEYWORD || (word == JavaKeywords.PUBLIC_KEYWORD || word == JavaKeywords.PRIVATE_KEYWORD || word == JavaKeywords.STATIC_KEYWORD) || word == JavaKeywords.FINAL_KEYWORD || word == "volatile")
                         isModifier = true;
                 if (isModifier)
                 {
@@ -89,11 +89,11 @@ static class VariableDeclarations
         else
         {
             // For locals and parameters, only final counts as a modifier.
-            while ((spaceIndex = TextUtil.IndexOfUnquoted(declaration, ' ', 0)) > -1)
+            while ((spaceIndex = TextUtilities.IndexOfCode(declaration, ' ', 0)) > -1)
             {
-                if (App.CancelRequested) { return false; }
+                if (App.IsCancelled) { return false; }
                 word = declaration.Substring(0, spaceIndex);
-                if (word == JavaKeywords.Final)
+                if (word == JavaKeywords.FINAL_KEYWORD)
                 {
                     if (modifiers.Length == 0) modifiers = word; else modifiers = modifiers + " " + word;
                     declaration = declaration.Substring(word.Length + 1);
@@ -102,25 +102,25 @@ static class VariableDeclarations
                     break;
             }
         }
-        TypeSplitter.SplitDeclaration(declaration, out typeName, out genericArguments, out arraySuffix, out rest);
+        CodeAnalysis.SplitDeclaration(declaration, out typeName, out genericArguments, out arraySuffix, out rest);
         if (!isField && typeName == "var") isVar = true;
 
         // A var declaration is not split on commas, because Java allows only one declarator with
         // var.
         if (isVar) declarators = new string[] { rest };
-        else declarators = TextUtil.SplitUnquoted(rest, ',', false);
+        else declarators = TextUtilities.SplitOutsideBrackets(rest, ',', false);
 
         for (int i = 0; i < declarators.Length; i++)
         {
             string declarator = declarators[i].Trim();
-            string name = Common.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(declarator, 0);
+            string name = Identifiers.GetIdentifierAt(declarator, 0);
             if (name.Length == 0) return false;
             names.Add(name);
             string remainder = declarator.Trim().Substring(name.Length);
 
             if (isVar && !isField)
             {
-                if (TextUtil.ContainsUnquoted(remainder, 0, '=', true))
+                if (TextUtilities.ContainsUnquoted(remainder, 0, '=', true))
                 {
                     int equalsIndex = remainder.IndexOf('=');
                     string newTypeName, newGenericArguments, newArraySuffix;
@@ -143,10 +143,10 @@ static class VariableDeclarations
                 // name, as in "int a[]", apply only to that one.
                 if (arraySuffix.Length > 0)
                     dimensions = arraySuffix;
-                else if (TextUtil.ContainsUnquoted(remainder, 0, '[', true))
+                else if (TextUtilities.ContainsUnquoted(remainder, 0, '[', true))
                 {
                     remainder = remainder.TrimStart();
-                    int bracketsEnd = BracketMatcher.FindEndOfArrayBrackets(remainder, 0);
+                    int bracketsEnd = Brackets.FindEndOfArrayBrackets(remainder, 0);
                     if (bracketsEnd > -1)
                     {
                         dimensions = remainder.Substring(0, bracketsEnd + 1);
@@ -160,37 +160,37 @@ static class VariableDeclarations
                 else
                     arrayDimensions.Add("");
 
-                if (TextUtil.ContainsUnquoted(remainder, 0, '=', true))
+                if (TextUtilities.ContainsUnquoted(remainder, 0, '=', true))
                 {
                     // The diamond operator is filled with the declared type arguments, so "new
                     // ArrayList<>()" gets the type's arguments.
                     if (genericArguments.Length > 0)
                     {
-                        remainder = TextUtil.ReplaceUnquoted(remainder, "<>", genericArguments, false, false, true);
-                        remainder = TextUtil.ReplaceUnquoted(remainder, "< >", genericArguments, false, false, true);
+                        remainder = TextUtilities.ReplaceCode(remainder, "<>", genericArguments, false, false, true);
+                        remainder = TextUtilities.ReplaceCode(remainder, "< >", genericArguments, false, false, true);
                     }
                     int equalsIndex = remainder.IndexOf('=');
                     if (dimensions.Length > 0)
                     {
                         // An array initializer like "= {1, 2}" is given an explicit "new Type[]"
                         // prefix so it can later be converted as an array creation.
-                        if (TextUtil.NextNonWhitespaceChar(remainder, equalsIndex + 1) == '{')
+                        if (TextUtilities.NextNonSpaceChar(remainder, equalsIndex + 1) == '{')
                         {
                             int braceIndex = remainder.IndexOf('{', equalsIndex + 1);
-                            remainder = remainder.Insert(braceIndex, JavaTokens.New + " " + typeName + genericArguments + dimensions + " ");
+                            remainder = remainder.Insert(braceIndex, ReservedWords.New + " " + typeName + genericArguments + dimensions + " ");
                         }
                     }
                     else
                     {
-                        char nextChar = TextUtil.NextNonWhitespaceChar(remainder, equalsIndex + 1);
+                        char nextChar = TextUtilities.NextNonSpaceChar(remainder, equalsIndex + 1);
                         if (nextChar == '[')
                         {
                             int openIndex = remainder.IndexOf('[');
-                            int closeIndex = BracketMatcher.FindMatchingBracket(remainder, openIndex);
+                            int closeIndex = Brackets.FindClosing(remainder, openIndex);
                             if (closeIndex > -1)
                             {
-                                remainder = TextUtil.ReplaceAt(remainder, openIndex, 1, "[");
-                                remainder = TextUtil.ReplaceAt(remainder, closeIndex, 1, "]");
+                                remainder = TextUtilities.ReplaceAt(remainder, openIndex, 1, "[");
+                                remainder = TextUtilities.ReplaceAt(remainder, closeIndex, 1, "]");
                             }
                         }
                     }
@@ -214,22 +214,22 @@ static class VariableDeclarations
         isFinal = false;
 
         MultiLineParser.RestoreLiterals(ref cfi, out string _, out bool _, out bool _);
-        if (TextUtil.IndexOfWord(cfi, JavaKeywords.Final, 0, true) > -1)
+        if (TextUtilities.IndexOfWord(cfi, JavaKeywords.FINAL_KEYWORD, 0, true) > -1)
         {
             isFinal = true;
-            cfi = TextUtil.ReplaceWholeWord(cfi, JavaKeywords.Final, "", false, true);
+            cfi = TextUtilities.ReplaceWord(cfi, JavaKeywords.FINAL_KEYWORD, "", false, true);
         }
         cfi = cfi.Trim();
         if (cfi.Contains("..."))
         {
-            int ellipsisIndex = StringHelper.IndexOf(cfi, "...");
+            int ellipsisIndex = TextUtilities.IndexOf(cfi, "...");
             string typeText = cfi.Substring(0, ellipsisIndex).Trim();
             name = cfi.Substring(ellipsisIndex + "...".Length).Trim();
             isVarArgs = true;
             string baseType;
-            if (StringHelper.EndsWith(typeText, ']'))
+            if (Ordinal.EndsWith(typeText, ']'))
             {
-                int bracketIndex = BracketMatcher.FindMatchingOpenBracket(typeText, typeText.Length - 1);
+                int bracketIndex = Brackets.FindOpening(typeText, typeText.Length - 1);
                 string brackets = typeText.Substring(bracketIndex);
                 baseType = typeText.Substring(0, bracketIndex).TrimEnd();
                 arraySuffix = "[]" + brackets;
@@ -246,7 +246,7 @@ static class VariableDeclarations
             if (angleIndex > -1)
             {
                 typeName = typeText.Substring(0, angleIndex).TrimEnd();
-                int angleEnd = BracketMatcher.FindMatchingAngleBracket(typeText, angleIndex);
+                int angleEnd = Brackets.FindClosing(typeText, angleIndex);
                 if (angleEnd > -1)
                     genericArguments = typeText.Substring(angleIndex, 1 + angleEnd - angleIndex);
             }
@@ -255,16 +255,16 @@ static class VariableDeclarations
 
             return true;
         }
-        TypeSplitter.SplitDeclaration(cfi, out typeName, out genericArguments, out arraySuffix, out string rest);
+        CodeAnalysis.SplitDeclaration(cfi, out typeName, out genericArguments, out arraySuffix, out string rest);
         rest = rest.Trim();
-        name = Common.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(rest, 0);
+        name = Identifiers.GetIdentifierAt(rest, 0);
         if (name.Length == 0) return false;
         string remainder = rest.Trim().Substring(name.Length);
         // Brackets after the name, as in "int a[]", replace the suffix taken from the type.
-        if (TextUtil.ContainsUnquoted(remainder, 0, '[', true))
+        if (TextUtilities.ContainsUnquoted(remainder, 0, '[', true))
         {
             remainder = remainder.TrimStart();
-            int bracketsEnd = BracketMatcher.FindEndOfArrayBrackets(remainder, 0);
+            int bracketsEnd = Brackets.FindEndOfArrayBrackets(remainder, 0);
             if (bracketsEnd > -1) arraySuffix = remainder.Substring(0, bracketsEnd + 1);
         }
         return true;
