@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -12,8 +13,10 @@ internal static class JavaSource
     {
         parseResult = 0;
         var lines = new List<string>();
+        var splitter = new LineSplitter();
         foreach (string line in BlockCommentsToLineComments(source.Replace("\t", PyFormatting.Indent)))
-            SplitLine(line, lines);
+            splitter.SplitLine(line, lines);
+        splitter.Finish(lines);
         return string.Join("\r\n", lines);
     }
 
@@ -82,103 +85,139 @@ internal static class JavaSource
     }
 
     /// <summary>
-    /// Splits one source line at its statement ends and block braces. Braces of array
-    /// initializers and lambda bodies stay in the line, and "} while (...);" stays whole.
+    /// Splits source lines at statement ends and block braces. A statement whose brackets,
+    /// initializer braces or lambda body are still open at the end of a line continues on the
+    /// next one and is joined into one line; braces of array initializers and lambda bodies stay
+    /// in the statement, and "} while (...);" stays whole.
     /// </summary>
-    private static void SplitLine(string line, List<string> lines)
+    private sealed class LineSplitter
     {
-        string indentation = TextUtilities.GetIndentation(line);
-        string code = line.Trim();
-        if (code.Length == 0 || code.StartsWith(Comments.LineCommentToken))
+        private readonly StringBuilder _current = new StringBuilder();
+        private string _indentation = "";
+        private int _parens, _inlineBraces;
+
+        public void SplitLine(string line, List<string> lines)
         {
-            lines.Add(line);
-            return;
+            string code = line.Trim();
+            bool continuing = _current.Length > 0;
+            if (!continuing)
+                _indentation = TextUtilities.GetIndentation(line);
+            if (code.Length == 0 || code.StartsWith(Comments.LineCommentToken))
+            {
+                if (!continuing)
+                    lines.Add(line);
+                return;
+            }
+            if (continuing)
+                _current.Append(' ');
+            byte[] map = TextUtilities.CodeMap(code);
+            for (int i = 0; i < code.Length; i++)
+            {
+                char c = code[i];
+                if (map[i] == 2)
+                {
+                    // A trailing line comment stays with the statement before it.
+                    string comment = code.Substring(i);
+                    if (_current.ToString().Trim().Length > 0)
+                    {
+                        if (_parens == 0 && _inlineBraces == 0)
+                            _current.Append(' ').Append(comment);
+                    }
+                    else if (lines.Count > 0 && lines[lines.Count - 1].Trim() != "{" && lines[lines.Count - 1].Trim() != "}")
+                        lines[lines.Count - 1] += " " + comment;
+                    else
+                        lines.Add(_indentation + comment);
+                    break;
+                }
+                if (map[i] == 1)
+                {
+                    _current.Append(c);
+                    continue;
+                }
+                if (c == '(' || c == '[') _parens++;
+                else if (c == ')' || c == ']') _parens--;
+                if (c == '{' && _parens == 0)
+                {
+                    if (_inlineBraces > 0 || IsInlineBrace(_current.ToString()))
+                    {
+                        _inlineBraces++;
+                        _current.Append(c);
+                        continue;
+                    }
+                    Flush(lines);
+                    lines.Add(_indentation + "{");
+                    continue;
+                }
+                if (c == '}' && _parens == 0)
+                {
+                    if (_inlineBraces > 0)
+                    {
+                        _inlineBraces--;
+                        _current.Append(c);
+                        continue;
+                    }
+                    Flush(lines);
+                    string after = code.Substring(i + 1).TrimStart();
+                    if (TextUtilities.StartsWithAt(after, 0, "while", false, false, true))
+                    {
+                        _current.Append('}');
+                        continue;
+                    }
+                    if (after.StartsWith(";") || after.StartsWith(")") || after.StartsWith(","))
+                    {
+                        _current.Append('}');
+                        continue;
+                    }
+                    lines.Add(_indentation + "}");
+                    continue;
+                }
+                _current.Append(c);
+                if (c == ';' && _parens == 0 && _inlineBraces == 0)
+                    Flush(lines);
+            }
+            if (_parens <= 0 && _inlineBraces <= 0 && !EndsOpen(_current.ToString()))
+                Flush(lines);
         }
-        byte[] map = TextUtilities.CodeMap(code);
-        var current = new StringBuilder();
-        int parens = 0, inlineBraces = 0;
-        for (int i = 0; i < code.Length; i++)
+
+        /// <summary>
+        /// A line that ends in an operator, '=', ',' or "->" continues on the next one.
+        /// </summary>
+        private static bool EndsOpen(string text)
         {
-            char c = code[i];
-            if (map[i] == 2)
-            {
-                // A trailing line comment stays with the statement before it.
-                string comment = code.Substring(i);
-                if (current.ToString().Trim().Length > 0)
-                    current.Append(' ').Append(comment);
-                else if (lines.Count > 0 && lines[lines.Count - 1].Trim() != "{" && lines[lines.Count - 1].Trim() != "}")
-                    lines[lines.Count - 1] += " " + comment;
-                else
-                    current.Append(comment);
-                break;
-            }
-            if (map[i] == 1)
-            {
-                current.Append(c);
-                continue;
-            }
-            if (c == '(') parens++;
-            else if (c == ')') parens--;
-            if (c == '{' && parens == 0)
-            {
-                if (inlineBraces > 0 || IsInlineBrace(current.ToString()))
-                {
-                    inlineBraces++;
-                    current.Append(c);
-                    continue;
-                }
-                Flush(current, indentation, lines);
-                lines.Add(indentation + "{");
-                continue;
-            }
-            if (c == '}' && parens == 0)
-            {
-                if (inlineBraces > 0)
-                {
-                    inlineBraces--;
-                    current.Append(c);
-                    continue;
-                }
-                Flush(current, indentation, lines);
-                string after = code.Substring(i + 1).TrimStart();
-                if (TextUtilities.StartsWithAt(after, 0, "while", false, false, true))
-                {
-                    current.Append("} ");
-                    continue;
-                }
-                if (after.StartsWith(";") || after.StartsWith(")") || after.StartsWith(","))
-                {
-                    current.Append('}');
-                    continue;
-                }
-                lines.Add(indentation + "}");
-                continue;
-            }
-            current.Append(c);
-            if (c == ';' && parens == 0 && inlineBraces == 0)
-                Flush(current, indentation, lines);
+            string code = text.TrimEnd();
+            if (code.Length == 0)
+                return false;
+            char last = code[code.Length - 1];
+            return "=+-*/%&|^,.?:<".IndexOf(last) > -1 && !code.EndsWith("++") && !code.EndsWith("--")
+                && !(last == ':' && (TextUtilities.StartsWithAt(code, 0, "case", false, false, true) || code == "default:" || Identifiers.IsIdentifier(code.TrimEnd(':'))));
         }
-        Flush(current, indentation, lines);
+
+        /// <summary>
+        /// A brace opens an array initializer or a lambda body when "=", "]", ",", "(", "return"
+        /// or "->" stands before it.
+        /// </summary>
+        private static bool IsInlineBrace(string before)
+        {
+            string code = before.TrimEnd();
+            return code.EndsWith("=") || code.EndsWith("]") || code.EndsWith(",") || code.EndsWith("(") || code.EndsWith("->")
+                || code.EndsWith("return") || code.EndsWith("{");
+        }
+
+        public void Finish(List<string> lines)
+        {
+            Flush(lines);
+        }
+
+        private void Flush(List<string> lines)
+        {
+            string text = _current.ToString().Trim();
+            if (text.Length > 0)
+                lines.Add(_indentation + text);
+            _current.Clear();
+            _parens = Math.Max(0, _parens);
+        }
     }
 
-    /// <summary>
-    /// A brace opens an array initializer or a lambda body when "=", "]", ",", "(", "return" or
-    /// "->" stands before it.
-    /// </summary>
-    private static bool IsInlineBrace(string before)
-    {
-        string code = before.TrimEnd();
-        return code.EndsWith("=") || code.EndsWith("]") || code.EndsWith(",") || code.EndsWith("(") || code.EndsWith("->")
-            || code.EndsWith("return") || code.EndsWith("{");
-    }
-
-    private static void Flush(StringBuilder current, string indentation, List<string> lines)
-    {
-        string text = current.ToString().Trim();
-        if (text.Length > 0)
-            lines.Add(indentation + text);
-        current.Clear();
-    }
 }
 
 /// <summary>
