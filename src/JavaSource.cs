@@ -174,6 +174,8 @@ internal static class JavaSource
                 _current.Append(c);
                 if (c == ';' && _parens == 0 && _inlineBraces == 0)
                     Flush(lines);
+                else if (_parens == 0 && _inlineBraces == 0 && EndsControlHeader(_current.ToString(), c, code.Substring(i + 1)))
+                    Flush(lines);
             }
             if (_parens <= 0 && _inlineBraces <= 0 && !EndsOpen(_current.ToString()))
                 Flush(lines);
@@ -201,6 +203,31 @@ internal static class JavaSource
             string code = before.TrimEnd();
             return code.EndsWith("=") || code.EndsWith("]") || code.EndsWith(",") || code.EndsWith("(") || code.EndsWith("->")
                 || code.EndsWith("return") || code.EndsWith("{");
+        }
+
+        /// <summary>
+        /// A control header ("if (c)", "for (...)", "while (c)", "else", "do") followed on the same
+        /// line by its one-statement body ends its own line; the body goes on the next.
+        /// </summary>
+        private static bool EndsControlHeader(string current, char last, string after)
+        {
+            string rest = after.TrimStart();
+            if (rest.Length == 0 || rest.StartsWith("{") || rest.StartsWith(";") || rest.StartsWith(Comments.LineCommentToken))
+                return false;
+            string code = current.Trim();
+            if (last == ')')
+            {
+                foreach (string keyword in new[] { "if", "for", "while", "else if", "catch", "switch", "synchronized" })
+                {
+                    if (code.StartsWith(keyword) && TextUtilities.StartsWithAt(code, 0, keyword, false, false, true))
+                    {
+                        int open = code.IndexOf('(');
+                        return open > -1 && Brackets.FindClosing(code, open) == code.Length - 1;
+                    }
+                }
+                return false;
+            }
+            return (code == "else" || code == "do" || code == "try" || code == "finally") && char.IsWhiteSpace(after.Length > 0 ? after[0] : 'x') && !TextUtilities.StartsWithAt(rest, 0, "if", false, false, true);
         }
 
         public void Finish(List<string> lines)
