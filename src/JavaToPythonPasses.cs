@@ -1334,7 +1334,7 @@ internal static class JavaToPythonPasses
                 string importedPackage = qualifiedName.Substring(0, lastDot);
                 javaLine = TextUtilities.GetIndentation(javaLine) + "import " + importedPackage + ";";
             }
-            else if (Copyright_Dorbevo_Software_Solutions_g2861._g2977(Identifiers.LastWord(javaLine.TrimEnd(new char[]{';',' '}), -1), qualifiedName))
+            else if (TypeInference.IsRedundantImport(Identifiers.LastWord(javaLine.TrimEnd(new char[]{';',' '}), -1), qualifiedName))
             {
                 isRemoved = true;
                 return;
