@@ -67,7 +67,7 @@ internal static class StatementConversions
     /// the first are inserted as separate lines after lineIndex, and lineIndex is advanced past
     /// them. This line then handles only names[0].
     /// </summary>
-    public static void ConvertFieldDeclaration(ref string line, string className, DeclarationContext context, bool renameVariables, System.Collections.Generic.List<string> lines, ref int lineIndex, LineConverter.MethodState state, out bool declarationFlag, out bool isInstanceMember, out string typeHint)
+    public static void ConvertFieldDeclaration(ref string line, string className, MemberSearchScope context, bool renameVariables, System.Collections.Generic.List<string> lines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out bool declarationFlag, out bool isInstanceMember, out string typeHint)
     {
         typeHint = ""; //type hint
         var isStatic = StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1; //static
@@ -185,7 +185,7 @@ internal static class StatementConversions
             {
                 line = StringHelper.GetIndentation(line) + names[0] + " = " + initialValue + ";";
             }
-            else if (context == DeclarationContext.FieldInitializers)
+            else if (context == MemberSearchScope.FieldInitializers)
             {
                 if (typeHint.Length > 0)
                 {
@@ -201,7 +201,7 @@ internal static class StatementConversions
 
             // Only the Members pass records the field in the conversion context, so each field is
             // registered once even though the declaration is visited in several passes.
-            if (context == DeclarationContext.Members)
+            if (context == MemberSearchScope.Members)
             {
                 ConversionContext.Current.AddField(names[0], isPrivate, isProtected, className, isConstantField, isStatic, typeArguments, effectiveArraySuffix, typeName, renameVariables);
 
@@ -224,7 +224,7 @@ internal static class StatementConversions
 
                 // Local renaming applies only in the Methods context, and never to variables
                 // scoped as NonLocal.
-                if (context == DeclarationContext.Methods && ConversionContext.Current.TryGetLocalRename(names[0], out newName, out scope) && scope != VariableScope.NonLocal)
+                if (context == MemberSearchScope.Methods && ConversionContext.Current.TryGetLocalRename(names[0], out newName, out scope) && scope != VariableScope.NonLocal)
                 {
                     ConversionContext.Current.SetVariableScope(names[0], scope);
                     if (renameVariables)
@@ -240,7 +240,7 @@ internal static class StatementConversions
     /// Converts a local declaration into a Python assignment. It drops the Java type, adds an
     /// optional hint, and supplies a default value when there is no initializer.
     /// </summary>
-    public static void ConvertLocalDeclaration(ref string line, System.Collections.Generic.List<string> lines, ref int lineIndex, LineConverter.MethodState state, out string typeHint)
+    public static void ConvertLocalDeclaration(ref string line, System.Collections.Generic.List<string> lines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out string typeHint)
     {
         typeHint = "";
         bool isFinal;
@@ -376,7 +376,7 @@ internal static class StatementConversions
     /// registered parameters may be renamed, and hints are added when enabled. An empty list
     /// returns an empty string.
     /// </summary>
-    public static string ConvertParameters(string parameterList, bool registerVariables, bool useScopeDepth, int scopeDepth, LineConverter.MethodState state)
+    public static string ConvertParameters(string parameterList, bool registerVariables, bool useScopeDepth, int scopeDepth, JavaToPythonPasses.ConversionState state)
     {
         if (parameterList.Length > 0)
         {
@@ -452,7 +452,7 @@ internal static class StatementConversions
     /// are converted before the generic type parameters are moved, and the return type text is
     /// removed last.
     /// </summary>
-    public static void ConvertMethodHeader(ref string line, string className, bool keepAccessModifier, out bool isSynchronized, out string methodName, out TypeReference returnType, bool registerParameters, LineConverter.MethodState state, out int parameterCount)
+    public static void ConvertMethodHeader(ref string line, string className, bool keepAccessModifier, out bool isSynchronized, out string methodName, out TypeReference returnType, bool registerParameters, JavaToPythonPasses.ConversionState state, out int parameterCount)
     {
         methodName = MemberHelper.GetMethodName(line);
         returnType = null;
@@ -638,7 +638,7 @@ internal static class StatementConversions
     /// Rewrites "x instanceof T" into "isinstance(x, T)". The line is scanned from right to left so
     /// that replacements never shift occurrences that have not been visited yet.
     /// </summary>
-    public static void ConvertInstanceOf(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, LineConverter.MethodState state)
+    public static void ConvertInstanceOf(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, JavaToPythonPasses.ConversionState state)
     {
         int index = line.Length;
         while (index > 0 && (index = StringHelper.LastIndexOfWord(line, "instanceof", index - 1, true)) > -1)
@@ -685,7 +685,7 @@ internal static class StatementConversions
                             var insertionPoint = ExpressionHelper.GetInsertionPoint(line);
                             var tempName = TemporaryNames.Next;
 
-                            var checkStatement = LineConverter.ConvertStatement("boolean " + tempName + " = " + operand.Trim() + " instanceof " + typeText + ";", true, null, false);
+                            var checkStatement = JavaToPythonPasses.ConvertFragment("boolean " + tempName + " = " + operand.Trim() + " instanceof " + typeText + ";", true, null, false);
 
                             bool insertedInBlock;
                             // If the statement went into a new if block, the next statement goes
@@ -699,7 +699,7 @@ internal static class StatementConversions
                             // The pattern variable becomes "tmp ? (T)x : null". It holds the cast
                             // operand when the check passed and null otherwise.
                             var assignment = typeText + " " + patternVariable + " = " + tempName + " ? (" + typeText.Trim() + ")" + operandText + " : null;";
-                            assignment = LineConverter.ConvertStatement(assignment, true, null, false);
+                            assignment = JavaToPythonPasses.ConvertFragment(assignment, true, null, false);
                             ExpressionHelper.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
 
                             //replace 'operand instanceof Type variable' with the temporary variable.
