@@ -133,4 +133,26 @@ internal static class Brackets
         }
         return index;
     }
+
+    /// <summary>
+    /// The text between the bracket at openIndex and its match; the name that the library
+    /// conversion uses.
+    /// </summary>
+    public static string GetContents(string text, int openIndex)
+    {
+        return TextBetween(text, openIndex);
+    }
+
+    public static string GetContents(string text, int openIndex, int closeIndex)
+    {
+        return TextBetween(text, openIndex, closeIndex);
+    }
+
+    /// <summary>
+    /// The trimmed argument list of the call whose '(' is at openIndex.
+    /// </summary>
+    public static string GetArguments(string text, int openIndex)
+    {
+        return InnerText(text, openIndex);
+    }
 }

@@ -1,3 +1,4 @@
+using JavaToPythonConverter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,7 +108,7 @@ internal static class JavaLibraryConversion
 	{
 		//convert enum valueOf(...) to indexing by name
 		int _valueOfIndex = -1;
-		while ((_valueOfIndex = CodeText.IndexOfOutsideLiterals(code, ".valueOf(", _valueOfIndex + 1, false, true)) > -1)
+		while ((_valueOfIndex = TextUtilities.IndexOfOutsideLiterals(code, ".valueOf(", _valueOfIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _valueOfIndex + 1);
 			if (_identifier.Length > 0 && ConversionContext.Current.IsEnumType(_identifier))
@@ -119,14 +120,14 @@ internal static class JavaLibraryConversion
 					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 					// For example, Color.valueOf(x) becomes Color[x]. Python enums are indexed by
 					// member name.
-					code = CodeText.ReplaceRange(code, _valueOfIndex, _closingParenIndex + 1 - _valueOfIndex, "[" + _args + "]");
+					code = TextUtilities.ReplaceRange(code, _valueOfIndex, _closingParenIndex + 1 - _valueOfIndex, "[" + _args + "]");
 				}
 			}
 		}
 		
 		//convert enum values() to a list of the enum names
 		int _valuesIndex = -1;
-		while ((_valuesIndex = CodeText.IndexOfOutsideLiterals(code, ".values()", _valuesIndex + 1, false, true)) > -1)
+		while ((_valuesIndex = TextUtilities.IndexOfOutsideLiterals(code, ".values()", _valuesIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _valuesIndex + 1);
 			if (_identifier.Length > 0 && ConversionContext.Current.IsEnumType(_identifier))
@@ -138,11 +139,11 @@ internal static class JavaLibraryConversion
 				// "E.values().length" is first wrapped as len(E.values()). The indices are then
 				// moved past the inserted "len(", so the inner values() is rewritten to a list of
 				// names next.
-				if (_nextParenIndex < code.Length && CodeText.MatchesAt(code, _nextParenIndex, ".length", false, false, true))
+				if (_nextParenIndex < code.Length && TextUtilities.MatchesAt(code, _nextParenIndex, ".length", false, false, true))
 				{
 					int _lenEnd = _nextParenIndex + ".length".Length;
 					string _enumInstance = code.Substring(_startOfEnumInstance, _nextParenIndex - _startOfEnumInstance);
-					code = CodeText.ReplaceRange(code, _startOfEnumInstance, _lenEnd - _startOfEnumInstance, "len(" + _enumInstance + ")");
+					code = TextUtilities.ReplaceRange(code, _startOfEnumInstance, _lenEnd - _startOfEnumInstance, "len(" + _enumInstance + ")");
 					_valuesIndex = _valuesIndex + "len(".Length;
 					_startOfEnumInstance = _startOfEnumInstance + "len(".Length;
 				}
@@ -150,7 +151,7 @@ internal static class JavaLibraryConversion
 				int _closingParenIndex = code.IndexOf(')', _valuesIndex);
 				// The closing parenthesis searched for is the one ending "values()", not the one
 				// added by len.
-				code = CodeText.ReplaceRange(code, _startOfEnumInstance, _closingParenIndex + 1 - _startOfEnumInstance, "[e.name for e in " + _identifier + "]");
+				code = TextUtilities.ReplaceRange(code, _startOfEnumInstance, _closingParenIndex + 1 - _startOfEnumInstance, "[e.name for e in " + _identifier + "]");
 			}
 		}
 	}
@@ -168,13 +169,13 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 5 && _argsArray[1].Trim() == "0" && _argsArray[3].Trim() == "0")
 					{
 						string _srcArrayIdentifier = _argsArray[0].Trim();
 						string _destArrayIdentifier = _argsArray[2].Trim();
 						if (_argsArray[4].Trim() == _srcArrayIdentifier + ".length" || _argsArray[4].Trim() == "len(" + _srcArrayIdentifier + ")")
-							code = CodeText.ReplaceRange(code, _systemIndex, _closingParenIndex + 1 - _systemIndex, _destArrayIdentifier + " = " + _srcArrayIdentifier + ".copy()");
+							code = TextUtilities.ReplaceRange(code, _systemIndex, _closingParenIndex + 1 - _systemIndex, _destArrayIdentifier + " = " + _srcArrayIdentifier + ".copy()");
 					}
 				}
 			}
@@ -183,10 +184,10 @@ internal static class JavaLibraryConversion
 		// The short "Arrays" is qualified first, so the searches below need to match only the
 		// qualified spelling.
 		if (TypeLookup.IsImported("Arrays", "java.util.Arrays"))
-			code = CodeText.ReplaceWord(code, "Arrays", "java.util.Arrays", true, true);
+			code = TextUtilities.ReplaceWord(code, "Arrays", "java.util.Arrays", true, true);
 		
 		int _fillIndex = -1;
-		while ((_fillIndex = CodeText.IndexOfWord(code, "java.util.Arrays.fill(", _fillIndex + 1, true)) > -1)
+		while ((_fillIndex = TextUtilities.IndexOfWord(code, "java.util.Arrays.fill(", _fillIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _fillIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -195,20 +196,20 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					// Only the two- and four-argument overloads are redirected to the helper
 					// class, and the helper is marked as required.
 					if (_argsArray.Length == 2 || _argsArray.Length == 4)
 					{
-						code = CodeText.ReplaceRange(code, _fillIndex, "java.util.Arrays.fill".Length, JavaToPythonHelperClasses.ArrayHelperClassName + ".fill");
-						HelperClassUsage.Require(HelperClass.ArrayHelper);
+						code = TextUtilities.ReplaceRange(code, _fillIndex, "java.util.Arrays.fill".Length, JavaToPythonHelperClasses.ArrayHelperClassName + ".fill");
+						ConversionErrorManager.MarkErrorFileUsed(HelperKind.ArrayHelper);
 					}
 				}
 			}
 		}
 		
 		int _copyOfIndex = -1;
-		while ((_copyOfIndex = CodeText.IndexOfWord(code, "java.util.Arrays.copyOf(", _copyOfIndex + 1, true)) > -1)
+		while ((_copyOfIndex = TextUtilities.IndexOfWord(code, "java.util.Arrays.copyOf(", _copyOfIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _copyOfIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -217,14 +218,14 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 2)
 					{
 						string _srcArrayIdentifier = _argsArray[0].Trim();
 						// A copy at the source's own length is a plain copy(). Other lengths go to
 						// the helper with a default fill value for padding.
 						if (_argsArray[1].Trim() == _srcArrayIdentifier + ".length" || _argsArray[1].Trim() == "len(" + _srcArrayIdentifier + ")")
-							code = CodeText.ReplaceRange(code, _copyOfIndex, _closingParenIndex + 1 - _copyOfIndex, _srcArrayIdentifier + ".copy()");
+							code = TextUtilities.ReplaceRange(code, _copyOfIndex, _closingParenIndex + 1 - _copyOfIndex, _srcArrayIdentifier + ".copy()");
 						else
 						{
 							string _arrayType;
@@ -250,8 +251,8 @@ internal static class JavaLibraryConversion
 									else
 										_defaultValue = "None";
 									
-									code = CodeText.ReplaceRange(code, _copyOfIndex, _closingParenIndex + 1 - _copyOfIndex, JavaToPythonHelperClasses.ArrayHelperClassName + "." + JavaToPythonHelperClasses.ArrayHelperCopyOfMethodName + "(" + _argsArray[0].Trim() + ", " + _argsArray[1].Trim() + ", " + _defaultValue + ")");
-									HelperClassUsage.Require(HelperClass.ArrayHelper);
+									code = TextUtilities.ReplaceRange(code, _copyOfIndex, _closingParenIndex + 1 - _copyOfIndex, JavaToPythonHelperClasses.ArrayHelperClassName + "." + JavaToPythonHelperClasses.ArrayHelperCopyOfMethodName + "(" + _argsArray[0].Trim() + ", " + _argsArray[1].Trim() + ", " + _defaultValue + ")");
+									ConversionErrorManager.MarkErrorFileUsed(HelperKind.ArrayHelper);
 								}
 							}
 						}
@@ -261,7 +262,7 @@ internal static class JavaLibraryConversion
 		}
 		
 		int _copyOfRangeIndex = -1;
-		while ((_copyOfRangeIndex = CodeText.IndexOfWord(code, "java.util.Arrays.copyOfRange(", _copyOfRangeIndex + 1, true)) > -1)
+		while ((_copyOfRangeIndex = TextUtilities.IndexOfWord(code, "java.util.Arrays.copyOfRange(", _copyOfRangeIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _copyOfRangeIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -270,7 +271,7 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 3)
 					{
 						string _srcArrayIdentifier = _argsArray[0].Trim();
@@ -278,14 +279,14 @@ internal static class JavaLibraryConversion
 						string _end = _argsArray[2].Trim();
 						// Java's end index is exclusive, as in Python slicing. For example,
 						// copyOfRange(a, 1, 4) becomes a[1:4].
-						code = CodeText.ReplaceRange(code, _copyOfRangeIndex, _closingParenIndex + 1 - _copyOfRangeIndex, _srcArrayIdentifier + "[" + _start + ":" + _end + "]");
+						code = TextUtilities.ReplaceRange(code, _copyOfRangeIndex, _closingParenIndex + 1 - _copyOfRangeIndex, _srcArrayIdentifier + "[" + _start + ":" + _end + "]");
 					}
 				}
 			}
 		}
 		
 		int _sortIndex = -1;
-		while ((_sortIndex = CodeText.IndexOfWord(code, "java.util.Arrays.sort(", _sortIndex + 1, true)) > -1)
+		while ((_sortIndex = TextUtilities.IndexOfWord(code, "java.util.Arrays.sort(", _sortIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _sortIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -294,11 +295,11 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					// Only the one-argument sort becomes an in-place sort(). Range and comparator
 					// overloads stay unchanged.
 					if (_argsArray.Length == 1)
-						code = CodeText.ReplaceRange(code, _sortIndex, _closingParenIndex + 1 - _sortIndex, _argsArray[0].Trim() + ".sort()");
+						code = TextUtilities.ReplaceRange(code, _sortIndex, _closingParenIndex + 1 - _sortIndex, _argsArray[0].Trim() + ".sort()");
 				}
 			}
 		}
@@ -308,20 +309,20 @@ internal static class JavaLibraryConversion
 	{
 		if (imports.ImportsSystem || imports.ImportsSystemOut)
 		{
-			code = CodeText.ReplaceWord(code, "out.print", "System.out.print", false, true);
-			code = CodeText.ReplaceWord(code, "out.println", "System.out.println", false, true);
+			code = TextUtilities.ReplaceWord(code, "out.print", "System.out.print", false, true);
+			code = TextUtilities.ReplaceWord(code, "out.println", "System.out.println", false, true);
 		}
 		
 		// Both the qualified and unqualified Scanner forms, with and without the extra
 		// parentheses, become input(). Each is matched as an exact text.
-		code = CodeText.ReplaceWord(code, "new java.util.Scanner(System.in).nextLine()", "input()", true, true);
-		code = CodeText.ReplaceWord(code, "(new java.util.Scanner(System.in)).nextLine()", "input()", true, true);
-		code = CodeText.ReplaceWord(code, "new Scanner(System.in).nextLine()", "input()", true, true);
-		code = CodeText.ReplaceWord(code, "(new Scanner(System.in)).nextLine()", "input()", true, true);
+		code = TextUtilities.ReplaceWord(code, "new java.util.Scanner(System.in).nextLine()", "input()", true, true);
+		code = TextUtilities.ReplaceWord(code, "(new java.util.Scanner(System.in)).nextLine()", "input()", true, true);
+		code = TextUtilities.ReplaceWord(code, "new Scanner(System.in).nextLine()", "input()", true, true);
+		code = TextUtilities.ReplaceWord(code, "(new Scanner(System.in)).nextLine()", "input()", true, true);
 		
 		// println is renamed after the static-import forms have been qualified, so "out.println"
 		// is caught too.
-		code = CodeText.ReplaceWord(code, "System.out.println", "python_print", true, true);
+		code = TextUtilities.ReplaceWord(code, "System.out.println", "python_print", true, true);
 		
 		// print without a newline maps to print with end="". This is done only for a single
 		// argument and only when the statement starts with the call.
@@ -332,10 +333,10 @@ internal static class JavaLibraryConversion
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _systemIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					int _startOfSystem = Ordinal.IndexOf(code, "System");
-					code = CodeText.ReplaceRange(code, _startOfSystem, _closingParenIndex + 1 - _startOfSystem, "python_print(" + _args + ", end = \"\")");
+					code = TextUtilities.ReplaceRange(code, _startOfSystem, _closingParenIndex + 1 - _startOfSystem, "python_print(" + _args + ", end = \"\")");
 				}
 			}
 		}
@@ -350,27 +351,27 @@ internal static class JavaLibraryConversion
 	/// </summary>
 	private static bool ConvertPrintf(ref string code, StaticImports imports)
 	{
-		code = CodeText.ReplaceWord(code, "System.out.format", "System.out.printf", false, true);
+		code = TextUtilities.ReplaceWord(code, "System.out.format", "System.out.printf", false, true);
 		
 		if (imports.ImportsSystem || imports.ImportsSystemOut)
-			code = CodeText.ReplaceWord(code, "out.printf", "System.out.printf", false, true);
+			code = TextUtilities.ReplaceWord(code, "out.printf", "System.out.printf", false, true);
 		
-		int _printfIndex = CodeText.IndexOfWord(code, "System.out.printf", 0, true);
+		int _printfIndex = TextUtilities.IndexOfWord(code, "System.out.printf", 0, true);
 		if (_printfIndex > -1)
 		{
-			bool _startsWithPrintf = CodeText.MatchesAt(code, 0, "System.out.printf", true, false, true);
+			bool _startsWithPrintf = TextUtilities.MatchesAt(code, 0, "System.out.printf", true, false, true);
 			
 			bool _printfStatementAssigned = false;
-			if (!_startsWithPrintf && CodeText.PreviousNonSpaceChar(code, _printfIndex - 1) == '=')
+			if (!_startsWithPrintf && TextUtilities.PreviousNonSpaceChar(code, _printfIndex - 1) == '=')
 			{
 				// The assigned-to text must be a plain identifier or a declaration. Otherwise the
 				// printf sits inside a larger expression and is left alone.
 				string _assignedVariable = code.Substring(0, Ordinal.LastIndexOf(code, "=", _printfIndex)).Trim();
-				if (IdentifierChars.IsIdentifier(_assignedVariable) || Expressions.IsDeclaration(code))
+				if (Identifiers.IsIdentifier(_assignedVariable) || Expressions.IsDeclaration(code))
 					_printfStatementAssigned = true;
 			}
 			
-			if ((_startsWithPrintf || _printfStatementAssigned) && CodeText.NextNonSpaceChar(code, _printfIndex + "System.out.printf".Length) == '(')
+			if ((_startsWithPrintf || _printfStatementAssigned) && TextUtilities.NextNonSpaceChar(code, _printfIndex + "System.out.printf".Length) == '(')
 			{
 				int _openParenIndex = code.IndexOf('(', _printfIndex);
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -381,15 +382,15 @@ internal static class JavaLibraryConversion
 				if (_args.Length == 0)
 					return false;
 				
-				string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+				string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 				if (_argsArray.Length == 1)
 				{
 					// The insertion at the closing parenthesis is done before the name is
 					// replaced, because renaming first would shift that index.
 					code = code.Insert(_closingParenIndex, ", end = \"\"");
-					code = CodeText.ReplaceRange(code, _printfIndex, "System.out.printf".Length, "python_print");
+					code = TextUtilities.ReplaceRange(code, _printfIndex, "System.out.printf".Length, "python_print");
 					if (_printfStatementAssigned)
-						code = CodeText.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
+						code = TextUtilities.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
 				}
 				else
 				{
@@ -413,9 +414,9 @@ internal static class JavaLibraryConversion
 					}
 					_result += "), end = \"\")";
 					
-					code = CodeText.ReplaceRange(code, _printfIndex, _closingParenIndex + 1 - _printfIndex, _result);
+					code = TextUtilities.ReplaceRange(code, _printfIndex, _closingParenIndex + 1 - _printfIndex, _result);
 					if (_printfStatementAssigned)
-						code = CodeText.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
+						code = TextUtilities.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
 				}
 				return true;
 			}
@@ -431,54 +432,54 @@ internal static class JavaLibraryConversion
 	/// </summary>
 	public static void ConvertMathMethods(ref string code, StaticImports imports, ref bool importRandom)
 	{
-		code = CodeText.ReplaceWord(code, "Math.abs", "abs", true, true);
-		code = CodeText.ReplaceWord(code, "Math.round", "round", true, true);
-		code = CodeText.ReplaceWord(code, "Math.rint", "round", true, true);
+		code = TextUtilities.ReplaceWord(code, "Math.abs", "abs", true, true);
+		code = TextUtilities.ReplaceWord(code, "Math.round", "round", true, true);
+		code = TextUtilities.ReplaceWord(code, "Math.rint", "round", true, true);
 		
 		if (imports.ImportsMath)
-			code = CodeText.ReplaceWord(code, "rint", "round", true, true);
+			code = TextUtilities.ReplaceWord(code, "rint", "round", true, true);
 		
-		if (CodeText.IndexOfWord(code, "Math.random", 0, true) > -1)
+		if (TextUtilities.IndexOfWord(code, "Math.random", 0, true) > -1)
 		{
 			importRandom = true;
-			code = CodeText.ReplaceWord(code, "Math.random()", "random.random()", true, true);
+			code = TextUtilities.ReplaceWord(code, "Math.random()", "random.random()", true, true);
 		}
-		else if (imports.ImportsMath && CodeText.IndexOfWord(code, "random()", 0, true) > -1)
+		else if (imports.ImportsMath && TextUtilities.IndexOfWord(code, "random()", 0, true) > -1)
 		{
 			importRandom = true;
-			code = CodeText.ReplaceWord(code, "random()", "random.random()", true, true);
+			code = TextUtilities.ReplaceWord(code, "random()", "random.random()", true, true);
 		}
 		
-		code = CodeText.ReplaceWord(code, "Double.NaN", "math.nan", true, true);
-		code = CodeText.ReplaceWord(code, "Math.PI", "math.pi", true, true);
+		code = TextUtilities.ReplaceWord(code, "Double.NaN", "math.nan", true, true);
+		code = TextUtilities.ReplaceWord(code, "Math.PI", "math.pi", true, true);
 		
-		if (imports.ImportsMath && CodeText.IndexOfWord(code, "PI", 0, true) > -1)
-			code = CodeText.ReplaceWord(code, "PI", "math.pi", true, true);
+		if (imports.ImportsMath && TextUtilities.IndexOfWord(code, "PI", 0, true) > -1)
+			code = TextUtilities.ReplaceWord(code, "PI", "math.pi", true, true);
 		
-		code = CodeText.ReplaceWord(code, "Math.E", "math.e", true, true);
+		code = TextUtilities.ReplaceWord(code, "Math.E", "math.e", true, true);
 		
-		if (imports.ImportsMath && CodeText.IndexOfWord(code, "E", 0, true) > -1)
-			code = CodeText.ReplaceWord(code, "E", "math.e", true, true);
+		if (imports.ImportsMath && TextUtilities.IndexOfWord(code, "E", 0, true) > -1)
+			code = TextUtilities.ReplaceWord(code, "E", "math.e", true, true);
 		
 		// Each table entry maps a Java Math method to its Python math name. For example, floorMod
 		// becomes fmod.
-		if (CodeText.IndexOfWord(code, "Math.", 0, true) > -1 || imports.ImportsMath)
+		if (TextUtilities.IndexOfWord(code, "Math.", 0, true) > -1 || imports.ImportsMath)
 		{
 			foreach (string _mathMethod in mathMethods.Keys)
 			{
-				code = CodeText.ReplaceWord(code, "Math." + _mathMethod, "math." + mathMethods[_mathMethod], true, true);
+				code = TextUtilities.ReplaceWord(code, "Math." + _mathMethod, "math." + mathMethods[_mathMethod], true, true);
 				
 				if (imports.ImportsMath)
-					code = CodeText.ReplaceWord(code, _mathMethod, "math." + _mathMethod, true, true);
+					code = TextUtilities.ReplaceWord(code, _mathMethod, "math." + _mathMethod, true, true);
 			}
 		}
 		
 		// An unqualified pow is first qualified so the single loop below handles both forms.
 		if (imports.ImportsMath)
-			code = CodeText.ReplaceWord(code, "pow(", "Math.pow(", true, true);
+			code = TextUtilities.ReplaceWord(code, "pow(", "Math.pow(", true, true);
 		
 		int _mathPowIndex = -1;
-		while ((_mathPowIndex = CodeText.IndexOfWord(code, "Math.pow(", _mathPowIndex + 1, true)) > -1)
+		while ((_mathPowIndex = TextUtilities.IndexOfWord(code, "Math.pow(", _mathPowIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _mathPowIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -487,14 +488,14 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 2)
 					{
 						// An operand is parenthesised when needed because ** binds tighter than
 						// most operators. For example, Math.pow(a + b, 2) becomes (a + b) ** 2.
 						bool _x = Expressions.NeedsParentheses(_argsArray[0].Trim());
 						bool _y = Expressions.NeedsParentheses(_argsArray[1].Trim());
-						code = CodeText.ReplaceRange(code, _mathPowIndex, _closingParenIndex + 1 - _mathPowIndex, (_x ? "(" + _argsArray[0].Trim() + ")" : _argsArray[0].Trim()) + " ** " + (_y ? "(" + _argsArray[1].Trim() + ")" : _argsArray[1].Trim()));
+						code = TextUtilities.ReplaceRange(code, _mathPowIndex, _closingParenIndex + 1 - _mathPowIndex, (_x ? "(" + _argsArray[0].Trim() + ")" : _argsArray[0].Trim()) + " ** " + (_y ? "(" + _argsArray[1].Trim() + ")" : _argsArray[1].Trim()));
 					}
 				}
 			}
@@ -503,7 +504,7 @@ internal static class JavaLibraryConversion
 	
 	public static void ConvertCharacterMethods(ref string code, StaticImports imports)
 	{
-		if (CodeText.IndexOfWord(code, "Character.", 0, true) > -1 || imports.ImportsCharacter)
+		if (TextUtilities.IndexOfWord(code, "Character.", 0, true) > -1 || imports.ImportsCharacter)
 		{
 			foreach (string _characterMethod in characterMethods.Keys)
 			{
@@ -515,11 +516,11 @@ internal static class JavaLibraryConversion
 			
 			// Notes are added because Python's isalpha and isalnum do not classify characters
 			// exactly as Java's isLetter and isLetterOrDigit.
-			if (CodeText.IndexOfWord(code, ".isalpha()", 0, true) > -1)
-				ConversionNotes.Add(NoteKind.JavaIsLetterVsPythonIsAlpha);
+			if (TextUtilities.IndexOfWord(code, ".isalpha()", 0, true) > -1)
+				ConversionErrors.AddError(ConversionNoteType.JavaIsLetterVsPythonIsAlpha);
 			
-			if (CodeText.IndexOfWord(code, ".isalnum()", 0, true) > -1)
-				ConversionNotes.Add(NoteKind.JavaIsLetterOrDigitVsPythonIsAlnum);
+			if (TextUtilities.IndexOfWord(code, ".isalnum()", 0, true) > -1)
+				ConversionErrors.AddError(ConversionNoteType.JavaIsLetterOrDigitVsPythonIsAlnum);
 		}
 	}
 	
@@ -548,7 +549,7 @@ internal static class JavaLibraryConversion
 		MethodRewriter.RemoveStaticCall(ref code, "Character.toString", 1, true);
 		
 		int _valueOfMethodIndex = -1;
-		while ((_valueOfMethodIndex = CodeText.IndexOfOutsideLiterals(code, ".valueOf(", _valueOfMethodIndex + 1, false, true)) > -1)
+		while ((_valueOfMethodIndex = TextUtilities.IndexOfOutsideLiterals(code, ".valueOf(", _valueOfMethodIndex + 1, false, true)) > -1)
 		{
 			string _typeWrapper = Expressions.IdentifierBefore(code, _valueOfMethodIndex + 1);
 			switch (_typeWrapper)
@@ -571,7 +572,7 @@ internal static class JavaLibraryConversion
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					int _startOfTypeWrapper = Ordinal.LastIndexOf(code, _typeWrapper, _valueOfMethodIndex);
 					
@@ -588,7 +589,7 @@ internal static class JavaLibraryConversion
 						if (_dataType == TypeLookup.GetDataType(JavaTypes.UnboxedType(_typeWrapper)))
 						{
 							_foundPrimitiveType = true;
-							code = CodeText.ReplaceRange(code, _startOfTypeWrapper, _closingParenIndex + 1 - _startOfTypeWrapper, _args);
+							code = TextUtilities.ReplaceRange(code, _startOfTypeWrapper, _closingParenIndex + 1 - _startOfTypeWrapper, _args);
 						}
 					}
 					
@@ -597,17 +598,17 @@ internal static class JavaLibraryConversion
 						switch (_typeWrapper)
 						{
 							case "Boolean":
-								code = CodeText.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "bool");
+								code = TextUtilities.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "bool");
 								break;
 							case "Float":
 							case "Double":
-								code = CodeText.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "float");
+								code = TextUtilities.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "float");
 								break;
 							case "Integer":
 							case "Long":
 							case "Byte":
 							case "Short":
-								code = CodeText.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "int");
+								code = TextUtilities.ReplaceRange(code, _startOfTypeWrapper, _openParenIndex - _startOfTypeWrapper, "int");
 								break;
 						}
 					}
@@ -626,42 +627,42 @@ internal static class JavaLibraryConversion
 		if (endIndex == code.Length)
 			return;
 		
-		if (CodeText.MatchesAt(code, endIndex, ".booleanValue()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".booleanValue()", false, true, true))
 		{
 			int _closingSingleParenIndex = code.IndexOf(')', endIndex);
-			code = CodeText.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "bool(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "bool(" + identifier + ")");
 			startIndex = startIndex + "bool(".Length;
 			endIndex = startIndex + identifier.Length;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".intValue()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".intValue()", false, true, true))
 		{
 			int _closingSingleParenIndex = code.IndexOf(')', endIndex);
-			code = CodeText.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "int(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "int(" + identifier + ")");
 			startIndex = startIndex + "int(".Length;
 			endIndex = startIndex + identifier.Length;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".longValue()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".longValue()", false, true, true))
 		{
 			int _closingSingleParenIndex = code.IndexOf(')', endIndex);
-			code = CodeText.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "int(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "int(" + identifier + ")");
 			startIndex = startIndex + "int(".Length;
 			endIndex = startIndex + identifier.Length;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".floatValue()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".floatValue()", false, true, true))
 		{
 			int _closingSingleParenIndex = code.IndexOf(')', endIndex);
-			code = CodeText.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "float(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "float(" + identifier + ")");
 			startIndex = startIndex + "float(".Length;
 			endIndex = startIndex + identifier.Length;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".doubleValue()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".doubleValue()", false, true, true))
 		{
 			int _closingSingleParenIndex = code.IndexOf(')', endIndex);
-			code = CodeText.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "float(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, _closingSingleParenIndex + 1 - startIndex, "float(" + identifier + ")");
 			startIndex = startIndex + "float(".Length;
 			endIndex = startIndex + identifier.Length;
 		}
@@ -674,7 +675,7 @@ internal static class JavaLibraryConversion
 	public static void ConvertObjectMethods(ref string code, ref bool importCopy)
 	{
 		int _cloneIndex = -1;
-		while ((_cloneIndex = CodeText.IndexOfOutsideLiterals(code, ".clone()", _cloneIndex + 1, false, true)) > -1)
+		while ((_cloneIndex = TextUtilities.IndexOfOutsideLiterals(code, ".clone()", _cloneIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _cloneIndex + 1);
 			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".clone()", true) == null)
@@ -682,12 +683,12 @@ internal static class JavaLibraryConversion
 				importCopy = true;
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _cloneIndex);
 				int _nextParenIndex = _cloneIndex + ".clone()".Length;
-				code = CodeText.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "copy.copy(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "copy.copy(" + _identifier + ")");
 			}
 		}
 		
 		int _equalsIndex = -1;
-		while ((_equalsIndex = CodeText.IndexOfOutsideLiterals(code, ".equals(", _equalsIndex + 1, false, true)) > -1)
+		while ((_equalsIndex = TextUtilities.IndexOfOutsideLiterals(code, ".equals(", _equalsIndex + 1, false, true)) > -1)
 		{
 			string _objectToCompare = Expressions.IdentifierBefore(code, _equalsIndex + 1);
 			if (_objectToCompare.Length > 0)
@@ -699,21 +700,21 @@ internal static class JavaLibraryConversion
 					if (_closingParenIndex > -1)
 					{
 						string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-						if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+						if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 						{
 							int _startOfObj = Ordinal.LastIndexOf(code, _objectToCompare, _equalsIndex);
 							
 							// A preceding "not" on an equality test becomes "!=". The "not" is
 							// found again after the replace, because the replace shifted the text.
-							if (CodeText.MatchesBefore(code, _startOfObj - 1, "not", true, false, true))
+							if (TextUtilities.MatchesBefore(code, _startOfObj - 1, "not", true, false, true))
 							{
-								code = CodeText.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " != " + _args);
+								code = TextUtilities.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " != " + _args);
 								int _startOfNot = Ordinal.LastIndexOf(code, "not", _startOfObj);
 								code = code.Remove(_startOfNot, "not".Length);
-								CodeText.CollapseSpaces(ref code);
+								TextUtilities.CollapseSpaces(ref code);
 							}
 							else
-								code = CodeText.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " == " + _args);
+								code = TextUtilities.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " == " + _args);
 						}
 					}
 				}
@@ -724,7 +725,7 @@ internal static class JavaLibraryConversion
 					if (_closingParenIndex > -1)
 					{
 						string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-						if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+						if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 						{
 							int _startOfObj = Ordinal.LastIndexOf(code, _objectToCompare, _equalsIndex);
 							
@@ -736,12 +737,12 @@ internal static class JavaLibraryConversion
 								// A value-type name compares with ==. Everything else compares by
 								// identity with "is".
 								if (_arrayIdentifierName.Length == 0 && _arrayBrackets.Length == 0 && JavaTypes.IsValueType(_arrayType))
-									code = CodeText.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " == " + _args);
+									code = TextUtilities.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " == " + _args);
 								else
-									code = CodeText.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " is " + _args);
+									code = TextUtilities.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " is " + _args);
 							}
 							else
-								code = CodeText.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " is " + _args);
+								code = TextUtilities.ReplaceRange(code, _startOfObj, _closingParenIndex + 1 - _startOfObj, _objectToCompare + " is " + _args);
 						}
 					}
 				}
@@ -749,38 +750,38 @@ internal static class JavaLibraryConversion
 		}
 		
 		int _toStringIndex = -1;
-		while ((_toStringIndex = CodeText.IndexOfOutsideLiterals(code, ".toString()", _toStringIndex + 1, false, true)) > -1)
+		while ((_toStringIndex = TextUtilities.IndexOfOutsideLiterals(code, ".toString()", _toStringIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _toStringIndex + 1);
 			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".toString()", true) == null)
 			{
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _toStringIndex);
 				int _nextParenIndex = _toStringIndex + ".toString()".Length;
-				code = CodeText.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "str(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "str(" + _identifier + ")");
 			}
 		}
 		
 		int _hashCodeIndex = -1;
-		while ((_hashCodeIndex = CodeText.IndexOfOutsideLiterals(code, ".hashCode()", _hashCodeIndex + 1, false, true)) > -1)
+		while ((_hashCodeIndex = TextUtilities.IndexOfOutsideLiterals(code, ".hashCode()", _hashCodeIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _hashCodeIndex + 1);
 			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".hashCode()", true) == null)
 			{
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _hashCodeIndex);
 				int _nextParenIndex = _hashCodeIndex + ".hashCode()".Length;
-				code = CodeText.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "hash(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "hash(" + _identifier + ")");
 			}
 		}
 		
 		int _getClassIndex = -1;
-		while ((_getClassIndex = CodeText.IndexOfOutsideLiterals(code, ".getClass()", _getClassIndex + 1, false, true)) > -1)
+		while ((_getClassIndex = TextUtilities.IndexOfOutsideLiterals(code, ".getClass()", _getClassIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _getClassIndex + 1);
 			if (_identifier.Length > 0)
 			{
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _getClassIndex);
 				int _nextParenIndex = _getClassIndex + ".getClass()".Length;
-				code = CodeText.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "type(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startOfObj, _nextParenIndex - _startOfObj, "type(" + _identifier + ")");
 			}
 		}
 	}
@@ -798,11 +799,11 @@ internal static class JavaLibraryConversion
 	/// </summary>
 	private static void ConvertDateConstructors(ref string code, ref bool importDateTime)
 	{
-		code = CodeText.ReplaceWord(code, "new java.util.Date(0)", "new DateTimeFromDate()", true, true);
-		code = CodeText.ReplaceWord(code, "new Date(0)", "new DateTimeFromDate()", true, true);
+		code = TextUtilities.ReplaceWord(code, "new java.util.Date(0)", "new DateTimeFromDate()", true, true);
+		code = TextUtilities.ReplaceWord(code, "new Date(0)", "new DateTimeFromDate()", true, true);
 		
 		int _newDateIndex = -1;
-		while ((_newDateIndex = CodeText.IndexOfWord(code, "new java.util.Date(", _newDateIndex + 1, true)) > -1)
+		while ((_newDateIndex = TextUtilities.IndexOfWord(code, "new java.util.Date(", _newDateIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _newDateIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -811,12 +812,12 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex);
 				if (_args.Length == 0)
 				{
-					code = CodeText.ReplaceRange(code, _newDateIndex, _closingParenIndex + 1 - _newDateIndex, "datetime.datetime.now()");
+					code = TextUtilities.ReplaceRange(code, _newDateIndex, _closingParenIndex + 1 - _newDateIndex, "datetime.datetime.now()");
 					importDateTime = true;
 				}
-				else if (CodeText.SplitTopLevel(_args, ',', false).Length >= 3)
+				else if (TextUtilities.SplitTopLevel(_args, ',', false).Length >= 3)
 				{
-					code = CodeText.ReplaceRange(code, _newDateIndex, _closingParenIndex + 1 - _newDateIndex, "datetime.datetime(" + _args + ")");
+					code = TextUtilities.ReplaceRange(code, _newDateIndex, _closingParenIndex + 1 - _newDateIndex, "datetime.datetime(" + _args + ")");
 					importDateTime = true;
 				}
 			}
@@ -828,24 +829,24 @@ internal static class JavaLibraryConversion
 		if (code.IndexOf('.') == -1)
 			return;
 		
-		if (CodeText.IndexOfOutsideLiterals(code, "LocalDateTime.MIN", 0, false, true) > -1)
+		if (TextUtilities.IndexOfOutsideLiterals(code, "LocalDateTime.MIN", 0, false, true) > -1)
 		{
 			importDateTime = true;
-			code = CodeText.ReplaceWord(code, "java.time.LocalDateTime.MIN", "datetime.min", true, true);
-			code = CodeText.ReplaceWord(code, "LocalDateTime.MIN", "datetime.min", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.time.LocalDateTime.MIN", "datetime.min", true, true);
+			code = TextUtilities.ReplaceWord(code, "LocalDateTime.MIN", "datetime.min", true, true);
 		}
 		
-		if (CodeText.IndexOfOutsideLiterals(code, "LocalDateTime.MAX", 0, false, true) > -1)
+		if (TextUtilities.IndexOfOutsideLiterals(code, "LocalDateTime.MAX", 0, false, true) > -1)
 		{
 			importDateTime = true;
-			code = CodeText.ReplaceWord(code, "java.time.LocalDateTime.MAX", "datetime.max", true, true);
-			code = CodeText.ReplaceWord(code, "LocalDateTime.MAX", "datetime.max", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.time.LocalDateTime.MAX", "datetime.max", true, true);
+			code = TextUtilities.ReplaceWord(code, "LocalDateTime.MAX", "datetime.max", true, true);
 		}
 		
-		code = CodeText.ReplaceWord(code, "java.time.LocalDateTime.of(", "LocalDateTime.of(", true, true);
+		code = TextUtilities.ReplaceWord(code, "java.time.LocalDateTime.of(", "LocalDateTime.of(", true, true);
 		
 		int _localDateTimeOfIndex = -1;
-		while ((_localDateTimeOfIndex = CodeText.IndexOfWord(code, "LocalDateTime.of(", _localDateTimeOfIndex + 1, true)) > -1)
+		while ((_localDateTimeOfIndex = TextUtilities.IndexOfWord(code, "LocalDateTime.of(", _localDateTimeOfIndex + 1, true)) > -1)
 		{
 			int _openParenIndex = code.IndexOf('(', _localDateTimeOfIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -854,105 +855,105 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex);
 				if (_args.Length > 0)
 				{
-					int _len = CodeText.SplitTopLevel(_args, ',', false).Length;
+					int _len = TextUtilities.SplitTopLevel(_args, ',', false).Length;
 					// Only the 5- and 6-argument overloads (down to minutes or seconds) are
 					// rewritten.
 					if (_len == 5 || _len == 6)
 					{
-						code = CodeText.ReplaceRange(code, _localDateTimeOfIndex, _closingParenIndex + 1 - _localDateTimeOfIndex, "datetime.datetime(" + _args + ")");
+						code = TextUtilities.ReplaceRange(code, _localDateTimeOfIndex, _closingParenIndex + 1 - _localDateTimeOfIndex, "datetime.datetime(" + _args + ")");
 						importDateTime = true;
 					}
 				}
 			}
 		}
 		
-		code = CodeText.ReplaceWord(code, "java.time.LocalDateTime.now()", "LocalDateTime.now()", true, true);
+		code = TextUtilities.ReplaceWord(code, "java.time.LocalDateTime.now()", "LocalDateTime.now()", true, true);
 		
-		if (CodeText.IndexOfWord(code, "LocalDateTime.now()", 0, true) > -1)
+		if (TextUtilities.IndexOfWord(code, "LocalDateTime.now()", 0, true) > -1)
 		{
 			importDateTime = true;
-			code = CodeText.ReplaceWord(code, "LocalDateTime.now()", "datetime.datetime.now()", true, true);
+			code = TextUtilities.ReplaceWord(code, "LocalDateTime.now()", "datetime.datetime.now()", true, true);
 		}
 		
 		if (Ordinal.IndexOf(code, "Month.") > -1)
 		{
-			code = CodeText.ReplaceWord(code, "java.time.Month", "Month", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.time.Month", "Month", true, true);
 			// Month constants become 1 to 12, matching Python datetime month numbers.
-			code = CodeText.ReplaceWord(code, "Month.JANUARY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "Month.FEBRUARY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "Month.MARCH", "3", true, true);
-			code = CodeText.ReplaceWord(code, "Month.APRIL", "4", true, true);
-			code = CodeText.ReplaceWord(code, "Month.MAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "Month.JUNE", "6", true, true);
-			code = CodeText.ReplaceWord(code, "Month.JULY", "7", true, true);
-			code = CodeText.ReplaceWord(code, "Month.AUGUST", "8", true, true);
-			code = CodeText.ReplaceWord(code, "Month.SEPTEMBER", "9", true, true);
-			code = CodeText.ReplaceWord(code, "Month.OCTOBER", "10", true, true);
-			code = CodeText.ReplaceWord(code, "Month.NOVEMBER", "11", true, true);
-			code = CodeText.ReplaceWord(code, "Month.DECEMBER", "12", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.JANUARY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.FEBRUARY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.MARCH", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.APRIL", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.MAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.JUNE", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.JULY", "7", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.AUGUST", "8", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.SEPTEMBER", "9", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.OCTOBER", "10", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.NOVEMBER", "11", true, true);
+			code = TextUtilities.ReplaceWord(code, "Month.DECEMBER", "12", true, true);
 		}
 		
 		if (Ordinal.IndexOf(code, "DayOfWeek.") > -1)
 		{
-			code = CodeText.ReplaceWord(code, "java.time.DayOfWeek", "DayOfWeek", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.time.DayOfWeek", "DayOfWeek", true, true);
 			// Day constants count Monday as 0, matching Python's weekday().
-			code = CodeText.ReplaceWord(code, "DayOfWeek.MONDAY", "0", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.TUESDAY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.WEDNESDAY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.THURSDAY", "3", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.FRIDAY", "4", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.SATURDAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "DayOfWeek.SUNDAY", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.MONDAY", "0", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.TUESDAY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.WEDNESDAY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.THURSDAY", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.FRIDAY", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.SATURDAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "DayOfWeek.SUNDAY", "6", true, true);
 		}
 		
 		if (Ordinal.IndexOf(code, "Calendar.") > -1)
 		{
 			// getInstance().getTime() is replaced before plain getInstance(), so the longer
 			// pattern is not cut short by the shorter one.
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.getInstance().getTime()", Placeholders.DateTimeMarker + " DateTimeFromDate()", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.getInstance().getTime()", Placeholders.DateTimeMarker + " DateTimeFromDate()", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.getInstance()", Placeholders.DateTimeMarker + " DateTimeFromCalendar()", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.getInstance()", Placeholders.DateTimeMarker + " DateTimeFromCalendar()", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.getInstance().getTime()", Placeholders.DateTimeMarker + " DateTimeFromDate()", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.getInstance().getTime()", Placeholders.DateTimeMarker + " DateTimeFromDate()", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.getInstance()", Placeholders.DateTimeMarker + " DateTimeFromCalendar()", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.getInstance()", Placeholders.DateTimeMarker + " DateTimeFromCalendar()", true, true);
 			
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.JANUARY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.JANUARY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.FEBRUARY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.FEBRUARY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.MARCH", "3", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.MARCH", "3", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.APRIL", "4", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.APRIL", "4", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.MAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.MAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.JUNE", "6", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.JUNE", "6", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.JULY", "7", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.JULY", "7", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.AUGUST", "8", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.AUGUST", "8", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.SEPTEMBER", "9", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.SEPTEMBER", "9", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.OCTOBER", "10", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.OCTOBER", "10", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.NOVEMBER", "11", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.NOVEMBER", "11", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.DECEMBER", "12", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.DECEMBER", "12", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.JANUARY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.JANUARY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.FEBRUARY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.FEBRUARY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.MARCH", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.MARCH", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.APRIL", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.APRIL", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.MAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.MAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.JUNE", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.JUNE", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.JULY", "7", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.JULY", "7", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.AUGUST", "8", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.AUGUST", "8", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.SEPTEMBER", "9", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.SEPTEMBER", "9", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.OCTOBER", "10", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.OCTOBER", "10", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.NOVEMBER", "11", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.NOVEMBER", "11", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.DECEMBER", "12", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.DECEMBER", "12", true, true);
 			
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.MONDAY", "0", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.MONDAY", "0", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.TUESDAY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.TUESDAY", "1", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.WEDNESDAY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.WEDNESDAY", "2", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.THURSDAY", "3", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.THURSDAY", "3", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.FRIDAY", "4", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.FRIDAY", "4", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.SATURDAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.SATURDAY", "5", true, true);
-			code = CodeText.ReplaceWord(code, "java.util.Calendar.SUNDAY", "6", true, true);
-			code = CodeText.ReplaceWord(code, "Calendar.SUNDAY", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.MONDAY", "0", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.MONDAY", "0", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.TUESDAY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.TUESDAY", "1", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.WEDNESDAY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.WEDNESDAY", "2", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.THURSDAY", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.THURSDAY", "3", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.FRIDAY", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.FRIDAY", "4", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.SATURDAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.SATURDAY", "5", true, true);
+			code = TextUtilities.ReplaceWord(code, "java.util.Calendar.SUNDAY", "6", true, true);
+			code = TextUtilities.ReplaceWord(code, "Calendar.SUNDAY", "6", true, true);
 		}
 	}
 	
@@ -963,36 +964,36 @@ internal static class JavaLibraryConversion
 	/// </summary>
 	private static void ConvertDateTimeMarkers(ref string code, ref bool importDateTime)
 	{
-		if (CodeText.IndexOfWord(code, "DateTimeFromDate()", 0, true) > -1)
+		if (TextUtilities.IndexOfWord(code, "DateTimeFromDate()", 0, true) > -1)
 		{
 			importDateTime = true;
 			
 			int _dateIndex = -1;
-			while ((_dateIndex = CodeText.IndexOfWord(code, Placeholders.DateTimeMarker + " DateTimeFromDate()", _dateIndex + 1, true)) > -1)
+			while ((_dateIndex = TextUtilities.IndexOfWord(code, Placeholders.DateTimeMarker + " DateTimeFromDate()", _dateIndex + 1, true)) > -1)
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 				
 				ConvertFollowingMemberAccess(ref code, "java.util.Date", ref _dateIndex, _dateIndex + Placeholders.DateTimeMarker.Length + 1);
 			}
 			
-			code = CodeText.ReplaceWord(code, Placeholders.DateTimeMarker + " DateTimeFromDate()", "datetime.datetime()", true, true);
+			code = TextUtilities.ReplaceWord(code, Placeholders.DateTimeMarker + " DateTimeFromDate()", "datetime.datetime()", true, true);
 		}
 		
-		if (CodeText.IndexOfWord(code, "DateTimeFromCalendar()", 0, true) > -1)
+		if (TextUtilities.IndexOfWord(code, "DateTimeFromCalendar()", 0, true) > -1)
 		{
 			importDateTime = true;
 			
 			int _calendarIndex = -1;
-			while ((_calendarIndex = CodeText.IndexOfWord(code, Placeholders.DateTimeMarker + " DateTimeFromCalendar()", _calendarIndex + 1, true)) > -1)
+			while ((_calendarIndex = TextUtilities.IndexOfWord(code, Placeholders.DateTimeMarker + " DateTimeFromCalendar()", _calendarIndex + 1, true)) > -1)
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 				
 				ConvertFollowingMemberAccess(ref code, "java.util.Calendar", ref _calendarIndex, _calendarIndex + Placeholders.DateTimeMarker.Length + 1);
 			}
 			
-			code = CodeText.ReplaceWord(code, Placeholders.DateTimeMarker + " DateTimeFromCalendar()", "datetime.datetime()", true, true);
+			code = TextUtilities.ReplaceWord(code, Placeholders.DateTimeMarker + " DateTimeFromCalendar()", "datetime.datetime()", true, true);
 		}
 	}
 	
@@ -1042,13 +1043,13 @@ internal static class JavaLibraryConversion
 		if (endIndex == code.Length)
 			return;
 		
-		if (CodeText.MatchesAt(code, endIndex, ".getTime()", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".getTime()", false, true, true))
 		{
 			code = code.Remove(endIndex, ".getTime()".Length);
 			return;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".setTime(", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".setTime(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -1057,27 +1058,27 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 1)
-						code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, identifier + " = " + _argsArray[0].Trim());
+						code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, identifier + " = " + _argsArray[0].Trim());
 				}
 			}
 			return;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".setTimeInMillis(System.currentTimeMillis())", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".setTimeInMillis(System.currentTimeMillis())", false, true, true))
 		{
 			// The "+ 2" moves onto the last ")" of "currentTimeMillis())", so the whole call is
 			// replaced.
 			int _dotParenIndex = Ordinal.IndexOf(code, "())", endIndex) + 2;
-			code = CodeText.ReplaceRange(code, endIndex, _dotParenIndex + 1 - endIndex, " = datetime.datetime.now()");
+			code = TextUtilities.ReplaceRange(code, endIndex, _dotParenIndex + 1 - endIndex, " = datetime.datetime.now()");
 			return;
 		}
 
 		// The add form is recognised only when the statement starts with "identifier.add(". The
 		// numeric field codes 1, 2, 5, 11, 12 and 13 are Java's Calendar YEAR, MONTH, DATE,
 		// HOUR_OF_DAY, MINUTE and SECOND. Unknown fields leave the call unchanged.
-		if (CodeText.MatchesAt(code, 0, identifier + ".add(", true, false, true))
+		if (TextUtilities.MatchesAt(code, 0, identifier + ".add(", true, false, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -1086,7 +1087,7 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					if (_argsArray.Length == 2)
 					{
 						string _timeAmt = "";
@@ -1127,21 +1128,21 @@ internal static class JavaLibraryConversion
 						}
 						
 						if (_timeAmt.Length > 0)
-							code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, identifier + " = " + identifier + ".replace(" + _timeAmt + ")");
+							code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, identifier + " = " + identifier + ".replace(" + _timeAmt + ")");
 					}
 				}
 			}
 			return;
 		}
 		
-		if (CodeText.MatchesAt(code, endIndex, ".get(", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".get(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					string _timeAmt = "";
 					// The argument is compared untrimmed, so a field written with spaces around it
@@ -1183,13 +1184,13 @@ internal static class JavaLibraryConversion
 					}
 					
 					if (_timeAmt.Length > 0)
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "." + _timeAmt);
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "." + _timeAmt);
 				}
 			}
 			return;
 		}
 
-		if (CodeText.MatchesAt(code, endIndex, ".set(", false, true, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".set(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -1198,11 +1199,11 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					// The 3-, 5- and 6-argument set overloads become an assignment of a new
 					// datetime.
 					if (_argsArray.Length == 3 || _argsArray.Length == 5 || _argsArray.Length == 6)
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, " = datetime(" + _args + ")");
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, " = datetime(" + _args + ")");
 				}
 			}
 			return;
@@ -1236,34 +1237,34 @@ internal static class JavaLibraryConversion
 		// plusHours(2) on t builds ".replace(hours = t.hours + 2)".
 		foreach (string _timeUnit in timeUnits)
 		{
-			if (CodeText.MatchesAt(code, endIndex, ".plus" + _timeUnit + "(", false, true, true))
+			if (TextUtilities.MatchesAt(code, endIndex, ".plus" + _timeUnit + "(", false, true, true))
 			{
 				int _openParenIndex = code.IndexOf('(', endIndex);
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 				if (_closingParenIndex > -1)
 				{
 					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-					if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
 						string _hour = _timeUnit.ToLower() + " = " + identifier + "." + _timeUnit.ToLower() + " + " + _args;
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
 						ConvertFollowingMemberAccess(ref code, "java.time.LocalDateTime", ref startIndex, endIndex);
 					}
 					return;
 				}
 			}
 			
-			if (CodeText.MatchesAt(code, endIndex, ".minus" + _timeUnit + "(", false, true, true))
+			if (TextUtilities.MatchesAt(code, endIndex, ".minus" + _timeUnit + "(", false, true, true))
 			{
 				int _openParenIndex = code.IndexOf('(', endIndex);
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 				if (_closingParenIndex > -1)
 				{
 					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-					if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
 						string _hour = _timeUnit.ToLower() + " = " + identifier + "." + _timeUnit.ToLower() + " - " + _args;
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
 						ConvertFollowingMemberAccess(ref code, "java.time.LocalDateTime", ref startIndex, endIndex);
 					}
 					return;
@@ -1273,19 +1274,19 @@ internal static class JavaLibraryConversion
 
 		// compareTo is rewritten only when its result is compared with a literal 0. For example,
 		// "a.compareTo(b) < 0" becomes "a < b".
-		if (CodeText.MatchesAt(code, endIndex, ".compareTo(", false, false, true))
+		if (TextUtilities.MatchesAt(code, endIndex, ".compareTo(", false, false, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1 && _closingParenIndex + 1 < code.Length)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					string _restOfExp = code.Substring(_closingParenIndex + 1).TrimStart();
 					
 					string _comparator = "";
-					char _comparatorChar = CodeText.NextNonSpaceChar(code, _closingParenIndex + 1);
+					char _comparatorChar = TextUtilities.NextNonSpaceChar(code, _closingParenIndex + 1);
 					if (_comparatorChar == '<')
 					{
 						if (Ordinal.StartsWith(_restOfExp, "<= 0") || Ordinal.StartsWith(_restOfExp, "<=0"))
@@ -1311,7 +1312,7 @@ internal static class JavaLibraryConversion
 						// The first "0" after the call is the compared literal, because the prefix
 						// checks above required it there.
 						int _endCompare = code.IndexOf('0', _closingParenIndex + 1) + 1;
-						code = CodeText.ReplaceRange(code, startIndex, _endCompare - startIndex, identifier + " " + _comparator + " " + _args);
+						code = TextUtilities.ReplaceRange(code, startIndex, _endCompare - startIndex, identifier + " " + _comparator + " " + _args);
 					}
 				}
 			}
@@ -1327,7 +1328,7 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex = endIndex - ("super".Length - "self".Length);
 			}
 			return;
@@ -1337,31 +1338,31 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex = endIndex - ("super".Length - "self".Length);
 			}
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".containsKey(", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".containsKey(", false, false, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					// "!m.containsKey(k)" becomes "k not in m.keys()". The '!' lies before
 					// startIndex, so its index still holds after the replace.
-					if (startIndex > 0 && CodeText.PreviousNonSpaceChar(code, startIndex - 1) == '!')
+					if (startIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, startIndex - 1) == '!')
 					{
 						int _index = code.LastIndexOf('!', startIndex);
-						code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " not in " + identifier + ".keys()");
+						code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " not in " + identifier + ".keys()");
 						code = code.Remove(_index, 1);
 					}
 					else
-						code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".keys()");
+						code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".keys()");
 					
 					// The positions are moved to the identifier inside the new expression for the
 					// caller.
@@ -1372,16 +1373,16 @@ internal static class JavaLibraryConversion
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".containsValue(", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".containsValue(", false, false, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
-					code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
+					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
 					startIndex = Ordinal.IndexOf(code, identifier + ".values()", startIndex);
 					endIndex = startIndex + identifier.Length;
 				}
@@ -1389,16 +1390,16 @@ internal static class JavaLibraryConversion
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".contains(", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".contains(", false, false, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
-					code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
+					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
 					startIndex = Ordinal.IndexOf(code, identifier + ".values()", startIndex);
 					endIndex = startIndex + identifier.Length;
 				}
@@ -1412,28 +1413,28 @@ internal static class JavaLibraryConversion
 		if (MethodRewriter.RenameMethod(ref code, endIndex, "clone", "copy", 0))
 			return;
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".size()", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".size()", false, false, true))
 		{
-			code = CodeText.ReplaceRange(code, startIndex, identifier.Length + ".size()".Length, "len(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, identifier.Length + ".size()".Length, "len(" + identifier + ")");
 			startIndex = startIndex + "len(".Length;
 			endIndex = startIndex + identifier.Length;
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
 		{
 			// With a leading '!', the result is the bare identifier, relying on truthiness.
 			// Otherwise "x.isEmpty()" becomes "not x".
-			if (startIndex > 0 && CodeText.PreviousNonSpaceChar(code, startIndex - 1) == '!')
+			if (startIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, startIndex - 1) == '!')
 			{
 				int _index = code.LastIndexOf('!', startIndex);
-				code = CodeText.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
+				code = TextUtilities.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
 				startIndex = _index;
 				endIndex = _index + identifier.Length;
 			}
 			else
 			{
-				code = CodeText.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
+				code = TextUtilities.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
 				startIndex = startIndex + "not ".Length;
 				endIndex = startIndex + identifier.Length;
 			}
@@ -1474,7 +1475,7 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex -= "super".Length - "self".Length;
 			}
 			return;
@@ -1484,7 +1485,7 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex -= "super".Length - "self".Length;
 			}
 			return;
@@ -1503,7 +1504,7 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex = endIndex - ("super".Length - "self".Length);
 			}
 			return;
@@ -1513,7 +1514,7 @@ internal static class JavaLibraryConversion
 		{
 			if (identifier == "super")
 			{
-				code = CodeText.ReplaceRange(code, startIndex, "super".Length, "self");
+				code = TextUtilities.ReplaceRange(code, startIndex, "super".Length, "self");
 				endIndex = endIndex - ("super".Length - "self".Length);
 			}
 			return;
@@ -1526,20 +1527,20 @@ internal static class JavaLibraryConversion
 			return;
 		
 		// add with one argument becomes append, and add with two becomes insert.
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".add(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".add(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			string _args = Brackets.GetArguments(code, _openParenIndex);
 			if (_args.Length > 0)
 			{
-				string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+				string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 				if (_argsArray.Length == 1)
 				{
-					code = CodeText.ReplaceRange(code, endIndex, ".add".Length, ".append");
+					code = TextUtilities.ReplaceRange(code, endIndex, ".add".Length, ".append");
 					return;
 				}
 				else if (_argsArray.Length == 2)
-					code = CodeText.ReplaceRange(code, endIndex, ".add".Length, ".insert");
+					code = TextUtilities.ReplaceRange(code, endIndex, ".add".Length, ".insert");
 			}
 			return;
 		}
@@ -1547,41 +1548,41 @@ internal static class JavaLibraryConversion
 	
 	public static bool ConvertCollectionMethods(ref string code, string identifier, ref int startIndex, ref int endIndex)
 	{
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
 		{
-			if (startIndex > 0 && CodeText.PreviousNonSpaceChar(code, startIndex - 1) == '!')
+			if (startIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, startIndex - 1) == '!')
 			{
 				int _index = code.LastIndexOf('!', startIndex);
-				code = CodeText.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
+				code = TextUtilities.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
 				startIndex = _index;
 				endIndex = _index + identifier.Length;
 			}
 			else
 			{
-				code = CodeText.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
+				code = TextUtilities.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
 				startIndex = startIndex + "not ".Length;
 				endIndex = startIndex + identifier.Length;
 			}
 			return true;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".size()", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".size()", false, false, true))
 		{
-			code = CodeText.ReplaceRange(code, startIndex, identifier.Length + ".size()".Length, "len(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, identifier.Length + ".size()".Length, "len(" + identifier + ")");
 			startIndex = startIndex + "len(".Length;
 			endIndex = startIndex + identifier.Length;
 			return true;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".contains(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".contains(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
-					code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
+					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
 			}
 			return true;
 		}
@@ -1591,71 +1592,71 @@ internal static class JavaLibraryConversion
 	
 	private static bool ConvertListSpecificMethods(ref string code, string identifier, ref int startIndex, ref int endIndex)
 	{
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".indexOf(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".indexOf(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
-					code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, "(" + identifier + ".index(" + _args + ") if " + _args + " in " + identifier + " else -1)");
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
+					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, "(" + identifier + ".index(" + _args + ") if " + _args + " in " + identifier + " else -1)");
 			}
 			return true;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".remove(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".remove(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			string _args = Brackets.GetContents(code, _openParenIndex);
-			if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
+			if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 			{
 				// An integral argument removes by position (pop). Any other argument removes by
 				// value.
 				if (TypeLookup.IsIntegral(_args))
-					code = CodeText.ReplaceRange(code, endIndex, ".remove".Length, ".pop");
+					code = TextUtilities.ReplaceRange(code, endIndex, ".remove".Length, ".pop");
 				else
-					code = CodeText.ReplaceRange(code, endIndex, ".remove".Length, ".remove");
+					code = TextUtilities.ReplaceRange(code, endIndex, ".remove".Length, ".remove");
 				return true;
 			}
 		}
 		
 		// Collections.reverse and Collections.sort on this list become in-place calls. The
 		// statement start is located from the "java" or "Collections" prefix.
-		if (startIndex > 0 && CodeText.MatchesBefore(code, startIndex - 1, "Collections.reverse(", false, true, true))
+		if (startIndex > 0 && TextUtilities.MatchesBefore(code, startIndex - 1, "Collections.reverse(", false, true, true))
 		{
 			int _openParenIndex = code.LastIndexOf('(', startIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1 && Brackets.GetContents(code, _openParenIndex, _closingParenIndex) == identifier)
 			{
 				int _startOfStatement;
-				if (CodeText.MatchesBefore(code, startIndex - 1, "java.util.Collections.reverse(", false, true, true))
+				if (TextUtilities.MatchesBefore(code, startIndex - 1, "java.util.Collections.reverse(", false, true, true))
 					_startOfStatement = Ordinal.LastIndexOf(code, "java", startIndex);
 				else
 					_startOfStatement = Ordinal.LastIndexOf(code, "Collections", startIndex);
-				code = CodeText.ReplaceRange(code, _startOfStatement, _closingParenIndex + 1 - _startOfStatement, identifier + ".reverse()");
-				startIndex = CodeText.IndexOfWord(code, identifier, _startOfStatement, true);
+				code = TextUtilities.ReplaceRange(code, _startOfStatement, _closingParenIndex + 1 - _startOfStatement, identifier + ".reverse()");
+				startIndex = TextUtilities.IndexOfWord(code, identifier, _startOfStatement, true);
 				endIndex = startIndex + identifier.Length;
 				return true;
 			}
 		}
 		
-		if (startIndex > 0 && CodeText.MatchesBefore(code, startIndex - 1, "Collections.sort(", false, true, true))
+		if (startIndex > 0 && TextUtilities.MatchesBefore(code, startIndex - 1, "Collections.sort(", false, true, true))
 		{
 			int _openParenIndex = code.LastIndexOf('(', startIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string[] _args = CodeText.SplitTopLevel(Brackets.GetContents(code, _openParenIndex, _closingParenIndex), ',', false);
+				string[] _args = TextUtilities.SplitTopLevel(Brackets.GetContents(code, _openParenIndex, _closingParenIndex), ',', false);
 				if (_args.Length == 1 && _args[0].Trim() == identifier)
 				{
 					int _startOfStatement;
-					if (CodeText.MatchesBefore(code, startIndex - 1, "java.util.Collections.sort(", false, true, true))
+					if (TextUtilities.MatchesBefore(code, startIndex - 1, "java.util.Collections.sort(", false, true, true))
 						_startOfStatement = Ordinal.LastIndexOf(code, "java", startIndex);
 					else
 						_startOfStatement = Ordinal.LastIndexOf(code, "Collections", startIndex);
-					code = CodeText.ReplaceRange(code, _startOfStatement, _closingParenIndex + 1 - _startOfStatement, identifier + ".sort()");
-					startIndex = CodeText.IndexOfWord(code, identifier, _startOfStatement, true);
+					code = TextUtilities.ReplaceRange(code, _startOfStatement, _closingParenIndex + 1 - _startOfStatement, identifier + ".sort()");
+					startIndex = TextUtilities.IndexOfWord(code, identifier, _startOfStatement, true);
 					endIndex = startIndex + identifier.Length;
 					return true;
 				}
@@ -1671,9 +1672,9 @@ internal static class JavaLibraryConversion
 		MethodRewriter.RenameStaticCall(ref code, "String.valueOf", "str", 1);
 		
 		int _stringFormatIndex = -1;
-		while ((_stringFormatIndex = CodeText.IndexOfWord(code, "String.format(", _stringFormatIndex + 1, true)) > -1)
+		while ((_stringFormatIndex = TextUtilities.IndexOfWord(code, "String.format(", _stringFormatIndex + 1, true)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 				return;
 			
 			int _openParenIndex = code.IndexOf('(', _stringFormatIndex);
@@ -1685,7 +1686,7 @@ internal static class JavaLibraryConversion
 			if (_args.Length == 0)
 				continue;
 			
-			string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+			string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 			
 			// String.format with only the format string is reduced to that argument, removing the
 			// characters from right to left so earlier indices stay valid.
@@ -1713,7 +1714,7 @@ internal static class JavaLibraryConversion
 					}
 					_result += ")";
 					
-					code = CodeText.ReplaceRange(code, _stringFormatIndex, _closingParenIndex + 1 - _stringFormatIndex, _result);
+					code = TextUtilities.ReplaceRange(code, _stringFormatIndex, _closingParenIndex + 1 - _stringFormatIndex, _result);
 				}
 			}
 		}
@@ -1740,7 +1741,7 @@ internal static class JavaLibraryConversion
 		int _valueToFormatIndex = -1;
 		while ((_valueToFormatIndex = _result.IndexOf('%', _valueToFormatIndex + 1)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 				return "";
 			
 			if (_valueToFormatIndex + 1 < _result.Length)
@@ -1793,7 +1794,7 @@ internal static class JavaLibraryConversion
 							_unmodifiedTypeSpecifier = _typeSpecifier;
 							break;
 						default:
-							ConversionNotes.Add(NoteKind.JavaFormatSpecifierCannotBeConverted);
+							ConversionErrors.AddError(ConversionNoteType.JavaFormatSpecifierCannotBeConverted);
 							return _copyToCompareLater;
 					}
 					
@@ -1822,7 +1823,7 @@ internal static class JavaLibraryConversion
 						if (_precision.Length > 0)
 						{
 							if (_abortConversion)
-								ConversionNotes.Add(NoteKind.SettingFormatSpecifierMaximumStringWidth);
+								ConversionErrors.AddError(ConversionNoteType.SettingFormatSpecifierMaximumStringWidth);
 							else
 								_format += "." + _precision;
 						}
@@ -1832,7 +1833,7 @@ internal static class JavaLibraryConversion
 					}
 					_format += "}";
 					
-					_result = CodeText.ReplaceRange(_result, _valueToFormatIndex, _endIndex + 1 - _valueToFormatIndex, _format);
+					_result = TextUtilities.ReplaceRange(_result, _valueToFormatIndex, _endIndex + 1 - _valueToFormatIndex, _format);
 					
 					// The running placeholder count advances only for real specifiers, not for
 					// "%%".
@@ -1852,19 +1853,19 @@ internal static class JavaLibraryConversion
 		{
 			// "==" and "!=" after a string become "is" and "is not", and the extra spaces are then
 			// collapsed.
-			if (CodeText.MatchesAt(code, endIndex, "==", true, false, true))
+			if (TextUtilities.MatchesAt(code, endIndex, "==", true, false, true))
 			{
 				int _startOfCompareOp = Ordinal.IndexOf(code, "==", endIndex);
-				code = CodeText.ReplaceRange(code, _startOfCompareOp, "==".Length, " is ");
-				CodeText.CollapseSpaces(ref code);
+				code = TextUtilities.ReplaceRange(code, _startOfCompareOp, "==".Length, " is ");
+				TextUtilities.CollapseSpaces(ref code);
 				return;
 			}
 			
-			if (CodeText.MatchesAt(code, endIndex, "!=", true, false, true))
+			if (TextUtilities.MatchesAt(code, endIndex, "!=", true, false, true))
 			{
 				int _startOfCompareOp = Ordinal.IndexOf(code, "!=", endIndex);
-				code = CodeText.ReplaceRange(code, _startOfCompareOp, "!=".Length, " is not ");
-				CodeText.CollapseSpaces(ref code);
+				code = TextUtilities.ReplaceRange(code, _startOfCompareOp, "!=".Length, " is not ");
+				TextUtilities.CollapseSpaces(ref code);
 				return;
 			}
 		}
@@ -1898,33 +1899,33 @@ internal static class JavaLibraryConversion
 		if (MethodRewriter.RenameMethod(ref code, endIndex, "lastIndexOf", "rfind", 2))
 			return;
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".isEmpty()", false, true, true))
 		{
-			if (startIndex > 0 && CodeText.PreviousNonSpaceChar(code, startIndex - 1) == '!')
+			if (startIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, startIndex - 1) == '!')
 			{
 				int _index = code.LastIndexOf('!', startIndex);
-				code = CodeText.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
+				code = TextUtilities.ReplaceRange(code, _index, endIndex + ".isEmpty()".Length - _index, identifier);
 				startIndex = _index;
 				endIndex = _index + identifier.Length;
 			}
 			else
 			{
-				code = CodeText.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
+				code = TextUtilities.ReplaceRange(code, startIndex, endIndex + ".isEmpty()".Length - startIndex, "not " + identifier);
 				startIndex = startIndex + "not ".Length;
 				endIndex = startIndex + identifier.Length;
 			}
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".contains(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".contains(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
 				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
-				if (_args.Length > 0 && CodeText.SplitTopLevel(_args, ',', false).Length == 1)
-					code = CodeText.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
+				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
+					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
 			}
 			return;
 		}
@@ -1935,15 +1936,15 @@ internal static class JavaLibraryConversion
 		if (MethodRewriter.RenameMethod(ref code, endIndex, "stripTrailing", "rstrip", 0))
 			return;
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".length()", false, false, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".length()", false, false, true))
 		{
-			code = CodeText.ReplaceRange(code, startIndex, identifier.Length + ".length()".Length, "len(" + identifier + ")");
+			code = TextUtilities.ReplaceRange(code, startIndex, identifier.Length + ".length()".Length, "len(" + identifier + ")");
 			startIndex = startIndex + "len(".Length;
 			endIndex = startIndex + identifier.Length;
 			return;
 		}
 		
-		if (endIndex < code.Length && CodeText.MatchesAt(code, endIndex, ".substring(", false, true, true))
+		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".substring(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -1952,13 +1953,13 @@ internal static class JavaLibraryConversion
 				string _args = Brackets.GetContents(code, _openParenIndex);
 				if (_args.Length > 0)
 				{
-					string[] _argsArray = CodeText.SplitTopLevel(_args, ',', false);
+					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
 					// One-argument substring becomes an open-ended slice, and two arguments become
 					// [begin:end].
 					if (_argsArray.Length == 1)
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "[" + _args + ":]");
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "[" + _args + ":]");
 					else if (_argsArray.Length == 2)
-						code = CodeText.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "[" + _argsArray[0].Trim() + ":" + _argsArray[1].Trim() + "]");
+						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, "[" + _argsArray[0].Trim() + ":" + _argsArray[1].Trim() + "]");
 				}
 			}
 			return;
@@ -1975,27 +1976,27 @@ internal static class JavaLibraryConversion
 		char _nextChar;
 		if (endIndex < code.Length)
 		{
-			_nextChar = CodeText.NextNonSpaceChar(code, endIndex);
+			_nextChar = TextUtilities.NextNonSpaceChar(code, endIndex);
 			if (_nextChar == '.')
 				return;
 		}
 		else
 			_nextChar = '\0';
 		
-		if (startIndex > 0 && CodeText.PreviousNonSpaceChar(code, startIndex - 1) == '+')
+		if (startIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, startIndex - 1) == '+')
 		{
 			char _previousChar = '+';
 			int _i = startIndex - 1;
 			while (_previousChar == '+')
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 				
 				int _index = code.LastIndexOf('+', _i);
 				if (_index == 0)
 					break;
 				
-				string _identifier = Expressions.OperandBefore(code, _index, Precedence.MultiplicativeOrHigher).Trim();
+				string _identifier = Expressions.OperandBefore(code, _index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
 				if (_identifier.Length == 0 || Ordinal.Contains(_identifier, '+'))
 					break;
 				
@@ -2006,7 +2007,7 @@ internal static class JavaLibraryConversion
 				
 				int _origLen = _identifier.Length;
 				_identifier = Expressions.StripParentheses(_identifier);
-				code = CodeText.ReplaceRange(code, _startIndex, _origLen, "str(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startIndex, _origLen, "str(" + _identifier + ")");
 				
 				// startIndex and endIndex are found again after each wrap, because the inserted
 				// "str(" and ")" shift the string.
@@ -2017,24 +2018,24 @@ internal static class JavaLibraryConversion
 					break;
 				
 				_i = _startIndex - 1;
-				_previousChar = CodeText.PreviousNonSpaceChar(code, _i);
+				_previousChar = TextUtilities.PreviousNonSpaceChar(code, _i);
 			}
 		}
 		
-		if (endIndex < code.Length && !CodeText.MatchesAt(code, endIndex, "+=", true, true, true))
+		if (endIndex < code.Length && !TextUtilities.MatchesAt(code, endIndex, "+=", true, true, true))
 		{
 			int _startFrom = endIndex;
 
 			while (_nextChar == '+')
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 				
 				int _index = code.IndexOf('+', _startFrom);
 				if (_index == code.Length - 1)
 					break;
 				
-				string _identifier = Expressions.OperandAfter(code, _index, Precedence.MultiplicativeOrHigher).Trim();
+				string _identifier = Expressions.OperandAfter(code, _index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
 				if (_identifier.Length == 0)
 					break;
 				
@@ -2046,13 +2047,13 @@ internal static class JavaLibraryConversion
 				
 				int _origLen = _identifier.Length;
 				_identifier = Expressions.StripParentheses(_identifier);
-				code = CodeText.ReplaceRange(code, _startIndex, _origLen, "str(" + _identifier + ")");
+				code = TextUtilities.ReplaceRange(code, _startIndex, _origLen, "str(" + _identifier + ")");
 				_startFrom = _endIndex + "str()".Length;
 				
 				if (_startFrom == code.Length)
 					break;
 				
-				_nextChar = CodeText.NextNonSpaceChar(code, _startFrom);
+				_nextChar = TextUtilities.NextNonSpaceChar(code, _startFrom);
 			}
 		}
 	}
@@ -2066,9 +2067,9 @@ internal static class JavaLibraryConversion
 		foreach (string _stringMethod in StringMethods.StaticMethods)
 		{
 			int _stringMethodIndex = -1;
-			while ((_stringMethodIndex = CodeText.IndexOfWord(code, _stringMethod, _stringMethodIndex + 1, true)) > -1)
+			while ((_stringMethodIndex = TextUtilities.IndexOfWord(code, _stringMethod, _stringMethodIndex + 1, true)) > -1)
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 				
 				int _nextParenIndex = _stringMethodIndex + _stringMethod.Length;
@@ -2079,12 +2080,12 @@ internal static class JavaLibraryConversion
 		}
 		
 		int _stringIndex = -1;
-		while ((_stringIndex = CodeText.IndexOfOutsideLiterals(code, "\"", _stringIndex + 1, false, true)) > -1)
+		while ((_stringIndex = TextUtilities.IndexOfOutsideLiterals(code, "\"", _stringIndex + 1, false, true)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 				return;
 			
-			int _locationOfClosingDoubleQuote = CodeText.FindClosingQuote(code, _stringIndex);
+			int _locationOfClosingDoubleQuote = TextUtilities.FindClosingQuote(code, _stringIndex);
 			if (_locationOfClosingDoubleQuote == -1)
 				return;
 			
@@ -2098,14 +2099,14 @@ internal static class JavaLibraryConversion
 					
 					_stringCodeStartIndex = _stringIndex;
 				}
-				else if (CodeText.NextNonSpaceChar(code, _locationOfClosingDoubleQuote + 1) == '+' || (_stringIndex > 0 && CodeText.PreviousNonSpaceChar(code, _stringIndex - 1) == '+'))
+				else if (TextUtilities.NextNonSpaceChar(code, _locationOfClosingDoubleQuote + 1) == '+' || (_stringIndex > 0 && TextUtilities.PreviousNonSpaceChar(code, _stringIndex - 1) == '+'))
 				{
 					// Inside parentheses that are not a call's argument list, the whole group is
 					// taken as the operand.
-					if (Brackets.IsWithinGroup(code, _stringIndex, BracketKind.Round))
+					if (Brackets.IsInside(code, _stringIndex, BracketType.Round))
 					{
-						int _startIndexOfGroup = Brackets.FindOpening(code, _stringIndex, BracketKind.Round);
-						if (_startIndexOfGroup > 0 && IdentifierChars.IsIdentifierChar(CodeText.PreviousNonSpaceChar(code, _startIndexOfGroup - 1)))
+						int _startIndexOfGroup = Brackets.FindOpening(code, _stringIndex, BracketType.Round);
+						if (_startIndexOfGroup > 0 && TextUtilities.IsIdentifierChar(TextUtilities.PreviousNonSpaceChar(code, _startIndexOfGroup - 1)))
 						{
 							_stringCode = code.Substring(_stringIndex, 1 + _locationOfClosingDoubleQuote - _stringIndex); //found quoted string
 							
@@ -2135,13 +2136,13 @@ internal static class JavaLibraryConversion
 			{
 				// The literal is swapped for a plain name so the member converter can treat it
 				// like an identifier, and it is put back afterwards.
-				code = CodeText.ReplaceRange(code, _stringCodeStartIndex, _stringCode.Length, "uniquetempvar");
+				code = TextUtilities.ReplaceRange(code, _stringCodeStartIndex, _stringCode.Length, "uniquetempvar");
 				int _endIndex = _stringCodeStartIndex + "uniquetempvar".Length;
 				
 				MemberAccessConverter _convertedString = new MemberAccessConverter("String", "", "", new ConversionScope());
 				_convertedString.Convert(ref code, "uniquetempvar", ref _stringCodeStartIndex, ref _endIndex, "");
 				
-				code = CodeText.ReplaceWord(code, "uniquetempvar", _stringCode, true, true);
+				code = TextUtilities.ReplaceWord(code, "uniquetempvar", _stringCode, true, true);
 			}
 			
 			// The search resumes at the closing quote, so text inside the literal is never scanned

@@ -178,7 +178,7 @@ sealed class TargetData : TargetDataBase
 	/// </summary>
 	public void AddMethod(string declaration, string name, string typeName, bool isStatic, bool isPrivate, bool isGenerated, bool isInNestedType, bool isInterfaceMember)
 	{
-		if (CodeText.ContainsCodeChar(declaration, ']'))
+		if (TextUtilities.ContainsCodeChar(declaration, ']'))
 		{
 			return;
 		}
