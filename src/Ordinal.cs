@@ -30,6 +30,11 @@ internal static class Ordinal
         return text.IndexOf(find, StringComparison.Ordinal) > -1;
     }
 
+    public static bool Contains(string text, char find)
+    {
+        return text.IndexOf(find) > -1;
+    }
+
     public static int IndexOf(string text, string find)
     {
         return text.IndexOf(find, StringComparison.Ordinal);

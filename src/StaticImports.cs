@@ -7,6 +7,7 @@ internal sealed class StaticImports
     public bool ImportsMath { get; private set; }
     public bool ImportsSystem { get; private set; }
     public bool ImportsSystemOut { get; private set; }
+    public bool ImportsCharacter { get; private set; }
 
     /// <summary>
     /// Records an "import static" line that the conversion handles; false for any other.
@@ -23,6 +24,10 @@ internal sealed class StaticImports
             case "java.lang.System.*":
             case "java.lang.System":
                 ImportsSystem = true;
+                return true;
+            case "java.lang.Character.*":
+            case "java.lang.Character":
+                ImportsCharacter = true;
                 return true;
             case "java.lang.System.out":
                 ImportsSystemOut = true;
