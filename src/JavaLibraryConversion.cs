@@ -2179,7 +2179,7 @@ internal static class JavaLibraryConversion
 					return "";
 				else if (packageName == "java.lang")
 					return PythonName;
-				else if (App.IsFullEdition && Options.Current.AssumeJavaUtilImports && packageName == "java.util")
+				else if (App.IsFullEdition && Options.JavaSourceOptions.AssumeJavaUtilImport && packageName == "java.util")
 					return PythonName;
 				else if (TypeLookup.IsImported(name, fullName))
 					return PythonName;

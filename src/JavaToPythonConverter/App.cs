@@ -28,6 +28,11 @@ internal static class App
     public static bool IsFreeEdition => LicenseProcessing.IsFreeEdition;
 
     /// <summary>
+    /// An edition other than the Free Edition; some conversion options work only there.
+    /// </summary>
+    public static bool IsFullEdition => !LicenseProcessing.IsFreeEdition;
+
+    /// <summary>
     /// The Free Edition converts snippets up to its line limit.
     /// </summary>
     public static bool LineLimitActive => IsFreeEdition && IsSnippetConversion;
