@@ -155,4 +155,85 @@ internal static class Brackets
     {
         return InnerText(text, openIndex);
     }
+
+    public static string GetArgumentText(string text, int openIndex)
+    {
+        return InnerText(text, openIndex);
+    }
+
+    public static string GetArgumentText(string text, int openIndex, int closeIndex)
+    {
+        return TextBetween(text, openIndex, closeIndex);
+    }
+
+    public static string GetEnclosedText(string text, int openIndex, int closeIndex)
+    {
+        return TextBetween(text, openIndex, closeIndex);
+    }
+
+    public static int FindClosingAngle(string text, int openIndex)
+    {
+        return openIndex > -1 && openIndex < text.Length && text[openIndex] == '<' ? FindClosing(text, openIndex) : -1;
+    }
+
+    public static int FindClosingSquare(string text, int openIndex)
+    {
+        return openIndex > -1 && openIndex < text.Length && text[openIndex] == '[' ? FindClosing(text, openIndex) : -1;
+    }
+
+    public static int FindMatchingOpenParenthesis(string text, int closeIndex)
+    {
+        return FindOpening(text, closeIndex);
+    }
+
+    /// <summary>
+    /// The close of the last of the adjacent bracket groups that start at openIndex, as the "]"
+    /// ending "[i][j]".
+    /// </summary>
+    public static int FindClosingChain(string text, int openIndex)
+    {
+        int close = FindClosing(text, openIndex);
+        while (close > -1 && close + 1 < text.Length && text[close + 1] == text[openIndex])
+            close = FindClosing(text, close + 1);
+        return close;
+    }
+
+    /// <summary>
+    /// The close of the last of up to maxGroups adjacent "[...]" groups that start at openIndex;
+    /// totalGroups counts them.
+    /// </summary>
+    public static int FindFinalBracket(string text, int openIndex, int maxGroups, out int totalGroups)
+    {
+        totalGroups = 0;
+        int close = -1;
+        for (int open = openIndex; open < text.Length && text[open] == '[' && totalGroups < maxGroups; open = close + 1)
+        {
+            int next = FindClosing(text, open);
+            if (next < 0)
+                break;
+            close = next;
+            totalGroups++;
+        }
+        return close;
+    }
+
+    /// <summary>
+    /// The number of top-level bracket groups of the kind in the text: 2 for "[i][j]".
+    /// </summary>
+    public static int CountGroups(string text, BracketType kind)
+    {
+        char open = kind == BracketType.Round ? '(' : kind == BracketType.Square ? '[' : kind == BracketType.Curly ? '{' : '<';
+        int count = 0;
+        for (int i = 0; i < text.Length; i++)
+        {
+            if (text[i] != open)
+                continue;
+            int close = FindClosing(text, i);
+            if (close < 0)
+                break;
+            count++;
+            i = close;
+        }
+        return count;
+    }
 }

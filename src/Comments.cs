@@ -5,6 +5,18 @@ internal static class Comments
 {
     public const string LineCommentToken = "//";
 
+    // The names that other engine files use for the token.
+    public const string LineComment = LineCommentToken;
+    public const string SourceLineComment = LineCommentToken;
+
+    /// <summary>
+    /// The index of the line comment in code, or -1.
+    /// </summary>
+    public static int IndexOfLineComment(string line)
+    {
+        return TextUtilities.IndexOfCode(line, LineCommentToken, 0, false, true);
+    }
+
     /// <summary>
     /// Takes a trailing comment off the line: comment gets the text after the token, and the
     /// line keeps the code before it.

@@ -162,4 +162,51 @@ internal sealed class ConversionContext
     {
         return Top != null && Top.Interfaces.Any(i => i == name || i.StartsWith(name + "<"));
     }
+
+    /// <summary>
+    /// The key under which the symbol table keeps the current type's members: its path of type
+    /// names, as "Outer.Inner".
+    /// </summary>
+    public string CurrentTypeName => TypePath;
+
+    public string CurrentClassName => TypePath;
+
+    /// <summary>
+    /// The keys of the enclosing types, innermost first, so that an outer reference one level
+    /// up has depth 1.
+    /// </summary>
+    public IEnumerable<string> EnclosingTypeNames
+    {
+        get
+        {
+            for (int n = _types.Count - 1; n > 0; n--)
+                yield return string.Join(".", _types.Take(n).Select(t => t.Name));
+        }
+    }
+
+    /// <summary>
+    /// The path of the types that enclose the outer type, with a closing dot: "A." inside A.B.C.
+    /// </summary>
+    public string TypePrefix => _types.Count > 2 ? string.Join(".", _types.Take(_types.Count - 2).Select(t => t.Name)) + "." : "";
+
+    /// <summary>
+    /// The qualified name of the base class, as the recorded base types give it.
+    /// </summary>
+    public string BaseTypeFullName
+    {
+        get
+        {
+            TypeReference baseType = Top?.BaseTypes?.FirstOrDefault(t => t.Name == BaseTypeName);
+            return baseType != null ? baseType.QualifiedName : BaseTypeName;
+        }
+    }
+
+    /// <summary>
+    /// The scope of a member being recorded: the current type's key, with the method when one is
+    /// being converted.
+    /// </summary>
+    public string GetCurrentScopeKey()
+    {
+        return MethodDeclaration.Length == 0 ? TypePath : TypePath + "." + Identifiers.IdentifierEndingAt(MethodDeclaration.Substring(0, System.Math.Max(0, MethodDeclaration.IndexOf('('))), -1);
+    }
 }

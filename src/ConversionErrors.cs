@@ -80,6 +80,31 @@ internal static class ConversionErrors
             _pending.Add(type);
     }
 
+    public static void Add(ConversionNoteType type)
+    {
+        AddError(type);
+    }
+
+    /// <summary>
+    /// Writes the pending notes into the text being built.
+    /// </summary>
+    public static void AppendPending(StringBuilder output)
+    {
+        WriteNotes(output);
+    }
+
+    /// <summary>
+    /// Inserts the pending notes as comment lines before the line at index.
+    /// </summary>
+    public static void InsertPending(List<string> lines, int index, out int insertedCount)
+    {
+        StringBuilder notes = new StringBuilder();
+        WriteNotes(notes);
+        string[] noteLines = notes.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        lines.InsertRange(index, noteLines);
+        insertedCount = noteLines.Length;
+    }
+
     /// <summary>
     /// Writes the pending notes as Java line comments, which the final pass turns into Python
     /// comments.

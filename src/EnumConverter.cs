@@ -17,10 +17,10 @@ internal class EnumConverter
         _lastEnumValue = "-1";
     }
 
-    public void ConvertEnumHeader(ref string cfi, CodeGenerator.FileState state, ref SyntaxType syntaxType, List<string> allLines, int lineIndex, out bool lineConsumed)
+    public void ConvertEnumHeader(ref string cfi, JavaToPythonPasses.ConversionState state, ref SectionType syntaxType, List<string> allLines, int lineIndex, out bool lineConsumed)
     {
-        string typeName = TypeDeclarations.GetDeclaredTypeName(cfi);
-        string packageName = PackageTracker.Instance.PackageName;
+        string typeName = JavaSyntax.GetDeclaredTypeName(cfi);
+        string packageName = ConversionContext.Current.PackageName;
         string fullName;
         if (packageName.Length > 0)
             fullName = packageName + "." + typeName;
@@ -31,26 +31,26 @@ internal class EnumConverter
         _isComplexEnum = TypeRegistry.Instance.IsComplexEnum(fullName);
         if (_isComplexEnum)
         {
-            ConversionErrors.AddError(ConversionError.ComplexEnum);
-            UnconvertedCode.CommentOutBlock(ref cfi, allLines, lineIndex);
+            ConversionErrors.AddError(ConversionNoteType.ComplexEnum);
+            StatementReader.CommentOutBlock(ref cfi, allLines, lineIndex);
             lineConsumed = true;
         }
         else
         {
             lineConsumed = false;
-            cfi = TextUtil.ReplaceWholeWord(cfi, JavaKeywords.Static + " ", "", false, true);
-            Modifiers.RemoveAccessModifiers(ref cfi);
+            cfi = TextUtilities.ReplaceWholeWord(cfi, JavaKeywords.Static + " ", "", false, true);
+            JavaSyntax.RemoveAccessModifiers(ref cfi);
             // The whole header is replaced, so modifiers, implements clauses and the brace are
             // dropped and only the indent and name are kept.
-            cfi = TextUtil.LeadingWhitespace(cfi) + "class " + typeName + "(Enum):";
+            cfi = TextUtilities.LeadingWhitespace(cfi) + "class " + typeName + "(Enum):";
             state.BlockStack.Push(new StackedClassOrBlockDescriptor(JavaContext.EnumBlock));
-            syntaxType = SyntaxType.ClassHeader;
+            syntaxType = SectionType.ClassHeader;
         }
     }
 
     public void ConvertEnumConstants(
         ref string cfi,
-        CodeGenerator.FileState state,
+        JavaToPythonPasses.ConversionState state,
         List<string> allLines,
         int lineIndex,
         StringBuilder sb,
@@ -73,9 +73,9 @@ internal class EnumConverter
             {
                 // Before the constant list ends, a brace or lambda arrow means body code rather
                 // than a plain constant; a trailing semicolon there still ends the constant list.
-                if (TextUtil.IndexOfUnquoted(cfi, '{', 0) > -1 || TextUtil.IndexOfUnquoted(cfi, "->", 0, true, true) > -1)
+                if (TextUtilities.IndexOfUnquoted(cfi, '{', 0) > -1 || TextUtilities.IndexOfUnquoted(cfi, "->", 0, true, true) > -1)
                 {
-                    if (StringHelper.EndsWith(cfi, ';')) _terminalSemicolonFound = true;
+                    if (TextUtilities.EndsWith(cfi, ';')) _terminalSemicolonFound = true;
                     return;
                 }
             }
@@ -87,39 +87,39 @@ internal class EnumConverter
                 lineHandled = true;
                 return;
             }
-            if (syntaxType == SyntaxType.None && _terminalSemicolonFound)
+            if (syntaxType == SectionType.Other && _terminalSemicolonFound)
                 return;
 
-            if (syntaxType == SyntaxType.RecordHeader)
+            if (syntaxType == SectionType.RecordHeader)
             {
-                ConversionErrors.AddError(ConversionError.RecordsNotConverted);
-                UnconvertedCode.CommentOutBlock(ref cfi, allLines, lineIndex);
+                ConversionErrors.AddError(ConversionNoteType.RecordsNotConverted);
+                StatementReader.CommentOutBlock(ref cfi, allLines, lineIndex);
                 lineHandled = true;
                 return;
             }
 
-            string indent = TextUtil.LeadingWhitespace(cfi);
+            string indent = TextUtilities.LeadingWhitespace(cfi);
             for (int j = 0; j < enumValues.Length; j++)
             {
                 // A semicolon ends the constant list, so any following lines are treated as class
                 // body.
-                if (StringHelper.EndsWith(enumValues[j], ';')) _terminalSemicolonFound = true;
+                if (TextUtilities.EndsWith(enumValues[j], ';')) _terminalSemicolonFound = true;
                 string enumValue = enumValues[j].Trim().TrimEnd(';', ' ');
                 if (enumValue.Length == 0) continue;
 
                 string memberName;
-                if (StringHelper.Contains(enumValue, "@@")) MultiLineParser.RestoreLiterals(ref enumValue, out string _, out bool _, out bool _);
+                if (TextUtilities.Contains(enumValue, "@@")) MultiLineParser.RestoreLiterals(ref enumValue, out string _, out bool _, out bool _);
                 memberName = Common.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(enumValue, 0);
                 if (Options.EnumOptions.UppercaseMembers) memberName = memberName.ToUpper();
 
                 // A constructor argument becomes the value: A(5) gives "A = 5", and a plain
                 // integer argument also becomes the base for later implicit values.
-                if (StringHelper.EndsWith(enumValue, ')')) // Setup initialization constructors
+                if (TextUtilities.EndsWith(enumValue, ')')) // Setup initialization constructors
                 {
-                    int openIndex = BracketMatcher.FindMatchingOpenParenthesis(enumValue, enumValue.Length - 1);
+                    int openIndex = Brackets.FindMatchingOpenParenthesis(enumValue, enumValue.Length - 1);
                     if (openIndex > -1)
                     {
-                        string arguments = BracketMatcher.TextBetween(enumValue, openIndex, enumValue.Length - 1);
+                        string arguments = Brackets.TextBetween(enumValue, openIndex, enumValue.Length - 1);
                         if (int.TryParse(arguments, out int number)) _lastEnumValue = number.ToString();
                         enumValue = memberName + " = " + arguments;
                     }

@@ -111,7 +111,7 @@ internal static class JavaLibraryConversion
 		while ((_valueOfIndex = TextUtilities.IndexOfOutsideLiterals(code, ".valueOf(", _valueOfIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _valueOfIndex + 1);
-			if (_identifier.Length > 0 && ConversionContext.Current.IsEnumType(_identifier))
+			if (_identifier.Length > 0 && TargetData.Instance.IsEnumType(_identifier))
 			{
 				int _openParenIndex = code.IndexOf('(', _valueOfIndex);
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -130,7 +130,7 @@ internal static class JavaLibraryConversion
 		while ((_valuesIndex = TextUtilities.IndexOfOutsideLiterals(code, ".values()", _valuesIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _valuesIndex + 1);
-			if (_identifier.Length > 0 && ConversionContext.Current.IsEnumType(_identifier))
+			if (_identifier.Length > 0 && TargetData.Instance.IsEnumType(_identifier))
 			{
 				int _startOfEnumInstance = Ordinal.LastIndexOf(code, _identifier, _valuesIndex);
 				
@@ -183,7 +183,7 @@ internal static class JavaLibraryConversion
 		
 		// The short "Arrays" is qualified first, so the searches below need to match only the
 		// qualified spelling.
-		if (TypeLookup.IsImported("Arrays", "java.util.Arrays"))
+		if (TypeInference.IsImported("Arrays", "java.util.Arrays"))
 			code = TextUtilities.ReplaceWord(code, "Arrays", "java.util.Arrays", true, true);
 		
 		int _fillIndex = -1;
@@ -231,22 +231,22 @@ internal static class JavaLibraryConversion
 							string _arrayType;
 							string _arrayIdentifierName;
 							string _arrayBrackets;
-							if (TypeLookup.TryParseVariable(_argsArray[0], out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false))
+							if (TypeInference.TryParseVariable(_argsArray[0], out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false))
 							{
 								if (_arrayBrackets == "[]")
 								{
-									DataType _dataType = TypeLookup.GetDataType(_arrayType);
+									PrimitiveType _dataType = TypeInference.GetDataType(_arrayType);
 									
 									string _defaultValue;
 									// Padding values follow Java's array defaults: 0 for numeric
 									// types, False for boolean, the NUL char for char, and None
 									// otherwise. Only declared arrays with one bracket pair are
 									// handled.
-									if (TypeLookup.IsNumeric(_dataType))
+									if (TypeInference.IsNumeric(_dataType))
 										_defaultValue = "0";
-									else if (_dataType == DataType.Boolean)
+									else if (_dataType == PrimitiveType.Boolean)
 										_defaultValue = "False";
-									else if (_dataType == DataType.Char)
+									else if (_dataType == PrimitiveType.Char)
 										_defaultValue = "'\\0'";
 									else
 										_defaultValue = "None";
@@ -583,10 +583,10 @@ internal static class JavaLibraryConversion
 					// When the argument already has the wrapper's primitive type, the whole
 					// valueOf call is replaced by the argument. Otherwise only "Type.valueOf" is
 					// replaced by the Python constructor name, and the argument list is kept.
-					if (TypeLookup.TryParseVariable(_args, out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false) && _arrayBrackets.Length == 0)
+					if (TypeInference.TryParseVariable(_args, out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false) && _arrayBrackets.Length == 0)
 					{
-						DataType _dataType = TypeLookup.GetDataType(_arrayType);
-						if (_dataType == TypeLookup.GetDataType(JavaTypes.UnboxedType(_typeWrapper)))
+						PrimitiveType _dataType = TypeInference.GetDataType(_arrayType);
+						if (_dataType == TypeInference.GetDataType(JavaTypes.UnboxedType(_typeWrapper)))
 						{
 							_foundPrimitiveType = true;
 							code = TextUtilities.ReplaceRange(code, _startOfTypeWrapper, _closingParenIndex + 1 - _startOfTypeWrapper, _args);
@@ -678,7 +678,7 @@ internal static class JavaLibraryConversion
 		while ((_cloneIndex = TextUtilities.IndexOfOutsideLiterals(code, ".clone()", _cloneIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _cloneIndex + 1);
-			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".clone()", true) == null)
+			if (_identifier.Length > 0 && TargetData.Instance.FindMethod(_identifier + ".clone()", true) == null)
 			{
 				importCopy = true;
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _cloneIndex);
@@ -693,7 +693,7 @@ internal static class JavaLibraryConversion
 			string _objectToCompare = Expressions.IdentifierBefore(code, _equalsIndex + 1);
 			if (_objectToCompare.Length > 0)
 			{
-				if (TypeLookup.IsPrimitiveVariable(_objectToCompare))
+				if (TypeInference.IsPrimitiveVariable(_objectToCompare))
 				{
 					int _openParenIndex = code.IndexOf('(', _equalsIndex);
 					int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -718,7 +718,7 @@ internal static class JavaLibraryConversion
 						}
 					}
 				}
-				else if (ConversionContext.Current.FindMethod(_objectToCompare + ".equals", false) == null)
+				else if (TargetData.Instance.FindMethod(_objectToCompare + ".equals", false) == null)
 				{
 					int _openParenIndex = code.IndexOf('(', _equalsIndex);
 					int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
@@ -732,7 +732,7 @@ internal static class JavaLibraryConversion
 							string _arrayType;
 							string _arrayIdentifierName;
 							string _arrayBrackets;
-							if (TypeLookup.TryParseVariable(_objectToCompare, out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false))
+							if (TypeInference.TryParseVariable(_objectToCompare, out _arrayType, out _arrayIdentifierName, out _arrayBrackets, false, false))
 							{
 								// A value-type name compares with ==. Everything else compares by
 								// identity with "is".
@@ -753,7 +753,7 @@ internal static class JavaLibraryConversion
 		while ((_toStringIndex = TextUtilities.IndexOfOutsideLiterals(code, ".toString()", _toStringIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _toStringIndex + 1);
-			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".toString()", true) == null)
+			if (_identifier.Length > 0 && TargetData.Instance.FindMethod(_identifier + ".toString()", true) == null)
 			{
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _toStringIndex);
 				int _nextParenIndex = _toStringIndex + ".toString()".Length;
@@ -765,7 +765,7 @@ internal static class JavaLibraryConversion
 		while ((_hashCodeIndex = TextUtilities.IndexOfOutsideLiterals(code, ".hashCode()", _hashCodeIndex + 1, false, true)) > -1)
 		{
 			string _identifier = Expressions.IdentifierBefore(code, _hashCodeIndex + 1);
-			if (_identifier.Length > 0 && ConversionContext.Current.FindMethod(_identifier + ".hashCode()", true) == null)
+			if (_identifier.Length > 0 && TargetData.Instance.FindMethod(_identifier + ".hashCode()", true) == null)
 			{
 				int _startOfObj = Ordinal.LastIndexOf(code, _identifier, _hashCodeIndex);
 				int _nextParenIndex = _hashCodeIndex + ".hashCode()".Length;
@@ -1011,7 +1011,7 @@ internal static class JavaLibraryConversion
 			{
 				int _i = _closingParenIndex + 1;
 				
-				MemberAccessConverter _convertedDateTime = new MemberAccessConverter(typeName, "", "", new ConversionScope());
+				VariableType _convertedDateTime = new VariableType(typeName, "", "", new ConversionContext());
 				_convertedDateTime.Convert(ref code, "", ref startIndex, ref _i, "");
 			}
 		}
@@ -1613,7 +1613,7 @@ internal static class JavaLibraryConversion
 			{
 				// An integral argument removes by position (pop). Any other argument removes by
 				// value.
-				if (TypeLookup.IsIntegral(_args))
+				if (TypeInference.IsIntegral(_args))
 					code = TextUtilities.ReplaceRange(code, endIndex, ".remove".Length, ".pop");
 				else
 					code = TextUtilities.ReplaceRange(code, endIndex, ".remove".Length, ".remove");
@@ -2002,7 +2002,7 @@ internal static class JavaLibraryConversion
 				
 				int _startIndex = Ordinal.LastIndexOf(code, _identifier, _index);
 				
-				if (!TypeLookup.IsNumeric(TypeLookup.GetExpressionDataType(_identifier)))
+				if (!TypeInference.IsNumeric(TypeInference.GetExpressionDataType(_identifier)))
 					break;
 				
 				int _origLen = _identifier.Length;
@@ -2042,7 +2042,7 @@ internal static class JavaLibraryConversion
 				int _startIndex = Ordinal.IndexOf(code, _identifier, _startFrom);
 				int _endIndex = _startIndex + _identifier.Length;
 				
-				if (!TypeLookup.IsNumeric(TypeLookup.GetExpressionDataType(_identifier)))
+				if (!TypeInference.IsNumeric(TypeInference.GetExpressionDataType(_identifier)))
 					break;
 				
 				int _origLen = _identifier.Length;
@@ -2074,7 +2074,7 @@ internal static class JavaLibraryConversion
 				
 				int _nextParenIndex = _stringMethodIndex + _stringMethod.Length;
 				
-				MemberAccessConverter _convertedString = new MemberAccessConverter("String", "", "", new ConversionScope());
+				VariableType _convertedString = new VariableType("String", "", "", new ConversionContext());
 				_convertedString.Convert(ref code, _stringMethod, ref _stringMethodIndex, ref _nextParenIndex, "");
 			}
 		}
@@ -2139,7 +2139,7 @@ internal static class JavaLibraryConversion
 				code = TextUtilities.ReplaceRange(code, _stringCodeStartIndex, _stringCode.Length, "uniquetempvar");
 				int _endIndex = _stringCodeStartIndex + "uniquetempvar".Length;
 				
-				MemberAccessConverter _convertedString = new MemberAccessConverter("String", "", "", new ConversionScope());
+				VariableType _convertedString = new VariableType("String", "", "", new ConversionContext());
 				_convertedString.Convert(ref code, "uniquetempvar", ref _stringCodeStartIndex, ref _endIndex, "");
 				
 				code = TextUtilities.ReplaceWord(code, "uniquetempvar", _stringCode, true, true);
@@ -2181,7 +2181,7 @@ internal static class JavaLibraryConversion
 					return PythonName;
 				else if (App.IsFullEdition && Options.JavaSourceOptions.AssumeJavaUtilImport && packageName == "java.util")
 					return PythonName;
-				else if (TypeLookup.IsImported(name, fullName))
+				else if (TypeInference.IsImported(name, fullName))
 					return PythonName;
 				else
 					return "";

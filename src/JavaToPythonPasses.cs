@@ -243,8 +243,8 @@ internal static class JavaToPythonPasses
             typeHintFieldDeclaration = comment.Substring("Dorbevo type hint: ".Length);
             comment = "";
         }
-        TargetData.Instance._g1782(ref javaLine, state.ImportedTypes);
-        TargetData.Instance._g1782(ref javaLine, state.ImportedMembers);
+        TargetData.Instance.ApplyImportedNames(ref javaLine, state.ImportedTypes);
+        TargetData.Instance.ApplyImportedNames(ref javaLine, state.ImportedMembers);
 
         if (!isNested) App.SetCurrentLine(javaLine);
 
@@ -641,19 +641,21 @@ internal static class JavaToPythonPasses
                 // below, which would otherwise see the ".class" form.
                 javaLine = TextUtilities.ReplaceCode(javaLine, ".class.getName()", ".__name__", true, false, true);
                 StatementConverter.ConvertAssignmentsWithinExpressions(ref javaLine, isFieldDeclaration || inTry);
-                TargetData.Instance._g1785(ref javaLine, false);
-                TargetData.Instance._g1784(ref javaLine, false);
+                TargetData.Instance.AddOuterInstanceArguments(ref javaLine, false);
+                TargetData.Instance.QualifyNestedTypeNames(ref javaLine, false);
                 _g1594._g1617(ref javaLine);
                 string className = ConversionContext.Current.ClassName;
-                TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
-                TargetData.Instance.ReplaceOuterMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
-                TargetData.Instance.ReplaceQualifiedMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, state);
+                var replacements = new List<Replacement>();
+                TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                TargetData.Instance.ReplaceOuterMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                TargetData.Instance.ReplaceQualifiedMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
                 if (kind == SectionType.Other)
-                    TargetData.Instance.ReplaceLocalVariables(ref javaLine, className, inTry, state);
-                TargetData.Instance.ReplaceMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
-                TargetData.Instance.ReplaceOuterMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
-                TargetData.Instance.ReplaceConstructorCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
-                TargetData.Instance.ReplaceQualifiedMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, state);
+                    TargetData.Instance.ReplaceLocalVariables(ref javaLine, className, inTry, replacements, state);
+                TargetData.Instance.ReplaceMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                TargetData.Instance.ReplaceOuterMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                TargetData.Instance.ReplaceConstructorCalls(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                TargetData.Instance.ReplaceQualifiedMethodCalls(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
+                Replacement.ApplyAll(ref javaLine, replacements);
                 JavaLibraryConversion.ConvertArrayMethods(ref javaLine);
                 StatementConverter.ConvertUnsignedRightShift(ref javaLine);
                 _g1719._g1730(ref javaLine);
@@ -936,7 +938,7 @@ internal static class JavaToPythonPasses
         TypeReference returnType;
         int parameterCount;
         StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName, false, out returnsVoid, out methodName, out returnType, true, state, out parameterCount);
-        if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance._g2339(methodName) > 1)
+        if (!state.IsConstructor && methodName.Length > 0 && TargetData.Instance.CountOverloads(methodName) > 1)
             ConversionErrors.AddError(ConversionNoteType.MethodOverloads);
         if (methodName == "_static_initializer")
             state.NeedsStaticInitializerCall = true;
@@ -973,11 +975,11 @@ internal static class JavaToPythonPasses
                     insertIndex = openingBraceIndex;
                     if (addOuterInstance)
                     {
-                        TypeReference baseClass = TargetData.Instance._g2315(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
+                        TypeReference baseClass = TargetData.Instance.GetBaseClass(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
                         if (baseClass != null)
                         {
-                            _g3419 baseConstructors = TargetData.Instance._g2302(baseClass.Name);
-                            if (baseConstructors != null && baseConstructors._g2149)
+                            TargetType baseConstructors = TargetData.Instance.FindType(baseClass.Name);
+                            if (baseConstructors != null && baseConstructors.ConstructorNeedsOuterInstance)
                             {
                                 // Implicit super class constructor call.
                                 string outerArgument = JavaConstructs.OuterArgument(baseClass.QualifiedName, ConversionContext.Current.QualifiedTypeName);
@@ -1006,19 +1008,19 @@ internal static class JavaToPythonPasses
                         }
                         else if (callsSuper)
                         {
-                            TypeReference baseClass = TargetData.Instance._g2315(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
+                            TypeReference baseClass = TargetData.Instance.GetBaseClass(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
                             if (baseClass != null)
                             {
                                 int parenIndex = firstStatement.IndexOf('(');
                                 string arguments = firstStatement.Substring(parenIndex);
                                 // The parent call is rewritten only if it does not already pass
                                 // the outer argument. It is built as a creation expression so that
-                                // _g1785 adds the right arguments, and the text from its '(' is
+                                // AddOuterInstanceArguments adds the right arguments, and the text from its '(' is
                                 // then put back after the call keyword.
                                 if (!TextUtilities.StartsWithAt(arguments, 1, JavaConstructs.OuterInstanceName, true, true, true))
                                 {
                                     string creation = "x = new " + baseClass.Name + baseClass.TypeArguments + arguments;
-                                    TargetData.Instance._g1785(ref creation, false);
+                                    TargetData.Instance.AddOuterInstanceArguments(ref creation, false);
                                     int creationParen = creation.IndexOf('(');
                                     if (creationParen > -1)
                                     {
@@ -1063,12 +1065,12 @@ internal static class JavaToPythonPasses
                 // that call. A single constructor has the initializer lines inlined instead.
                 if (!state.IsStaticMethod && InstanceFieldTracker.CurrentClassHasInstanceFields)
                 {
-                    _g3419 constructors = TargetData.Instance._g2300;
+                    TargetType constructors = TargetData.Instance.CurrentType;
                     if (constructors != null)
                     {
-                        if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 == 1)
+                        if (constructors.ConstructorCount == 1)
                             InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, bodyIndent);
-                        else if (constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                        else if (constructors.ConstructorCount > 1)
                         {
                             int nextStatementIndex = CodeAnalysis.NextNonBlankLine(javaLines, openingBraceIndex + 1);
                             if (nextStatementIndex > -1 && !Ordinal.StartsWith(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
@@ -1127,8 +1129,8 @@ internal static class JavaToPythonPasses
                 string className = ConversionContext.Current.ClassName;
                 if (className.Length > 0)
                 {
-                    _g3419 constructors = TargetData.Instance._g2300;
-                    if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                    TargetType constructors = TargetData.Instance.CurrentType;
+                    if (constructors != null && constructors.ConstructorCount > 1)
                         ConversionErrors.AddError(ConversionNoteType.MultipleConstructors);
                     javaLine = TextUtilities.ReplaceWord(javaLine, className, "__init__", false, true);
                 }
@@ -1326,9 +1328,9 @@ internal static class JavaToPythonPasses
 
             string qualifiedName = Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';',' '}), -1);
             int lastDot = qualifiedName.LastIndexOf('.');
-            // When _g1788 reports the name and the name has a dot, the import is rewritten to
+            // When IsUserType reports the name and the name has a dot, the import is rewritten to
             // import the part before the last dot.
-            if (TargetData.Instance._g1788(qualifiedName) && lastDot > -1)
+            if (TargetData.Instance.IsUserType(qualifiedName) && lastDot > -1)
             {
                 // Import the containing module or package instead of the class.
                 string importedPackage = qualifiedName.Substring(0, lastDot);
@@ -1719,7 +1721,7 @@ internal static class JavaToPythonPasses
             string namespaceName = ConversionContext.Current.PackageName;
             string qualifiedClassName = (namespaceName.Length == 0) ? className : namespaceName + "." + className;
             int typeParameterCount = typeParameters == null ? 0 : typeParameters.Count;
-            TargetData.Instance._g2309(qualifiedClassName, typeParameterCount, baseClassNames);
+            TargetData.Instance.GetBaseTypes(qualifiedClassName, typeParameterCount, baseClassNames);
         }
 
         string superClassName, superClassTypeArguments;
@@ -1759,11 +1761,11 @@ internal static class JavaToPythonPasses
                 if (ConversionContext.Current.NestedDepth > 0 && memberIndent.Length > PyFormatting.Indent.Length)
                     memberIndent = memberIndent.Substring(PyFormatting.Indent.Length);
 
-                _g3419 constructors = TargetData.Instance._g2300;
+                TargetType constructors = TargetData.Instance.CurrentType;
                 // A default constructor runs the initializer blocks when the class has no outer
-                // instance and _g2153 is false. When there are several constructors, a shared
+                // instance and it has no explicit constructor. When there are several constructors, a shared
                 // method is generated instead, which each constructor calls.
-                if (!hasOuterInstance && (constructors == null || !constructors._g2153))
+                if (!hasOuterInstance && (constructors == null || !constructors.HasExplicitConstructor))
                 {
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, "");
@@ -1775,7 +1777,7 @@ internal static class JavaToPythonPasses
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, memberIndent + "}");
                 }
-                else if (constructors != null && constructors.Copyright_Dorbevo_Software_Solutions_g3421 > 1)
+                else if (constructors != null && constructors.ConstructorCount > 1)
                 {
                     openingBraceIndex++;
                     javaLines.Insert(openingBraceIndex, "");

@@ -15,4 +15,10 @@ internal static class PyFormatting
     /// The method that a converted class calls from its constructors to set its instance fields.
     /// </summary>
     public const string InitializerMethodName = "_initialize_instance_fields";
+
+    /// <summary>
+    /// The names of the instance and the class inside Python methods.
+    /// </summary>
+    public const string Self = "self";
+    public const string Cls = "cls";
 }

@@ -10,12 +10,12 @@ internal static class StatementConversions
         int index = -1;
         // The search resumes one character past the last match. The valueOf rewrite removes the
         // ".valueOf" text, so the same match is never found twice.
-        while ((index = StringHelper.IndexOfOutsideLiterals(line, ".valueOf(", index + 1, false, true)) > -1)
+        while ((index = TextUtilities.IndexOfOutsideLiterals(line, ".valueOf(", index + 1, false, true)) > -1)
         {
             // Passing index + 1 puts the lookup position on the dot, so the qualifier is the name
             // just before ".valueOf".
-            var qualifier = QualifierHelper.GetQualifierBefore(line, index + 1); //the part of the statement before .valueOf.
-            if (qualifier.Length > 0 && ConversionContext.Current.IsEnum(qualifier))
+            var qualifier = Expressions.GetQualifierBefore(line, index + 1); //the part of the statement before .valueOf.
+            if (qualifier.Length > 0 && TargetData.Instance.IsEnum(qualifier))
             {
                 var openIndex = line.IndexOf('(', index); //get the valueOf argument
                 var closeIndex = Brackets.FindClosing(line, openIndex);
@@ -24,29 +24,29 @@ internal static class StatementConversions
                     var argument = Brackets.GetEnclosedText(line, openIndex, closeIndex);
                     // The range runs from the dot to the closing parenthesis. For example,
                     // "Color.valueOf(s)" becomes "Color[s]", and the qualifier stays in place.
-                    line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, "[" + argument + "]"); //enum_name.valueOf(argument) > enum_name[argument]
+                    line = Ordinal.ReplaceRange(line, index, 1 + closeIndex - index, "[" + argument + "]"); //enum_name.valueOf(argument) > enum_name[argument]
                 }
             }
         }
 
         var valuesIndex = -1;
-        while ((valuesIndex = StringHelper.IndexOfOutsideLiterals(line, ".values()", valuesIndex + 1, false, true)) > -1)
+        while ((valuesIndex = TextUtilities.IndexOfOutsideLiterals(line, ".values()", valuesIndex + 1, false, true)) > -1)
         {
-            var enumName = QualifierHelper.GetQualifierBefore(line, valuesIndex + 1);
-            if (enumName.Length > 0 && ConversionContext.Current.IsEnum(enumName))
+            var enumName = Expressions.GetQualifierBefore(line, valuesIndex + 1);
+            if (enumName.Length > 0 && TargetData.Instance.IsEnum(enumName))
             {
-                var start = StringUtil.LastIndexOf(line, enumName, valuesIndex);
+                var start = Ordinal.LastIndexOf(line, enumName, valuesIndex);
                 var end = valuesIndex + ".values()".Length;
 
                 // "Name.values().length" becomes "len(Name.values())" first, and the values() call
                 // inside it is then rewritten below, so the result is "len([e.name for e in
                 // Name])".
-                if (end < line.Length && StringHelper.MatchesAt(line, end, ".length", false, false, true))
+                if (end < line.Length && TextUtilities.MatchesAt(line, end, ".length", false, false, true))
                 {
                     var lengthEnd = end + ".length".Length;
                     var expression = line.Substring(start, end - start);
 
-                    line = StringUtil.ReplaceRange(line, start, lengthEnd - start, "len(" + expression + ")");
+                    line = Ordinal.ReplaceRange(line, start, lengthEnd - start, "len(" + expression + ")");
                     // After "len(" is inserted, the ".values()" match and the qualifier have both
                     // moved right by four characters. Both indexes are shifted so that the
                     // replacement below hits the same text again.
@@ -57,7 +57,7 @@ internal static class StatementConversions
                 // This finds the ')' that closes "values()". After the length rewrite, the ')'
                 // that closes len( lies further right and is left alone.
                 var closeIndex = line.IndexOf(')', valuesIndex);
-                line = StringUtil.ReplaceRange(line, start, 1 + closeIndex - start, "[e.name for e in " + enumName + "]");
+                line = Ordinal.ReplaceRange(line, start, 1 + closeIndex - start, "[e.name for e in " + enumName + "]");
             }
         }
     }
@@ -70,9 +70,9 @@ internal static class StatementConversions
     public static void ConvertFieldDeclaration(ref string line, string className, MemberSearchScope context, bool renameVariables, System.Collections.Generic.List<string> lines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out bool declarationFlag, out bool isInstanceMember, out string typeHint)
     {
         typeHint = ""; //type hint
-        var isStatic = StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1; //static
+        var isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true) > -1; //static
         isInstanceMember = !isStatic;
-        var isFinal = StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1; //final
+        var isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1; //final
 
         // A static final field counts as a constant only when it has an initializer. "static final
         // int X;" is still registered as a non-constant field.
@@ -81,7 +81,7 @@ internal static class StatementConversions
         {
             // Normalizes the modifier order to "static final" so later text matching sees a single
             // spelling.
-            line = StringHelper.ReplaceWord(line, Keywords.Final + " " + Keywords.Static, Keywords.Static + " " + Keywords.Final, false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.Final + " " + JavaKeywords.Static, JavaKeywords.Static + " " + JavaKeywords.Final, false, true);
         }
 
         string modifiers, arraySuffix;
@@ -94,10 +94,10 @@ internal static class StatementConversions
         string typeName;
         bool unusedFlag;
 
-        if (DeclarationParser.TryParseDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        if (CodeAnalysis.TryParseDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
         {
-            bool isPrivate = StringHelper.IndexOfWord(line, Keywords.Private + " ", 0, true) > -1; //private
-            bool isProtected = !isPrivate && StringHelper.IndexOfWord(line, Keywords.Protected + " ", 0, true) > -1; //protected
+            bool isPrivate = TextUtilities.IndexOfWord(line, JavaKeywords.Private + " ", 0, true) > -1; //private
+            bool isProtected = !isPrivate && TextUtilities.IndexOfWord(line, JavaKeywords.Protected + " ", 0, true) > -1; //protected
             bool isConstantField;
             string effectiveArraySuffix, initialValue;
 
@@ -107,13 +107,13 @@ internal static class StatementConversions
             if (names.Count > 1)
             {
                 var fullType = typeName + typeArguments + arraySuffix;
-                var parts = StringHelper.SplitOutsideBrackets(line, ',', false);
+                var parts = TextUtilities.SplitOutsideBrackets(line, ',', false);
                 for (int i = 1; i < parts.Length; i++)
                 {
                     // lineIndex is a ref parameter. Advancing it keeps later insertions in source
                     // order and tells the caller how many lines were added.
                     lineIndex = lineIndex + 1;
-                    lines.Insert(lineIndex, StringHelper.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
+                    lines.Insert(lineIndex, TextUtilities.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
                 }
             }
 
@@ -129,17 +129,17 @@ internal static class StatementConversions
                 effectiveArraySuffix = arraySuffix;
             }
 
-            if (Options.Output.AddTypeHints)
+            if (Options.PythonTargetOptions.AddTypeHints)
             {
                 if (isStatic)
                 {
                     // Static fields are hinted as ClassVar so Python type checkers treat them as
                     // class attributes rather than instance attributes.
-                    typeHint = ": ClassVar[" + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false) + "]";
+                    typeHint = ": ClassVar[" + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false) + "]";
                 }
                 else
                 {
-                    typeHint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                    typeHint = ": " + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
                 }
             }
             else
@@ -167,7 +167,7 @@ internal static class StatementConversions
                 // Java's null default for array fields.
                 initialValue = "None";
             }
-            else if (TypeInfo.NeedsConstruction(typeName))
+            else if (JavaTypes.NeedsConstruction(typeName))
             {
                 // This is still Java syntax ("new T()"). ConvertNewExpressions turns it into a
                 // Python call later.
@@ -175,7 +175,7 @@ internal static class StatementConversions
             }
             else
             {
-                initialValue = DeclarationParser.GetDefaultValue(typeName);
+                initialValue = CodeAnalysis.GetDefaultValue(typeName);
             }
 
             // Static fields stay at class level as plain assignments. Instance fields in the
@@ -183,7 +183,7 @@ internal static class StatementConversions
             // their type hint.
             if (isStatic)
             {
-                line = StringHelper.GetIndentation(line) + names[0] + " = " + initialValue + ";";
+                line = TextUtilities.GetIndentation(line) + names[0] + " = " + initialValue + ";";
             }
             else if (context == MemberSearchScope.FieldInitializers)
             {
@@ -191,11 +191,11 @@ internal static class StatementConversions
                 {
                     // The hint travels as a trailing comment on the queued statement so it can be
                     // recovered when the initializer is emitted.
-                    PendingFieldInitializers.Add("this." + names[0] + " = " + initialValue + "; //Dorbevo type hint: " + typeHint);
+                    InstanceFieldTracker.Add("this." + names[0] + " = " + initialValue + "; //Dorbevo type hint: " + typeHint);
                 }
                 else
                 {
-                    PendingFieldInitializers.Add("this." + names[0] + " = " + initialValue + ";");
+                    InstanceFieldTracker.Add("this." + names[0] + " = " + initialValue + ";");
                 }
             }
 
@@ -203,14 +203,14 @@ internal static class StatementConversions
             // registered once even though the declaration is visited in several passes.
             if (context == MemberSearchScope.Members)
             {
-                ConversionContext.Current.AddField(names[0], isPrivate, isProtected, className, isConstantField, isStatic, typeArguments, effectiveArraySuffix, typeName, renameVariables);
+                TargetData.Instance.AddField(names[0], isPrivate, isProtected, className, isConstantField, isStatic, typeArguments, effectiveArraySuffix, typeName, renameVariables);
 
                 if (isStatic)
                 {
-                    var currentClass = ConversionContext.Current.CurrentClass;
+                    var currentClass = TargetData.Instance.CurrentClass;
                     if (currentClass != null)
                     {
-                        currentClass.AddConstant(names[0], effectiveArraySuffix.Length > 0, SymbolSource.UserCode, isPrivate);
+                        currentClass.AddConstant(names[0], effectiveArraySuffix.Length > 0, CodeOrigin.UserCode, isPrivate);
                         // The early return skips the local-rename branch below. Static members are
                         // recorded both as fields and as class constants.
                         return;
@@ -220,16 +220,16 @@ internal static class StatementConversions
             else
             {
                 string newName;
-                VariableScope scope;
+                EnumeratedTargetCodeAccessLevels scope;
 
                 // Local renaming applies only in the Methods context, and never to variables
                 // scoped as NonLocal.
-                if (context == MemberSearchScope.Methods && ConversionContext.Current.TryGetLocalRename(names[0], out newName, out scope) && scope != VariableScope.NonLocal)
+                if (context == MemberSearchScope.Methods && TargetData.Instance.TryGetLocalRename(names[0], out newName, out scope) && scope != EnumeratedTargetCodeAccessLevels.NonLocal)
                 {
-                    ConversionContext.Current.SetVariableScope(names[0], scope);
+                    TargetData.Instance.SetVariableScope(names[0], scope);
                     if (renameVariables)
                     {
-                        line = StringHelper.ReplaceWord(line, names[0], newName, false, true);
+                        line = TextUtilities.ReplaceWord(line, names[0], newName, false, true);
                     }
                 }
             }
@@ -248,16 +248,16 @@ internal static class StatementConversions
         // A final local keeps its final status only when its initializer has several
         // comma-separated parts or is an array initializer. In every other case "final" is dropped
         // and a note records it.
-        if (StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1)
+        if (TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1)
         {
             isFinal = true;
-            var equalsIndex = StringHelper.IndexOfOutsideLiterals(line, '=', 0);
+            var equalsIndex = TextUtilities.IndexOfOutsideLiterals(line, '=', 0);
             if (equalsIndex > -1)
             {
                 var initializer = line.Substring(equalsIndex + 1).Trim().TrimEnd(new char[] { ';', ' ' });
                 // For example, "final int x = 5;" loses "final", while "final int[] a = {1,2};"
                 // keeps it.
-                if (StringHelper.SplitOutsideBrackets(initializer, ',', false).Length == 1 && !ExpressionHelper.IsArrayInitializer(initializer))
+                if (TextUtilities.SplitOutsideBrackets(initializer, ',', false).Length == 1 && !Expressions.IsArrayInitializer(initializer))
                 {
                     isFinal = false;
                 }
@@ -269,8 +269,8 @@ internal static class StatementConversions
 
             if (!isFinal)
             {
-                line = StringHelper.ReplaceWord(line, Keywords.Final + " ", "", false, true);
-                ConversionNotes.Add(NoteKind.OriginalVariableMarkedFinal);
+                line = TextUtilities.ReplaceWord(line, JavaKeywords.Final + " ", "", false, true);
+                ConversionErrors.Add(ConversionNoteType.OriginalVariableMarkedFinal);
             }
         }
         else
@@ -289,18 +289,18 @@ internal static class StatementConversions
         string typeName;
         bool unusedFlag;
 
-        if (DeclarationParser.TryParseDeclaration(line, false, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        if (CodeAnalysis.TryParseDeclaration(line, false, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
         {
             string effectiveArraySuffix;
             bool isClassLiteral;
             if (names.Count > 1)
             {
                 var fullType = typeName + typeArguments + arraySuffix;
-                var parts = StringHelper.SplitOutsideBrackets(line, ',', false);
+                var parts = TextUtilities.SplitOutsideBrackets(line, ',', false);
                 for (int i = 1; i < parts.Length; i++)
                 {
                     lineIndex = lineIndex + 1;
-                    lines.Insert(lineIndex, StringHelper.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
+                    lines.Insert(lineIndex, TextUtilities.GetIndentation(line) + modifiers + (modifiers.Length > 0 ? " " : "") + fullType + " " + names[i] + initializers[i] + ";");
                 }
             }
 
@@ -318,11 +318,11 @@ internal static class StatementConversions
             isClassLiteral = typeName == "java.lang.Class" && typeArguments.Length > 0 && effectiveArraySuffix.Length == 0;
             // From here on, the line is rebuilt from the indentation and the first name only. The
             // original type text is discarded.
-            line = StringHelper.GetIndentation(line) + names[0];
+            line = TextUtilities.GetIndentation(line) + names[0];
 
-            if (Options.Output.AddTypeHints)
+            if (Options.PythonTargetOptions.AddTypeHints)
             {
-                typeHint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                typeHint = ": " + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
             }
             else
             {
@@ -342,13 +342,13 @@ internal static class StatementConversions
             {
                 line = line + " = typeof(" + TypeMapper.MapType(typeArguments) + ")";
             }
-            else if (TypeInfo.NeedsConstruction(typeName))
+            else if (JavaTypes.NeedsConstruction(typeName))
             {
                 line = line + " = new " + typeName + "()";
             }
             else if (typeArguments.Length == 0)
             {
-                line = line + " = " + DeclarationParser.GetDefaultValue(typeName);
+                line = line + " = " + CodeAnalysis.GetDefaultValue(typeName);
             }
             else
             {
@@ -357,17 +357,17 @@ internal static class StatementConversions
 
             // Locals are registered at the current nesting depth, which is the number of scopes in
             // state.Scopes.
-            ConversionContext.Current.AddLocal(names[0], state.Scopes.Count, isFinal, typeArguments, effectiveArraySuffix, typeName);
+            TargetData.Instance.AddLocal(names[0], state.BlockStack.Count, isFinal, typeArguments, effectiveArraySuffix, typeName);
         }
     }
 
     public static void RemoveAccessModifier(ref string line)
     {
-        var accessModifier = MemberHelper.GetAccessModifier(line);
+        var accessModifier = JavaSyntax.GetAccessModifier(line);
 
         if (accessModifier.Length > 0)
         {
-            line = StringHelper.ReplaceWord(line, accessModifier + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, accessModifier + " ", "", false, true);
         }
     }
 
@@ -380,7 +380,7 @@ internal static class StatementConversions
     {
         if (parameterList.Length > 0)
         {
-            var parts = StringHelper.SplitOutsideBrackets(parameterList, ',', false);
+            var parts = TextUtilities.SplitOutsideBrackets(parameterList, ',', false);
             var result = "";
             for (int i = 0; i < parts.Length; i++)
             {
@@ -393,11 +393,11 @@ internal static class StatementConversions
                 string name, arraySuffix, typeArguments, typeName;
                 bool isVarArgs, isFinal;
 
-                if (DeclarationParser.TryParseParameter(ref parameter, out name, out arraySuffix, out typeArguments, out typeName, out isVarArgs, out isFinal))
+                if (CodeAnalysis.TryParseParameter(ref parameter, out name, out arraySuffix, out typeArguments, out typeName, out isVarArgs, out isFinal))
                 {
                     if (isFinal && !App.SuppressParameterNotes)
                     {
-                        ConversionNotes.Add(NoteKind.FinalParameter);
+                        ConversionErrors.Add(ConversionNoteType.FinalParameter);
                     }
 
                     // A Class<T> parameter loses its type argument, so it is hinted and registered
@@ -411,7 +411,7 @@ internal static class StatementConversions
                     {
                         // Parameters are registered at depth 0 unless the caller supplies an
                         // explicit scope depth.
-                        var variable = ConversionContext.Current.AddLocal(name, useScopeDepth ? scopeDepth : 0, false, typeArguments, arraySuffix, typeName);
+                        var variable = TargetData.Instance.AddLocal(name, useScopeDepth ? scopeDepth : 0, false, typeArguments, arraySuffix, typeName);
                         if (variable != null && variable.NewName.Length > 0)
                         {
                             name = variable.NewName;
@@ -435,9 +435,9 @@ internal static class StatementConversions
                     result = result + name.Trim();
                 }
 
-                if (Options.Output.AddTypeHints)
+                if (Options.PythonTargetOptions.AddTypeHints)
                 {
-                    var hint = ": " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                    var hint = ": " + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
                     result = result + hint;
                 }
             }
@@ -454,19 +454,19 @@ internal static class StatementConversions
     /// </summary>
     public static void ConvertMethodHeader(ref string line, string className, bool keepAccessModifier, out bool isSynchronized, out string methodName, out TypeReference returnType, bool registerParameters, JavaToPythonPasses.ConversionState state, out int parameterCount)
     {
-        methodName = MemberHelper.GetMethodName(line);
+        methodName = JavaSyntax.GetMethodName(line);
         returnType = null;
         parameterCount = 0;
 
-        if (StringHelper.IndexOfWord(line, "strictfp ", 0, true) > -1)
+        if (TextUtilities.IndexOfWord(line, "strictfp ", 0, true) > -1)
         {
-            line = StringHelper.ReplaceWord(line, "strictfp ", "", false, true);
-            ConversionNotes.Add(NoteKind.Strictfp);
+            line = TextUtilities.ReplaceWord(line, "strictfp ", "", false, true);
+            ConversionErrors.Add(ConversionNoteType.Strictfp);
         }
 
-        if (StringHelper.IndexOfWord(line, "synchronized", 0, true) > -1)
+        if (TextUtilities.IndexOfWord(line, "synchronized", 0, true) > -1)
         {
-            line = StringHelper.ReplaceWord(line, "synchronized ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, "synchronized ", "", false, true);
             isSynchronized = true;
         }
         else
@@ -474,40 +474,40 @@ internal static class StatementConversions
             isSynchronized = false;
         }
 
-        var throwsIndex = StringHelper.IndexOfOutsideLiterals(line, Keywords.Throws, 0, false, true); //throws
+        var throwsIndex = TextUtilities.IndexOfOutsideLiterals(line, JavaKeywords.Throws, 0, false, true); //throws
         if (throwsIndex > -1)
         {
             // The whole throws clause is cut off; only a conversion note remains.
             line = line.Substring(0, throwsIndex).TrimEnd(System.Array.Empty<char>());
-            ConversionNotes.Add(NoteKind.MethodThrowsClause);
+            ConversionErrors.Add(ConversionNoteType.MethodThrowsClause);
         }
 
         if (isSynchronized)
         {
-            ConversionNotes.Add(NoteKind.SynchronizedMethod);
+            ConversionErrors.Add(ConversionNoteType.SynchronizedMethod);
         }
 
         string removableText;
 
-        var returnTypeText = MemberHelper.GetReturnType(line, out removableText);
+        var returnTypeText = JavaSyntax.GetReturnType(line, out removableText);
 
         if (removableText.Length > 0)
         {
             // When the removable text sits between spaces, it is replaced with one space so the
             // neighboring words do not run together.
-            if (StringHelper.IndexOfOutsideLiterals(line, " " + removableText + " ", 0, false, true) > -1)
+            if (TextUtilities.IndexOfOutsideLiterals(line, " " + removableText + " ", 0, false, true) > -1)
             {
-                line = StringHelper.ReplaceOutsideLiterals(line, " " + removableText + " ", " ", false, false, true);
+                line = TextUtilities.ReplaceOutsideLiterals(line, " " + removableText + " ", " ", false, false, true);
             }
             else
             {
-                line = StringHelper.ReplaceOutsideLiterals(line, removableText, "", false, false, true);
+                line = TextUtilities.ReplaceOutsideLiterals(line, removableText, "", false, false, true);
             }
         }
 
         // A header counts as a constructor when its name equals the class name and it has no void.
         // The checks further down can also set this for headers outside any class.
-        state.IsConstructor = className.Length > 0 && className == methodName && StringHelper.IndexOfWord(line, Keywords.Void, 0, true) == -1;
+        state.IsConstructor = className.Length > 0 && className == methodName && TextUtilities.IndexOfWord(line, JavaKeywords.Void, 0, true) == -1;
 
         var openIndex = line.IndexOf('(');
         if (openIndex > -1)
@@ -518,8 +518,8 @@ internal static class StatementConversions
                 var parameters = ConvertParameters(Brackets.GetArgumentText(line, openIndex, closeIndex), registerParameters, false, -1, state);
                 if (parameters.Length > 0)
                 {
-                    line = StringUtil.ReplaceRange(line, openIndex + 1, closeIndex - openIndex - 1, parameters);
-                    parameterCount = StringHelper.SplitOutsideBrackets(parameters, ',', false).Length;
+                    line = Ordinal.ReplaceRange(line, openIndex + 1, closeIndex - openIndex - 1, parameters);
+                    parameterCount = TextUtilities.SplitOutsideBrackets(parameters, ',', false).Length;
                 }
             }
         }
@@ -530,7 +530,7 @@ internal static class StatementConversions
         if (angleIndex > -1 && angleIndex < openIndex) //check for generic method.
         {
             var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
-            if (angleCloseIndex > -1 && MemberHelper.ContainsOnlyModifiers(line.Substring(0, angleIndex).Trim()))
+            if (angleCloseIndex > -1 && JavaSyntax.ContainsOnlyModifiers(line.Substring(0, angleIndex).Trim()))
             {
                 // If the original had no space before '<', the space after '>' is removed and
                 // openIndex is moved left by one to stay on the '('.
@@ -559,7 +559,7 @@ internal static class StatementConversions
                     line = line.Insert(angleIndex, " ");
                 }
 
-                StringHelper.CollapseSpaces(ref line);
+                TextUtilities.CollapseSpaces(ref line);
                 openIndex = line.IndexOf('(');
             }
         }
@@ -568,15 +568,15 @@ internal static class StatementConversions
         {
             var prefix = line.Substring(0, openIndex).Trim();
             bool isConstructor = false;
-            var wordCount = StringHelper.SplitOutsideBrackets(prefix, ' ', false).Length;
+            var wordCount = TextUtilities.SplitOutsideBrackets(prefix, ' ', false).Length;
             // Outside a class, a prefix of one word (a bare name) or two words (an access modifier
             // or static plus a name) is taken to be a constructor, since there is no return type.
             if (className.Length == 0 && wordCount <= 2) //accessor+type.
             {
                 if (wordCount == 2)
                 {
-                    var staticIndex = StringHelper.IndexOfWord(line, Keywords.Static, 0, true);
-                    if (MemberHelper.StartsWithAccessModifier(line) || (staticIndex > -1 && staticIndex < openIndex))
+                    var staticIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true);
+                    if (JavaSyntax.StartsWithAccessModifier(line) || (staticIndex > -1 && staticIndex < openIndex))
                     {
                         isConstructor = true;
                     }
@@ -588,7 +588,7 @@ internal static class StatementConversions
 
                 if (isConstructor)
                 {
-                    ConversionNotes.Add(NoteKind.ConstructorOutsideOfClass);
+                    ConversionErrors.Add(ConversionNoteType.ConstructorOutsideOfClass);
                     state.IsConstructor = true;
                 }
             }
@@ -601,9 +601,9 @@ internal static class StatementConversions
 
         if (!state.IsConstructor)
         {
-            if (returnTypeText == Keywords.Void)
+            if (returnTypeText == JavaKeywords.Void)
             {
-                if (Options.Output.AddTypeHints)
+                if (Options.PythonTargetOptions.AddTypeHints)
                 {
                     // When hints are enabled, void methods get a None return hint.
                     var hint = " -:> None";
@@ -613,12 +613,12 @@ internal static class StatementConversions
             else
             {
                 string typeName, typeArguments, arraySuffix;
-                ExpressionHelper.SplitType(returnTypeText, out typeName, out typeArguments, out arraySuffix);
+                Expressions.SplitType(returnTypeText, out typeName, out typeArguments, out arraySuffix);
                 returnType = new TypeReference(typeName, typeArguments, arraySuffix);
 
-                if (Options.Output.AddTypeHints)
+                if (Options.PythonTargetOptions.AddTypeHints)
                 {
-                    var hint = " -:> " + PythonTypes.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
+                    var hint = " -:> " + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
                     line = line + hint;
                 }
             }
@@ -629,8 +629,8 @@ internal static class StatementConversions
         {
             // This runs after the hint is appended, so the return type text is removed by
             // whole-word match wherever it is followed by a space.
-            line = StringHelper.ReplaceWord(line, returnTypeText + " ", "", false, true);
-            StringHelper.CollapseSpaces(ref line);
+            line = TextUtilities.ReplaceWord(line, returnTypeText + " ", "", false, true);
+            TextUtilities.CollapseSpaces(ref line);
         }
     }
 
@@ -641,7 +641,7 @@ internal static class StatementConversions
     public static void ConvertInstanceOf(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, JavaToPythonPasses.ConversionState state)
     {
         int index = line.Length;
-        while (index > 0 && (index = StringHelper.LastIndexOfWord(line, "instanceof", index - 1, true)) > -1)
+        while (index > 0 && (index = TextUtilities.LastIndexOfWord(line, "instanceof", index - 1, true)) > -1)
         {
             if (App.CancelRequested)
             {
@@ -649,7 +649,7 @@ internal static class StatementConversions
             }
 
             int afterKeyword = index + "instanceof".Length;
-            var typeText = ExpressionHelper.GetExpressionAfter(line, afterKeyword, ExpressionOptions.None);
+            var typeText = Expressions.GetExpressionAfter(line, afterKeyword, OperatorPrecedence.None);
             // If no type follows the keyword, that occurrence is skipped. The scan continues to
             // the left from the same index.
             if (typeText.Length == 0)
@@ -662,8 +662,8 @@ internal static class StatementConversions
                 TypeUsage.Record(typeText.Trim());
             }
 
-            var typeIndex = StringUtil.IndexOf(line, typeText, afterKeyword);
-            var operand = ExpressionHelper.GetExpressionBefore(line, index, ExpressionOptions.None);
+            var typeIndex = Ordinal.IndexOf(line, typeText, afterKeyword);
+            var operand = Expressions.GetExpressionBefore(line, index, OperatorPrecedence.None);
             bool patternHandled = false;
             int typeEnd = typeIndex + typeText.Length;
             if (typeEnd < line.Length)
@@ -677,12 +677,12 @@ internal static class StatementConversions
                     //pattern variable: declare it in a separate statement.
                     if (lines != null && lineIndex > -1)
                     {
-                        var operandText = ExpressionHelper.GetExpressionBefore(line, index, ExpressionOptions.None).Trim();
+                        var operandText = Expressions.GetExpressionBefore(line, index, OperatorPrecedence.None).Trim();
                         // Patterns in a while header are not expanded, since statements inserted
                         // before the loop would run only once. A note is added instead.
-                        if (operandText.Length > 0 && !StringHelper.MatchesAt(line, 0, Keywords.While, true, true, true))
+                        if (operandText.Length > 0 && !TextUtilities.MatchesAt(line, 0, JavaKeywords.While, true, true, true))
                         {
-                            var insertionPoint = ExpressionHelper.GetInsertionPoint(line);
+                            var insertionPoint = Expressions.GetInsertionPoint(line);
                             var tempName = TemporaryNames.Next;
 
                             var checkStatement = JavaToPythonPasses.ConvertFragment("boolean " + tempName + " = " + operand.Trim() + " instanceof " + typeText + ";", true, null, false);
@@ -690,7 +690,7 @@ internal static class StatementConversions
                             bool insertedInBlock;
                             // If the statement went into a new if block, the next statement goes
                             // into that same block so the two stay together.
-                            ExpressionHelper.InsertStatement(ref line, insertionPoint, output, checkStatement, lines, lineIndex, out insertedInBlock, state, "", "");
+                            Expressions.InsertStatement(ref line, insertionPoint, output, checkStatement, lines, lineIndex, out insertedInBlock, state, "", "");
                             if (insertedInBlock)
                             {
                                 insertionPoint = InsertionPoint.IfBlock;
@@ -700,34 +700,34 @@ internal static class StatementConversions
                             // operand when the check passed and null otherwise.
                             var assignment = typeText + " " + patternVariable + " = " + tempName + " ? (" + typeText.Trim() + ")" + operandText + " : null;";
                             assignment = JavaToPythonPasses.ConvertFragment(assignment, true, null, false);
-                            ExpressionHelper.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
+                            Expressions.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
 
                             //replace 'operand instanceof Type variable' with the temporary variable.
-                            var replaceStart = StringUtil.LastIndexOf(line, operand.Trim(), index);
+                            var replaceStart = Ordinal.LastIndexOf(line, operand.Trim(), index);
                             // The replaced span runs from the operand to the end of the pattern
                             // variable, so the whole "x instanceof T t" collapses to the temporary
                             // name.
-                            var replaceEnd = StringUtil.IndexOf(line, patternVariable, typeEnd) + patternVariable.Length;
+                            var replaceEnd = Ordinal.IndexOf(line, patternVariable, typeEnd) + patternVariable.Length;
 
-                            line = StringUtil.ReplaceRange(line, replaceStart, replaceEnd - replaceStart, tempName);
+                            line = Ordinal.ReplaceRange(line, replaceStart, replaceEnd - replaceStart, tempName);
                             string typeName, typeArguments, arraySuffix;
-                            ExpressionHelper.SplitType(typeText, out typeName, out typeArguments, out arraySuffix);
-                            ConversionContext.Current.AddLocal(patternVariable, state.Scopes.Count, false, typeArguments, arraySuffix, typeName);
+                            Expressions.SplitType(typeText, out typeName, out typeArguments, out arraySuffix);
+                            TargetData.Instance.AddLocal(patternVariable, state.BlockStack.Count, false, typeArguments, arraySuffix, typeName);
                             patternHandled = true;
                         }
                     }
 
                     if (!patternHandled)
                     {
-                        ConversionNotes.Add(NoteKind.InstanceOfOperatorPatternVariable);
+                        ConversionErrors.Add(ConversionNoteType.InstanceOfOperatorPatternVariable);
                     }
                 }
             }
 
             if (!patternHandled)
             {
-                int start = StringUtil.LastIndexOf(line, operand, index);
-                line = StringUtil.ReplaceRange(line, start, typeEnd - start, "isinstance(" + operand.Trim() + ", " + typeText + ")");
+                int start = Ordinal.LastIndexOf(line, operand, index);
+                line = Ordinal.ReplaceRange(line, start, typeEnd - start, "isinstance(" + operand.Trim() + ", " + typeText + ")");
             }
         }
     }
@@ -740,7 +740,7 @@ internal static class StatementConversions
     public static void ConvertGenericArguments(ref string line)
     {
         var index = -1;
-        while ((index = StringHelper.IndexOfOutsideLiterals(line, '<', index + 1)) > -1)
+        while ((index = TextUtilities.IndexOfOutsideLiterals(line, '<', index + 1)) > -1)
         {
             if (App.CancelRequested)
             {
@@ -763,12 +763,12 @@ internal static class StatementConversions
                 {
                     bool unsupported = false;
                     closeIndex = Brackets.FindClosingAngle(line, index);
-                    var parts = StringHelper.SplitOutsideBrackets(argumentText, ',', false);
+                    var parts = TextUtilities.SplitOutsideBrackets(argumentText, ',', false);
                     for (int i = 0; i < parts.Length; i++)
                     {
                         if (parts[i].Trim() != "?") //a plain wildcard is dropped.
                         {
-                            if (StringUtil.StartsWith(parts[i].TrimStart(System.Array.Empty<char>()), "? extends "))
+                            if (Ordinal.StartsWith(parts[i].TrimStart(System.Array.Empty<char>()), "? extends "))
                             {
                                 parts[i] = parts[i].TrimStart(System.Array.Empty<char>()).Substring("? extends ".Length);
                             }
@@ -779,9 +779,9 @@ internal static class StatementConversions
                             }
                             var typeName = Identifiers.GetIdentifierAt(parts[i], 0);
 
-                            if (StringUtil.IndexOf(parts[i], " " + Keywords.Super) > -1)
+                            if (Ordinal.IndexOf(parts[i], " " + JavaKeywords.Super) > -1)
                             {
-                                ConversionNotes.Add(NoteKind.GenericSuperConstraint);
+                                ConversionErrors.Add(ConversionNoteType.GenericSuperConstraint);
                                 parts[i] = typeName;
                             }
 
@@ -793,7 +793,7 @@ internal static class StatementConversions
                             if (typeName != parts[i].Trim())
                             {
                                 //handle arrays.
-                                if (StringUtil.StartsWith(StringUtil.RemoveWhitespace(parts[i]), typeName + "["))
+                                if (Ordinal.StartsWith(Ordinal.RemoveWhitespace(parts[i]), typeName + "["))
                                 {
                                     //only single-dimensional arrays are supported.
                                     var bracketIndex = parts[i].IndexOf('[');
@@ -806,12 +806,12 @@ internal static class StatementConversions
                                         break;
                                     }
                                 }
-                                else if (StringHelper.MatchesAt(parts[i], 0, typeName + " " + Keywords.Extends, true, true, true)) //bounded type parameter - keep only the type itself.
+                                else if (TextUtilities.MatchesAt(parts[i], 0, typeName + " " + JavaKeywords.Extends, true, true, true)) //bounded type parameter - keep only the type itself.
                                 {
-                                    var extendsIndex = StringHelper.IndexOfWord(parts[i], Keywords.Extends, 0, true);
+                                    var extendsIndex = TextUtilities.IndexOfWord(parts[i], JavaKeywords.Extends, 0, true);
                                     parts[i] = parts[i].Substring(0, extendsIndex).Trim();
                                 }
-                                else if (!StringUtil.StartsWith(StringUtil.RemoveWhitespace(parts[i]), typeName + "<"))
+                                else if (!Ordinal.StartsWith(Ordinal.RemoveWhitespace(parts[i]), typeName + "<"))
                                 {
                                     unsupported = true;
                                     break;
@@ -830,7 +830,7 @@ internal static class StatementConversions
                 // unchanged rather than replaced with "<>".
                 if (arguments.Length > 0)
                 {
-                    line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, "<" + arguments + ">");
+                    line = Ordinal.ReplaceRange(line, index, 1 + closeIndex - index, "<" + arguments + ">");
                 }
             }
         }
@@ -847,7 +847,7 @@ internal static class StatementConversions
         int index = -1;
         // A cast is looked for only where "((" appears, that is, a parenthesized type directly
         // inside another parenthesis.
-        while ((index = StringHelper.IndexOfOutsideLiterals(line, "((", index + 1, false, true)) > -1)
+        while ((index = TextUtilities.IndexOfOutsideLiterals(line, "((", index + 1, false, true)) > -1)
         {
             if (App.CancelRequested)
             {
@@ -862,24 +862,24 @@ internal static class StatementConversions
 
             int castEnd;
             string castType, castOperand;
-            if (CodeScanner.TryParseCast(ref line, index + 1, out castEnd, out castType, out castOperand))
+            if (CodeAnalysis.TryParseCast(ref line, index + 1, out castEnd, out castType, out castOperand))
             {
                 //is a cast.
                 var afterCast = closeIndex + 1;
 
                 string typeName, typeArguments, arraySuffix;
-                ExpressionHelper.SplitType(castType, out typeName, out typeArguments, out arraySuffix);
+                Expressions.SplitType(castType, out typeName, out typeArguments, out arraySuffix);
 
                 if (typeName.Length > 0 && Identifiers.IsTypeName(typeName))
                 {
-                    TypeConversion.Apply(new TypeConversion(typeName, typeArguments, arraySuffix, new TypeConversionOptions()), ref line, ref index, ref afterCast);
+                    VariableType.Apply(new VariableType(typeName, typeArguments, arraySuffix, new ConversionContext()), ref line, ref index, ref afterCast);
                 }
             }
         }
     }
 
     /// <summary>
-    /// Rewrites "new Type(...)" and "new Type&lt;...&gt;(...)" through TypeConversion. Lines
+    /// Rewrites "new Type(...)" and "new Type&lt;...&gt;(...)" through VariableType. Lines
     /// without a '.' are skipped early.
     /// </summary>
     public static void ConvertConstructorCalls(ref string line)
@@ -891,7 +891,7 @@ internal static class StatementConversions
         }
 
         int index = -1;
-        while ((index = StringHelper.IndexOfWord(line, ReservedWords.New, index + 1, true)) > -1)
+        while ((index = TextUtilities.IndexOfWord(line, ReservedWords.New, index + 1, true)) > -1)
         {
             if (App.CancelRequested)
             {
@@ -901,7 +901,7 @@ internal static class StatementConversions
             int afterKeyword = index + ReservedWords.New.Length;
             if (afterKeyword != line.Length)
             {
-                char nextChar = StringHelper.NextNonSpaceChar(line, afterKeyword);
+                char nextChar = TextUtilities.NextNonSpaceChar(line, afterKeyword);
                 // "new(" and "new=" are not object creation. They are identifiers or calls that
                 // happen to use the word.
                 if (nextChar == '(' || nextChar == '=')
@@ -917,8 +917,8 @@ internal static class StatementConversions
                     {
                         string typeArguments;
                         int argumentsIndex;
-                        int typeEnd = StringUtil.IndexOf(line, typeName, afterKeyword + 1) + typeName.Length;
-                        char followingChar = StringHelper.NextNonSpaceChar(line, typeEnd);
+                        int typeEnd = Ordinal.IndexOf(line, typeName, afterKeyword + 1) + typeName.Length;
+                        char followingChar = TextUtilities.NextNonSpaceChar(line, typeEnd);
                         int start, end, afterEnd;
 
                         if (followingChar == '<')
@@ -927,7 +927,7 @@ internal static class StatementConversions
                             var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
                             // Generic creations are converted only when '(' directly follows the
                             // closing '>'.
-                            if (StringHelper.NextNonSpaceChar(line, angleCloseIndex + 1) != '(')
+                            if (TextUtilities.NextNonSpaceChar(line, angleCloseIndex + 1) != '(')
                             {
                                 continue;
                             }
@@ -944,12 +944,12 @@ internal static class StatementConversions
                             typeArguments = "";
                         }
 
-                        if (ExpressionHelper.TryFindInvocation(ref line, ref index, ref argumentsIndex, out start, out end))
+                        if (Expressions.TryFindInvocation(ref line, ref index, ref argumentsIndex, out start, out end))
                         {
-                            var conversion = new TypeConversion(typeName, typeArguments, "", new TypeConversionOptions());
+                            var conversion = new VariableType(typeName, typeArguments, "", new ConversionContext());
                             afterEnd = end + 1;
 
-                            TypeConversion.Apply(conversion, ref line, ref start, ref afterEnd);
+                            VariableType.Apply(conversion, ref line, ref start, ref afterEnd);
                         }
                     }
                 }
@@ -966,23 +966,23 @@ internal static class StatementConversions
         baseClass = "";
         isSerializable = false;
 
-        isStatic = StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1; //static
+        isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true) > -1; //static
         // "final" is removed here, so the later isFinal check finds it only if the word remains in
         // another spelling. The final isFinal result depends on this order.
-        line = StringHelper.ReplaceWord(line, "strictfp ", "", false, true);
-        line = StringHelper.ReplaceWord(line, "abstract ", "", false, true);
-        line = StringHelper.ReplaceWord(line, "final ", "", false, true);
+        line = TextUtilities.ReplaceWord(line, "strictfp ", "", false, true);
+        line = TextUtilities.ReplaceWord(line, "abstract ", "", false, true);
+        line = TextUtilities.ReplaceWord(line, "final ", "", false, true);
         if (isStatic)
         {
-            line = StringHelper.ReplaceWord(line, Keywords.Static + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.Static + " ", "", false, true);
         }
 
-        var implementsIndex = StringHelper.IndexOfWord(line, Keywords.Implements, 0, true);
+        var implementsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Implements, 0, true);
         // An "implements" that appears inside angle brackets is ignored, because it belongs to a
         // generic argument and not to the class clause.
-        if (implementsIndex > -1 && !Brackets.IsInside(line, implementsIndex, BracketKind.Angle))
+        if (implementsIndex > -1 && !Brackets.IsInside(line, implementsIndex, BracketType.Angle))
         {
-            var implemented = StringHelper.SplitOutsideBrackets(line.Substring(implementsIndex + Keywords.Implements.Length).Trim(), ',', false);
+            var implemented = TextUtilities.SplitOutsideBrackets(line.Substring(implementsIndex + JavaKeywords.Implements.Length).Trim(), ',', false);
             for (int i = 0; i < implemented.Length; i++)
             {
                 if (implemented[i].Trim() == "Serializable" || implemented[i].Trim() == "java.io.Serializable")
@@ -1005,15 +1005,15 @@ internal static class StatementConversions
             line = line.Substring(0, implementsIndex).TrimEnd(System.Array.Empty<char>());
         }
 
-        var extendsIndex = StringHelper.IndexOfWord(line, Keywords.Extends, 0, true); //extends
-        if (extendsIndex > -1 && !Brackets.IsInside(line, extendsIndex, BracketKind.Angle))
+        var extendsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Extends, 0, true); //extends
+        if (extendsIndex > -1 && !Brackets.IsInside(line, extendsIndex, BracketType.Angle))
         {
-            var extended = line.Substring(extendsIndex + Keywords.Extends.Length).Trim();
-            baseClass = ExpressionHelper.GetExpressionAfter(extended, -1, ExpressionOptions.None);
+            var extended = line.Substring(extendsIndex + JavaKeywords.Extends.Length).Trim();
+            baseClass = Expressions.GetExpressionAfter(extended, -1, OperatorPrecedence.None);
             line = line.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
         }
 
-        isFinal = StringHelper.IndexOfWord(line, Keywords.Final, 0, true) > -1;
+        isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1;
         RemoveAccessModifier(ref line);
     }
 
@@ -1024,17 +1024,17 @@ internal static class StatementConversions
     /// </summary>
     public static void ConvertComments(System.Collections.Generic.List<string> lines)
     {
-        CodeScanner.PrepareLines(lines);
+        CodeAnalysis.PrepareLines(lines);
 
         var inBlockComment = false;
         var isFullLineBlock = false;
         var inRemovedSection = false;
         var inCommentedSection = false;
         var docCommentState = false;
-        var commentedSectionStart = "<" + Options.Comments.CommentSectionTag + ">";
-        var commentedSectionEnd = "</" + Options.Comments.CommentSectionTag + ">";
-        var removedSectionStart = "<" + Options.Comments.RemoveSectionTag + ">";
-        var removedSectionEnd = "</" + Options.Comments.RemoveSectionTag + ">";
+        var commentedSectionStart = "<" + Options.JavaSourceOptions.CommentSectionTag + ">";
+        var commentedSectionEnd = "</" + Options.JavaSourceOptions.CommentSectionTag + ">";
+        var removedSectionStart = "<" + Options.JavaSourceOptions.RemoveSectionTag + ">";
+        var removedSectionEnd = "</" + Options.JavaSourceOptions.RemoveSectionTag + ">";
 
         int index = -1;
         while (index < lines.Count - 1)
@@ -1044,7 +1044,7 @@ internal static class StatementConversions
                 return;
             }
 
-            ConversionNotes.BeginLine();
+            ConversionErrors.BeginLine();
             index++;
             var insertIndex = index;
             string line = lines[index].TrimEnd(new char[] { '\r' });
@@ -1053,7 +1053,7 @@ internal static class StatementConversions
             {
                 // A removed section ends only on a line that starts with a line comment and holds
                 // the closing tag. Every line up to and including it is marked "ignore".
-                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true) && StringHelper.IndexOfOutsideLiterals(line, removedSectionEnd, 0, false, true) > -1)
+                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, removedSectionEnd, 0, false, true) > -1)
                 {
                     inRemovedSection = false;
                 }
@@ -1062,32 +1062,32 @@ internal static class StatementConversions
             }
             else if (inCommentedSection)
             {
-                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true) && StringHelper.IndexOfOutsideLiterals(line, commentedSectionEnd, 0, false, true) > -1)
+                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, commentedSectionEnd, 0, false, true) > -1)
                 {
                     inCommentedSection = false;
                     lines[index] = "ignore";
                 }
                 else
                 {
-                    lines[index] = CommentSyntax.CommentOut(line);
+                    lines[index] = Comments.CommentOut(line);
                 }
             }
             else
             {
                 bool isCommentLine;
                 int insertedCount;
-                if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
                 {
-                    if (Options.Comments.RemoveSectionTag.Length > 0 && StringHelper.IndexOfOutsideLiterals(line, removedSectionStart, 0, false, true) > -1)
+                    if (Options.JavaSourceOptions.RemoveSectionTag.Length > 0 && TextUtilities.IndexOfOutsideLiterals(line, removedSectionStart, 0, false, true) > -1)
                     {
                         inRemovedSection = true;
                         lines[index] = "ignore";
                         continue;
                     }
-                    else if (Options.Comments.CommentSectionTag.Length > 0 && !inBlockComment && StringHelper.IndexOfOutsideLiterals(line, commentedSectionStart, 0, false, true) > -1)
+                    else if (Options.JavaSourceOptions.CommentSectionTag.Length > 0 && !inBlockComment && TextUtilities.IndexOfOutsideLiterals(line, commentedSectionStart, 0, false, true) > -1)
                     {
-                        var commentIndex = StringUtil.IndexOf(line, CommentSyntax.SourceLineComment);
-                        if (StringHelper.MatchesAt(line, commentIndex + CommentSyntax.SourceLineComment.Length, commentedSectionStart, true, true, true))
+                        var commentIndex = Ordinal.IndexOf(line, Comments.SourceLineComment);
+                        if (TextUtilities.MatchesAt(line, commentIndex + Comments.SourceLineComment.Length, commentedSectionStart, true, true, true))
                         {
                             inCommentedSection = true;
                             lines[index] = "ignore";
@@ -1098,7 +1098,7 @@ internal static class StatementConversions
 
                 if (!inBlockComment)
                 {
-                    if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+                    if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
                     {
                         continue;
                     }
@@ -1112,7 +1112,7 @@ internal static class StatementConversions
                 ConvertBlockComment(ref line, lines, ref insertIndex, ref inBlockComment, ref isFullLineBlock, out isCommentLine);
 
                 //shift the index by the inserted notes.
-                ConversionNotes.InsertPending(lines, index, out insertedCount);
+                ConversionErrors.InsertPending(lines, index, out insertedCount);
                 // Notes inserted above this line push it down, so the index is moved forward to
                 // keep writing the converted text over the right entry.
                 index += insertedCount;
@@ -1134,7 +1134,7 @@ internal static class StatementConversions
             var currentIndex = index;
 
             var line = lines[index].TrimEnd(new char[] { '\r' });
-            if (StringHelper.MatchesAt(line, 0, CommentSyntax.SourceLineComment, true, true, true))
+            if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
             {
                 DocComments.Convert(line, lines, index, ref currentIndex, ref docCommentState);
             }
@@ -1152,7 +1152,7 @@ internal static class StatementConversions
 
         if (inBlockComment)
         {
-            var endIndex = StringUtil.IndexOf(line, "*/");
+            var endIndex = Ordinal.IndexOf(line, "*/");
             if (endIndex > -1)
             {
                 //the last line of the block comment.
@@ -1171,12 +1171,12 @@ internal static class StatementConversions
                 isCommentLine = true;
             }
         }
-        else if (StringHelper.IndexOfOutsideLiterals(line, "/*", 0, false, true) > -1) //contains at least one open comment.
+        else if (TextUtilities.IndexOfOutsideLiterals(line, "/*", 0, false, true) > -1) //contains at least one open comment.
         {
-            var lineCommentIndex = CommentSyntax.IndexOfLineComment(line);
+            var lineCommentIndex = Comments.IndexOfLineComment(line);
 
             var startIndex = -1;
-            while ((startIndex = StringHelper.IndexOfOutsideLiterals(line, "/*", startIndex + 1, false, true)) > -1)
+            while ((startIndex = TextUtilities.IndexOfOutsideLiterals(line, "/*", startIndex + 1, false, true)) > -1)
             {
                 if (App.CancelRequested)
                 {
@@ -1187,7 +1187,7 @@ internal static class StatementConversions
                 if (lineCommentIndex <= -1 || lineCommentIndex >= startIndex)
                 {
                     bool startsLine;
-                    if (StringHelper.MatchesAt(line, 0, "/*", true, true, true)) //start comment
+                    if (TextUtilities.MatchesAt(line, 0, "/*", true, true, true)) //start comment
                     {
                         startsLine = true;
                     }
@@ -1200,12 +1200,12 @@ internal static class StatementConversions
                         startsLine = false;
                     }
 
-                    var endIndex = StringUtil.IndexOf(line, "*/", startIndex + 2);
+                    var endIndex = Ordinal.IndexOf(line, "*/", startIndex + 2);
 
                     //handle shared end and start comment spot.
-                    if (endIndex > -1 && endIndex + 2 < line.Length && StringHelper.MatchesAt(line, endIndex + 2, "/*", false, true, true))
+                    if (endIndex > -1 && endIndex + 2 < line.Length && TextUtilities.MatchesAt(line, endIndex + 2, "/*", false, true, true))
                     {
-                        endIndex = StringUtil.IndexOf(line, "*/", endIndex + 2);
+                        endIndex = Ordinal.IndexOf(line, "*/", endIndex + 2);
                     }
 
                     if (endIndex == -1)
@@ -1228,7 +1228,7 @@ internal static class StatementConversions
                         }
                         else //inner comment start
                         {
-                            if (StringHelper.PreviousNonSpaceChar(line, startIndex - 1) == '{')
+                            if (TextUtilities.PreviousNonSpaceChar(line, startIndex - 1) == '{')
                             {
                                 //move the opening brace and the comment to their own lines.
                                 var braceIndex = line.LastIndexOf('{', startIndex);
@@ -1238,9 +1238,9 @@ internal static class StatementConversions
                                 // line, and lineIndex is advanced past both, so the caller knows
                                 // about the new lines.
                                 lineIndex = lineIndex + 1;
-                                lines.Insert(lineIndex, StringHelper.GetIndentation(line) + "{");
+                                lines.Insert(lineIndex, TextUtilities.GetIndentation(line) + "{");
                                 lineIndex = lineIndex + 1;
-                                lines.Insert(lineIndex, StringHelper.GetIndentation(line) + commentText);
+                                lines.Insert(lineIndex, TextUtilities.GetIndentation(line) + commentText);
 
                                 line = line.Substring(0, braceIndex).TrimEnd(System.Array.Empty<char>());
                                 // The comment now sits on its own inserted line. The scan of this
@@ -1252,7 +1252,7 @@ internal static class StatementConversions
                             }
                             else
                             {
-                                line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                                line = Ordinal.ReplaceRange(line, startIndex, 2, "//");
                             }
                         }
                     }
@@ -1262,7 +1262,7 @@ internal static class StatementConversions
                         if (startsLine)
                         {
                             //keep only the code after the comment.
-                            line = StringHelper.GetIndentation(line) + line.Substring(endIndex + 2).Trim();
+                            line = TextUtilities.GetIndentation(line) + line.Substring(endIndex + 2).Trim();
                         }
                         else
                         {
@@ -1270,7 +1270,7 @@ internal static class StatementConversions
                             line = line.Substring(0, startIndex) + line.Substring(endIndex + 2);
                             // Removing a comment inside a line can leave double spaces, which are
                             // collapsed here.
-                            StringHelper.CollapseSpaces(ref line);
+                            TextUtilities.CollapseSpaces(ref line);
                         }
                     }
                     else
@@ -1279,13 +1279,13 @@ internal static class StatementConversions
                         if (startsLine)
                         {
                             line = line.Remove(endIndex, 2);
-                            line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                            line = Ordinal.ReplaceRange(line, startIndex, 2, "//");
                             isCommentLine = true;
                         }
                         else
                         {
                             line = line.Remove(endIndex, 2);
-                            line = StringUtil.ReplaceRange(line, startIndex, 2, "//");
+                            line = Ordinal.ReplaceRange(line, startIndex, 2, "//");
                         }
                     }
                 }
@@ -1301,7 +1301,7 @@ internal static class StatementConversions
     public static void ConvertNewExpressions(ref string line)
     {
         var index = -1;
-        while ((index = StringHelper.IndexOfWord(line, "new ", index + 1, true)) > -1)
+        while ((index = TextUtilities.IndexOfWord(line, "new ", index + 1, true)) > -1)
         {
             var rest = line.Substring(index + "new ".Length);
             var typeName = Identifiers.GetIdentifierAt(rest, 0);
@@ -1309,7 +1309,7 @@ internal static class StatementConversions
             //remove generic arguments.
             if (rest.StartsWith(typeName + "<") || rest.StartsWith(typeName + " <"))
             {
-                var angleIndex = StringHelper.IndexOfOutsideLiterals(line, '<', index);
+                var angleIndex = TextUtilities.IndexOfOutsideLiterals(line, '<', index);
                 var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
                 if (angleCloseIndex > -1)
                 {
@@ -1327,32 +1327,32 @@ internal static class StatementConversions
                 var bracketCloseIndex = Brackets.FindClosingSquare(line, bracketIndex);
 
                 //array initializer.
-                if (StringHelper.NextNonSpaceChar(line, bracketCloseIndex + 1) == '{')
+                if (TextUtilities.NextNonSpaceChar(line, bracketCloseIndex + 1) == '{')
                 {
-                    var braceIndex = StringHelper.IndexOfOutsideLiterals(line, '{', bracketCloseIndex + 1);
+                    var braceIndex = TextUtilities.IndexOfOutsideLiterals(line, '{', bracketCloseIndex + 1);
                     var braceCloseIndex = Brackets.FindClosing(line, braceIndex);
                     if (braceCloseIndex > -1)
                     {
                         var elements = Brackets.GetEnclosedText(line, braceIndex, braceCloseIndex);
                         if (elements.Trim().Length > 0)
                         {
-                            elements = StringHelper.ReplaceOutsideLiterals(elements, "{", "[", true, false, true);
-                            elements = StringHelper.ReplaceOutsideLiterals(elements, "}", "]", true, false, true);
+                            elements = TextUtilities.ReplaceOutsideLiterals(elements, "{", "[", true, false, true);
+                            elements = TextUtilities.ReplaceOutsideLiterals(elements, "}", "]", true, false, true);
 
-                            line = StringUtil.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[" + elements.Trim() + "]");
+                            line = Ordinal.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[" + elements.Trim() + "]");
                         }
                         else
                         {
-                            line = StringUtil.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[]");
+                            line = Ordinal.ReplaceRange(line, braceIndex, 1 + braceCloseIndex - braceIndex, "[]");
                         }
                     }
 
                     // This removes "new Type[]" up to the brace, so "new int[]{1,2}" becomes
                     // "[1,2]". Nested braces have already become brackets.
                     line = line.Remove(index, braceIndex - index);
-                    StringHelper.CollapseSpaces(ref line);
-                    line = StringHelper.ReplaceOutsideLiterals(line, "=[", "= [", true, false, true);
-                    line = StringHelper.ReplaceOutsideLiterals(line, "( [", "([", true, false, true);
+                    TextUtilities.CollapseSpaces(ref line);
+                    line = TextUtilities.ReplaceOutsideLiterals(line, "=[", "= [", true, false, true);
+                    line = TextUtilities.ReplaceOutsideLiterals(line, "( [", "([", true, false, true);
                 }
                 else
                 {
@@ -1361,14 +1361,14 @@ internal static class StatementConversions
                     if (Brackets.GetEnclosedText(line, bracketIndex).Trim().Length > 0)
                     {
                         // "new int[n]" becomes a list of n default values of the element type.
-                        replacement = ArrayConversion.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), DeclarationParser.GetDefaultValue(typeName));
+                        replacement = StatementConverter.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), CodeAnalysis.GetDefaultValue(typeName));
                     }
                     else
                     {
                         replacement = "[]";
                     }
 
-                    line = StringUtil.ReplaceRange(line, index, 1 + bracketCloseIndex - index, replacement);
+                    line = Ordinal.ReplaceRange(line, index, 1 + bracketCloseIndex - index, replacement);
                 }
                 continue;
             }
@@ -1378,10 +1378,10 @@ internal static class StatementConversions
 
             string constructedType;
 
-            string expression = ExpressionHelper.GetExpressionAfter(line, afterNew, ExpressionOptions.None);
+            string expression = Expressions.GetExpressionAfter(line, afterNew, OperatorPrecedence.None);
             bool replacedWithLiteral = false;
 
-            if (StringUtil.EndsWith(expression, ')')) //constructor with args.
+            if (Ordinal.EndsWith(expression, ')')) //constructor with args.
             {
                 var argumentsOpenIndex = Brackets.FindOpening(expression, expression.Length - 1);
 
@@ -1392,9 +1392,9 @@ internal static class StatementConversions
                     var argumentsCloseIndex = Brackets.FindClosing(expression, argumentsOpenIndex);
                     if (argumentsCloseIndex > -1)
                     {
-                        var expressionIndex = StringUtil.IndexOf(line, expression, afterNew);
+                        var expressionIndex = Ordinal.IndexOf(line, expression, afterNew);
                         var expressionEnd = expressionIndex + expression.Length;
-                        if (TypeInfo.IsBoxedType(constructedType))
+                        if (JavaTypes.IsBoxedType(constructedType))
                         {
                             var argument = Brackets.GetEnclosedText(expression, argumentsOpenIndex, argumentsCloseIndex); //the argument to the constructor.
 
@@ -1404,38 +1404,38 @@ internal static class StatementConversions
                             {
                                 // For example, "new Integer(5)" becomes "5": the whole
                                 // construction is replaced by its argument.
-                                line = StringUtil.ReplaceRange(line, index, 1 + closeIndex - index, argument);
+                                line = Ordinal.ReplaceRange(line, index, 1 + closeIndex - index, argument);
                                 continue;
                             }
                         }
                         else if (constructedType == "String")
                         {
-                            line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "str");
+                            line = Ordinal.ReplaceRange(line, expressionIndex, constructedType.Length, "str");
                         }
-                        else if (MemberHelper.IsListType(constructedType)) //collection
+                        else if (JavaSyntax.IsListType(constructedType)) //collection
                         {
                             // Only a call with no arguments becomes a literal. A call with
                             // arguments keeps its arguments and only the type name is renamed.
                             if (expression == constructedType + "()")
                             {
                                 replacedWithLiteral = true;
-                                line = StringUtil.ReplaceRange(line, index, expressionEnd - index, "[]");
+                                line = Ordinal.ReplaceRange(line, index, expressionEnd - index, "[]");
                             }
                             else
                             {
-                                line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "list");
+                                line = Ordinal.ReplaceRange(line, expressionIndex, constructedType.Length, "list");
                             }
                         }
-                        else if (PythonTypes.IsMapType(constructedType)) //map
+                        else if (TypeHints.IsMapType(constructedType)) //map
                         {
                             if (expression == constructedType + "()")
                             {
                                 replacedWithLiteral = true;
-                                line = StringUtil.ReplaceRange(line, index, expressionEnd - index, "{}");
+                                line = Ordinal.ReplaceRange(line, index, expressionEnd - index, "{}");
                             }
                             else
                             {
-                                line = StringUtil.ReplaceRange(line, expressionIndex, constructedType.Length, "dict");
+                                line = Ordinal.ReplaceRange(line, expressionIndex, constructedType.Length, "dict");
                             }
                         }
                     }
@@ -1452,7 +1452,7 @@ internal static class StatementConversions
 
             if (!replacedWithLiteral)
             {
-                if (StringUtil.EndsWith(constructedType, '>')) //remove generic arguments.
+                if (Ordinal.EndsWith(constructedType, '>')) //remove generic arguments.
                 {
                     var angleIndex = line.IndexOf('<', afterNew);
                     if (angleIndex > -1)
@@ -1478,7 +1478,7 @@ internal static class StatementConversions
     /// </summary>
     public static string ConvertBlockLambdas(string code)
     {
-        var lines = new System.Collections.Generic.List<string>(StringHelper.SplitLines(code));
+        var lines = new System.Collections.Generic.List<string>(TextUtilities.SplitLines(code));
         var result = new System.Text.StringBuilder();
 
         bool converted = false;
@@ -1491,7 +1491,7 @@ internal static class StatementConversions
                 return "";
             }
 
-            ConversionNotes.BeginLine();
+            ConversionErrors.BeginLine();
 
             lineIndex++;
             string line = lines[lineIndex].TrimEnd(new char[] { '\r' });
@@ -1502,35 +1502,35 @@ internal static class StatementConversions
             }
 
             string trailingComment = "";
-            if (!StringHelper.MatchesAt(line, 0, CommentSyntax.LineComment, true, true, true))
+            if (!TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true))
             {
-                CommentSyntax.SplitTrailingComment(ref line, out trailingComment);
+                Comments.SplitTrailingComment(ref line, out trailingComment);
 
                 var arrowIndex = -1;
-                while ((arrowIndex = StringHelper.IndexOfOutsideLiterals(line, "->", arrowIndex + 1, false, true)) > -1)
+                while ((arrowIndex = TextUtilities.IndexOfOutsideLiterals(line, "->", arrowIndex + 1, false, true)) > -1)
                 {
                     int afterArrow = arrowIndex + "->".Length;
 
                     // Only an arrow followed by '{' is treated as a block lambda. An arrow at the
                     // very end of the line also qualifies, because its brace is on the next line.
-                    if (afterArrow < line.Length && StringHelper.NextNonSpaceChar(line, afterArrow) != '{')
+                    if (afterArrow < line.Length && TextUtilities.NextNonSpaceChar(line, afterArrow) != '{')
                     {
                         continue; //it's not a block lambda.
                     }
 
                     // Arrows in switch case and default labels are not lambdas, so scanning this
                     // line stops.
-                    if (StringHelper.MatchesAt(line, 0, "case", true, false, true) || StringHelper.MatchesAt(line, 0, "default", true, false, true))
+                    if (TextUtilities.MatchesAt(line, 0, "case", true, false, true) || TextUtilities.MatchesAt(line, 0, "default", true, false, true))
                     {
                         break;
                     }
 
-                    var openLine = ExpressionHelper.FindNextCodeLine(lines, lineIndex + 1);
-                    if (openLine > -1 && StringUtil.StartsWith(lines[openLine].TrimStart(System.Array.Empty<char>()), '{'))
+                    var openLine = Expressions.FindNextCodeLine(lines, lineIndex + 1);
+                    if (openLine > -1 && Ordinal.StartsWith(lines[openLine].TrimStart(System.Array.Empty<char>()), '{'))
                     {
                         converted = true;
 
-                        var closeLine = LambdaConverter.FindBlockEnd(lines, openLine);
+                        var closeLine = StatementConverter.FindBlockEnd(lines, openLine);
                         if (closeLine > -1)
                         {
                             bool joined = false;
@@ -1540,7 +1540,7 @@ internal static class StatementConversions
                             if (closeLine == openLine + 2)
                             {
                                 string body = lines[openLine + 1].Trim();
-                                if (StringUtil.StartsWith(body, "return "))
+                                if (Ordinal.StartsWith(body, "return "))
                                 {
                                     //a single return statement: join it to the lambda line.
                                     line = line.Insert(arrowIndex + "->".Length, " " + body.Substring("return ".Length).TrimEnd(new char[] { ';', ' ' }));
@@ -1560,7 +1560,7 @@ internal static class StatementConversions
                                     if (closeLine + 1 < lines.Count)
                                     {
                                         var nextLine = lines[closeLine + 1].Trim();
-                                        if (StringUtil.StartsWith(nextLine, ')') || StringUtil.StartsWith(nextLine, ','))
+                                        if (Ordinal.StartsWith(nextLine, ')') || Ordinal.StartsWith(nextLine, ','))
                                         {
                                             // A line that begins with ')' or ',' right after the
                                             // closing brace continues the enclosing call, so it is
@@ -1574,9 +1574,9 @@ internal static class StatementConversions
 
                             if (!joined)
                             {
-                                ConversionNotes.Add(NoteKind.BlockLambda);
+                                ConversionErrors.Add(ConversionNoteType.BlockLambda);
 
-                                LambdaConverter.ConvertBlockLambda(ref line, lines, lineIndex);
+                                StatementConverter.ConvertBlockLambda(ref line, lines, lineIndex);
 
                                 //handle the lines following the block lambda, including further block lambdas.
                                 string previous = "";
@@ -1584,7 +1584,7 @@ internal static class StatementConversions
                                 {
                                     var following = lines[followingIndex].TrimStart(System.Array.Empty<char>());
 
-                                    if (following.TrimEnd(System.Array.Empty<char>()).Length == 0 || StringHelper.MatchesAt(following, 0, CommentSyntax.LineComment, true, true, true))
+                                    if (following.TrimEnd(System.Array.Empty<char>()).Length == 0 || TextUtilities.MatchesAt(following, 0, Comments.LineComment, true, true, true))
                                     {
                                         continue;
                                     }
@@ -1592,14 +1592,14 @@ internal static class StatementConversions
                                     // Closing punctuation that follows a converted block lambda is
                                     // commented out, because the lambda converter has already
                                     // produced the enclosing call.
-                                    if (StringUtil.StartsWith(following, ')') || StringUtil.StartsWith(following, ',') || StringUtil.StartsWith(following, ';'))
+                                    if (Ordinal.StartsWith(following, ')') || Ordinal.StartsWith(following, ',') || Ordinal.StartsWith(following, ';'))
                                     {
-                                        lines[followingIndex] = CommentSyntax.CommentOut(lines[followingIndex]);
+                                        lines[followingIndex] = Comments.CommentOut(lines[followingIndex]);
                                     }
-                                    else if (StringUtil.StartsWith(following, '{') && StringUtil.EndsWith(previous.TrimEnd(System.Array.Empty<char>()), "->"))
+                                    else if (Ordinal.StartsWith(following, '{') && Ordinal.EndsWith(previous.TrimEnd(System.Array.Empty<char>()), "->"))
                                     {
-                                        var nestedClose = LambdaConverter.FindBlockEnd(lines, followingIndex);
-                                        LambdaConverter.ConvertNestedBlockLambda(lines, followingIndex - 1);
+                                        var nestedClose = StatementConverter.FindBlockEnd(lines, followingIndex);
+                                        StatementConverter.ConvertNestedBlockLambda(lines, followingIndex - 1);
                                         previous = lines[nestedClose].TrimStart(System.Array.Empty<char>());
                                         continue;
                                     }
@@ -1619,7 +1619,7 @@ internal static class StatementConversions
                     }
                 }
 
-                ConversionNotes.AppendPending(result);
+                ConversionErrors.AppendPending(result);
             }
 
             if (result.Length == 0)
@@ -1632,7 +1632,7 @@ internal static class StatementConversions
             }
             if (trailingComment.Length > 0)
             {
-                result.Append(" " + CommentSyntax.LineComment + trailingComment);
+                result.Append(" " + Comments.LineComment + trailingComment);
             }
         }
 

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using JavaToPythonConverter;
 
 /// <summary>
 /// Stores the names of variables, methods and constructors.
@@ -75,7 +76,7 @@ sealed class TargetData : TargetDataBase
 		string newName;
 		// Only constants get a new name when the uppercase option is on; an empty new name means
 		// the name is kept.
-		if (isConstant && Options.TargetCode.ConvertToUPPERCASE)
+		if (isConstant && Options.PythonTargetOptions.ConvertToUPPERCASE)
 		{
 			newName = name.ToUpper();
 		}
@@ -96,30 +97,30 @@ sealed class TargetData : TargetDataBase
 	}
 
 	/// <summary>
-	/// Records a field under its owner type key; static fields are not added to the by-name index.
+	/// Records a field under its owner type key; private fields are not added to the by-name index.
 	/// </summary>
-	public TargetDataMember AddField(string name, bool isStatic, bool isReadOnly, string ownerTypeName, bool isConstant, bool hasValue, string declaration, string initialValue, string typeName, bool isInNestedType)
+	public TargetDataMember AddField(string name, bool isPrivate, bool isProtected, string ownerTypeName, bool isConstant, bool isStatic, string declaration, string initialValue, string typeName, bool isInNestedType)
 	{
 		EnumeratedTargetCodeAccessLevels accessLevel = EnumeratedTargetCodeAccessLevels.None;
 		string newName;
 		// The names this and super never get a new name, since they stand for the instance itself.
 		if (name != "this" && name != "super")
 		{
-			if (isStatic)
+			if (isPrivate)
 			{
-				if (isConstant && Options.TargetCode.ConvertToUPPERCASE)
+				if (isConstant && Options.PythonTargetOptions.ConvertToUPPERCASE)
 				{
-					// Static fields get the member prefix, or "_" when the prefix is empty, with
+					// Private fields get the member prefix, or "_" when the prefix is empty, with
 					// leading underscores removed first: "_count" becomes "_COUNT" with the
 					// default prefix and uppercase on.
-					newName = StringFunctions.ValueOrDefault(Options.TargetCode.MemberPrefix, "_") + name.ToUpper().TrimStart(new char[] {'_'});
+					newName = TextUtilities.ValueOrDefault(Options.PythonTargetOptions.MemberPrefix, "_") + name.ToUpper().TrimStart(new char[] {'_'});
 				}
 				else
 				{
-					newName = StringFunctions.ValueOrDefault(Options.TargetCode.MemberPrefix, "_") + name.TrimStart(new char[] {'_'});
+					newName = TextUtilities.ValueOrDefault(Options.PythonTargetOptions.MemberPrefix, "_") + name.TrimStart(new char[] {'_'});
 				}
 			}
-			else if (isConstant && Options.TargetCode.ConvertToUPPERCASE)
+			else if (isConstant && Options.PythonTargetOptions.ConvertToUPPERCASE)
 			{
 				newName = name.ToUpper();
 			}
@@ -133,11 +134,11 @@ sealed class TargetData : TargetDataBase
 			newName = "";
 		}
 
-		TargetDataMember member = new TargetDataMember(name, true, ownerTypeName, isStatic, isReadOnly, false, accessLevel, newName, 0, isConstant, hasValue, declaration, initialValue, typeName);
+		TargetDataMember member = new TargetDataMember(name, true, ownerTypeName, isPrivate, isProtected, false, accessLevel, newName, 0, isConstant, isStatic, declaration, initialValue, typeName);
 
 		// A nested type's key joins the current type name and the owner name with a dot, e.g.
 		// "Outer.Inner"; without a current type it is just the owner name.
-		string typeKey = TypeState.Instance.CurrentTypeName;
+		string typeKey = ConversionContext.Current.CurrentTypeName;
 		if (isInNestedType)
 		{
 			if (typeKey.Length > 0)
@@ -156,9 +157,9 @@ sealed class TargetData : TargetDataBase
 		}
 		membersByType[typeKey].Add(member);
 
-		// Static members are left out of the by-name index, so qualified lookups by name find
-		// instance members only.
-		if (!isStatic)
+		// Private members are left out of the by-name index, so qualified lookups by name find
+		// only members that other types can use.
+		if (!isPrivate)
 		{
 			List<TargetDataMember> namedMembers;
 			if (membersByName.TryGetValue(name, out namedMembers))
@@ -183,7 +184,7 @@ sealed class TargetData : TargetDataBase
 			return;
 		}
 
-		bool isAbstract = StringFunctions.IndexOfWord(declaration, Keywords.Abstract, 0, true) > -1;
+		bool isAbstract = TextUtilities.IndexOfWord(declaration, JavaKeywords.Abstract, 0, true) > -1;
 		bool isConstructor = false;
 		bool hasReturnType;
 		string typeParameters, returnType, returnTypeArguments, typeKey;
@@ -198,10 +199,10 @@ sealed class TargetData : TargetDataBase
 			}
 			else
 			{
-				string modifier = Declarations.GetAccessModifier(declaration);
+				string modifier = JavaSyntax.GetAccessModifier(declaration);
 				// Without a type name, the declaration must start with an access modifier or the
 				// public keyword followed by the name and an opening parenthesis.
-				if (StringFunctions.MatchesAt(declaration, 0, modifier + " " + name + "(", true, true, true) || StringFunctions.MatchesAt(declaration, 0, Keywords.Public + " " + name + "(", true, true, true))
+				if (TextUtilities.MatchesAt(declaration, 0, modifier + " " + name + "(", true, true, true) || TextUtilities.MatchesAt(declaration, 0, JavaKeywords.Public + " " + name + "(", true, true, true))
 				{
 					isConstructor = true;
 				}
@@ -212,7 +213,7 @@ sealed class TargetData : TargetDataBase
 		if (hasReturnType)
 		{
 			string modifiers;
-			TypeParsing.ParseReturnType(Declarations.RemoveModifiers(declaration, out modifiers), out typeParameters, out returnType, out returnTypeArguments);
+			CodeAnalysis.ParseReturnType(JavaSyntax.RemoveModifiers(declaration, out modifiers), out typeParameters, out returnType, out returnTypeArguments);
 		}
 		else
 		{
@@ -221,7 +222,7 @@ sealed class TargetData : TargetDataBase
 			returnTypeArguments = "";
 		}
 
-		typeKey = TypeState.Instance.CurrentTypeName;
+		typeKey = ConversionContext.Current.CurrentTypeName;
 		if (isInNestedType)
 		{
 			if (typeKey.Length > 0)
@@ -252,8 +253,8 @@ sealed class TargetData : TargetDataBase
 
 		// Static and interface members are never overridable; a method counts as a final override
 		// only when it has both the final and the override keywords.
-		bool isOverridable = !isStatic && !isInterfaceMember && StringFunctions.IndexOfWord(declaration, Keywords.Final, 0, true) == -1;
-		bool isFinalOverride = !isStatic && !isInterfaceMember && !isOverridable && StringFunctions.IndexOfWord(declaration, Keywords.Override, 0, true) > -1;
+		bool isOverridable = !isStatic && !isInterfaceMember && TextUtilities.IndexOfWord(declaration, JavaKeywords.Final, 0, true) == -1;
+		bool isFinalOverride = !isStatic && !isInterfaceMember && !isOverridable && TextUtilities.IndexOfWord(declaration, JavaKeywords.Override, 0, true) > -1;
 
 		EnumeratedTargetCodeAccessLevels accessLevel = EnumeratedTargetCodeAccessLevels.None;
 		string newName;
@@ -261,7 +262,7 @@ sealed class TargetData : TargetDataBase
 		{
 			// Static methods are renamed with the member prefix, or "_" by default, after leading
 			// underscores are removed.
-			newName = StringFunctions.ValueOrDefault(Options.TargetCode.MemberPrefix, "_") + name.TrimStart(new char[] {'_'});
+			newName = TextUtilities.ValueOrDefault(Options.PythonTargetOptions.MemberPrefix, "_") + name.TrimStart(new char[] {'_'});
 		}
 		else
 		{
@@ -313,23 +314,23 @@ sealed class TargetData : TargetDataBase
 		int openParenIndex = declaration.IndexOf('(');
 		if (openParenIndex > -1)
 		{
-			string parameterList = Parentheses.GetContents(declaration, openParenIndex);
+			string parameterList = Brackets.GetContents(declaration, openParenIndex);
 			// A constructor of an inner class gets a leading parameter for the outer instance,
 			// which also adds one to both counts.
 			if (name == typeName)
 			{
-				string outerTypeName = TypeNames.GetParentTypeName(typeName, 0);
+				string outerTypeName = GenericHelper.GetParentTypeName(typeName, 0);
 				TargetType outerType = LookupType(outerTypeName);
 				if (outerType != null && outerType.IsInnerClass)
 				{
-					string outerName = TypeState.Instance.OuterTypeName;
-					parameterList = TypeState.Instance.TypePrefix + outerName + " " + JavaConstructs.OuterInstanceName + (parameterList.Length > 0 ? ", " + parameterList : "");
+					string outerName = ConversionContext.Current.OuterTypeName;
+					parameterList = ConversionContext.Current.TypePrefix + outerName + " " + JavaConstructs.OuterInstanceName + (parameterList.Length > 0 ? ", " + parameterList : "");
 				}
 			}
 
 			if (parameterList.Length > 0)
 			{
-				string[] parameterTexts = StringFunctions.SplitOutsideBrackets(parameterList, ',', false);
+				string[] parameterTexts = TextUtilities.SplitOutsideBrackets(parameterList, ',', false);
 				parameterCount = parameterTexts.Length;
 				requiredParameterCount = parameterCount;
 				parameters = new List<MethodParameter>();
@@ -338,7 +339,7 @@ sealed class TargetData : TargetDataBase
 					string parameter = parameterTexts[n].Trim();
 					string parameterName, modifiers, typeArguments, parameterType;
 					bool isVarArgs, isFinal;
-					JavaToPythonConverter.ParameterParser.Parse(ref parameter, out parameterName, out modifiers, out typeArguments, out parameterType, out isVarArgs, out isFinal);
+					CodeAnalysis.TryParseParameter(ref parameter, out parameterName, out modifiers, out typeArguments, out parameterType, out isVarArgs, out isFinal);
 					if (isVarArgs)
 					{
 						hasVarArgs = true;
@@ -384,7 +385,7 @@ sealed class TargetData : TargetDataBase
 		ClearAll();
 	}
 
-	public void ReplaceMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (membersByType.Count == 0)
 		{
@@ -392,7 +393,7 @@ sealed class TargetData : TargetDataBase
 		}
 
 		List<TargetDataMember> typeMembers;
-		if (membersByType.TryGetValue(TypeState.Instance.CurrentTypeName, out typeMembers))
+		if (membersByType.TryGetValue(ConversionContext.Current.CurrentTypeName, out typeMembers))
 		{
 			foreach (TargetDataMember member in typeMembers)
 			{
@@ -401,7 +402,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceThisReference(ref string line, int position, string sourceLine, bool isStaticContext, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceThisReference(ref string line, int position, string sourceLine, bool isStaticContext, JavaToPythonPasses.ConversionState state)
 	{
 		if (membersByType.Count == 0)
 		{
@@ -409,7 +410,7 @@ sealed class TargetData : TargetDataBase
 		}
 
 		List<TargetDataMember> typeMembers;
-		if (membersByType.TryGetValue(TypeState.Instance.CurrentTypeName, out typeMembers))
+		if (membersByType.TryGetValue(ConversionContext.Current.CurrentTypeName, out typeMembers))
 		{
 			foreach (TargetDataMember member in typeMembers)
 			{
@@ -419,7 +420,7 @@ sealed class TargetData : TargetDataBase
 					// removed again if it is still there afterwards.
 					line = line.Insert(position, "this.");
 					member.ReplaceMemberReferences(ref line, sourceLine, isStaticContext, null, state);
-					if (position < line.Length && StringFunctions.MatchesAt(line, position, "this.", false, true, true))
+					if (position < line.Length && TextUtilities.MatchesAt(line, position, "this.", false, true, true))
 					{
 						line = line.Remove(position, "this.".Length);
 					}
@@ -430,7 +431,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceOuterMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceOuterMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (membersByType.Count == 0)
 		{
@@ -439,10 +440,10 @@ sealed class TargetData : TargetDataBase
 
 		// Outer lookups run only inside a nested type, whose path contains a dot; depth counts 1,
 		// 2, … over the enclosing types in the order given.
-		if (TypeState.Instance.TypePath.IndexOf('.') > -1)
+		if (ConversionContext.Current.TypePath.IndexOf('.') > -1)
 		{
 			int depth = 0;
-			foreach (string enclosingTypeName in TypeState.Instance.EnclosingTypeNames)
+			foreach (string enclosingTypeName in ConversionContext.Current.EnclosingTypeNames)
 			{
 				depth++;
 				List<TargetDataMember> typeMembers;
@@ -457,7 +458,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceLocalVariables(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceLocalVariables(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		foreach (TargetDataMember variable in localVariables)
 		{
@@ -465,7 +466,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceQualifiedMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceQualifiedMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (membersByName.Count == 0)
 		{
@@ -473,9 +474,9 @@ sealed class TargetData : TargetDataBase
 		}
 
 		int dotIndex = -1;
-		while ((dotIndex = StringFunctions.IndexOfCodeChar(line, '.', dotIndex + 1)) > -1)
+		while ((dotIndex = TextUtilities.IndexOfCodeChar(line, '.', dotIndex + 1)) > -1)
 		{
-			if (App.Cancel)
+			if (App.IsCancelled)
 			{
 				return;
 			}
@@ -485,7 +486,7 @@ sealed class TargetData : TargetDataBase
 			List<TargetDataMember> namedMembers;
 			// Names qualified by this or super are skipped here and handled as members of the
 			// current type.
-			if (identifier.Length != 0 && !StringFunctions.EndsWithAt(line, dotIndex - 1, Keywords.This, false, false, true) && !StringFunctions.EndsWithAt(line, dotIndex - 1, Keywords.Super, false, false, true) && membersByName.TryGetValue(identifier, out namedMembers))
+			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && membersByName.TryGetValue(identifier, out namedMembers))
 			{
 				foreach (TargetDataMember member in namedMembers)
 				{
@@ -501,7 +502,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (methodsByType.Count == 0)
 		{
@@ -509,7 +510,7 @@ sealed class TargetData : TargetDataBase
 		}
 
 		List<TargetDataMethod> typeMethods;
-		if (methodsByType.TryGetValue(TypeState.Instance.CurrentTypeName, out typeMethods))
+		if (methodsByType.TryGetValue(ConversionContext.Current.CurrentTypeName, out typeMethods))
 		{
 			foreach (TargetDataMethod method in typeMethods)
 			{
@@ -521,17 +522,17 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceOuterMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceOuterMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (methodsByType.Count == 0)
 		{
 			return;
 		}
 
-		if (TypeState.Instance.TypePath.IndexOf('.') > -1)
+		if (ConversionContext.Current.TypePath.IndexOf('.') > -1)
 		{
 			int depth = 0;
-			foreach (string enclosingTypeName in TypeState.Instance.EnclosingTypeNames)
+			foreach (string enclosingTypeName in ConversionContext.Current.EnclosingTypeNames)
 			{
 				depth++;
 				List<TargetDataMethod> typeMethods;
@@ -546,12 +547,12 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceConstructorCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceConstructorCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		int newIndex;
 
 		List<TargetDataMethod> typeMethods;
-		if (methodsByType.Count > 0 && methodsByType.TryGetValue(TypeState.Instance.CurrentTypeName, out typeMethods))
+		if (methodsByType.Count > 0 && methodsByType.TryGetValue(ConversionContext.Current.CurrentTypeName, out typeMethods))
 		{
 			foreach (TargetDataMethod method in typeMethods)
 			{
@@ -565,18 +566,18 @@ sealed class TargetData : TargetDataBase
 
 		if (methodsByName.Count > 0)
 		{
-			string baseTypeName = TypeState.Instance.BaseTypeName;
+			string baseTypeName = ConversionContext.Current.BaseTypeName;
 			List<TargetDataMethod> baseConstructors;
 			if (baseTypeName.Length > 0 && methodsByName.TryGetValue(baseTypeName, out baseConstructors))
 			{
 				// The base constructor call is rewritten only when a super( call is present and
 				// the base type has methods recorded under its name.
-				int superIndex = StringFunctions.IndexOfWord(line, Keywords.Super + "(", 0, true);
+				int superIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Super + "(", 0, true);
 				if (superIndex > -1)
 				{
 					foreach (TargetDataMethod method in baseConstructors)
 					{
-						if (method.ReplaceBaseConstructorCall(ref line, sourceLine, TypeState.Instance.BaseTypeFullName, isStaticContext, superIndex, replacements, state))
+						if (method.ReplaceBaseConstructorCall(ref line, sourceLine, ConversionContext.Current.BaseTypeFullName, isStaticContext, superIndex, replacements, state))
 						{
 							break;
 						}
@@ -586,20 +587,20 @@ sealed class TargetData : TargetDataBase
 		}
 
 		newIndex = -1;
-		while ((newIndex = StringFunctions.IndexOfWord(line, Keywords.New, newIndex + 1, true)) > -1)
+		while ((newIndex = TextUtilities.IndexOfWord(line, JavaKeywords.New, newIndex + 1, true)) > -1)
 		{
-			if (App.Cancel)
+			if (App.IsCancelled)
 			{
 				return;
 			}
 
-			int typeStart = newIndex + Keywords.New.Length;
+			int typeStart = newIndex + JavaKeywords.New.Length;
 			string typeName = Identifiers.GetTypeNameAt(line, typeStart);
 			if (typeName.Length > 0)
 			{
 				// Type arguments are removed so that a generic instantiation finds the
 				// constructors recorded under the plain type name.
-				string simpleTypeName = TypeParsing.RemoveTypeArguments(typeName);
+				string simpleTypeName = CodeAnalysis.RemoveTypeArguments(typeName);
 
 				List<TargetDataMethod> constructors;
 				if (methodsByType.TryGetValue(simpleTypeName, out constructors))
@@ -636,7 +637,7 @@ sealed class TargetData : TargetDataBase
 		}
 	}
 
-	public void ReplaceQualifiedMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonConverter.CodeLine.State state)
+	public void ReplaceQualifiedMethodCalls(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
 		if (methodsByName.Count == 0)
 		{
@@ -644,9 +645,9 @@ sealed class TargetData : TargetDataBase
 		}
 
 		int dotIndex = -1;
-		while ((dotIndex = StringFunctions.IndexOfCodeChar(line, '.', dotIndex + 1)) > -1)
+		while ((dotIndex = TextUtilities.IndexOfCodeChar(line, '.', dotIndex + 1)) > -1)
 		{
-			if (App.Cancel)
+			if (App.IsCancelled)
 			{
 				return;
 			}
@@ -654,7 +655,7 @@ sealed class TargetData : TargetDataBase
 			int identifierStart = dotIndex + 1;
 			string identifier = Identifiers.GetIdentifierAt(line, identifierStart);
 			List<TargetDataMethod> namedMethods;
-			if (identifier.Length != 0 && !StringFunctions.EndsWithAt(line, dotIndex - 1, Keywords.This, false, false, true) && !StringFunctions.EndsWithAt(line, dotIndex - 1, Keywords.Super, false, false, true) && methodsByName.TryGetValue(identifier, out namedMethods))
+			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && methodsByName.TryGetValue(identifier, out namedMethods))
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
@@ -692,7 +693,7 @@ sealed class TargetData : TargetDataBase
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
-					if (TypeNames.IsSameType(name, method.OwnerTypeName))
+					if (GenericHelper.IsSameType(name, method.OwnerTypeName))
 					{
 						methods.Add(method);
 					}
@@ -702,7 +703,7 @@ sealed class TargetData : TargetDataBase
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
-					if (method.Name == name && TypeNames.IsSameType(name, method.OwnerTypeName))
+					if (method.Name == name && GenericHelper.IsSameType(name, method.OwnerTypeName))
 					{
 						methods.Add(method);
 					}
@@ -730,7 +731,7 @@ sealed class TargetData : TargetDataBase
 		List<TargetDataMember> members = new List<TargetDataMember>();
 		foreach (string key in membersByType.Keys)
 		{
-			if (TypeNames.IsSameType(name, key))
+			if (GenericHelper.IsSameType(name, key))
 			{
 				foreach (TargetDataMember member in membersByType[key])
 				{
@@ -746,12 +747,12 @@ sealed class TargetData : TargetDataBase
 
 	public List<string> GetCurrentTypeMemberNames()
 	{
-		return GetMemberNames(TypeState.Instance.CurrentTypeName);
+		return GetMemberNames(ConversionContext.Current.CurrentTypeName);
 	}
 
 	public List<string> GetCurrentTypeMethodNames()
 	{
-		return GetMethodNames(TypeState.Instance.CurrentTypeName);
+		return GetMethodNames(ConversionContext.Current.CurrentTypeName);
 	}
 
 	public void SetAccessLevel(string name, EnumeratedTargetCodeAccessLevels accessLevel)
@@ -794,5 +795,424 @@ sealed class TargetData : TargetDataBase
 	{
 		TargetType type = LookupType(typeName, 0);
 		return type != null && type.IsInterface;
+	}
+}
+
+/// <summary>
+/// The symbol table's store: the types, members and methods that symbol collection records
+/// from the declarations, and the local variables of the code being converted. Types, members
+/// and methods are keyed by the path of their type, as "Outer.Inner".
+/// </summary>
+abstract class TargetDataBase
+{
+	protected readonly Dictionary<string, List<TargetDataMember>> membersByType = new Dictionary<string, List<TargetDataMember>>();
+	protected readonly Dictionary<string, List<TargetDataMember>> membersByName = new Dictionary<string, List<TargetDataMember>>();
+	protected readonly Dictionary<string, List<TargetDataMethod>> methodsByType = new Dictionary<string, List<TargetDataMethod>>();
+	protected readonly Dictionary<string, List<TargetDataMethod>> methodsByName = new Dictionary<string, List<TargetDataMethod>>();
+	protected readonly List<TargetDataMember> localVariables = new List<TargetDataMember>();
+	private readonly Dictionary<string, TargetType> types = new Dictionary<string, TargetType>();
+
+	/// <summary>
+	/// Records a type declared in the code; a type seen again (a later pass) keeps its entry.
+	/// </summary>
+	public TargetType AddType(string typePath, string packageName, int typeParameterCount, TypeKind kind, bool isInnerClass)
+	{
+		TargetType type;
+		if (!types.TryGetValue(typePath, out type))
+		{
+			type = new TargetType(typePath, packageName, typeParameterCount, kind, isInnerClass);
+			types.Add(typePath, type);
+		}
+		return type;
+	}
+
+	/// <summary>
+	/// Finds a type by its path, or else by its last name when only one type has it; a count of -1
+	/// accepts any number of type parameters.
+	/// </summary>
+	public TargetType FindType(string name, int typeParameterCount = -1)
+	{
+		if (name.Length == 0)
+			return null;
+		TargetType type;
+		if (types.TryGetValue(name, out type) && (typeParameterCount < 0 || type.TypeParameterCount == typeParameterCount))
+			return type;
+		TargetType found = null;
+		foreach (TargetType candidate in types.Values)
+		{
+			if ((candidate.Name == name || candidate.QualifiedName == name || candidate.Path.EndsWith("." + name)) && (typeParameterCount < 0 || candidate.TypeParameterCount == typeParameterCount))
+			{
+				if (found != null)
+					return null;
+				found = candidate;
+			}
+		}
+		return found;
+	}
+
+	/// <summary>
+	/// Finds a type as seen from the current type: nested in it or its outer types first, then
+	/// anywhere.
+	/// </summary>
+	public TargetType LookupType(string name, int typeParameterCount = -1)
+	{
+		string path = ConversionContext.Current.TypePath;
+		while (path.Length > 0)
+		{
+			TargetType type = FindType(path + "." + name, typeParameterCount);
+			if (type != null)
+				return type;
+			int dot = path.LastIndexOf('.');
+			path = dot > -1 ? path.Substring(0, dot) : "";
+		}
+		return FindType(name, typeParameterCount);
+	}
+
+	protected TargetType CurrentTargetType => FindType(ConversionContext.Current.TypePath);
+
+	/// <summary>
+	/// The recorded method whose declaration is being converted.
+	/// </summary>
+	protected TargetDataMethod CurrentMethod
+	{
+		get
+		{
+			string declaration = ConversionContext.Current.MethodDeclaration;
+			int paren = declaration.IndexOf('(');
+			List<TargetDataMethod> methods;
+			if (paren < 0 || !methodsByType.TryGetValue(ConversionContext.Current.TypePath, out methods))
+				return null;
+			string name = Identifiers.IdentifierEndingAt(declaration.Substring(0, paren), -1);
+			int parameterCount = Brackets.GetContents(declaration, paren).Trim().Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.GetContents(declaration, paren), ',', false).Length;
+			TargetDataMethod found = null;
+			foreach (TargetDataMethod method in methods)
+			{
+				if (method.Name == name && (found == null || method.ParameterCount == parameterCount))
+					found = method;
+			}
+			return found;
+		}
+	}
+
+	/// <summary>
+	/// A local variable of that name, else a member of the current type.
+	/// </summary>
+	protected TargetDataMember FindMember(string name)
+	{
+		for (int n = localVariables.Count - 1; n >= 0; n--)
+		{
+			if (localVariables[n].Identifier == name)
+				return localVariables[n];
+		}
+		List<TargetDataMember> members;
+		if (membersByType.TryGetValue(ConversionContext.Current.TypePath, out members))
+		{
+			foreach (TargetDataMember member in members)
+			{
+				if (member.Identifier == name)
+					return member;
+			}
+		}
+		return null;
+	}
+
+	protected bool LocalVariableExists(string name)
+	{
+		return localVariables.Exists(variable => variable.Identifier == name && variable.ScopeLevel != -1);
+	}
+
+	public List<string> GetMemberNames(string typeKey)
+	{
+		List<TargetDataMember> members;
+		return membersByType.TryGetValue(typeKey, out members) ? members.ConvertAll(member => member.Identifier) : new List<string>();
+	}
+
+	public List<string> GetMethodNames(string typeKey)
+	{
+		List<TargetDataMethod> methods;
+		return methodsByType.TryGetValue(typeKey, out methods) ? methods.ConvertAll(method => method.Name) : new List<string>();
+	}
+
+	protected void ClearAll()
+	{
+		membersByType.Clear();
+		membersByName.Clear();
+		methodsByType.Clear();
+		methodsByName.Clear();
+		localVariables.Clear();
+		types.Clear();
+	}
+
+	/// <summary>
+	/// Writes the names that single-type and static imports bring in as they are used in Python:
+	/// each imported simple name maps to the name that the import statement makes available.
+	/// </summary>
+	public void ApplyImportedNames(ref string line, Dictionary<string, string> importedNames)
+	{
+		foreach (KeyValuePair<string, string> name in importedNames)
+		{
+			if (name.Key != name.Value && TextUtilities.IndexOfWord(line, name.Key, 0, true) > -1)
+				line = TextUtilities.ReplaceWord(line, name.Key, name.Value, true, true);
+		}
+	}
+
+	/// <summary>
+	/// A creation of an inner (not static) class passes the outer instance first: "new Inner(a)"
+	/// inside the outer class becomes "new Inner(this, a)", and inside another inner class of the
+	/// same outer class "new Inner(outerInstance, a)".
+	/// </summary>
+	public void AddOuterInstanceArguments(ref string line, bool isStaticContext)
+	{
+		int newIndex = -1;
+		while ((newIndex = TextUtilities.IndexOfWord(line, JavaKeywords.NEW_KEYWORD, newIndex + 1, true)) > -1)
+		{
+			int typeStart = newIndex + JavaKeywords.NEW_KEYWORD.Length;
+			while (typeStart < line.Length && line[typeStart] == ' ')
+				typeStart++;
+			string typeName = Identifiers.GetTypeNameAt(line, typeStart);
+			int paren = typeStart + typeName.Length;
+			while (paren < line.Length && line[paren] == ' ')
+				paren++;
+			if (typeName.Length == 0 || paren >= line.Length || line[paren] != '(')
+				continue;
+			TargetType type = LookupType(CodeAnalysis.RemoveTypeArguments(typeName));
+			if (type == null || !type.IsInnerClass)
+				continue;
+			string arguments = Brackets.GetContents(line, paren);
+			if (Ordinal.StartsWith(arguments.TrimStart(), JavaConstructs.OuterInstanceName))
+				continue;
+			string outer = type.OuterPath == ConversionContext.Current.TypePath ? (isStaticContext ? "" : JavaKeywords.THIS_KEYWORD) : JavaConstructs.OuterInstanceName;
+			if (outer.Length == 0)
+				continue;
+			line = line.Insert(paren + 1, arguments.Trim().Length == 0 ? outer : outer + ", ");
+		}
+	}
+
+	/// <summary>
+	/// A nested type is not in scope inside the methods of a Python class: a creation or static
+	/// use of a nested type by its simple name is qualified with the path of its outer types.
+	/// </summary>
+	public void QualifyNestedTypeNames(ref string line, bool isDeclaration)
+	{
+		foreach (TargetType type in types.Values)
+		{
+			if (type.OuterPath.Length == 0 || TextUtilities.IndexOfWord(line, type.Name, 0, true) == -1)
+				continue;
+			int index = -1;
+			while ((index = TextUtilities.IndexOfWord(line, type.Name, index + 1, true)) > -1)
+			{
+				char before = TextUtilities.PreviousNonSpaceChar(line, index - 1);
+				char after = TextUtilities.NextNonSpaceChar(line, index + type.Name.Length);
+				bool isCreation = TextUtilities.MatchesBefore(line, index - 1, JavaKeywords.NEW_KEYWORD, true, false, true);
+				if (before == '.' || (!isCreation && after != '.') || Ordinal.StartsWith(ConversionContext.Current.TypePath + ".", type.Path + "."))
+					continue;
+				line = line.Insert(index, type.OuterPath + ".");
+				index += type.OuterPath.Length + 1;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Whether the name is a type declared in the code being converted, so that an import of it
+	/// names a converted module.
+	/// </summary>
+	public bool IsUserType(string qualifiedName)
+	{
+		foreach (TargetType type in types.Values)
+		{
+			if (type.QualifiedName == qualifiedName)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The current type's record, with its constructor counts.
+	/// </summary>
+	public TargetType CurrentType => CurrentTargetType;
+
+	/// <summary>
+	/// Adds the recorded base types of the type to the set.
+	/// </summary>
+	public void GetBaseTypes(string qualifiedName, int typeParameterCount, HashSet<TypeReference> baseTypes)
+	{
+		foreach (TargetType type in types.Values)
+		{
+			if (type.QualifiedName == qualifiedName && (type.TypeParameterCount == typeParameterCount || typeParameterCount < 0))
+			{
+				foreach (TypeReference baseType in type.BaseTypes)
+					baseTypes.Add(baseType);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The base class that the type extends, when it is a type of the converted code.
+	/// </summary>
+	public TypeReference GetBaseClass(string packageName, string typePath)
+	{
+		TargetType type = FindType(typePath);
+		if (type == null || type.BaseClass == null)
+			return null;
+		TargetType baseType = LookupType(type.BaseClass.Name);
+		return baseType == null ? null : new TypeReference(baseType.QualifiedName, baseType.Name, baseType.Name, type.BaseClass.TypeArguments);
+	}
+
+	/// <summary>
+	/// How many methods of the current type have that name.
+	/// </summary>
+	public int CountOverloads(string methodName)
+	{
+		List<TargetDataMethod> methods;
+		if (!methodsByType.TryGetValue(ConversionContext.Current.TypePath, out methods))
+			return 0;
+		return methods.FindAll(method => method.Name == methodName && !method.IsConstructor).Count;
+	}
+}
+
+/// <summary>
+/// A type declared in the code being converted.
+/// </summary>
+sealed class TargetType
+{
+	private readonly HashSet<string> memberNames = new HashSet<string>();
+	private readonly List<TargetDataMethod> methods = new List<TargetDataMethod>();
+
+	public TargetType(string path, string packageName, int typeParameterCount, TypeKind kind, bool isInnerClass)
+	{
+		Path = path;
+		int dot = path.LastIndexOf('.');
+		Name = path.Substring(dot + 1);
+		OuterPath = dot > -1 ? path.Substring(0, dot) : "";
+		QualifiedName = packageName.Length > 0 ? packageName + "." + path : path;
+		TypeParameterCount = typeParameterCount;
+		Kind = kind;
+		IsInnerClass = isInnerClass;
+	}
+
+	public string Name { get; }
+	public string Path { get; }
+	public string OuterPath { get; }
+	public string QualifiedName { get; }
+	public int TypeParameterCount { get; }
+	public TypeKind Kind { get; }
+	public bool IsInterface => Kind == TypeKind.InterfaceType;
+	public bool IsInnerClass { get; }
+	public TypeReference BaseClass { get; set; }
+	public HashSet<TypeReference> BaseTypes { get; } = new HashSet<TypeReference>();
+
+	/// <summary>
+	/// The number of constructors that the code declares.
+	/// </summary>
+	public int ConstructorCount { get; private set; }
+
+	public bool HasExplicitConstructor { get; private set; }
+
+	/// <summary>
+	/// An inner class's constructors take the outer instance, so a subclass's implicit super()
+	/// must pass it.
+	/// </summary>
+	public bool ConstructorNeedsOuterInstance => IsInnerClass;
+
+	public void SetHasExplicitConstructor()
+	{
+		HasExplicitConstructor = true;
+	}
+
+	public void AddMethod(TargetDataMethod method)
+	{
+		methods.Add(method);
+		if (method.IsConstructor && !method.IsGenerated)
+			ConstructorCount++;
+	}
+
+	public void AddMemberName(string name, bool isMethod, CodeOrigin origin)
+	{
+		memberNames.Add(name);
+	}
+
+	public bool HasMember(string name) => memberNames.Contains(name);
+}
+
+/// <summary>
+/// A renaming that a member's references need: the name, as qualified, is written under its new
+/// name.
+/// </summary>
+sealed class Replacement
+{
+	public Replacement(string qualifier, string name, string newName, bool isMethod)
+	{
+		Qualifier = qualifier;
+		Name = name;
+		NewName = newName;
+		IsMethod = isMethod;
+	}
+
+	public string Qualifier { get; }
+	public string Name { get; }
+	public string NewName { get; }
+	public bool IsMethod { get; }
+
+	/// <summary>
+	/// Applies the renamings to the line: "q.name" becomes "q.newName", and a bare name the new
+	/// name.
+	/// </summary>
+	public static void ApplyAll(ref string line, List<Replacement> replacements)
+	{
+		foreach (Replacement replacement in replacements)
+		{
+			if (replacement.NewName.Length == 0 || replacement.NewName == replacement.Name)
+				continue;
+			string find = replacement.Qualifier.Length > 0 ? replacement.Qualifier + "." + replacement.Name : replacement.Name;
+			string replace = replacement.Qualifier.Length > 0 ? replacement.Qualifier + "." + replacement.NewName : replacement.NewName;
+			line = TextUtilities.ReplaceWord(line, find, replace, true, true);
+		}
+	}
+}
+
+/// <summary>
+/// How a renamed name is declared where it is assigned: a local of an enclosing function is
+/// nonlocal.
+/// </summary>
+enum EnumeratedTargetCodeAccessLevels
+{
+	None, NonLocal
+}
+
+/// <summary>
+/// Keeps the local variables of open blocks: a variable belongs to the block depth where it was
+/// declared and goes out of scope when that block closes.
+/// </summary>
+static class VariableScopes
+{
+	public static void Remove(string name, List<TargetDataMember> variables)
+	{
+		variables.RemoveAll(variable => variable.Identifier == name);
+	}
+
+	public static void CloseScope(int scopeLevel, List<TargetDataMember> variables)
+	{
+		foreach (TargetDataMember variable in variables)
+		{
+			if (variable.ScopeLevel >= scopeLevel)
+				variable.ScopeLevel = -1;
+		}
+	}
+}
+
+/// <summary>
+/// Overloaded methods: Python keeps one method per name, so each overload after the first of a
+/// type gets a numbered name.
+/// </summary>
+static class MethodOverloads
+{
+	public static void Register(TargetDataMethod method, Dictionary<string, List<TargetDataMethod>> methodsByType)
+	{
+		List<TargetDataMethod> methods;
+		if (method.IsConstructor || !methodsByType.TryGetValue(method.OwnerTypeName, out methods))
+			return;
+		int overloads = methods.FindAll(other => other.Name == method.Name && !other.IsConstructor).Count;
+		if (overloads > 0 && method.ConvertedName.Length == 0)
+			method.SetConvertedName(method.Name + (overloads + 1));
 	}
 }

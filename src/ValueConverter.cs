@@ -16,7 +16,7 @@ internal sealed class ValueConverter : TypeDescriptor
 	{
 		if (ArraySuffix.Length == 0)
 		{
-			if (BasicType == BasicTypeKind.None)
+			if (BasicType == PrimitiveType.None)
 			{
 				if (Type == "java.util.List" || Type == "List" || Type == "java.util.ArrayList" || Type == "ArrayList")
 				{
@@ -29,7 +29,7 @@ internal sealed class ValueConverter : TypeDescriptor
 					isMap = true;
 			}
 			else
-				isNumeric = BasicTypes.IsNumeric(BasicType);
+				isNumeric = JavaTypes.IsNumeric(BasicType);
 		}
 	}
 
@@ -47,7 +47,7 @@ internal sealed class ValueConverter : TypeDescriptor
 			if (ConvertOperands(ref value, BasicType))
 				return true;
 		}
-		else if (BasicType == BasicTypeKind.Char && BasicTypes.IsNumericExpression(value))
+		else if (BasicType == PrimitiveType.Char && JavaTypes.IsNumericExpression(value))
 		{
 			// A char target given a numeric expression is wrapped, for example "65" becomes
 			// "chr(65)".
@@ -57,13 +57,13 @@ internal sealed class ValueConverter : TypeDescriptor
 
 		if (Generic.Length > 0 && value.IndexOf('<') > -1)
 		{
-			value = TextSearch.ReplaceWord(value, Type + " <>", Type + "<>", true, true);
-			int gt = TextSearch.IndexOfWord(value, "<>", 0, false, true);
+			value = TextUtilities.ReplaceWord(value, Type + " <>", Type + "<>", true, true);
+			int gt = TextUtilities.IndexOfWord(value, "<>", 0, false, true);
 			// A diamond inside a call's parentheses is left for the call's own handling; only a
 			// top-level "<>" is removed.
-			if (gt > -1 && !Brackets.IsInside(value, gt, BracketKind.Round))
+			if (gt > -1 && !Brackets.IsInside(value, gt, BracketType.Round))
 			{
-				value = TextSearch.ReplaceWord(value, "<>", "", true, true);
+				value = TextUtilities.ReplaceWord(value, "<>", "", true, true);
 				TypeNames.RemoveDiamond(ref value, false);
 				return true;
 			}
@@ -85,16 +85,16 @@ internal sealed class ValueConverter : TypeDescriptor
 	/// positions at index 0 are ignored, so a leading sign is not treated as a split. Nothing here
 	/// rewrites an operand directly, so the result depends on nested splits.
 	/// </summary>
-	public static bool ConvertOperands(ref string value, BasicTypeKind basicType)
+	public static bool ConvertOperands(ref string value, PrimitiveType basicType)
 	{
-		string fixVal = ConversionHelper.StripParentheses(value.Trim());
+		string fixVal = Expressions.StripParentheses(value.Trim());
 		bool isModified = false;
 
 		foreach (char ch in OperatorChars)
 		{
 			if (fixVal.IndexOf(ch) > 0)
 			{
-				string[] split = TextSearch.SplitTopLevel(fixVal, ch, false);
+				string[] split = TextUtilities.SplitTopLevel(fixVal, ch, false);
 
 				if (split.Length > 1)
 				{
@@ -106,7 +106,7 @@ internal sealed class ValueConverter : TypeDescriptor
 
 						if (ConvertOperands(ref checkVal, basicType))
 						{
-							value = TextSearch.ReplaceFirst(value, split[k].Trim(), checkVal, true, false, true);
+							value = TextUtilities.ReplaceFirst(value, split[k].Trim(), checkVal, true, false, true);
 							isModified = true;
 						}
 					}
@@ -117,29 +117,37 @@ internal sealed class ValueConverter : TypeDescriptor
 		return isModified;
 	}
 
+	/// <summary>
+	/// A call's argument takes the same conversion as an assigned value.
+	/// </summary>
+	public bool Convert(ref string value, bool parenthesized)
+	{
+		return TryConvertValue(ref value, parenthesized);
+	}
+
 	private bool TryConvertConditional(ref string value)
 	{
 		int booleanStart, checkStart;
 		string undoVal, fixVal;
-		if (ConversionHelper.TrySplitConditional(value, out booleanStart, out undoVal, out checkStart, out fixVal))
+		if (Expressions.TrySplitConditional(value, out booleanStart, out undoVal, out checkStart, out fixVal))
 		{
 			// When both branches are bare type names that resolve to the same registered type, the
 			// first branch is cast to that type so both branches agree.
-			if (BasicType == BasicTypeKind.None && !StringEdit.ContainsChar(undoVal, '(') && !StringEdit.ContainsChar(fixVal, '('))
+			if (BasicType == PrimitiveType.None && !Ordinal.ContainsChar(undoVal, '(') && !Ordinal.ContainsChar(fixVal, '('))
 			{
 				string undoType, undoArray, undoGeneric;
-				if (BasicTypes.TryParseTypeName(undoVal,  out undoType, out undoArray, out undoGeneric, false, false) && undoGeneric.Length == 0 && undoArray.Length == 0)
+				if (JavaTypes.TryParseTypeName(undoVal,  out undoType, out undoArray, out undoGeneric, false, false) && undoGeneric.Length == 0 && undoArray.Length == 0)
 				{
-					TypeReference foundObj = ClassRegistry.Instance.FindTypeReference(undoType, GenericHelper.CountArguments(undoArray));
+					TypeReference foundObj = TargetData.Instance.FindTypeReference(undoType, GenericHelper.CountArguments(undoArray));
 					if (foundObj != null)
 					{
 						string fixType, fixArray, fixGeneric;
-						if (BasicTypes.TryParseTypeName(fixVal,  out fixType, out fixArray, out fixGeneric, false, false) && fixGeneric.Length == 0 && fixArray.Length == 0 && undoType != fixType)
+						if (JavaTypes.TryParseTypeName(fixVal,  out fixType, out fixArray, out fixGeneric, false, false) && fixGeneric.Length == 0 && fixArray.Length == 0 && undoType != fixType)
 						{
-							TypeReference varObj = ClassRegistry.Instance.FindTypeReference(fixType, GenericHelper.CountArguments(fixArray));
+							TypeReference varObj = TargetData.Instance.FindTypeReference(fixType, GenericHelper.CountArguments(fixArray));
 							if (varObj != null && foundObj.Type == varObj.Type)
 							{
-								value = StringEdit.ReplaceAt(value, booleanStart, undoVal.Length, "(" + foundObj.Type + ")" + undoVal);
+								value = Ordinal.ReplaceAt(value, booleanStart, undoVal.Length, "(" + foundObj.Type + ")" + undoVal);
 								return true;
 							}
 						}
@@ -150,24 +158,24 @@ internal sealed class ValueConverter : TypeDescriptor
 			bool repaired2 = false;
 			// Literal branches are kept as they are. The second branch is replaced before the
 			// first, so the replacement does not shift the first branch's start offset.
-			if (!ConversionHelper.IsLiteral(fixVal))
+			if (!Expressions.IsLiteral(fixVal))
 			{
 				int tempLen = fixVal.Length;
 				if (TryConvertValue(ref fixVal, false))
 				{
 					repaired2 = true;
-					value = StringEdit.ReplaceAt(value, checkStart, tempLen, fixVal);
+					value = Ordinal.ReplaceAt(value, checkStart, tempLen, fixVal);
 				}
 			}
 
 			bool repaired1 = false;
-			if (!ConversionHelper.IsLiteral(undoVal))
+			if (!Expressions.IsLiteral(undoVal))
 			{
 				int tempLen = undoVal.Length;
 				if (TryConvertValue(ref undoVal, false))
 				{
 					repaired1 = true;
-					value = StringEdit.ReplaceAt(value, booleanStart, tempLen, undoVal);
+					value = Ordinal.ReplaceAt(value, booleanStart, tempLen, undoVal);
 				}
 			}
 
@@ -181,24 +189,24 @@ internal sealed class ValueConverter : TypeDescriptor
 	{
 		// A value right after a closing parenthesis looks like a cast target, so it is not treated
 		// as an assignment.
-		if (varStart > 0 && TextSearch.PreviousChar(line, varStart - 1) == ')')
+		if (varStart > 0 && TextUtilities.PreviousChar(line, varStart - 1) == ')')
 			return;
 
 		if (varEnd < line.Length)
 		{
 			bool parensOpen;
-			string parensVal = ConversionHelper.GetAssignmentAfter(line, varEnd, out parensOpen);
+			string parensVal = Expressions.GetAssignmentAfter(line, varEnd, out parensOpen);
 			if (parensVal.Length > 0)
 			{
-				int closeParens = StringEdit.IndexOfFrom(line, parensVal, varEnd) + parensVal.Length;
-				string fixVal = ConversionHelper.GetExpressionAfter(line, closeParens - 1, ExpressionScope.None).Trim();
+				int closeParens = Ordinal.IndexOfFrom(line, parensVal, varEnd) + parensVal.Length;
+				string fixVal = Expressions.GetExpressionAfter(line, closeParens - 1, OperatorPrecedence.None).Trim();
 				int tempLen = fixVal.Length;
 				if (tempLen == 0)
 					return;
 	
-				int tempStart = StringEdit.IndexOfFrom(line, fixVal, closeParens);
+				int tempStart = Ordinal.IndexOfFrom(line, fixVal, closeParens);
 				if (TryConvertValue(ref fixVal, parensOpen))
-					line = StringEdit.ReplaceAt(line, tempStart, tempLen, fixVal);
+					line = Ordinal.ReplaceAt(line, tempStart, tempLen, fixVal);
 
 				return;
 			}
@@ -208,22 +216,22 @@ internal sealed class ValueConverter : TypeDescriptor
 		{
 			// A member access such as "x.foo = ..." assigns to the member and not the variable, so
 			// this variable's type must not convert the value.
-			if (varEnd < line.Length && TextSearch.NextChar(line, varEnd) == '.')
+			if (varEnd < line.Length && TextUtilities.NextChar(line, varEnd) == '.')
 				return;
 
-			string undoVal = ConversionHelper.GetAssignmentBefore(line, varStart);
+			string undoVal = Expressions.GetAssignmentBefore(line, varStart);
 			if (undoVal.Length > 0)
 			{
-				int castStart = StringEdit.LastIndexOfFrom(line, undoVal, varStart - 1);
-				string fixVal = ConversionHelper.GetExpressionBefore(line, castStart, ExpressionScope.None).Trim();
+				int castStart = Ordinal.LastIndexOfFrom(line, undoVal, varStart - 1);
+				string fixVal = Expressions.GetExpressionBefore(line, castStart, OperatorPrecedence.None).Trim();
 				int tempLen = fixVal.Length;
 				if (tempLen == 0)
 					return;
 
-				int tempStart = StringEdit.LastIndexOfFrom(line, fixVal, castStart);
+				int tempStart = Ordinal.LastIndexOfFrom(line, fixVal, castStart);
 				if (TryConvertValue(ref fixVal, true))
 				{
-					line = StringEdit.ReplaceAt(line, tempStart, tempLen, fixVal);
+					line = Ordinal.ReplaceAt(line, tempStart, tempLen, fixVal);
 					// The value sits before the variable, so replacing it shifts the variable's
 					// span by the change in length.
 					varStart += (fixVal.Length - tempLen); // adds the length difference
@@ -231,5 +239,33 @@ internal sealed class ValueConverter : TypeDescriptor
 				}
 			}
 		}
+	}
+}
+
+/// <summary>
+/// A declared type split into its name, generic arguments and array suffix, with the Java basic
+/// type that the name stands for.
+/// </summary>
+internal abstract class TypeDescriptor
+{
+	protected TypeDescriptor(string type, string generic, string arraySuffix)
+	{
+		Type = type;
+		Generic = generic ?? "";
+		ArraySuffix = arraySuffix ?? "";
+		BasicType = JavaTypes.GetBasicType(type);
+	}
+
+	public string Type { get; }
+	public string Generic { get; private set; }
+	public string ArraySuffix { get; }
+	public PrimitiveType BasicType { get; }
+
+	/// <summary>
+	/// A raw collection holds Object.
+	/// </summary>
+	protected void UseObjectGeneric()
+	{
+		Generic = "<Object>";
 	}
 }

@@ -14,7 +14,7 @@ internal sealed class VariableType : VariableBase
 	private readonly bool isDate; // flag indicating that the type was declared as Date
 	private readonly bool isCalendar; // flag indicating that the type was declared as Calendar
 	private readonly bool isLocalDateTime; // flag indicating that the type was declared as LocalDateTime
-	private readonly System.Collections.Generic.List<MemberMapping> memberMappings;
+	private readonly System.Collections.Generic.List<Dorbevo.MemberReplacement> memberMappings;
 	private bool isCollection; // flag indicating that the type is a Java Collections type
 	private bool isSet; // flag indicating that the type is HashSet or TreeSet
 	private bool isCollectionInterface; // flag indicating that the var Type was declared as Collection
@@ -58,7 +58,7 @@ internal sealed class VariableType : VariableBase
 		{
 			IsArray = true;
 			// The rank is the number of opening brackets, so a suffix of "[][]" gives rank 2.
-			ArrayRank = TextSearch.CountChar(arraySuffix, '[');
+			ArrayRank = TextUtilities.CountChar(arraySuffix, '[');
 			ArraySuffix = arraySuffix;
 		}
 
@@ -76,17 +76,17 @@ internal sealed class VariableType : VariableBase
 		if (declarationFound && declaration.Kind == DeclarationKind.EnumType)
 			IsEnum = true;
 
-		BasicTypeKind basicType = BasicTypes.GetBasicType(Type);
-		if (basicType != BasicTypeKind.None)
+		PrimitiveType basicType = JavaTypes.GetBasicType(Type);
+		if (basicType != PrimitiveType.None)
 			isWrapper = WrapperTypes.IsWrapper(Type);
 
 		// String wins over the wrapper check, so a String variable gets string method conversion
 		// and not the object reference handling.
-		if (basicType == BasicTypeKind.String)
+		if (basicType == PrimitiveType.String)
 			isString = true;
 		else if (WrapperTypes.IsWrapper(Type))
 			isObjectReference = true;
-		else if (!BasicTypes.IsPrimitive(basicType) && !ClassRegistry.Instance.IsValueType(Type))
+		else if (!JavaTypes.IsPrimitive(basicType) && !TargetData.Instance.IsValueType(Type))
 			isObjectReference = true;
 
 		// Date, LocalDateTime and Calendar are matched by both full and short name and are not
@@ -97,12 +97,12 @@ internal sealed class VariableType : VariableBase
 			isLocalDateTime = true;
 		else if (Type == "java.util.Calendar" || Type == "Calendar")
 			isCalendar = true;
-		else if (basicType == BasicTypeKind.None)
+		else if (basicType == PrimitiveType.None)
 		{
 			ClassifyType(Type);
 			// Supertypes are walked only for types outside the java. namespace; library types are
 			// classified by their own name alone.
-			if (!StringEdit.StartsWithText(Type, "java."))
+			if (!Ordinal.StartsWithText(Type, "java."))
 				CollectInheritedTypes(baseType, Type, GenericCount, declarationFound);
 		}
 
@@ -112,7 +112,7 @@ internal sealed class VariableType : VariableBase
 		// what AdvanceToElement returns after a full index.
 		if (ArraySuffix.Length > 0)
 			arrayElementType = new VariableType(Type, generic, "", Context);
-		else if (basicType == BasicTypeKind.None)
+		else if (basicType == PrimitiveType.None)
 			InitializeListElement();
 
 		// Must run after InitializeListElement, since IsList is set there.
@@ -143,10 +143,10 @@ internal sealed class VariableType : VariableBase
 			ClassifyType(baseType.Type);
 
 			ClassDeclaration foundClass;
-			if (!StringEdit.StartsWithText(baseType.Type, "java.") && ClassRegistry.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
+			if (!Ordinal.StartsWithText(baseType.Type, "java.") && TargetData.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
 			{
 				System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
-				ClassRegistry.Instance.CollectSupertypes(foundClass.Name, foundClass.GenericCount, objects);
+				TargetData.Instance.CollectSupertypes(foundClass.Name, foundClass.GenericCount, objects);
 
 				foreach (TypeReference obj in objects)
 					ClassifyType(obj.Type);
@@ -162,7 +162,7 @@ internal sealed class VariableType : VariableBase
 		if (declarationFound)
 		{
 			System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
-			ClassRegistry.Instance.CollectImplementedTypes(typeName, genericCount, objects);
+			TargetData.Instance.CollectImplementedTypes(typeName, genericCount, objects);
 
 			foreach (TypeReference obj in objects)
 				ClassifyType(obj.Type);
@@ -201,7 +201,7 @@ internal sealed class VariableType : VariableBase
 	{
 		if (GenericSuffix.Length > 0)
 		{
-			IsList = ConversionHelper.IsListType(Type);
+			IsList = Expressions.IsListType(Type);
 			if (IsList)
 			{
 				string elementDeclaration = GenericHelper.GetElementDeclaration(GenericSuffix);
@@ -213,7 +213,7 @@ internal sealed class VariableType : VariableBase
 				IsSequence = true;
 
 				string dataType, elementGeneric, elementArray;
-				ConversionHelper.SplitDeclaration(elementDeclaration, out dataType, out elementGeneric, out elementArray);
+				Expressions.SplitDeclaration(elementDeclaration, out dataType, out elementGeneric, out elementArray);
 				// The element type gets a fresh context and not this variable's context.
 				listElementType = new VariableType(dataType, elementGeneric, elementArray, new ConversionContext());
 			}
@@ -225,19 +225,19 @@ internal sealed class VariableType : VariableBase
 	/// and returns the type reached. It returns null when nothing is indexed or the index does not
 	/// reach an element.
 	/// </summary>
-	private VariableType AdvanceToElement(ref string line, ref string varName, ref int varEnd, out ElementKind elementKind)
+	private VariableType AdvanceToElement(ref string line, ref string varName, ref int varEnd, out IndexerTargetType elementKind)
 	{
 		int varStart, finalBracket;
 		char nextChar;
 
-		elementKind = ElementKind.None;
+		elementKind = IndexerTargetType.None;
 
 		if (IsArray) // if it is an array (this is false for Lists, which set IsList instead)
 		{
-			if (varEnd < line.Length && TextSearch.NextChar(line, varEnd) == '[')
+			if (varEnd < line.Length && TextUtilities.NextChar(line, varEnd) == '[')
 			{
 				varStart = line.IndexOf('[', varEnd);
-				nextChar = TextSearch.NextChar(line, varStart + 1);
+				nextChar = TextUtilities.NextChar(line, varStart + 1);
 
 				// Empty or incomplete brackets such as "[]" or "[," are declarations and not
 				// element access, so they are skipped.
@@ -257,7 +257,7 @@ internal sealed class VariableType : VariableBase
 							varName += line.Substring(varStart, 1 + finalBracket - varStart);
 							if (arrayElementType != null)
 							{
-								elementKind = ElementKind.ArrayObjectType;
+								elementKind = IndexerTargetType.ArrayObjectType;
 								return arrayElementType;
 							}
 
@@ -278,7 +278,7 @@ internal sealed class VariableType : VariableBase
 
 			if (varEnd < line.Length)
 			{
-				if (TextSearch.NextChar(line, varEnd) == '[')
+				if (TextUtilities.NextChar(line, varEnd) == '[')
 				{
 					varStart = line.IndexOf('[', varEnd);
 					finalBracket = Brackets.FindClosing(line, varStart);
@@ -289,11 +289,11 @@ internal sealed class VariableType : VariableBase
 						// in varName.
 						varName += line.Substring(varEnd, 1 + finalBracket - varEnd);
 						varEnd = finalBracket + 1;
-						elementKind = ElementKind.ListElement;
+						elementKind = IndexerTargetType.MemberSetType;
 						return listElementType;
 					}
 				}
-				else if (TextSearch.MatchesAt(line, varEnd, ".get(", true, true, true))
+				else if (TextUtilities.MatchesAt(line, varEnd, ".get(", true, true, true))
 				{
 					varStart = line.IndexOf('(', varEnd);
 					finalBracket = Brackets.FindClosing(line, varStart);
@@ -301,7 +301,7 @@ internal sealed class VariableType : VariableBase
 					{
 						varName += line.Substring(varEnd, 1 + finalBracket - varEnd);
 						varEnd = finalBracket + 1;
-						elementKind = ElementKind.ListElement;
+						elementKind = IndexerTargetType.MemberSetType;
 						return listElementType;
 					}
 				}
@@ -320,7 +320,7 @@ internal sealed class VariableType : VariableBase
 	{
 		int nestedStart, nestedEnd;
 
-		bool parenthesized = ConversionHelper.IsParenthesized(line, varStart, varEnd);
+		bool parenthesized = Expressions.IsParenthesized(line, varStart, varEnd);
 		// Widens the span to include the enclosing parentheses, and the finally block always
 		// restores the span, even on an early return.
 		if (parenthesized)
@@ -344,7 +344,7 @@ internal sealed class VariableType : VariableBase
 				ConvertUsage(variable, ref line, ref nestedStart, ref nestedEndExclusive);
 
 				int originalStart = varStart;
-				int checkStart = TextSearch.FindNearest(line, varName, varStart, true);
+				int checkStart = TextUtilities.FindNearest(line, varName, varStart, true);
 				if (checkStart != originalStart)
 				{
 					if (checkStart > -1)
@@ -361,7 +361,7 @@ internal sealed class VariableType : VariableBase
 			// current level is a list or an array.
 			while (runOnceFlag || variable.IsList || variable.IsArray)
 			{
-				ElementKind elementKind;
+				IndexerTargetType elementKind;
 
 				if (runOnceFlag)
 					runOnceFlag = false;
@@ -380,11 +380,11 @@ internal sealed class VariableType : VariableBase
 					if (varEnd >= line.Length)
 						continue;
 
-					if (TextSearch.MatchesAt(line, varEnd, ".length", false, false, true))
+					if (TextUtilities.MatchesAt(line, varEnd, ".length", false, false, true))
 					{
 						// Example: "arr.length" becomes "len(arr)", and varStart moves 4
 						// characters to stay on the name.
-						line = StringEdit.ReplaceAt(line, varStart, varName.Length + ".length".Length, "len(" + varName + ")");
+						line = Ordinal.ReplaceAt(line, varStart, varName.Length + ".length".Length, "len(" + varName + ")");
 						varStart += "len(".Length;
 						varEnd = varStart + varName.Length;
 						return;
@@ -396,18 +396,18 @@ internal sealed class VariableType : VariableBase
 					if (variable.ArrayRank > 1 && line.Contains(".length"))
 					{
 						char bracketOpen = '[', bracketClose = ']';
-						BracketKind bracketType = BracketKind.Square;
-						if (line.Contains(bracketClose + ".length") && TextSearch.NextChar(line, varEnd) == bracketOpen)
+						BracketType bracketType = BracketType.Square;
+						if (line.Contains(bracketClose + ".length") && TextUtilities.NextChar(line, varEnd) == bracketOpen)
 						{
 							int bracketStart = line.IndexOf(bracketOpen, varEnd);
 							int bracketEnd = Brackets.FindClosingChain(line, bracketStart);
 							// A length read on a partly indexed multi-dimensional array, such as
 							// "m[i].length" with rank 2, becomes "len(m[i])". A fully indexed
 							// chain is left for element handling.
-							if (bracketEnd > -1 && bracketEnd + 1 < line.Length && TextSearch.MatchesAt(line, bracketEnd + 1, ".length", false, false, true) && Brackets.CountGroups(line.Substring(bracketStart, 1 + bracketEnd - bracketStart), bracketType) < variable.ArrayRank)
+							if (bracketEnd > -1 && bracketEnd + 1 < line.Length && TextUtilities.MatchesAt(line, bracketEnd + 1, ".length", false, false, true) && Brackets.CountGroups(line.Substring(bracketStart, 1 + bracketEnd - bracketStart), bracketType) < variable.ArrayRank)
 							{
-								line = StringEdit.ReplaceAt(line, varStart, 1 + bracketEnd + ".length".Length - varStart, "len(" + line.Substring(varStart, 1 + bracketEnd - varStart) + ")");
-								varStart = StringEdit.IndexOfFrom(line, varName, varStart);
+								line = Ordinal.ReplaceAt(line, varStart, 1 + bracketEnd + ".length".Length - varStart, "len(" + line.Substring(varStart, 1 + bracketEnd - varStart) + ")");
+								varStart = Ordinal.IndexOfFrom(line, varName, varStart);
 								varEnd = varStart + varName.Length;
 								return;
 							}
@@ -419,7 +419,7 @@ internal sealed class VariableType : VariableBase
 
 				if (variable.memberMappings != null)
 				{
-					MemberMapping mapping;
+					Dorbevo.MemberReplacement mapping;
 					if (MemberMappingConverter.TryConvert(ref line, variable.memberMappings, varName, ref varStart, ref varEnd, out mapping))
 						return;
 				}
@@ -429,9 +429,9 @@ internal sealed class VariableType : VariableBase
 
 				if (variable.isString) // if the var Type is String
 				{
-					MethodConverter.ConvertStringMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertStringMethods(ref line, varName, ref varStart, ref varEnd);
 
-					if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, '[', true))
+					if (varEnd < line.Length && TextUtilities.MatchesAt(line, varEnd, '[', true))
 					{
 						int arrayStart = varEnd;
 						// A quoted key inside the brackets is not treated as a character index, so
@@ -452,13 +452,13 @@ internal sealed class VariableType : VariableBase
 					}
 				}
 				else if (variable.isWrapper) // if the type is a wrapper of a basic type
-					MethodConverter.ConvertWrapperMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertWrapperMethods(ref line, varName, ref varStart, ref varEnd);
 
 				if (variable.isCollection) // if the underlying type of the var is from the Java Collections library
 				{
-					MethodConverter.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
 
-					if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, ".append(", false, true, true))
+					if (varEnd < line.Length && TextUtilities.MatchesAt(line, varEnd, ".append(", false, true, true))
 					{
 						int parenStart = line.IndexOf('(', varEnd);
 						int parenEnd = Brackets.FindClosing(line, parenStart);
@@ -468,18 +468,18 @@ internal sealed class VariableType : VariableBase
 							// Only a single argument is converted, using the element type, so
 							// values appended to a typed list are rewritten the same way as a
 							// typed assignment.
-							if (parameters.Length > 0 && TextSearch.SplitTopLevel(parameters, ',', false).Length == 1)
+							if (parameters.Length > 0 && TextUtilities.SplitTopLevel(parameters, ',', false).Length == 1)
 							{
 								if (variable.listElementType != null)
 								{
 									string value = parameters;
 									if (value.Length > 0 && variable.listElementType.valueConverter.TryConvertValue(ref value, false))
-										line = StringEdit.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, value);
+										line = Ordinal.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, value);
 								}
 							}
 						}
 					}
-					else if (varEnd < line.Length && TextSearch.MatchesAt(line, varEnd, ".insert(", false, true, true))
+					else if (varEnd < line.Length && TextUtilities.MatchesAt(line, varEnd, ".insert(", false, true, true))
 					{
 						int parenStart = line.IndexOf('(', varEnd);
 						int parenEnd = Brackets.FindClosing(line, parenStart);
@@ -488,31 +488,31 @@ internal sealed class VariableType : VariableBase
 							string parameters = Brackets.GetContents(line, parenStart, parenEnd);
 							if (parameters.Length > 0)
 							{
-								string[] split = TextSearch.SplitTopLevel(parameters, ',', false);
+								string[] split = TextUtilities.SplitTopLevel(parameters, ',', false);
 								// Only the value argument of a two-argument insert is converted;
 								// the index is kept as written after trimming.
 								if (split.Length == 2 && variable.listElementType != null)
 								{
 									string value = split[1].Trim();
 									if (value.Length > 0 && variable.listElementType.valueConverter.TryConvertValue(ref value, false))
-										line = StringEdit.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, split[0].Trim() + ", " + value);
+										line = Ordinal.ReplaceAt(line, parenStart + 1, parenEnd - parenStart - 1, split[0].Trim() + ", " + value);
 								}
 							}
 						}
 					}
 				}
 				else if (variable.isSet) // if the underlying type of the var is HashSet or TreeSet
-					MethodConverter.ConvertSetMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertSetMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isCollectionInterface) // if the var Type is Collection
-					MethodConverter.ConvertCollectionInterfaceMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertCollectionInterfaceMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isAbstractList) // if the var Type is AbstractList
-					MethodConverter.ConvertAbstractListMethods(ref line, varName, varStart, varEnd);
+					JavaLibraryConversion.ConvertAbstractListMethods(ref line, varName, varStart, varEnd);
 				else if (variable.isDate) // if the var Type is Date
-					MethodConverter.ConvertDateMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertDateMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isCalendar) // if the var Type is Calendar
-					MethodConverter.ConvertCalendarMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertCalendarMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isLocalDateTime) // if the var Type is LocalDateTime
-					MethodConverter.ConvertLocalDateTimeMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertLocalDateTimeMethods(ref line, varName, ref varStart, ref varEnd);
 			}
 		}
 		finally

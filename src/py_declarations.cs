@@ -141,7 +141,7 @@ internal enum DocTagType
 /// <summary>
 /// None is first, so a default scope is no search.
 /// </summary>
-internal enum MemberSearchScope { None, TypesAndStaticMembers, BaseClasses, Members, BaseInterfaceMembers, BaseClassMembers, FieldInitializers };
+internal enum MemberSearchScope { None, TypesAndStaticMembers, BaseClasses, Members, BaseInterfaceMembers, BaseClassMembers, FieldInitializers, Methods };
 
 //tag used to identify what kind of section each one is
 internal enum SectionType

@@ -76,4 +76,24 @@ internal static class App
     {
         CurrentLine = line;
     }
+
+    // The names that other engine files use for the cancel flag.
+    public static bool CancelRequested => IsCancelled;
+    public static bool Cancel => IsCancelled;
+
+    /// <summary>
+    /// The file being converted, "" for a snippet.
+    /// </summary>
+    public static string CurrentFileName { get; set; } = "";
+
+    /// <summary>
+    /// Set while the symbols are collected, so that a declaration's notes are written once, by
+    /// the main pass.
+    /// </summary>
+    public static bool SuppressParameterNotes { get; set; }
+
+    /// <summary>
+    /// A snippet has no imports: the types that it uses are recorded instead.
+    /// </summary>
+    public static bool TrackTypeUsage => IsSnippetConversion;
 }

@@ -2,53 +2,53 @@ using System.Collections.Generic;
 
 namespace JavaToPythonConverter
 {
-    internal class MethodDeclarationInfo : MemberDeclarationInfo
+    internal class TargetDataMethod : MemberDeclarationInfo
     {
-        public ReturnTypeInfo ReturnType { get; private set; }
+        public VariableType ReturnType { get; private set; }
 
-        public MemberOrigin Origin { get; private set; }
+        public EnumeratedTargetCodeAccessLevels Origin { get; private set; }
 
         public string ModuleName { get; private set; }
 
-        public bool IsSynchronized { get; private set; }
+        public bool IsOverridable { get; private set; }
 
-        public bool IsNative { get; private set; }
+        public bool IsFinalOverride { get; private set; }
 
         public bool IsAbstract { get; private set; }
 
         public string FileName { get; private set; }
 
-        public MethodDeclarationInfo(string name, string declaringType, bool isStatic, bool isAbstract, string returnTypeArguments, string returnTypeArraySuffix,
-            bool isPublic, bool isPrivate, bool isConstructor, int startPosition, int endPosition, List<MethodParameter> parameters, bool hasVarArgs,
-            string returnTypeName, MemberOrigin origin, string moduleName, bool isSynchronized, bool isNative)
-            : base(name, isConstructor, isStatic, false, declaringType, isPublic, isPrivate, false, startPosition, endPosition, parameters, hasVarArgs)
+        public TargetDataMethod(string name, string declaringType, bool isStatic, bool isPrivate, string returnTypeName, string returnTypeArguments,
+            bool hasReturnType, bool isConstructor, bool isGenerated, int parameterCount, int requiredParameterCount, List<MethodParameter> parameters, bool hasVarArgs,
+            string typeParameters, EnumeratedTargetCodeAccessLevels origin, string moduleName, bool isOverridable, bool isFinalOverride)
+            : base(name, isConstructor, isStatic, isGenerated, declaringType, hasReturnType, isPrivate, isOverridable, parameterCount, requiredParameterCount, parameters, hasVarArgs)
         {
             // The file, class name and scope key come from the converter state at construction
             // time, so this must be built while the declaring class is the current scope.
             FileName = App.CurrentFileName.Trim();
             if (ScopeKey.Length > 0)
             {
-                ClassName = ClassIdentifiersAttachedToScope.Instance.CurrentTypeName;
+                ClassName = ConversionContext.Current.CurrentTypeName;
             }
             else
             {
                 ClassName = "";
             }
-            IsAbstract = isAbstract;
+            IsAbstract = !hasReturnType && !isConstructor;
             SetOrigin(origin, moduleName);
-            IsSynchronized = isSynchronized;
-            IsNative = isNative;
+            IsOverridable = isOverridable;
+            IsFinalOverride = isFinalOverride;
             if (HasReturnType)
             {
-                ReturnType = new ReturnTypeInfo(returnTypeName, returnTypeArguments, returnTypeArraySuffix, new TypeArgumentList(returnTypeName, returnTypeArguments));
+                ReturnType = new VariableType(returnTypeName, returnTypeArguments, "", ConversionContext.Current);
             }
         }
 
-        public new MethodDeclarationInfo Copy
+        public new TargetDataMethod Copy
         {
             get
             {
-                return (MethodDeclarationInfo)base.Copy;
+                return (TargetDataMethod)base.Copy;
             }
         }
 
@@ -84,7 +84,7 @@ namespace JavaToPythonConverter
             return ReturnType.TryGetElementType(text, out typeName, out typeArguments, out arraySuffix, false);
         }
 
-        public void SetOrigin(MemberOrigin origin, string moduleName)
+        public void SetOrigin(EnumeratedTargetCodeAccessLevels origin, string moduleName)
         {
             Origin = origin;
             ModuleName = moduleName;
@@ -92,21 +92,21 @@ namespace JavaToPythonConverter
 
         public void AssignScopeKey()
         {
-            ScopeKey = ClassIdentifiersAttachedToScope.Instance.GetCurrentScopeKey();
+            ScopeKey = ConversionContext.Current.GetCurrentScopeKey();
         }
 
         public void AssignClassName()
         {
-            ClassName = ClassIdentifiersAttachedToScope.Instance.CurrentTypeName;
+            ClassName = ConversionContext.Current.CurrentTypeName;
         }
 
-        public bool ConvertGlobalCall(ref string code, string callerName, ref int position, bool isStaticContext, List<ImportReference> imports, ConversionEngine.Options options)
+        public bool ReplaceQualifiedCall(ref string code, string callerName, ref int position, bool isStaticContext, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             string qualifier, typeArguments;
             int callStart, callEnd;
             // Constructors and members without a scope key are never converted as global calls.
             if (!IsConstructor && ScopeKey.Length > 0
-                && MethodCallLocator.IsMethodCall(code, Name, position, CallLevel.Global, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                && MethodCallLocator.IsMethodCall(code, Name, position, VariableScope.Global, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                     callerName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
                 && ConvertCall(ref code, Name, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
             {
@@ -115,89 +115,89 @@ namespace JavaToPythonConverter
             return false;
         }
 
-        public void ConvertClassLevelCalls(ref string code, string callerClassName, bool isStaticContext, List<ImportReference> imports, ConversionEngine.Options options)
+        public void ReplaceMethodCalls(ref string code, string callerClassName, bool isStaticContext, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
-            if (TextHelper.IndexOfWord(code, Name, 0, false, true) > -1)
+            if (TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
             {
-                ConvertAllCalls(ref code, Name, CallLevel.ClassLevel, callerClassName, isStaticContext, false, 0, imports, options);
+                ConvertAllCalls(ref code, Name, VariableScope.ClassLevel, callerClassName, isStaticContext, false, 0, imports, options);
             }
         }
 
-        public void ConvertCalls(ref string code, string globalCallerName, string callerClassName, int nestingDepth, bool isStaticContext,
-            List<ImportReference> imports, ConversionEngine.Options options)
+        public void ReplaceOuterMethodCalls(ref string code, string globalCallerName, string callerClassName, int nestingDepth, bool isStaticContext,
+            List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             // Constructor calls go through ConvertConstructorCall, ThisCall or SuperCall instead.
             if (IsConstructor)
             {
                 return;
             }
-            if (TypeDeclarations.Instance.IsExcludedMethod(Name))
+            if (TargetData.Instance.IsExcludedMethod(Name))
             {
                 return;
             }
             if (IsStatic)
             {
-                if (TextHelper.IndexOfWord(code, Name, 0, false, true) > -1)
+                if (TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
                 {
-                    ConvertAllCalls(ref code, Name, CallLevel.ClassLevel, callerClassName, isStaticContext, false, nestingDepth, imports, options);
+                    ConvertAllCalls(ref code, Name, VariableScope.ClassLevel, callerClassName, isStaticContext, false, nestingDepth, imports, options);
                 }
             }
             else
             {
                 // Instance methods are tried first as global calls and then as class-level calls
                 // qualified with outer-instance prefixes up to nestingDepth.
-                if (CanBeGlobal && TextHelper.IndexOfWord(code, Name, 0, false, true) > -1)
+                if (CanBeGlobal && TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
                 {
-                    ConvertAllCalls(ref code, Name, CallLevel.Global, globalCallerName, isStaticContext, false, 0, imports, options);
+                    ConvertAllCalls(ref code, Name, VariableScope.Global, globalCallerName, isStaticContext, false, 0, imports, options);
                 }
-                if (TextHelper.IndexOfText(code, Name, 0, true) > -1)
+                if (TextUtilities.IndexOfText(code, Name, 0, true) > -1)
                 {
-                    ConvertAllCalls(ref code, Name, CallLevel.ClassLevel, callerClassName, isStaticContext, true, nestingDepth, imports, options);
+                    ConvertAllCalls(ref code, Name, VariableScope.ClassLevel, callerClassName, isStaticContext, true, nestingDepth, imports, options);
                 }
             }
         }
 
-        public bool ConvertThisCall(ref string code, string callerClassName, bool isStaticContext, List<ImportReference> imports, ConversionEngine.Options options)
+        public bool ReplaceConstructorChaining(ref string code, string callerClassName, bool isStaticContext, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
-            int position = TextHelper.IndexOfText(code, Keywords.This + "(", 0, true);
+            int position = TextUtilities.IndexOfText(code, JavaKeywords.This + "(", 0, true);
             string qualifier, typeArguments;
             int callStart, callEnd;
             if (position > -1
-                && MethodCallLocator.IsMethodCall(code, Keywords.This, position, CallLevel.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                && MethodCallLocator.IsMethodCall(code, JavaKeywords.This, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                     callerClassName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
-                && ConvertCall(ref code, Keywords.This, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
+                && ConvertCall(ref code, JavaKeywords.This, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
             {
                 return true;
             }
             return false;
         }
 
-        public bool ConvertSuperCall(ref string code, string callerClassName, string className, bool isStaticContext, int position,
-            List<ImportReference> imports, ConversionEngine.Options options)
+        public bool ReplaceBaseConstructorCall(ref string code, string callerClassName, string className, bool isStaticContext, int position,
+            List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             string qualifier, typeArguments;
             int callStart, callEnd;
             // Only the constructor declared in the class named by className handles the super
             // call.
             if (IsConstructor && ClassName == className
-                && MethodCallLocator.IsMethodCall(code, Keywords.Super, position, CallLevel.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                && MethodCallLocator.IsMethodCall(code, JavaKeywords.Super, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                     callerClassName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
-                && ConvertCall(ref code, Keywords.Super, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
+                && ConvertCall(ref code, JavaKeywords.Super, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
             {
                 return true;
             }
             return false;
         }
 
-        public bool ConvertConstructorCall(ref string code, string callerClassName, string typeName, int startPosition, bool isStaticContext,
-            List<ImportReference> imports, ConversionEngine.Options options)
+        public bool ReplaceInstantiation(ref string code, string callerClassName, string typeName, int startPosition, bool isStaticContext,
+            List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             if (IsConstructor && ScopeKey.Length > 0)
             {
-                int position = TextHelper.IndexOfWord(code, typeName, startPosition, false, true);
+                int position = TextUtilities.IndexOfWord(code, typeName, startPosition, false, true);
                 string qualifier, typeArguments;
                 int callStart, callEnd;
-                if (MethodCallLocator.IsMethodCall(code, typeName, position, CallLevel.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                if (MethodCallLocator.IsMethodCall(code, typeName, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                         callerClassName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
                     && ConvertCall(ref code, typeName, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
                 {
@@ -207,13 +207,13 @@ namespace JavaToPythonConverter
             return false;
         }
 
-        private void ConvertAllCalls(ref string code, string name, CallLevel level, string callerClassName, bool isStaticContext, bool qualifyWithOuterInstance,
-            int nestingDepth, List<ImportReference> imports, ConversionEngine.Options options)
+        private void ConvertAllCalls(ref string code, string name, VariableScope level, string callerClassName, bool isStaticContext, bool qualifyWithOuterInstance,
+            int nestingDepth, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             int position = -1;
             // Each search restarts one character after the last match, and ConvertCall advances
             // position past inserted prefixes, so an inserted text is not matched again.
-            while ((position = TextHelper.IndexOfWord(code, name, position + 1, false, true)) > -1)
+            while ((position = TextUtilities.IndexOfWord(code, name, position + 1, false, true)) > -1)
             {
                 if (App.CancelRequested)
                 {
@@ -227,16 +227,16 @@ namespace JavaToPythonConverter
                     ConvertCall(ref code, name, qualifier, typeArguments, qualifyWithOuterInstance, nestingDepth, ref callStart, ref position, ref callEnd, imports, options);
                     // When the name still starts at position and no qualifier was found, the
                     // class-level call is handed to QualifyCall for further qualification.
-                    if (qualifier.Length == 0 && level == CallLevel.ClassLevel && position < code.Length && TextHelper.IsWordAt(code, position, name, false, true, true))
+                    if (qualifier.Length == 0 && level == VariableScope.ClassLevel && position < code.Length && TextUtilities.IsWordAt(code, position, name, false, true, true))
                     {
-                        TypeDeclarations.Instance.QualifyCall(ref code, position, callerClassName, isStaticContext, options);
+                        TargetData.Instance.QualifyCall(ref code, position, callerClassName, isStaticContext, options);
                     }
                 }
             }
         }
 
         private bool ConvertCall(ref string code, string name, string qualifier, string typeArguments, bool qualifyWithOuterInstance, int nestingDepth,
-            ref int callStart, ref int position, ref int callEnd, List<ImportReference> imports, ConversionEngine.Options options)
+            ref int callStart, ref int position, ref int callEnd, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
             // With QualifyStaticCalls set, an unqualified static call gains the class name, e.g.
             // "max(a)" in class Util becomes "Util.max(a)"; position and callEnd shift by the 5
@@ -254,13 +254,13 @@ namespace JavaToPythonConverter
             // callEnd shrinks by their length.
             if (typeArguments.Length > 0)
             {
-                code = TextHelper.ReplaceWord(code, name + typeArguments, name, false, false, true);
+                code = TextUtilities.ReplaceWord(code, name + typeArguments, name, false, false, true);
                 callEnd -= typeArguments.Length;
             }
 
             if (IsStatic && qualifier.Length > 0)
             {
-                OuterClassHelper.QualifyStaticCall(ref code, ClassName, ref qualifier, ref callStart, ref position, ref callEnd);
+                JavaConstructs.QualifyStaticReference(ref code, ClassName, ref qualifier, ref callStart, ref position, ref callEnd);
             }
 
             if (ReturnType != null)
@@ -280,14 +280,14 @@ namespace JavaToPythonConverter
 
             // Every later step first checks that the name is still at position, since earlier
             // steps may have rewritten the call.
-            if (position < code.Length && TextHelper.IsWordAt(code, position, name, false, true, true))
+            if (position < code.Length && TextUtilities.IsWordAt(code, position, name, false, true, true))
             {
-                if (qualifyWithOuterInstance && qualifier != OuterClassHelper.OuterInstanceName)
+                if (qualifyWithOuterInstance && qualifier != JavaConstructs.OuterInstanceName)
                 {
                     // One outer-instance prefix is added per nesting level; with depth 2 the call
                     // gets the prefix twice, and the qualifier becomes that prefix without its
                     // final dot.
-                    string outerPrefix = TextHelper.Repeat(nestingDepth, OuterClassHelper.OuterInstanceName + ".");
+                    string outerPrefix = TextUtilities.Repeat(nestingDepth, JavaConstructs.OuterInstanceName + ".");
                     code = code.Insert(position, outerPrefix);
                     position += outerPrefix.Length;
                     callEnd += outerPrefix.Length;
@@ -295,7 +295,7 @@ namespace JavaToPythonConverter
                 }
             }
 
-            if (Parameters != null && position < code.Length && TextHelper.IsWordAt(code, position, name, false, true, true))
+            if (Parameters != null && position < code.Length && TextUtilities.IsWordAt(code, position, name, false, true, true))
             {
                 int openParenPosition = ArgumentListParser.FindArgumentList(code, position, name, out typeArguments);
                 // No argument list after the name means this is not a call, and the caller reports
@@ -310,7 +310,7 @@ namespace JavaToPythonConverter
                 {
                     // Arguments are split only on commas outside brackets, so nested calls and
                     // generics stay whole.
-                    string[] argumentList = TextHelper.SplitOutsideBrackets(arguments, ',', false);
+                    string[] argumentList = TextUtilities.SplitOutsideBrackets(arguments, ',', false);
                     string convertedArguments = "";
                     bool changed = false;
                     for (int index = 0; index < argumentList.Length; index++)
@@ -320,7 +320,7 @@ namespace JavaToPythonConverter
                             convertedArguments += ", ";
                         }
                         string argument = argumentList[index].Trim();
-                        ArgumentConverter converter;
+                        ValueConverter converter;
                         if (CallInfo.HasVarArgs)
                         {
                             bool isArrayArgument = false;
@@ -339,7 +339,7 @@ namespace JavaToPythonConverter
                             {
                                 if (!isArrayArgument)
                                 {
-                                    ArgumentConverter varArgsConverter = new ArgumentConverter(Parameters[VarArgsIndex].TypeName, Parameters[VarArgsIndex].TypeArguments, "");
+                                    ValueConverter varArgsConverter = new ValueConverter(Parameters[VarArgsIndex].TypeName, Parameters[VarArgsIndex].TypeArguments, "");
                                     if (varArgsConverter.Convert(ref argument, false))
                                     {
                                         changed = true;
@@ -349,7 +349,7 @@ namespace JavaToPythonConverter
                                 continue;
                             }
                         }
-                        converter = Parameters[index].GetArgumentConverter(qualifier, typeArguments);
+                        converter = Parameters[index].GetValueConverter(qualifier, typeArguments);
                         if (converter != null && converter.Convert(ref argument, false))
                         {
                             changed = true;
@@ -364,20 +364,20 @@ namespace JavaToPythonConverter
                         int closeParenPosition = Brackets.FindClosing(code, openParenPosition);
                         if (closeParenPosition > -1)
                         {
-                            code = TextHelper.ReplaceRange(code, openParenPosition + 1, closeParenPosition - openParenPosition - 1, convertedArguments);
+                            code = TextUtilities.ReplaceRange(code, openParenPosition + 1, closeParenPosition - openParenPosition - 1, convertedArguments);
                         }
                     }
                 }
             }
 
-            if (position < code.Length && TextHelper.IsWordAt(code, position, name, false, true, true))
+            if (position < code.Length && TextUtilities.IsWordAt(code, position, name, false, true, true))
             {
                 if (IsConstructor)
                 {
                     // Python has no "new", so it is removed before a constructor call.
-                    if (TextHelper.IsWordBefore(code, position - 1, "new", true, false, true))
+                    if (TextUtilities.IsWordBefore(code, position - 1, "new", true, false, true))
                     {
-                        int newPosition = TextSearch.LastIndexOf(code, "new ", position);
+                        int newPosition = TextUtilities.LastIndexOf(code, "new ", position);
                         code = code.Remove(newPosition, "new ".Length);
                     }
                 }
@@ -391,18 +391,18 @@ namespace JavaToPythonConverter
                     {
                         if (qualifier.Length == 0 && !IsStatic)
                         {
-                            selfQualifier = Keywords.This;
+                            selfQualifier = JavaKeywords.This;
                             ImportReferences.RemoveExisting(Name, selfQualifier, imports);
-                            imports.Add(new ImportReference(selfQualifier, Name, ModuleName, true));
+                            imports.Add(new Replacement(selfQualifier, Name, ModuleName, true));
                         }
                         else
                         {
-                            imports.Add(new ImportReference(qualifier, Name, ModuleName, true));
+                            imports.Add(new Replacement(qualifier, Name, ModuleName, true));
                         }
                     }
                     else if (qualifier.Length == 0 && !IsStatic)
                     {
-                        selfQualifier = Keywords.This;
+                        selfQualifier = JavaKeywords.This;
                     }
 
                     // Unqualified instance calls are prefixed with the self keyword so they
@@ -419,7 +419,7 @@ namespace JavaToPythonConverter
             {
                 // Leftover type arguments are removed only when found between callStart and
                 // callEnd, so identical text elsewhere is kept.
-                int typeArgumentsPosition = TextSearch.IndexOf(code, typeArguments, callStart);
+                int typeArgumentsPosition = TextUtilities.IndexOf(code, typeArguments, callStart);
                 if (typeArgumentsPosition > -1 && typeArgumentsPosition < callEnd)
                 {
                     code = code.Remove(typeArgumentsPosition, typeArguments.Length);
@@ -475,11 +475,228 @@ namespace JavaToPythonConverter
                     {
                         string typeName, typeArguments, arraySuffix;
                         ArgumentListParser.SplitType(typeArgumentTexts[index], out typeName, out typeArguments, out arraySuffix);
-                        ReturnType = new ReturnTypeInfo(typeName, typeArguments, arraySuffix, new TypeArgumentList());
+                        ReturnType = new VariableType(typeName, typeArguments, arraySuffix, new ConversionContext());
                         return;
                     }
                 }
             }
         }
+    }
+}
+
+/// <summary>
+/// What the symbol table records of a method or constructor: its name and owner, its kind and
+/// its parameters, which decide which calls are calls to it.
+/// </summary>
+internal abstract class MemberDeclarationInfo
+{
+    protected MemberDeclarationInfo(string name, bool isConstructor, bool isStatic, bool isGenerated, string ownerTypeName, bool hasReturnType, bool isPrivate, bool isOverridable,
+        int parameterCount, int requiredParameterCount, List<MethodParameter> parameters, bool hasVarArgs)
+    {
+        Name = name;
+        IsConstructor = isConstructor;
+        IsStatic = isStatic;
+        IsGenerated = isGenerated;
+        OwnerTypeName = ownerTypeName;
+        HasReturnType = hasReturnType;
+        IsPrivate = isPrivate;
+        ParameterCount = parameterCount;
+        RequiredParameterCount = requiredParameterCount;
+        Parameters = parameters;
+        CallInfo = new CallSignature(parameterCount, requiredParameterCount, hasVarArgs);
+        ScopeKey = ConversionContext.Current.TypePath;
+        PackageName = ConversionContext.Current.PackageName;
+        ClassName = "";
+        ConvertedName = "";
+        Modifiers = isStatic ? JavaKeywords.STATIC_KEYWORD : "";
+    }
+
+    public string Name { get; }
+    public bool IsConstructor { get; }
+    public bool IsStatic { get; }
+    public bool IsGenerated { get; }
+    public bool IsPrivate { get; }
+    public string OwnerTypeName { get; }
+    public bool HasReturnType { get; }
+    public int ParameterCount { get; }
+    public int RequiredParameterCount { get; }
+    public List<MethodParameter> Parameters { get; protected set; }
+    public CallSignature CallInfo { get; }
+    public string Modifiers { get; }
+    public string PackageName { get; }
+
+    /// <summary>
+    /// The path of the type that declares the member; "" for a method outside any class.
+    /// </summary>
+    public string ScopeKey { get; protected set; }
+
+    public string ClassName { get; protected set; }
+
+    /// <summary>
+    /// The method's name in Python when it differs from the Java name.
+    /// </summary>
+    public string ConvertedName { get; private set; }
+
+    public EnumeratedTargetCodeAccessLevels AccessLevel { get; protected set; }
+
+    /// <summary>
+    /// A method declared outside any class is a module-level function, called by its bare name.
+    /// </summary>
+    public bool CanBeGlobal => ScopeKey.Length == 0;
+
+    public int VarArgsIndex => CallInfo.HasVarArgs ? ParameterCount - 1 : -1;
+
+    public List<string> ParameterNames => Parameters == null ? new List<string>() : Parameters.ConvertAll(parameter => parameter.Name);
+
+    /// <summary>
+    /// Java parameters have no default values, so each entry is "".
+    /// </summary>
+    public List<string> ParameterDefaults => Parameters == null ? new List<string>() : Parameters.ConvertAll(parameter => "");
+
+    public int TypeParameterCount { get; protected set; }
+
+    public void SetConvertedName(string convertedName)
+    {
+        ConvertedName = convertedName;
+    }
+
+    public virtual bool HasReturnTypeInfo => false;
+
+    public virtual bool TryGetReturnType(string text, bool isArrayAccess, out string typeName, out string typeArguments, out string arraySuffix)
+    {
+        typeName = typeArguments = arraySuffix = "";
+        return false;
+    }
+
+    public virtual bool TryGetElementType(string text, out string typeName, out string typeArguments, out string arraySuffix)
+    {
+        typeName = typeArguments = arraySuffix = "";
+        return false;
+    }
+
+    public MemberDeclarationInfo Copy => (MemberDeclarationInfo)MemberwiseClone();
+}
+
+/// <summary>
+/// How many arguments a call to a method may pass.
+/// </summary>
+internal sealed class CallSignature
+{
+    public CallSignature(int parameterCount, int requiredParameterCount, bool hasVarArgs)
+    {
+        ParameterCount = parameterCount;
+        RequiredParameterCount = requiredParameterCount;
+        HasVarArgs = hasVarArgs;
+    }
+
+    public int ParameterCount { get; }
+    public int RequiredParameterCount { get; }
+    public bool HasVarArgs { get; }
+
+    public bool Accepts(int argumentCount)
+    {
+        return HasVarArgs ? argumentCount >= RequiredParameterCount : argumentCount == ParameterCount;
+    }
+}
+
+/// <summary>
+/// One parameter of a recorded method.
+/// </summary>
+internal sealed class MethodParameter
+{
+    public MethodParameter(string name, string typeName, string modifiers, string typeArguments, TypeReference type, bool isVarArgs)
+    {
+        Name = name;
+        TypeName = typeName;
+        Modifiers = modifiers;
+        TypeArguments = typeArguments;
+        Type = type;
+        IsVarArgs = isVarArgs;
+        ArraySuffix = "";
+    }
+
+    public string Name { get; }
+    public string TypeName { get; private set; }
+    public string Modifiers { get; }
+    public string TypeArguments { get; private set; }
+    public string ArraySuffix { get; private set; }
+    public TypeReference Type { get; private set; }
+    public bool IsVarArgs { get; }
+
+    public MethodParameter Copy => (MethodParameter)MemberwiseClone();
+
+    public void SetType(string typeName, string typeArguments, string arraySuffix)
+    {
+        TypeName = typeName;
+        TypeArguments = typeArguments;
+        ArraySuffix = arraySuffix;
+        Type = new TypeReference(typeName, typeArguments, arraySuffix);
+    }
+
+    /// <summary>
+    /// The converter of the values passed for the parameter; a parameter of a type parameter of
+    /// the method's class takes the call's type argument for it.
+    /// </summary>
+    public ValueConverter GetValueConverter(string qualifier, string typeArguments)
+    {
+        string typeName = TypeName;
+        if (typeArguments.Length > 0 && typeName.Length == 1 && char.IsUpper(typeName[0]))
+            typeName = GenericHelper.FirstTypeArgument(typeArguments);
+        return typeName.Length == 0 ? null : new ValueConverter(typeName, TypeArguments, ArraySuffix);
+    }
+}
+
+/// <summary>
+/// Decides whether a name in a line is a call to a given method.
+/// </summary>
+internal static class MethodCallLocator
+{
+    /// <summary>
+    /// True when the name at position is called with a number of arguments that the method
+    /// accepts, and stands where the level allows: a class-level call is bare or qualified by
+    /// this, super or the class name; a global call may have any qualifier. Explicit type
+    /// arguments after the name are returned; callStart and callEnd span the qualifier through
+    /// the closing parenthesis.
+    /// </summary>
+    public static bool IsMethodCall(string code, string name, int position, VariableScope level, bool isStatic, string className, string modifiers, string packageName,
+        out string qualifier, out string typeArguments, string callerClassName, out int callStart, out int callEnd, CallSignature callInfo, bool isStaticContext,
+        CodeOrigin origin, List<MethodParameter> parameters, List<string> parameterNames, List<string> parameterDefaults)
+    {
+        qualifier = "";
+        typeArguments = "";
+        callStart = position;
+        callEnd = position;
+        if (position < 0 || !TextUtilities.IsIdentifierAt(code, position, name, false, true, true))
+            return false;
+        int paren = position + name.Length;
+        if (paren < code.Length && code[paren] == '<')
+        {
+            int close = Brackets.FindClosingAngle(code, paren);
+            if (close < 0)
+                return false;
+            typeArguments = code.Substring(paren, close + 1 - paren);
+            paren = close + 1;
+        }
+        while (paren < code.Length && code[paren] == ' ')
+            paren++;
+        if (paren >= code.Length || code[paren] != '(')
+            return false;
+        int closeParen = Brackets.FindClosing(code, paren);
+        if (closeParen < 0)
+            return false;
+        string arguments = Brackets.GetContents(code, paren);
+        int argumentCount = arguments.Trim().Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
+        if (!callInfo.Accepts(argumentCount))
+            return false;
+        if (TextUtilities.PreviousNonSpaceChar(code, position - 1) == '.')
+        {
+            int dot = code.LastIndexOf('.', position - 1);
+            qualifier = Expressions.IdentifierBefore(code, dot + 1);
+            if (level != VariableScope.Global && qualifier != JavaKeywords.THIS_KEYWORD && qualifier != JavaKeywords.SUPER_KEYWORD && qualifier != className && qualifier != callerClassName)
+                return false;
+            callStart = dot - qualifier.Length;
+        }
+        callEnd = closeParen + 1;
+        return true;
     }
 }

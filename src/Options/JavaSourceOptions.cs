@@ -145,5 +145,9 @@ namespace Options
 
 			return false;
 		}
+
+		// The names that the comment conversion uses for the two section tags.
+		public static string CommentSectionTag => CommentCodeTag;
+		public static string RemoveSectionTag => DeleteCodeTag;
 	}
 }

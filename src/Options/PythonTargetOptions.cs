@@ -72,5 +72,14 @@ namespace Options
 			get    { return DorbevoSettings.GetBoolean(ConvertSwitchToMatchCaseKey, false); }
 			set    { DorbevoSettings.SetBoolean(ConvertSwitchToMatchCaseKey, value); }
 		}
+
+		// The names that other engine files use for the same settings.
+		public static bool AddTypeHints => IncludeTypeHints;
+		public static bool ConvertToUPPERCASE => AllCapsConstants;
+
+		/// <summary>
+		/// The prefix of a private member's Python name: as many underscores as the option says.
+		/// </summary>
+		public static string MemberPrefix => new string('_', System.Math.Max(0, UnderscoresForPrivate));
 	}
 }
