@@ -19,7 +19,7 @@ internal static class CodeAnalysis
     }
 
     /// <summary>
-    /// Splits "Map&lt;K, V&gt;[]" into "Map", "K, V" and "[]".
+    /// Splits "Map&lt;K, V&gt;[]" into "Map", "&lt;K, V&gt;" and "[]".
     /// </summary>
     public static void SplitType(string typeText, out string typeName, out string typeArguments, out string arraySuffix)
     {
@@ -39,7 +39,7 @@ internal static class CodeAnalysis
     }
 
     /// <summary>
-    /// Splits "List&lt;String&gt;" into "List" and "String".
+    /// Splits "List&lt;String&gt;" into "List" and "&lt;String&gt;".
     /// </summary>
     public static void SplitNameAndArguments(string text, out string name, out string typeArguments)
     {
@@ -52,7 +52,7 @@ internal static class CodeAnalysis
             return;
         }
         name = text.Substring(0, open).Trim();
-        typeArguments = Brackets.TextBetween(text, open).Trim();
+        typeArguments = text.Substring(open).Trim();
     }
 
     /// <summary>
@@ -101,5 +101,169 @@ internal static class CodeAnalysis
         }
         SplitType(text.Substring(0, suffixEnd), out typeName, out typeArguments, out arraySuffix);
         rest = text.Substring(suffixEnd).Trim();
+    }
+
+    /// <summary>
+    /// "Map" of "Map&lt;K, V&gt;".
+    /// </summary>
+    public static string RemoveTypeArguments(string typeName)
+    {
+        int open = typeName.IndexOf('<');
+        return open < 0 ? typeName.Trim() : typeName.Substring(0, open).Trim();
+    }
+
+    /// <summary>
+    /// Reads "&lt;T&gt; List&lt;T&gt; name(...)" (modifiers removed): the method's type
+    /// parameters, its return type and the return type's arguments.
+    /// </summary>
+    public static void ParseReturnType(string declaration, out string typeParameters, out string returnType, out string returnTypeArguments)
+    {
+        string text = declaration.Trim();
+        typeParameters = "";
+        if (text.StartsWith("<"))
+        {
+            int close = Brackets.FindClosing(text, 0);
+            if (close > 0)
+            {
+                typeParameters = text.Substring(0, close + 1);
+                text = text.Substring(close + 1).Trim();
+            }
+        }
+        string typeName, arraySuffix, rest;
+        SplitDeclaration(text, out typeName, out returnTypeArguments, out arraySuffix, out rest);
+        returnType = typeName + arraySuffix;
+    }
+
+    /// <summary>
+    /// The value that a Java field of the type holds before it is assigned, in Python.
+    /// </summary>
+    public static string GetDefaultValue(string typeName)
+    {
+        switch (typeName)
+        {
+            case "int": case "long": case "short": case "byte": return "0";
+            case "double": case "float": return "0.0";
+            case "boolean": return "False";
+            case "char": return "'\\0'";
+            default: return "None";
+        }
+    }
+
+    /// <summary>
+    /// Reads one parameter, "final List&lt;String&gt;... names": the annotations and final
+    /// modifier are removed from it, and its name, array suffix, type arguments and type name are
+    /// returned. False when the text is not a type followed by a name.
+    /// </summary>
+    public static bool TryParseParameter(ref string parameter, out string name, out string arraySuffix, out string typeArguments, out string typeName, out bool isVarArgs, out bool isFinal)
+    {
+        string text = parameter.Trim();
+        while (text.StartsWith("@"))
+        {
+            int end = 1;
+            while (end < text.Length && (TextUtilities.IsIdentifierChar(text[end]) || text[end] == '.'))
+                end++;
+            if (end < text.Length && text[end] == '(')
+                end = Brackets.FindClosing(text, end) + 1;
+            text = text.Substring(System.Math.Max(end, 1)).TrimStart();
+        }
+        isFinal = TextUtilities.StartsWithAt(text, 0, JavaKeywords.FINAL_KEYWORD, false, false, true);
+        if (isFinal)
+            text = text.Substring(JavaKeywords.FINAL_KEYWORD.Length).TrimStart();
+        parameter = text;
+        isVarArgs = text.IndexOf("...") > -1;
+        string rest;
+        SplitDeclaration(text.Replace("...", "[] "), out typeName, out typeArguments, out arraySuffix, out rest);
+        name = Identifiers.GetIdentifierAt(rest, 0);
+        string nameSuffix = rest.Substring(name.Length).Trim();
+        if (nameSuffix.StartsWith("["))
+            arraySuffix += nameSuffix.Replace(" ", "");
+        return typeName.Length > 0 && name.Length > 0;
+    }
+
+    /// <summary>
+    /// Reads a declaration statement, "private static int[] a = {1}, b[], c = 2;": its
+    /// modifiers, the type's name, arguments and array suffix, and for each declared name its
+    /// initializer (" = ..." or "") and array suffix. False when the line declares nothing.
+    /// </summary>
+    public static bool TryParseDeclaration(string line, bool isField, out string modifiers, out string arraySuffix, out List<string> names, out bool hasInitializers,
+        out List<string> initializers, out string typeArguments, out bool isDeclaration, out List<string> variableArraySuffixes, out bool hasVariableArraySuffix,
+        out string typeName, out bool isVarType)
+    {
+        names = new List<string>();
+        initializers = new List<string>();
+        variableArraySuffixes = new List<string>();
+        hasInitializers = hasVariableArraySuffix = false;
+        string code = line.Trim().TrimEnd(';').TrimEnd();
+        List<string> modifierList;
+        string rest = JavaSyntax.RemoveModifiers(code, out modifierList);
+        modifiers = string.Join(" ", modifierList);
+        string declarators;
+        SplitDeclaration(rest, out typeName, out typeArguments, out arraySuffix, out declarators);
+        isVarType = typeName == "var";
+        isDeclaration = typeName.Length > 0 && declarators.Length > 0 && TextUtilities.IsIdentifierChar(declarators[0]) && (JavaSyntax.IsDeclaration(rest) || isField || isVarType);
+        if (!isDeclaration)
+            return false;
+        foreach (string declarator in TextUtilities.SplitOutsideBrackets(declarators, ',', false))
+        {
+            string name = Identifiers.GetIdentifierAt(declarator, 0);
+            if (name.Length == 0)
+                return isDeclaration = false;
+            string after = declarator.Substring(name.Length);
+            int equals = TextUtilities.IndexOfCode(after, "=", 0, false, true);
+            string suffix = (equals < 0 ? after : after.Substring(0, equals)).Replace(" ", "");
+            if (suffix.Length > 0 && !suffix.StartsWith("["))
+                return isDeclaration = false;
+            names.Add(name);
+            variableArraySuffixes.Add(suffix);
+            hasVariableArraySuffix |= suffix.Length > 0;
+            initializers.Add(equals < 0 ? "" : " " + after.Substring(equals).Trim());
+            hasInitializers |= equals > -1;
+        }
+        return names.Count > 0;
+    }
+
+    /// <summary>
+    /// Reads a cast "(Type) operand" whose '(' is at index. A cast to a number type becomes a
+    /// conversion call ("int(x)"); any other cast is dropped, as Python needs none. castEnd is
+    /// the end of the operand in the rewritten line.
+    /// </summary>
+    public static bool TryParseCast(ref string line, int index, out int castEnd, out string castType, out string castOperand)
+    {
+        castEnd = -1;
+        castType = castOperand = "";
+        int close = Brackets.FindClosing(line, index);
+        if (close < 0)
+            return false;
+        string type = line.Substring(index + 1, close - index - 1).Trim();
+        string name, arguments, suffix;
+        if (!JavaTypes.TryParseTypeName(type, out name, out suffix, out arguments, false, false) || !(char.IsUpper(name[name.LastIndexOf('.') + 1]) || JavaTypes.GetBasicType(name) != PrimitiveType.None))
+            return false;
+        string operand = Expressions.GetExpressionAfter(line, close, OperatorPrecedence.UnaryOps);
+        char first = operand.Length == 0 ? '\0' : operand[0];
+        if (operand.Length == 0 || !(TextUtilities.IsIdentifierChar(first) || first == '(' || first == '"' || first == '\''))
+            return false;
+        castType = type;
+        castOperand = Expressions.OperandAfter(line, close, OperatorPrecedence.UnaryOps);
+        int operandStart = line.IndexOf(castOperand, close + 1, System.StringComparison.Ordinal);
+        string converted;
+        switch (JavaTypes.UnboxedType(name))
+        {
+            case "int": case "long": case "short": case "byte": converted = "int(" + castOperand + ")"; break;
+            case "double": case "float": converted = "float(" + castOperand + ")"; break;
+            case "char": converted = "chr(" + castOperand + ")"; break;
+            default: converted = castOperand; break;
+        }
+        line = line.Substring(0, index) + converted + line.Substring(operandStart + castOperand.Length);
+        castEnd = index + converted.Length;
+        return true;
+    }
+
+    /// <summary>
+    /// Takes carriage returns and trailing blanks off the lines.
+    /// </summary>
+    public static void PrepareLines(List<string> lines)
+    {
+        for (int i = 0; i < lines.Count; i++)
+            lines[i] = lines[i].TrimEnd('\r', ' ', '\t');
     }
 }

@@ -10,8 +10,35 @@ internal static class GenericHelper
     /// </summary>
     public static string TypeArgumentAt(string typeArguments, int position)
     {
-        string[] arguments = TextUtilities.SplitOutsideBrackets(typeArguments ?? "", ',', false);
+        string[] arguments = TextUtilities.SplitOutsideBrackets(WithoutBrackets(typeArguments), ',', false);
         return position < arguments.Length ? arguments[position] : "";
+    }
+
+    /// <summary>
+    /// "K, V" of "&lt;K, V&gt;"; a list without the angle brackets stays as it is.
+    /// </summary>
+    public static string WithoutBrackets(string typeArguments)
+    {
+        string text = (typeArguments ?? "").Trim();
+        return text.StartsWith("<") && Brackets.FindClosing(text, 0) == text.Length - 1 ? text.Substring(1, text.Length - 2).Trim() : text;
+    }
+
+    /// <summary>
+    /// The type that a list of one type argument names: "T" of "&lt;T&gt;".
+    /// </summary>
+    public static string MapType(string typeArguments)
+    {
+        return SingleTypeArgument(typeArguments);
+    }
+
+    /// <summary>
+    /// The element type of a collection's type arguments: the last argument, so the value type of
+    /// a map.
+    /// </summary>
+    public static string GetElementDeclaration(string typeArguments)
+    {
+        int count = CountArguments(typeArguments);
+        return count == 0 ? "" : TypeArgumentAt(typeArguments, count - 1);
     }
 
     public static string FirstTypeArgument(string typeArguments)
@@ -24,13 +51,13 @@ internal static class GenericHelper
     /// </summary>
     public static string SingleTypeArgument(string typeArguments)
     {
-        string[] arguments = TextUtilities.SplitOutsideBrackets(typeArguments ?? "", ',', false);
+        string[] arguments = TextUtilities.SplitOutsideBrackets(WithoutBrackets(typeArguments), ',', false);
         return arguments.Length == 1 ? arguments[0] : "";
     }
 
     public static int CountArguments(string typeArguments)
     {
-        return TextUtilities.SplitOutsideBrackets(typeArguments ?? "", ',', false).Length;
+        return TextUtilities.SplitOutsideBrackets(WithoutBrackets(typeArguments), ',', false).Length;
     }
 
     public static string JoinTypeParameters(List<string> typeParameters)

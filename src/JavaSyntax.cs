@@ -250,4 +250,91 @@ internal static class JavaSyntax
     {
         return kind == SectionType.ClassHeader || kind == SectionType.InterfaceHeader || kind == SectionType.EnumHeader || kind == SectionType.RecordHeader || kind == SectionType.AnnotationType;
     }
+
+    private static readonly string[] _accessModifiers = { "public", "protected", "private" };
+
+    public static bool StartsWithAccessModifier(string line)
+    {
+        return _accessModifiers.Any(modifier => TextUtilities.StartsWithAt(line, 0, modifier, true, false, true));
+    }
+
+    /// <summary>
+    /// Takes the access modifiers off the start of the line, keeping its indentation.
+    /// </summary>
+    public static void RemoveAccessModifiers(ref string line)
+    {
+        string indentation = TextUtilities.GetIndentation(line);
+        string rest = line.TrimStart();
+        bool found = true;
+        while (found)
+        {
+            found = false;
+            foreach (string modifier in _accessModifiers)
+            {
+                if (TextUtilities.StartsWithAt(rest, 0, modifier, false, false, true))
+                {
+                    rest = rest.Substring(modifier.Length).TrimStart();
+                    found = true;
+                }
+            }
+        }
+        line = indentation + rest;
+    }
+
+    /// <summary>
+    /// Whether the text is made of modifiers alone ("public static", or nothing).
+    /// </summary>
+    public static bool ContainsOnlyModifiers(string text)
+    {
+        return RemoveModifiers(text, out List<string> _).Length == 0;
+    }
+
+    public static bool IsListType(string typeName)
+    {
+        return Expressions.IsListType(CodeAnalysis.RemoveTypeArguments(typeName));
+    }
+
+    /// <summary>
+    /// The name of the method that a header declares: the identifier before its '('.
+    /// </summary>
+    public static string GetMethodName(string line)
+    {
+        int paren = TextUtilities.IndexOfCode(line, '(', 0);
+        return paren < 0 ? "" : Identifiers.LastWord(line.Substring(0, paren), -1);
+    }
+
+    /// <summary>
+    /// The return type of a method header ("" for a constructor); removableText gets the
+    /// modifiers that Python has no use for (final, abstract, native, default ...), which the
+    /// caller takes out of the line.
+    /// </summary>
+    public static string GetReturnType(string line, out string removableText)
+    {
+        int paren = TextUtilities.IndexOfCode(line, '(', 0);
+        string head = paren < 0 ? line.Trim() : line.Substring(0, paren).Trim();
+        List<string> modifiers;
+        string rest = RemoveModifiers(head, out modifiers);
+        removableText = string.Join(" ", modifiers.Where(modifier => !_accessModifiers.Contains(modifier) && modifier != "static" && modifier != "synchronized"));
+        if (rest.StartsWith("<"))
+        {
+            int close = Brackets.FindClosing(rest, 0);
+            rest = close < 0 ? rest : rest.Substring(close + 1).Trim();
+        }
+        string name = Identifiers.LastWord(rest, -1);
+        return rest.Substring(0, rest.Length - name.Length).Trim();
+    }
+
+    /// <summary>
+    /// The name that a class, interface or enum header declares.
+    /// </summary>
+    public static string GetDeclaredTypeName(string line)
+    {
+        string rest = RemoveModifiers(line, out List<string> _);
+        foreach (string keyword in new[] { "class", "interface", "enum", "record", "@interface" })
+        {
+            if (TextUtilities.StartsWithAt(rest, 0, keyword, false, false, true))
+                return Identifiers.GetIdentifierAt(rest, keyword.Length + 1);
+        }
+        return "";
+    }
 }

@@ -319,7 +319,7 @@ sealed class TargetData : TargetDataBase
 			// which also adds one to both counts.
 			if (name == typeName)
 			{
-				string outerTypeName = GenericHelper.GetParentTypeName(typeName, 0);
+				string outerTypeName = JavaTypes.GetParentTypeName(typeName, 0);
 				TargetType outerType = LookupType(outerTypeName);
 				if (outerType != null && outerType.IsInnerClass)
 				{
@@ -693,7 +693,7 @@ sealed class TargetData : TargetDataBase
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
-					if (GenericHelper.IsSameType(name, method.OwnerTypeName))
+					if (JavaTypes.IsSameType(name, method.OwnerTypeName))
 					{
 						methods.Add(method);
 					}
@@ -703,7 +703,7 @@ sealed class TargetData : TargetDataBase
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
-					if (method.Name == name && GenericHelper.IsSameType(name, method.OwnerTypeName))
+					if (method.Name == name && JavaTypes.IsSameType(name, method.OwnerTypeName))
 					{
 						methods.Add(method);
 					}
@@ -731,7 +731,7 @@ sealed class TargetData : TargetDataBase
 		List<TargetDataMember> members = new List<TargetDataMember>();
 		foreach (string key in membersByType.Keys)
 		{
-			if (GenericHelper.IsSameType(name, key))
+			if (JavaTypes.IsSameType(name, key))
 			{
 				foreach (TargetDataMember member in membersByType[key])
 				{

@@ -20,7 +20,7 @@ internal static class TypeHints
     /// </summary>
     public static void RecordTypeParameters(string typeName, string typeParameters)
     {
-        foreach (string parameter in TextUtilities.SplitOutsideBrackets(typeParameters ?? "", ',', false))
+        foreach (string parameter in TextUtilities.SplitOutsideBrackets(GenericHelper.WithoutBrackets(typeParameters), ',', false))
         {
             string name = Identifiers.GetIdentifierAt(parameter, 0);
             if (name.Length > 0 && name.Length <= 2 && char.IsUpper(name[0]) && !_typeVariables.Contains(name))

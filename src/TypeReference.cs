@@ -34,6 +34,10 @@ internal sealed class TypeReference : IEquatable<TypeReference>
     public string TypeArguments { get; }
     public string ArraySuffix { get; }
 
+    // The names that the type conversions use.
+    public string Type => QualifiedName;
+    public int GenericCount => TypeArguments.Length == 0 ? 0 : GenericHelper.CountArguments(TypeArguments);
+
     public bool Equals(TypeReference other)
     {
         return other != null && other.QualifiedName == QualifiedName && other.TypeArguments == TypeArguments && other.ArraySuffix == ArraySuffix;
@@ -46,11 +50,11 @@ internal sealed class TypeReference : IEquatable<TypeReference>
 
     public override int GetHashCode()
     {
-        return (QualifiedName + "<" + TypeArguments + ">" + ArraySuffix).GetHashCode();
+        return (QualifiedName + TypeArguments + ArraySuffix).GetHashCode();
     }
 
     public override string ToString()
     {
-        return Name + (TypeArguments.Length > 0 ? "<" + TypeArguments + ">" : "") + ArraySuffix;
+        return Name + TypeArguments + ArraySuffix;
     }
 }

@@ -64,7 +64,7 @@ internal sealed class ValueConverter : TypeDescriptor
 			if (gt > -1 && !Brackets.IsInside(value, gt, BracketType.Round))
 			{
 				value = TextUtilities.ReplaceWord(value, "<>", "", true, true);
-				TypeNames.RemoveDiamond(ref value, false);
+				JavaTypes.RemoveDiamond(ref value, false);
 				return true;
 			}
 		}

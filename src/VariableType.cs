@@ -34,11 +34,11 @@ internal sealed class VariableType : VariableBase
 
 		// A raw collection type with no generic list is treated as holding Object, so list element
 		// handling still has an element type to work with.
-		if (generic.Length == 0 && JavaCollections.IsCollectionType(type))
+		if (generic.Length == 0 && JavaTypes.IsCollectionType(type))
 			generic = "<Object>";
 
 		string mappedType, mappedGeneric;
-		if (TypeNames.TryMapType(type, generic, out mappedType, out mappedGeneric))
+		if (JavaTypes.TryMapType(type, generic, out mappedType, out mappedGeneric))
 		{
 			type = mappedType;
 			generic = mappedGeneric;
@@ -78,13 +78,13 @@ internal sealed class VariableType : VariableBase
 
 		PrimitiveType basicType = JavaTypes.GetBasicType(Type);
 		if (basicType != PrimitiveType.None)
-			isWrapper = WrapperTypes.IsWrapper(Type);
+			isWrapper = JavaTypes.IsWrapper(Type);
 
 		// String wins over the wrapper check, so a String variable gets string method conversion
 		// and not the object reference handling.
 		if (basicType == PrimitiveType.String)
 			isString = true;
-		else if (WrapperTypes.IsWrapper(Type))
+		else if (JavaTypes.IsWrapper(Type))
 			isObjectReference = true;
 		else if (!JavaTypes.IsPrimitive(basicType) && !TargetData.Instance.IsValueType(Type))
 			isObjectReference = true;
@@ -175,9 +175,9 @@ internal sealed class VariableType : VariableBase
 	/// </summary>
 	private void ClassifyType(string typeName)
 	{
-		if (JavaCollections.IsCollectionType(typeName))
+		if (JavaTypes.IsCollectionType(typeName))
 			isCollection = true;
-		else if (SetTypes.IsSetType(typeName))
+		else if (JavaTypes.IsSetType(typeName))
 			isSet = true;
 		else if (typeName == "java.util.Collection" || typeName == "Collection")
 			isCollectionInterface = true;
