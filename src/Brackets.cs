@@ -1,3 +1,5 @@
+using System;
+
 /// <summary>
 /// Finds matching brackets in code, passing over string and character literals.
 /// </summary>
@@ -235,5 +237,28 @@ internal static class Brackets
             i = close;
         }
         return count;
+    }
+
+    public static string GetEnclosedText(string text, int openIndex)
+    {
+        return TextBetween(text, openIndex);
+    }
+
+    /// <summary>
+    /// The index of the unclosed bracket of the kind that encloses index, or -1.
+    /// </summary>
+    public static int FindOpening(string text, int index, BracketType kind)
+    {
+        char open = kind == BracketType.Round ? '(' : kind == BracketType.Square ? '[' : kind == BracketType.Curly ? '{' : '<';
+        byte[] map = TextUtilities.CodeMap(text);
+        int depth = 0;
+        for (int i = Math.Min(index, text.Length - 1); i >= 0; i--)
+        {
+            if (map[i] != 0)
+                continue;
+            if (text[i] == ClosingOf(open)) depth++;
+            else if (text[i] == open && depth-- == 0) return i;
+        }
+        return -1;
     }
 }

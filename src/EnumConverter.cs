@@ -28,7 +28,7 @@ internal class EnumConverter
             fullName = typeName;
         // Complex enums are looked up by package-qualified name and commented out whole rather
         // than converted.
-        _isComplexEnum = TypeRegistry.Instance.IsComplexEnum(fullName);
+        _isComplexEnum = TargetData.Instance.IsComplexEnum(fullName);
         if (_isComplexEnum)
         {
             ConversionErrors.AddError(ConversionNoteType.ComplexEnum);
@@ -43,7 +43,7 @@ internal class EnumConverter
             // The whole header is replaced, so modifiers, implements clauses and the brace are
             // dropped and only the indent and name are kept.
             cfi = TextUtilities.LeadingWhitespace(cfi) + "class " + typeName + "(Enum):";
-            state.BlockStack.Push(new StackedClassOrBlockDescriptor(JavaContext.EnumBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.EnumBlock));
             syntaxType = SectionType.ClassHeader;
         }
     }
@@ -61,7 +61,7 @@ internal class EnumConverter
         lineConsumed = false;
         lineHandled = false;
 
-        if (state.CurrentlyInAMethodBlock)
+        if (state.InMethodBody)
         {
             return;
         }
@@ -80,7 +80,7 @@ internal class EnumConverter
                 }
             }
 
-            SyntaxType syntaxType;
+            SectionType syntaxType;
             MultiLineParser.ConsumeEnumConstants(ref cfi, allLines, lineIndex, out string[] enumValues, out bool includesBrace, out syntaxType, _terminalSemicolonFound);
             if (includesBrace)
             {
@@ -109,8 +109,8 @@ internal class EnumConverter
 
                 string memberName;
                 if (TextUtilities.Contains(enumValue, "@@")) MultiLineParser.RestoreLiterals(ref enumValue, out string _, out bool _, out bool _);
-                memberName = Common.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(enumValue, 0);
-                if (Options.EnumOptions.UppercaseMembers) memberName = memberName.ToUpper();
+                memberName = Identifiers.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(enumValue, 0);
+                if (Options.PythonTargetOptions.AllCapsEnumItemNames) memberName = memberName.ToUpper();
 
                 // A constructor argument becomes the value: A(5) gives "A = 5", and a plain
                 // integer argument also becomes the base for later implicit values.
@@ -131,7 +131,7 @@ internal class EnumConverter
                     int equalsIndex = enumValue.IndexOf("=");
                     if (equalsIndex == -1)
                     {
-                        string nextValue = NumberText.Increment(_lastEnumValue);
+                        string nextValue = NumericLiterals.Increment(_lastEnumValue);
                         enumValue = memberName + " = " + nextValue;
                         _lastEnumValue = nextValue;
                     }
@@ -142,7 +142,7 @@ internal class EnumConverter
             }
             if (trailingComment.Length > 0)
             {
-                sb.Append(" " + PyIdentifiers.HashStr + trailingComment);
+                sb.Append(" " + PyFormatting.HashStr + trailingComment);
                 trailingComment = "";
             }
             lineConsumed = true;
@@ -151,7 +151,7 @@ internal class EnumConverter
 
     /// <summary>
     /// Kept as text so a non-numeric explicit value can still be stored; it is passed to
-    /// NumberText.Increment for the next member.
+    /// NumericLiterals.Increment for the next member.
     /// </summary>
     private string _lastEnumValue = "-1";
 }

@@ -60,4 +60,41 @@ internal static class Identifiers
             start--;
         return text.Substring(start + 1, end - start).Trim('.');
     }
+
+    /// <summary>
+    /// The type name that starts at position, with dots and type arguments: "java.util.List&lt;T&gt;".
+    /// </summary>
+    public static string GetTypeNameAt(string text, int position)
+    {
+        while (position < text.Length && char.IsWhiteSpace(text[position]))
+            position++;
+        int end = position;
+        while (end < text.Length && (TextUtilities.IsIdentifierChar(text[end]) || text[end] == '.'))
+            end++;
+        if (end < text.Length && text[end] == '<' && end > position)
+        {
+            int close = Brackets.FindClosing(text, end);
+            if (close > -1)
+                end = close + 1;
+        }
+        return text.Substring(position, end - position).TrimEnd('.');
+    }
+
+    /// <summary>
+    /// Whether the name can be a type: a primitive, or a name whose last part begins with a
+    /// capital.
+    /// </summary>
+    public static bool IsTypeName(string name)
+    {
+        string last = name.Substring(name.LastIndexOf('.') + 1);
+        return JavaTypes.GetBasicType(last) != PrimitiveType.None || (last.Length > 0 && char.IsUpper(last[0]) && IsIdentifier(last));
+    }
+
+    /// <summary>
+    /// The identifier at position, with what follows it dropped: "A" of "A(5)" or "A = 2".
+    /// </summary>
+    public static string RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(string text, int position)
+    {
+        return GetIdentifierAt(text, position);
+    }
 }

@@ -430,6 +430,34 @@ internal static class JavaLibraryConversion
 	/// The unqualified names (rint, PI, E, random() and the table methods) are rewritten only under
 	/// a static import of Math.
 	/// </summary>
+	/// <summary>
+	/// The forms that the main pass calls: the imports that a rewrite needs are added to the
+	/// file's required imports.
+	/// </summary>
+	public static void ConvertMathMethods(ref string code, StaticImports imports, RequiredImports requiredImports)
+	{
+		bool importRandom = false;
+		ConvertMathMethods(ref code, imports, ref importRandom);
+		if (importRandom)
+			requiredImports.AddRandom();
+	}
+
+	public static void ConvertObjectMethods(ref string code, RequiredImports requiredImports)
+	{
+		bool importCopy = false;
+		ConvertObjectMethods(ref code, ref importCopy);
+		if (importCopy)
+			requiredImports.AddCopy();
+	}
+
+	public static void ConvertDateTimeTypes(ref string code, RequiredImports requiredImports)
+	{
+		bool importDateTime = false;
+		ConvertDateTimeTypes(ref code, ref importDateTime);
+		if (importDateTime)
+			requiredImports.AddDateTime();
+	}
+
 	public static void ConvertMathMethods(ref string code, StaticImports imports, ref bool importRandom)
 	{
 		code = TextUtilities.ReplaceWord(code, "Math.abs", "abs", true, true);

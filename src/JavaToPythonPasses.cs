@@ -2462,4 +2462,109 @@ internal static class StatementConverter
             ConversionErrors.AddError(ConversionNoteType.UnsignedRightShift);
         }
     }
+
+    /// <summary>
+    /// The line that closes the block opened by the brace on line openLine.
+    /// </summary>
+    public static int FindBlockEnd(List<string> lines, int openLine)
+    {
+        return JavaSyntax.FindClosingBraceLine(lines, openLine);
+    }
+
+    /// <summary>
+    /// A lambda with a block body has no Python form: it stays in the output commented out, with
+    /// its block, under the note that says so.
+    /// </summary>
+    public static void ConvertBlockLambda(ref string line, List<string> lines, int lineIndex)
+    {
+        int openLine = CodeAnalysis.NextNonBlankLine(lines, lineIndex + 1);
+        int closeLine = openLine < 0 ? -1 : FindBlockEnd(lines, openLine);
+        for (int n = lineIndex + 1; n <= closeLine; n++)
+        {
+            if (lines[n] != "ignore")
+                lines[n] = Comments.CommentOut(lines[n]);
+        }
+        line = Comments.CommentOut(line);
+    }
+
+    /// <summary>
+    /// The same for a further block lambda whose header is on line index.
+    /// </summary>
+    public static void ConvertNestedBlockLambda(List<string> lines, int index)
+    {
+        string header = lines[index];
+        ConvertBlockLambda(ref header, lines, index);
+        lines[index] = header;
+    }
+
+    /// <summary>
+    /// "[n]" (or "[n][m]") with the element's default value becomes the Python list of that size:
+    /// "[0] * (n)", with a separate list for each row.
+    /// </summary>
+    public static string CreateSizedArray(string dimensions, string defaultValue)
+    {
+        var sizes = new List<string>();
+        for (int open = dimensions.IndexOf('['); open > -1; open = dimensions.IndexOf('[', open + 1))
+        {
+            int close = Brackets.FindClosing(dimensions, open);
+            if (close < 0)
+                break;
+            sizes.Add(dimensions.Substring(open + 1, close - open - 1).Trim());
+            open = close;
+        }
+        if (sizes.Count == 0)
+            return "[]";
+        string list = sizes[sizes.Count - 1].Length > 0 ? "[" + defaultValue + "] * (" + sizes[sizes.Count - 1] + ")" : "None";
+        for (int k = sizes.Count - 2; k >= 0; k--)
+            list = "[" + list + " for _ in range(" + sizes[k] + ")]";
+        return list;
+    }
+
+    /// <summary>
+    /// Where a statement that a line needs first can go: before the line, or, after the first
+    /// statement went into a block of its own, into that block.
+    /// </summary>
+    public static InsertionPoint GetInsertionPoint(string line)
+    {
+        return InsertionPoint.BeforeStatement;
+    }
+
+    /// <summary>
+    /// Writes a converted statement to the output before the line, at its indentation.
+    /// insertedInBlock tells whether it went into a block of its own, where later statements for
+    /// the line must go too.
+    /// </summary>
+    public static void InsertStatement(ref string line, InsertionPoint insertionPoint, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool insertedInBlock, JavaToPythonPasses.ConversionState state, string prefix, string suffix)
+    {
+        string indentation = TextUtilities.GetIndentation(line);
+        insertedInBlock = insertionPoint == InsertionPoint.IfBlock;
+        foreach (string statementLine in TextUtilities.SplitLines(statement.Trim()))
+        {
+            if (statementLine.Trim().Length > 0)
+                output.Append(Environment.NewLine + indentation + prefix + statementLine.Trim() + suffix);
+        }
+    }
+}
+
+/// <summary>
+/// Where InsertStatement puts a statement.
+/// </summary>
+internal enum InsertionPoint
+{
+    BeforeStatement, IfBlock
+}
+
+/// <summary>
+/// Names for the variables that the conversion introduces, unique within a file.
+/// </summary>
+internal static class TemporaryNames
+{
+    private static int _count;
+
+    public static string Next => "temp_var" + (++_count);
+
+    public static void Reset()
+    {
+        _count = 0;
+    }
 }

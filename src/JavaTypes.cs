@@ -294,4 +294,18 @@ internal static class JavaTypes
     {
         value = TextUtilities.ReplaceCode(value, "<>", "", false, false, true);
     }
+
+    /// <summary>
+    /// The map types of the Java collections, with or without type arguments.
+    /// </summary>
+    public static bool IsMapType(string typeName)
+    {
+        switch (WithoutPackage(CodeAnalysis.RemoveTypeArguments(typeName), "java.util"))
+        {
+            case "Map": case "HashMap": case "TreeMap": case "LinkedHashMap": case "SortedMap": case "Hashtable": case "ConcurrentHashMap": case "java.util.concurrent.ConcurrentHashMap":
+                return true;
+            default:
+                return false;
+        }
+    }
 }

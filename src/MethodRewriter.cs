@@ -129,4 +129,15 @@ internal static class MethodRewriter
         }
         return text.Length > 0;
     }
+
+    /// <summary>
+    /// The property "x.property" that follows endIndex is renamed.
+    /// </summary>
+    public static bool RenameProperty(ref string code, int endIndex, string property, string newProperty)
+    {
+        if (endIndex >= code.Length || !TextUtilities.StartsWithAt(code, endIndex, "." + property, false, false, true) || TextUtilities.NextNonSpaceChar(code, endIndex + property.Length + 1) == '(')
+            return false;
+        code = TextUtilities.ReplaceAt(code, endIndex + 1, property.Length, newProperty);
+        return true;
+    }
 }

@@ -30,4 +30,14 @@ internal static class NumericLiterals
         }
         line = result.Append(line, done, line.Length - done).ToString();
     }
+
+    /// <summary>
+    /// The value after an enum constant's value: "8" after "7"; a value that is not a whole
+    /// number gives "value + 1".
+    /// </summary>
+    public static string Increment(string value)
+    {
+        long number;
+        return long.TryParse(value.Trim(), out number) ? (number + 1).ToString() : "(" + value.Trim() + ") + 1";
+    }
 }

@@ -11,6 +11,11 @@ internal static class Ordinal
         return text.StartsWith(start, StringComparison.Ordinal);
     }
 
+    public static bool StartsWith(string text, char start)
+    {
+        return text.Length > 0 && text[0] == start;
+    }
+
     public static bool EndsWith(string text, string end)
     {
         return text.EndsWith(end, StringComparison.Ordinal);

@@ -21,4 +21,9 @@ internal static class PyFormatting
     /// </summary>
     public const string Self = "self";
     public const string Cls = "cls";
+
+    /// <summary>
+    /// Python's comment token.
+    /// </summary>
+    public const string HashStr = "#";
 }

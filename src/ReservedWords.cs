@@ -53,4 +53,23 @@ internal static class ReservedWords
         }
         line = result.ToString();
     }
+
+    private static readonly HashSet<string> _builtIns = new HashSet<string>
+    {
+        "abs", "all", "any", "bool", "chr", "dict", "float", "hash", "id", "input", "int", "len", "list", "map", "max", "min",
+        "object", "open", "ord", "print", "range", "repr", "round", "set", "sorted", "str", "sum", "super", "tuple", "type", "zip"
+    };
+
+    /// <summary>
+    /// A name that Python's builtins define.
+    /// </summary>
+    public static bool IsBuiltInName(string name)
+    {
+        return _builtIns.Contains(name);
+    }
+
+    public static bool IsReservedName(string name)
+    {
+        return IsReserved(name);
+    }
 }

@@ -94,7 +94,7 @@ internal static class StatementConversions
         string typeName;
         bool unusedFlag;
 
-        if (CodeAnalysis.TryParseDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        if (VariableDeclarations.ParseVariableDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
         {
             bool isPrivate = TextUtilities.IndexOfWord(line, JavaKeywords.Private + " ", 0, true) > -1; //private
             bool isProtected = !isPrivate && TextUtilities.IndexOfWord(line, JavaKeywords.Protected + " ", 0, true) > -1; //protected
@@ -167,7 +167,7 @@ internal static class StatementConversions
                 // Java's null default for array fields.
                 initialValue = "None";
             }
-            else if (JavaTypes.NeedsConstruction(typeName))
+            else if (TargetData.Instance.NeedsConstruction(typeName))
             {
                 // This is still Java syntax ("new T()"). ConvertNewExpressions turns it into a
                 // Python call later.
@@ -175,7 +175,7 @@ internal static class StatementConversions
             }
             else
             {
-                initialValue = CodeAnalysis.GetDefaultValue(typeName);
+                initialValue = VariableDeclarations.GetDefaultValue(typeName);
             }
 
             // Static fields stay at class level as plain assignments. Instance fields in the
@@ -191,11 +191,11 @@ internal static class StatementConversions
                 {
                     // The hint travels as a trailing comment on the queued statement so it can be
                     // recovered when the initializer is emitted.
-                    InstanceFieldTracker.Add("this." + names[0] + " = " + initialValue + "; //Dorbevo type hint: " + typeHint);
+                    InstanceFieldTracker.AddInstanceField("this." + names[0] + " = " + initialValue + "; //Dorbevo type hint: " + typeHint);
                 }
                 else
                 {
-                    InstanceFieldTracker.Add("this." + names[0] + " = " + initialValue + ";");
+                    InstanceFieldTracker.AddInstanceField("this." + names[0] + " = " + initialValue + ";");
                 }
             }
 
@@ -289,7 +289,7 @@ internal static class StatementConversions
         string typeName;
         bool unusedFlag;
 
-        if (CodeAnalysis.TryParseDeclaration(line, false, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
+        if (VariableDeclarations.ParseVariableDeclaration(line, false, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
         {
             string effectiveArraySuffix;
             bool isClassLiteral;
@@ -340,15 +340,15 @@ internal static class StatementConversions
             }
             else if (isClassLiteral)
             {
-                line = line + " = typeof(" + TypeMapper.MapType(typeArguments) + ")";
+                line = line + " = typeof(" + GenericHelper.MapType(typeArguments) + ")";
             }
-            else if (JavaTypes.NeedsConstruction(typeName))
+            else if (TargetData.Instance.NeedsConstruction(typeName))
             {
                 line = line + " = new " + typeName + "()";
             }
             else if (typeArguments.Length == 0)
             {
-                line = line + " = " + CodeAnalysis.GetDefaultValue(typeName);
+                line = line + " = " + VariableDeclarations.GetDefaultValue(typeName);
             }
             else
             {
@@ -393,7 +393,7 @@ internal static class StatementConversions
                 string name, arraySuffix, typeArguments, typeName;
                 bool isVarArgs, isFinal;
 
-                if (CodeAnalysis.TryParseParameter(ref parameter, out name, out arraySuffix, out typeArguments, out typeName, out isVarArgs, out isFinal))
+                if (VariableDeclarations.ParseParameter(ref parameter, out name, out arraySuffix, out typeArguments, out typeName, out isVarArgs, out isFinal))
                 {
                     if (isFinal && !App.SuppressParameterNotes)
                     {
@@ -682,7 +682,7 @@ internal static class StatementConversions
                         // before the loop would run only once. A note is added instead.
                         if (operandText.Length > 0 && !TextUtilities.MatchesAt(line, 0, JavaKeywords.While, true, true, true))
                         {
-                            var insertionPoint = Expressions.GetInsertionPoint(line);
+                            var insertionPoint = StatementConverter.GetInsertionPoint(line);
                             var tempName = TemporaryNames.Next;
 
                             var checkStatement = JavaToPythonPasses.ConvertFragment("boolean " + tempName + " = " + operand.Trim() + " instanceof " + typeText + ";", true, null, false);
@@ -690,7 +690,7 @@ internal static class StatementConversions
                             bool insertedInBlock;
                             // If the statement went into a new if block, the next statement goes
                             // into that same block so the two stay together.
-                            Expressions.InsertStatement(ref line, insertionPoint, output, checkStatement, lines, lineIndex, out insertedInBlock, state, "", "");
+                            StatementConverter.InsertStatement(ref line, insertionPoint, output, checkStatement, lines, lineIndex, out insertedInBlock, state, "", "");
                             if (insertedInBlock)
                             {
                                 insertionPoint = InsertionPoint.IfBlock;
@@ -700,7 +700,7 @@ internal static class StatementConversions
                             // operand when the check passed and null otherwise.
                             var assignment = typeText + " " + patternVariable + " = " + tempName + " ? (" + typeText.Trim() + ")" + operandText + " : null;";
                             assignment = JavaToPythonPasses.ConvertFragment(assignment, true, null, false);
-                            Expressions.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
+                            StatementConverter.InsertStatement(ref line, insertionPoint, output, assignment, lines, lineIndex, out insertedInBlock, state, "", "");
 
                             //replace 'operand instanceof Type variable' with the temporary variable.
                             var replaceStart = Ordinal.LastIndexOf(line, operand.Trim(), index);
@@ -1361,7 +1361,7 @@ internal static class StatementConversions
                     if (Brackets.GetEnclosedText(line, bracketIndex).Trim().Length > 0)
                     {
                         // "new int[n]" becomes a list of n default values of the element type.
-                        replacement = StatementConverter.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), CodeAnalysis.GetDefaultValue(typeName));
+                        replacement = StatementConverter.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), VariableDeclarations.GetDefaultValue(typeName));
                     }
                     else
                     {
@@ -1426,7 +1426,7 @@ internal static class StatementConversions
                                 line = Ordinal.ReplaceRange(line, expressionIndex, constructedType.Length, "list");
                             }
                         }
-                        else if (TypeHints.IsMapType(constructedType)) //map
+                        else if (JavaTypes.IsMapType(constructedType)) //map
                         {
                             if (expression == constructedType + "()")
                             {

@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JavaToPythonConverter;
 
 /// <summary>
@@ -339,7 +340,7 @@ sealed class TargetData : TargetDataBase
 					string parameter = parameterTexts[n].Trim();
 					string parameterName, modifiers, typeArguments, parameterType;
 					bool isVarArgs, isFinal;
-					CodeAnalysis.TryParseParameter(ref parameter, out parameterName, out modifiers, out typeArguments, out parameterType, out isVarArgs, out isFinal);
+					VariableDeclarations.ParseParameter(ref parameter, out parameterName, out modifiers, out typeArguments, out parameterType, out isVarArgs, out isFinal);
 					if (isVarArgs)
 					{
 						hasVarArgs = true;
@@ -796,6 +797,295 @@ sealed class TargetData : TargetDataBase
 		TargetType type = LookupType(typeName, 0);
 		return type != null && type.IsInterface;
 	}
+
+	// The names that the statement and library conversions use for the same lookups.
+
+	public TargetDataMember AddLocal(string name, int scopeLevel, bool isConstant, string typeArguments, string arraySuffix, string typeName)
+	{
+		return AddLocalVariable(name, scopeLevel, isConstant, typeArguments, arraySuffix, typeName);
+	}
+
+	public TargetType CurrentClass => CurrentTargetType;
+
+	public void SetVariableScope(string name, EnumeratedTargetCodeAccessLevels scope)
+	{
+		SetAccessLevel(name, scope);
+	}
+
+	public bool TryGetLocalRename(string name, out string newName, out EnumeratedTargetCodeAccessLevels scope)
+	{
+		return TryGetMemberNewName(name, out newName, out scope);
+	}
+
+	public bool TryGetCurrentMethodNewName(out string newName)
+	{
+		EnumeratedTargetCodeAccessLevels accessLevel;
+		return TryGetCurrentMethodNewName(out newName, out accessLevel);
+	}
+
+	public bool IsEnumType(string typeName)
+	{
+		TargetType type = LookupType(typeName);
+		return type != null && type.Kind == TypeKind.EnumType;
+	}
+
+	public bool IsEnum(string typeName)
+	{
+		return IsEnumType(typeName);
+	}
+
+	public bool IsUserDefinedType(string typeName)
+	{
+		return LookupType(CodeAnalysis.RemoveTypeArguments(typeName)) != null;
+	}
+
+	/// <summary>
+	/// A local variable of that name that is still in scope.
+	/// </summary>
+	public bool IsLocalVariable(string name)
+	{
+		return LocalVariableExists(name);
+	}
+
+	/// <summary>
+	/// A declared variable or member: the local of that name in scope, else a field of the
+	/// current type or of its outer types.
+	/// </summary>
+	public TargetDataMember FindVariable(string name)
+	{
+		TargetDataMember found = FindMember(name);
+		if (found != null)
+			return found;
+		foreach (string typeKey in ConversionContext.Current.EnclosingTypeNames)
+		{
+			List<TargetDataMember> members;
+			if (membersByType.TryGetValue(typeKey, out members))
+			{
+				found = members.Find(member => member.Identifier == name);
+				if (found != null)
+					return found;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The user method that a member access calls, as "list.clone()" or "a.equals": a method of
+	/// that name of the qualifier's type, or, when that type is unknown, of any recorded type.
+	/// </summary>
+	public TargetDataMethod FindMethod(string memberAccess, bool isCall)
+	{
+		string text = isCall && memberAccess.EndsWith("()") ? memberAccess.Substring(0, memberAccess.Length - 2) : memberAccess;
+		int dot = text.LastIndexOf('.');
+		string name = text.Substring(dot + 1);
+		string qualifier = dot < 0 ? "" : text.Substring(0, dot);
+		string typeName = "";
+		TargetDataMember variable = qualifier.Length == 0 ? null : FindVariable(qualifier);
+		if (variable != null && variable.VariableType != null)
+			typeName = variable.VariableType.Type;
+		List<TargetDataMethod> methods;
+		if (!methodsByName.TryGetValue(name, out methods))
+			return null;
+		TargetType type = typeName.Length == 0 ? null : LookupType(typeName);
+		if (typeName.Length > 0 && type == null)
+			return null;
+		return methods.Find(method => !method.IsConstructor && (type == null || method.ScopeKey == type.Path));
+	}
+
+	public TypeReference FindTypeReference(string typeName, int typeParameterCount)
+	{
+		TargetType type = LookupType(typeName, typeParameterCount > 0 ? typeParameterCount : -1);
+		return type == null ? null : new TypeReference(type.QualifiedName, type.Name, type.Name, "");
+	}
+
+	public bool TryFindClass(string typeName, int typeParameterCount, out TargetType type)
+	{
+		type = LookupType(typeName, typeParameterCount > 0 ? typeParameterCount : -1);
+		return type != null;
+	}
+
+	/// <summary>
+	/// Adds every recorded base type of the type: its base class and its interfaces.
+	/// </summary>
+	public void CollectSupertypes(string typeName, int typeParameterCount, HashSet<TypeReference> supertypes)
+	{
+		TargetType type;
+		if (TryFindClass(typeName, typeParameterCount, out type))
+			supertypes.UnionWith(type.BaseTypes);
+	}
+
+	/// <summary>
+	/// Adds the interfaces that the type implements.
+	/// </summary>
+	public void CollectImplementedTypes(string typeName, int typeParameterCount, HashSet<TypeReference> interfaces)
+	{
+		TargetType type;
+		if (TryFindClass(typeName, typeParameterCount, out type))
+			interfaces.UnionWith(type.BaseTypes.Where(baseType => type.BaseClass == null || baseType.Name != type.BaseClass.Name));
+	}
+
+	/// <summary>
+	/// A type whose variables hold values, not references: the primitives and their wrappers,
+	/// and value types that the code declares.
+	/// </summary>
+	public bool IsValueType(string typeName)
+	{
+		TargetType type = LookupType(typeName);
+		return JavaTypes.IsValueType(typeName) || (type != null && type.Kind == TypeKind.DotNetStructType);
+	}
+
+	/// <summary>
+	/// A declared value type gets a new instance when its variable is declared without one.
+	/// </summary>
+	public bool NeedsConstruction(string typeName)
+	{
+		TargetType type = LookupType(typeName);
+		return type != null && type.Kind == TypeKind.DotNetStructType;
+	}
+
+	/// <summary>
+	/// The methods that the conversion generates and calls itself, already qualified.
+	/// </summary>
+	public bool IsExcludedMethod(string name)
+	{
+		return name == PyFormatting.InitializerMethodName || name == "_static_initializer";
+	}
+
+	/// <summary>
+	/// A class member used without a qualifier where no instance is at hand (a static method,
+	/// or a static context) is qualified with the class name.
+	/// </summary>
+	public void QualifyCall(ref string code, int position, string callerClassName, bool isStaticContext, JavaToPythonPasses.ConversionState state)
+	{
+		if (callerClassName.Length == 0 || position < 0 || position >= code.Length || TextUtilities.PreviousNonSpaceChar(code, position - 1) == '.')
+			return;
+		if (isStaticContext || (state != null && state.IsStaticMethod))
+			code = code.Insert(position, ConversionContext.Current.TypePath.Length > 0 ? ConversionContext.Current.TypePath + "." : callerClassName + ".");
+	}
+
+	public void QualifyUnresolvedReference(ref string code, int position, string className, bool isStaticContext, JavaToPythonPasses.ConversionState state)
+	{
+		QualifyCall(ref code, position, className, isStaticContext, state);
+	}
+}
+
+/// <summary>
+/// The types of variables and expressions, as the declarations recorded them.
+/// </summary>
+static partial class TypeInference
+{
+	/// <summary>
+	/// The declared type of an expression: a variable or field, qualified by this or not, with
+	/// any indexers after it ("a[i]" is an element of array a, "list[0]" of list).
+	/// </summary>
+	public static bool InferType(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowCalls, bool allowLiterals)
+	{
+		typeName = typeArguments = arraySuffix = "";
+		string text = expression.Trim();
+		if (TextUtilities.StartsWithAt(text, 0, JavaKeywords.THIS_KEYWORD + ".", false, true, true))
+			text = text.Substring(JavaKeywords.THIS_KEYWORD.Length + 1);
+		string name = Identifiers.GetIdentifierAt(text, 0);
+		if (name.Length == 0 || name.Length != text.Length && text[name.Length] != '[')
+			return false;
+		TargetDataMember variable = TargetData.Instance.FindVariable(name);
+		if (variable == null || variable.VariableType == null || variable.VariableType.Type.Length == 0)
+			return false;
+		typeName = variable.VariableType.Type;
+		typeArguments = variable.VariableType.GenericSuffix;
+		arraySuffix = variable.VariableType.ArraySuffix;
+		for (int index = name.Length; index < text.Length && text[index] == '['; index = Brackets.FindClosing(text, index) + 1)
+		{
+			if (Brackets.FindClosing(text, index) < 0)
+				return false;
+			if (arraySuffix.Length >= 2)
+				arraySuffix = arraySuffix.Substring(2);
+			else if (typeArguments.Length > 0)
+			{
+				string elementType, elementArguments, elementSuffix;
+				CodeAnalysis.SplitType(GenericHelper.GetElementDeclaration(typeArguments), out elementType, out elementArguments, out elementSuffix);
+				typeName = elementType;
+				typeArguments = elementArguments;
+				arraySuffix = elementSuffix;
+			}
+			else
+				return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Reads a variable with its indexers, "a[i]": its name, the indexers, and the type of the
+	/// element that the expression reaches.
+	/// </summary>
+	public static bool TryParseVariable(string expression, out string typeName, out string name, out string indexers, bool allowCalls, bool allowLiterals)
+	{
+		string text = expression.Trim();
+		name = Identifiers.GetIdentifierAt(text, 0);
+		indexers = name.Length < text.Length ? text.Substring(name.Length) : "";
+		string typeArguments, arraySuffix;
+		if (!InferType(text, out typeName, out typeArguments, out arraySuffix, allowCalls, allowLiterals))
+			return false;
+		typeName += arraySuffix;
+		return true;
+	}
+
+	public static PrimitiveType GetDataType(string typeName)
+	{
+		return JavaTypes.GetBasicType(typeName);
+	}
+
+	public static bool IsNumeric(PrimitiveType type)
+	{
+		return JavaTypes.IsNumeric(type);
+	}
+
+	/// <summary>
+	/// The basic type of an expression: a literal's, or a variable's declared type.
+	/// </summary>
+	public static PrimitiveType GetExpressionDataType(string expression)
+	{
+		string text = expression.Trim();
+		if (text.StartsWith("\""))
+			return PrimitiveType.String;
+		if (text.StartsWith("'"))
+			return PrimitiveType.Char;
+		if (text == "true" || text == "false")
+			return PrimitiveType.Boolean;
+		if (text.Length > 0 && char.IsDigit(text[0]))
+			return text.IndexOf('.') > -1 || text.EndsWith("d") || text.EndsWith("D") || text.EndsWith("f") || text.EndsWith("F") ? PrimitiveType.Double : text.EndsWith("L") || text.EndsWith("l") ? PrimitiveType.Long : PrimitiveType.Int;
+		string typeName, typeArguments, arraySuffix;
+		if (InferType(text, out typeName, out typeArguments, out arraySuffix, false, false) && arraySuffix.Length == 0)
+			return JavaTypes.GetBasicType(typeName);
+		return PrimitiveType.None;
+	}
+
+	public static bool IsIntegral(string expression)
+	{
+		PrimitiveType type = GetExpressionDataType(expression);
+		return type == PrimitiveType.Int || type == PrimitiveType.Long || type == PrimitiveType.Short || type == PrimitiveType.Byte;
+	}
+
+	public static bool IsPrimitiveVariable(string expression)
+	{
+		return JavaTypes.IsPrimitive(GetExpressionDataType(expression)) && !Expressions.IsLiteral(expression);
+	}
+
+	/// <summary>
+	/// Whether the code can use the type by its simple name: an import names it or its package,
+	/// or a snippet, which has no imports, uses it from java.util when that import is assumed.
+	/// </summary>
+	public static bool IsImported(string simpleName, string qualifiedName)
+	{
+		string package = qualifiedName.Substring(0, System.Math.Max(0, qualifiedName.LastIndexOf('.')));
+		if (Imports.Contains(qualifiedName) || Imports.Contains(package + ".*"))
+			return true;
+		return App.IsSnippetConversion && package == "java.util" && Options.JavaSourceOptions.AssumeJavaUtilImport;
+	}
+
+	/// <summary>
+	/// The imports that the file being converted declares.
+	/// </summary>
+	public static readonly HashSet<string> Imports = new HashSet<string>();
 }
 
 /// <summary>

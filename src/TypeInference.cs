@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// What the converter can tell about types from the source it has seen.
 /// </summary>
-internal static class TypeInference
+internal static partial class TypeInference
 {
     /// <summary>
     /// An import that Python does not need: a class of java.lang, or of the package being

@@ -30,7 +30,7 @@ static class VariableDeclarations
             case "Object": return "None";
         }
 
-        if (TypeRegistry.Instance.IsEnum(typeName))
+        if (TargetData.Instance.IsEnum(typeName))
             return "0";
 
         return "None";

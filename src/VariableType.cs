@@ -19,6 +19,7 @@ internal sealed class VariableType : VariableBase
 	private bool isSet; // flag indicating that the type is HashSet or TreeSet
 	private bool isCollectionInterface; // flag indicating that the var Type was declared as Collection
 	private bool isAbstractList; // flag indicating that the var Type was declared as AbstractList
+	private bool isMap; // flag indicating that the var Type is a Java Map
 
 	private VariableType arrayElementType;
 	private VariableType listElementType;
@@ -62,7 +63,7 @@ internal sealed class VariableType : VariableBase
 			ArraySuffix = arraySuffix;
 		}
 
-		ClassDeclaration declaration;
+		TargetType declaration;
 		bool declarationFound;
 		FindDeclaration(out declaration, out declarationFound);
 
@@ -73,7 +74,7 @@ internal sealed class VariableType : VariableBase
 			baseType = null;
 		memberMappings = GetMemberMappings(Type, GenericSuffix, baseType);
 
-		if (declarationFound && declaration.Kind == DeclarationKind.EnumType)
+		if (declarationFound && declaration.Kind == TypeKind.EnumType)
 			IsEnum = true;
 
 		PrimitiveType basicType = JavaTypes.GetBasicType(Type);
@@ -142,7 +143,7 @@ internal sealed class VariableType : VariableBase
 		{
 			ClassifyType(baseType.Type);
 
-			ClassDeclaration foundClass;
+			TargetType foundClass;
 			if (!Ordinal.StartsWithText(baseType.Type, "java.") && TargetData.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
 			{
 				System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
@@ -183,6 +184,8 @@ internal sealed class VariableType : VariableBase
 			isCollectionInterface = true;
 		else if (typeName == "java.util.AbstractList" || typeName == "AbstractList")
 			isAbstractList = true;
+		else if (JavaTypes.IsMapType(typeName))
+			isMap = true;
 	}
 
 	public bool HasEnumElements
@@ -264,7 +267,7 @@ internal sealed class VariableType : VariableBase
 							return null;
 						}
 
-						MemberRenamer.RenameProperty(ref line, varEnd, "length", "Length");
+						MethodRewriter.RenameProperty(ref line, varEnd, "length", "Length");
 
 						return null;
 					}
@@ -390,7 +393,7 @@ internal sealed class VariableType : VariableBase
 						return;
 					}
 
-					if (MemberRenamer.RenameMethod(ref line, varEnd, "clone", "copy", 0))
+					if (MethodRewriter.RenameMethod(ref line, varEnd, "clone", "copy", 0))
 						return;
 
 					if (variable.ArrayRank > 1 && line.Contains(".length"))
@@ -452,11 +455,11 @@ internal sealed class VariableType : VariableBase
 					}
 				}
 				else if (variable.isWrapper) // if the type is a wrapper of a basic type
-					JavaLibraryConversion.ConvertWrapperMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertUnboxingMethods(ref line, varName, ref varStart, ref varEnd);
 
 				if (variable.isCollection) // if the underlying type of the var is from the Java Collections library
 				{
-					JavaLibraryConversion.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertListMethods(ref line, varName, ref varStart, ref varEnd);
 
 					if (varEnd < line.Length && TextUtilities.MatchesAt(line, varEnd, ".append(", false, true, true))
 					{
@@ -502,17 +505,19 @@ internal sealed class VariableType : VariableBase
 					}
 				}
 				else if (variable.isSet) // if the underlying type of the var is HashSet or TreeSet
-					JavaLibraryConversion.ConvertSetMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isCollectionInterface) // if the var Type is Collection
-					JavaLibraryConversion.ConvertCollectionInterfaceMethods(ref line, varName, ref varStart, ref varEnd);
+					JavaLibraryConversion.ConvertCollectionMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isAbstractList) // if the var Type is AbstractList
-					JavaLibraryConversion.ConvertAbstractListMethods(ref line, varName, varStart, varEnd);
+					JavaLibraryConversion.ConvertIndexedListMethods(ref line, varName, varStart, varEnd);
 				else if (variable.isDate) // if the var Type is Date
 					JavaLibraryConversion.ConvertDateMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isCalendar) // if the var Type is Calendar
 					JavaLibraryConversion.ConvertCalendarMethods(ref line, varName, ref varStart, ref varEnd);
 				else if (variable.isLocalDateTime) // if the var Type is LocalDateTime
 					JavaLibraryConversion.ConvertLocalDateTimeMethods(ref line, varName, ref varStart, ref varEnd);
+				else if (variable.isMap) // if the var Type is a Map
+					JavaLibraryConversion.ConvertMapMethods(ref line, varName, ref varStart, ref varEnd);
 			}
 		}
 		finally
@@ -522,6 +527,198 @@ internal sealed class VariableType : VariableBase
 				varStart++;
 				varEnd--;
 			}
+		}
+	}
+
+	/// <summary>
+	/// The declared type's name, "List" of "List&lt;String&gt;".
+	/// </summary>
+	public string TypeName => Type;
+
+	public string FullName => Type;
+
+	/// <summary>
+	/// Converts the member accesses that follow the expression between start and end (a
+	/// variable, a creation or a call that has this type).
+	/// </summary>
+	public void ConvertMemberReferences(ref string line, string qualifier, ref int start, ref int end, string typeArguments)
+	{
+		if (start > -1 && end <= line.Length && end > start)
+			ConvertUsage(this, ref line, ref start, ref end);
+	}
+
+	public void ConvertCall(ref string line, string qualifier, ref int start, ref int end, string typeArguments)
+	{
+		ConvertMemberReferences(ref line, qualifier, ref start, ref end, typeArguments);
+	}
+
+	public void Convert(ref string line, string qualifier, ref int start, ref int end, string typeArguments)
+	{
+		ConvertMemberReferences(ref line, qualifier, ref start, ref end, typeArguments);
+	}
+
+	public static void Apply(VariableType type, ref string line, ref int start, ref int end)
+	{
+		ConvertUsage(type, ref line, ref start, ref end);
+	}
+
+	/// <summary>
+	/// The type of an element reached from this type: an array element, or a list's element.
+	/// </summary>
+	public bool TryGetElementType(string text, out string typeName, out string typeArguments, out string arraySuffix, bool allowCalls)
+	{
+		typeName = typeArguments = arraySuffix = "";
+		if (IsArray)
+		{
+			typeName = Type;
+			typeArguments = GenericSuffix;
+			arraySuffix = ArraySuffix.Length >= 2 ? ArraySuffix.Substring(2) : "";
+			return true;
+		}
+		if (listElementType == null)
+			return false;
+		typeName = listElementType.Type;
+		typeArguments = listElementType.GenericSuffix;
+		arraySuffix = listElementType.ArraySuffix;
+		return true;
+	}
+
+	/// <summary>
+	/// The type of the value that the expression has: this type, or its element when the text
+	/// indexes it.
+	/// </summary>
+	public bool TryGetReturnType(string text, bool isArrayAccess, out string typeName, out string typeArguments, out string arraySuffix, bool allowCalls)
+	{
+		if (isArrayAccess)
+			return TryGetElementType(text, out typeName, out typeArguments, out arraySuffix, allowCalls);
+		typeName = Type;
+		typeArguments = GenericSuffix;
+		arraySuffix = ArraySuffix;
+		return Type.Length > 0;
+	}
+
+	/// <summary>
+	/// The type of a member of this type that the code declares.
+	/// </summary>
+	public bool TryGetMemberType(string memberName, bool isMethod, out string typeName, out string typeArguments, out string fullTypeName, bool allowCalls)
+	{
+		typeName = typeArguments = fullTypeName = "";
+		TargetType declaration = TargetData.Instance.LookupType(Type);
+		if (declaration == null)
+			return false;
+		TargetDataMember member = TargetData.Instance.GetTypeMembers(declaration.Path).Find(candidate => candidate.Identifier == memberName);
+		if (isMethod || member == null || member.VariableType == null)
+			return false;
+		typeName = member.VariableType.Type;
+		typeArguments = member.VariableType.GenericSuffix;
+		fullTypeName = member.VariableType.Type + member.VariableType.ArraySuffix;
+		return true;
+	}
+
+	public bool TryGetMethodReturnType(string methodName, out string typeName, out string typeArguments, out string fullTypeName, bool allowCalls)
+	{
+		typeName = typeArguments = fullTypeName = "";
+		TargetType declaration = TargetData.Instance.LookupType(Type);
+		if (declaration == null)
+			return false;
+		TargetDataMethod method = TargetData.Instance.GetTypeMethods(declaration.Path).Find(candidate => candidate.Name == methodName && candidate.ReturnType != null);
+		if (method == null)
+			return false;
+		typeName = method.ReturnType.Type;
+		typeArguments = method.ReturnType.GenericSuffix;
+		fullTypeName = method.ReturnType.Type + method.ReturnType.ArraySuffix;
+		return true;
+	}
+}
+
+/// <summary>
+/// Finds another use of a variable inside the indexers that follow it, as the inner "a" of
+/// "a[a.length - 1]", which is converted before the outer use.
+/// </summary>
+static class NestedAccess
+{
+	public static bool TryFind(string line, int start, int end, out int nestedStart, out int nestedEnd)
+	{
+		nestedStart = nestedEnd = -1;
+		if (end >= line.Length || line[end] != '[')
+			return false;
+		int close = Brackets.FindClosing(line, end);
+		string name = line.Substring(start, end - start);
+		int found = close < 0 ? -1 : TextUtilities.IndexOfWord(line, name, end + 1, true);
+		if (found < 0 || found > close)
+			return false;
+		nestedStart = found;
+		nestedEnd = found + name.Length - 1;
+		return true;
+	}
+}
+
+/// <summary>
+/// Applies the user's member replacements to a use of a member of a variable.
+/// </summary>
+static class MemberMappingConverter
+{
+	/// <summary>
+	/// "v.name(args)" (or the field "v.name") becomes "v.newName(args)", or, when the replacement
+	/// is not an instance member, "Class.newName(v, args)".
+	/// </summary>
+	public static bool TryConvert(ref string line, List<Dorbevo.MemberReplacement> mappings, string variableName, ref int start, ref int end, out Dorbevo.MemberReplacement mapping)
+	{
+		mapping = null;
+		if (end >= line.Length || line[end] != '.')
+			return false;
+		string member = Identifiers.GetIdentifierAt(line, end + 1);
+		int memberEnd = end + 1 + member.Length;
+		bool isCall = TextUtilities.NextNonSpaceChar(line, memberEnd) == '(';
+		int open = isCall ? line.IndexOf('(', memberEnd) : -1;
+		int argumentCount = !isCall ? 0 : Brackets.GetArguments(line, open).Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.GetArguments(line, open), ',', false).Length;
+		foreach (Dorbevo.MemberReplacement candidate in mappings)
+		{
+			if (candidate.OriginalName != member || candidate.OriginalIsMethod != isCall || (isCall && candidate.ExpectedArgumentCount > -1 && candidate.ExpectedArgumentCount != argumentCount))
+				continue;
+			mapping = candidate;
+			if (candidate.ReplacementIsInstance || !isCall || candidate.ReplacementClass.Length == 0)
+				line = line.Substring(0, end + 1) + candidate.ReplacementName + line.Substring(memberEnd);
+			else
+			{
+				string arguments = Brackets.GetArguments(line, open);
+				int close = Brackets.FindClosing(line, open);
+				string call = candidate.ReplacementClass + "." + candidate.ReplacementName + "(" + variableName + (arguments.Length > 0 ? ", " + arguments : "") + ")";
+				line = line.Substring(0, start) + call + line.Substring(close + 1);
+				end = start + call.Length;
+			}
+			return true;
+		}
+		return false;
+	}
+}
+
+/// <summary>
+/// The members that every Java object has, on a variable of a reference type: "a.equals(b)"
+/// becomes "a == b", "a.hashCode()" "hash(a)", "a.toString()" "str(a)", unless the code
+/// declares them for the variable's type.
+/// </summary>
+static class ObjectMethods
+{
+	public static void Convert(ref string line, string variableName, ref int start, ref int end)
+	{
+		if (end >= line.Length || line[end] != '.' || TargetData.Instance.FindMethod(variableName + "." + Identifiers.GetIdentifierAt(line, end + 1), false) != null)
+			return;
+		if (TextUtilities.StartsWithAt(line, end, ".equals(", false, true, true))
+		{
+			int open = line.IndexOf('(', end);
+			int close = Brackets.FindClosing(line, open);
+			if (close < 0)
+				return;
+			line = line.Substring(0, end) + " == " + Brackets.GetArguments(line, open) + line.Substring(close + 1);
+		}
+		else if (TextUtilities.StartsWithAt(line, end, ".hashCode()", false, true, true) || TextUtilities.StartsWithAt(line, end, ".toString()", false, true, true))
+		{
+			string function = line[end + 1] == 'h' ? "hash" : "str";
+			int close = line.IndexOf(')', end);
+			line = line.Substring(0, start) + function + "(" + variableName + ")" + line.Substring(close + 1);
+			start += function.Length + 1;
+			end = start + variableName.Length;
 		}
 	}
 }

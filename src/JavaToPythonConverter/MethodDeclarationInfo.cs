@@ -269,7 +269,7 @@ namespace JavaToPythonConverter
                 // call's arguments so the return type can still be resolved.
                 if (HasReturnType && typeArguments.Length == 0 && TypeParameterCount > 0)
                 {
-                    typeArguments = TypeArgumentInference.Infer(code, position, callEnd, Parameters);
+                    typeArguments = TypeInference.InferTypeArguments(code, position, callEnd, Parameters);
                 }
                 int previousCallStart = callStart;
                 ReturnType.ConvertCall(ref code, qualifier, ref callStart, ref callEnd, typeArguments);
@@ -297,7 +297,7 @@ namespace JavaToPythonConverter
 
             if (Parameters != null && position < code.Length && TextUtilities.IsWordAt(code, position, name, false, true, true))
             {
-                int openParenPosition = ArgumentListParser.FindArgumentList(code, position, name, out typeArguments);
+                int openParenPosition = MethodCallLocator.FindArgumentList(code, position, name, out typeArguments);
                 // No argument list after the name means this is not a call, and the caller reports
                 // failure.
                 if (openParenPosition == -1)
@@ -328,7 +328,7 @@ namespace JavaToPythonConverter
                             // A trailing array creation in the varargs slot is passed through
                             // unchanged, since it already supplies the whole varargs array.
                             if (index == VarArgsIndex && index == argumentList.Length - 1
-                                && ExpressionParser.TryParseArrayCreation(argument, out parsedType, out parsedTypeArguments, out parsedArraySuffix, false, false)
+                                && JavaTypes.TryParseNewExpression(argument, out parsedType, out parsedTypeArguments, out parsedArraySuffix, false, false)
                                 && parsedArraySuffix.Length > 0)
                             {
                                 isArrayArgument = true;
@@ -392,7 +392,7 @@ namespace JavaToPythonConverter
                         if (qualifier.Length == 0 && !IsStatic)
                         {
                             selfQualifier = JavaKeywords.This;
-                            ImportReferences.RemoveExisting(Name, selfQualifier, imports);
+                            Replacement.RemoveExisting(Name, selfQualifier, imports);
                             imports.Add(new Replacement(selfQualifier, Name, ModuleName, true));
                         }
                         else
@@ -453,7 +453,7 @@ namespace JavaToPythonConverter
                         if (Parameters[parameterIndex].TypeName == typeParameterNames[nameIndex])
                         {
                             string typeName, typeArguments, arraySuffix;
-                            ArgumentListParser.SplitType(typeArgumentTexts[nameIndex], out typeName, out typeArguments, out arraySuffix);
+                            MethodCallLocator.SplitType(typeArgumentTexts[nameIndex], out typeName, out typeArguments, out arraySuffix);
                             parameter.SetType(typeName, typeArguments, arraySuffix);
                             break;
                         }
@@ -474,7 +474,7 @@ namespace JavaToPythonConverter
                     if (ReturnType.TypeName == typeParameterNames[index])
                     {
                         string typeName, typeArguments, arraySuffix;
-                        ArgumentListParser.SplitType(typeArgumentTexts[index], out typeName, out typeArguments, out arraySuffix);
+                        MethodCallLocator.SplitType(typeArgumentTexts[index], out typeName, out typeArguments, out arraySuffix);
                         ReturnType = new VariableType(typeName, typeArguments, arraySuffix, new ConversionContext());
                         return;
                     }
@@ -604,20 +604,18 @@ internal sealed class CallSignature
 /// </summary>
 internal sealed class MethodParameter
 {
-    public MethodParameter(string name, string typeName, string modifiers, string typeArguments, TypeReference type, bool isVarArgs)
+    public MethodParameter(string name, string typeName, string arraySuffix, string typeArguments, TypeReference type, bool isVarArgs)
     {
         Name = name;
         TypeName = typeName;
-        Modifiers = modifiers;
+        ArraySuffix = arraySuffix;
         TypeArguments = typeArguments;
         Type = type;
         IsVarArgs = isVarArgs;
-        ArraySuffix = "";
     }
 
     public string Name { get; }
     public string TypeName { get; private set; }
-    public string Modifiers { get; }
     public string TypeArguments { get; private set; }
     public string ArraySuffix { get; private set; }
     public TypeReference Type { get; private set; }

@@ -151,7 +151,7 @@ namespace JavaToPythonConverter
                     // qualifier was found. In that case the reference is passed on as unresolved.
                     // "this" and "super" are left unchanged.
                     if (qualifier.Length == 0 && scope == VariableScope.ClassLevel && Name != "this" && Name != "super" && index < code.Length && TextUtilities.IsIdentifierAt(code, index, Name, false, true, true))
-                        ReservedWords.QualifyUnresolvedReference(ref code, index, className, isAssignment, context);
+                        TargetData.Instance.QualifyUnresolvedReference(ref code, index, className, isAssignment, context);
                 }
             }
         }
