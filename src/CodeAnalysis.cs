@@ -178,4 +178,60 @@ internal static class CodeAnalysis
         for (int i = 0; i < lines.Count; i++)
             lines[i] = lines[i].TrimEnd('\r', ' ', '\t');
     }
+
+    /// <summary>
+    /// An "else:" whose block is one if-chain becomes "elif": the "else:" line is consumed (true),
+    /// the "if" line after it becomes "elif" at its place, and the chain moves out one level.
+    /// </summary>
+    public static bool MergeElseIf(string line, List<string> lines, ref int index, string comment)
+    {
+        if (line.Trim() != "else:" || comment.Length > 0)
+            return false;
+        string indentation = TextUtilities.GetIndentation(line);
+        int next = NextNonBlankLine(lines, index + 1);
+        if (next < 0 || !lines[next].TrimStart().StartsWith("if ") || !lines[next].TrimEnd().EndsWith(":"))
+            return false;
+        string inner = TextUtilities.GetIndentation(lines[next]);
+        if (inner.Length <= indentation.Length || !inner.StartsWith(indentation))
+            return false;
+        int end = next + 1;
+        while (end < lines.Count && (lines[end].Trim().Length == 0 || TextUtilities.GetIndentation(lines[end]).Length > indentation.Length))
+        {
+            string code = lines[end].Trim();
+            if (code.Length > 0 && TextUtilities.GetIndentation(lines[end]) == inner && !code.StartsWith("elif ") && code != "else:" && !code.StartsWith("#"))
+                return false;
+            end++;
+        }
+        int unit = inner.Length - indentation.Length;
+        for (int n = next; n < end; n++)
+        {
+            if (lines[n].Trim().Length > 0 && lines[n].Length >= unit)
+                lines[n] = lines[n].Substring(unit);
+        }
+        lines[next] = indentation + "el" + lines[next].TrimStart();
+        return true;
+    }
+
+    /// <summary>
+    /// "x.length()" and the array field "x.length" left after the typed conversions become
+    /// "len(x)".
+    /// </summary>
+    public static void ConvertLengthCalls(ref string line)
+    {
+        int index = -1;
+        while ((index = TextUtilities.IndexOfCode(line, ".length", index + 1, true, true)) > -1)
+        {
+            int end = index + ".length".Length;
+            if (end < line.Length && TextUtilities.IsIdentifierChar(line[end]))
+                continue;
+            bool isCall = TextUtilities.StartsWithAt(line, end, "()", false, true, true);
+            string target = Expressions.IdentifierBefore(line, index + 1);
+            if (target.Length == 0 || (!isCall && TextUtilities.NextNonSpaceChar(line, end) == '('))
+                continue;
+            int start = index - target.Length;
+            string replacement = "len(" + target + ")";
+            line = line.Substring(0, start) + replacement + line.Substring(end + (isCall ? 2 : 0));
+            index = start + replacement.Length - 1;
+        }
+    }
 }

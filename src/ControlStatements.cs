@@ -69,4 +69,13 @@ internal static class ControlStatements
         lines.Insert(end + 1, indentation + "}");
         lines.Insert(next, indentation + "{");
     }
+
+    /// <summary>
+    /// A class-level line that assigns through this ("this.x = 1;"), as in an initializer block.
+    /// </summary>
+    public static void CheckClassLevelAssignment(ref string line, out bool assignsToThis)
+    {
+        string code = line.Trim();
+        assignsToThis = TextUtilities.StartsWithAt(code, 0, JavaKeywords.THIS_KEYWORD + ".", false, true, true) && Expressions.GetAssignmentAfter(code, code.IndexOf('.') + 1 + Identifiers.GetIdentifierAt(code, code.IndexOf('.') + 1).Length, out bool _).Length > 0;
+    }
 }

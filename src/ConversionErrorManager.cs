@@ -134,10 +134,12 @@ internal static class ConversionErrorManager
         MarkErrorFileUsed(HelperKind.MainFunction);
         SetFilename(HelperKind.MainFunction, _primaryCode.ToLower() + "_main" + App.HeaderFileExtension);
 
-        // A non-empty package gives a qualified call, so package "app" produces "app.main([])".
-        string codeSpace = ConversionContext.Current.PackageName;
-        if (codeSpace.Length > 0)
-            codeSpace = codeSpace + ".";
+        // The call goes to the class that declares main: "App.main([])". Beside a converted file,
+        // the main function imports that class from its module.
+        string className = ConversionContext.Current.ClassName;
+        string codeSpace = className.Length > 0 ? className + "." : "";
+        if (!App.IsSnippetConversion && className.Length > 0 && ConversionContext.Current.ModuleName.Length > 0)
+            _callToMain += "from " + ConversionContext.Current.ModuleName + " import " + className + "\r\n\r\n";
 
         _callToMain += "def main():";
         _callToMain += "\r\n" + PyFormatting.Indent + codeSpace + "main([])";
@@ -184,7 +186,7 @@ internal static class ConversionErrorManager
 /// <summary>
 /// The last step of a conversion: a snippet gets the helper classes and main function that it
 /// used appended; for a file, the folder conversion writes them beside the output instead.
-/// "ignore" marker lines go.
+/// "ignore" marker lines go, and the placeholder "python_print" becomes print.
 /// </summary>
 internal static class OutputCleanup
 {
@@ -194,6 +196,10 @@ internal static class OutputCleanup
             ConversionErrorManager.AppendErrorContentToConvertedCode(ref pythonCode);
         var lines = new List<string>(TextUtilities.ConvertToLinesArray(pythonCode));
         lines.RemoveAll(line => line == "ignore");
+        // The console calls are written as "python_print" so that no rewrite of user names
+        // touches them; in the output they are print.
+        for (int i = 0; i < lines.Count; i++)
+            lines[i] = TextUtilities.ReplaceWord(lines[i], "python_print", "print", true, true);
         pythonCode = string.Join("\r\n", lines);
     }
 }

@@ -1,3 +1,4 @@
+using JavaToPythonConverter;
 using System.Collections.Generic;
 using System.Text;
 

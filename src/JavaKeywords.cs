@@ -46,4 +46,18 @@ internal static class JavaKeywords
     public const string Throws = THROWS_KEYWORD;
     public const string Void = VOID_KEYWORD;
     public const string While = WHILE_KEYWORD;
+
+    private static readonly System.Collections.Generic.HashSet<string> _statementKeywords = new System.Collections.Generic.HashSet<string>
+    {
+        "if", "else", "for", "while", "do", "switch", "case", "catch", "try", "finally", "return", "throw", "new", "synchronized",
+        "this", "super", "assert", "break", "continue", "instanceof", "class", "interface", "enum", "import", "package"
+    };
+
+    /// <summary>
+    /// Whether the word is a Java keyword that can stand before a '(' without being a call.
+    /// </summary>
+    public static bool IsKeyword(string word)
+    {
+        return _statementKeywords.Contains(word);
+    }
 }

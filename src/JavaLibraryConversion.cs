@@ -650,6 +650,29 @@ internal static class JavaLibraryConversion
 	/// wrapper call, so the checks that follow and the caller see correct positions. For example,
 	/// "x.intValue()" becomes "int(x)", and startIndex advances by 4.
 	/// </summary>
+	/// <summary>
+	/// The same for every "x.intValue()" and the other unboxing calls of the line.
+	/// </summary>
+	public static void ConvertUnboxingMethods(ref string code)
+	{
+		foreach (string method in new[] { ".intValue()", ".longValue()", ".doubleValue()", ".floatValue()", ".shortValue()", ".byteValue()", ".booleanValue()", ".charValue()" })
+		{
+			int index = -1;
+			while ((index = TextUtilities.IndexOfOutsideLiterals(code, method, index + 1, false, true)) > -1)
+			{
+				string identifier = Expressions.IdentifierBefore(code, index + 1);
+				if (identifier.Length == 0)
+					continue;
+				int startIndex = index - identifier.Length;
+				int endIndex = index;
+				string before = code;
+				ConvertUnboxingMethods(ref code, identifier, ref startIndex, ref endIndex);
+				if (code == before)
+					break;
+			}
+		}
+	}
+
 	public static void ConvertUnboxingMethods(ref string code, string identifier, ref int startIndex, ref int endIndex)
 	{
 		if (endIndex == code.Length)
@@ -2203,7 +2226,7 @@ internal static class JavaLibraryConversion
 		{
 			if (name.IndexOf('.') == -1)
 			{
-				if (ConversionContext.Current.IsUserDefinedType(name))
+				if (TargetData.Instance.IsUserDefinedType(name))
 					return "";
 				else if (packageName == "java.lang")
 					return PythonName;

@@ -278,8 +278,8 @@ internal static class JavaCode
 internal static class CodeCompare
 {
     /// <summary>
-    /// Whether the source declares a type at its top level; a snippet without one is a list of
-    /// statements and converts as the body of a method.
+    /// Whether the source declares a type (or, in a snippet, a method) at its top level; a snippet
+    /// without one is a list of statements and converts as the body of a method.
     /// </summary>
     public static bool HasTypeDeclarations(string code)
     {
@@ -290,9 +290,195 @@ internal static class CodeCompare
             if (text == "{") depth++;
             else if (text == "}") depth--;
             else if (depth == 0 && text.Length > 0 && !text.StartsWith(Comments.LineCommentToken) && !text.StartsWith("@")
-                && JavaSyntax.IsTypeDeclaration(JavaSyntax.ClassifyLine(text, true, "")))
+                && (JavaSyntax.IsTypeDeclaration(JavaSyntax.ClassifyLine(text, true, "")) || JavaSyntax.ClassifyLine(text, true, "") == SectionType.MethodHeader))
                 return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// A pass over the declarations that fills the symbol table with one category of symbols:
+    /// the types, their base types, the members, the members that the types inherit, and the
+    /// initial values of instance fields. The passes run in that order, each on the same code.
+    /// </summary>
+    public static void CollectSymbols(string code, MemberSearchScope category, bool hasTypeDeclarations, string filePath, string typePrefix)
+    {
+        var lines = new List<string>(TextUtilities.ConvertToLinesArray(code));
+        var state = new JavaToPythonPasses.ConversionState();
+        var typeBodies = new Stack<bool>();
+        string pendingHeader = "";
+        SectionType pendingKind = SectionType.Other;
+        ConversionContext.Current.Reset();
+        App.SuppressParameterNotes = true;
+        try
+        {
+            for (int i = 0; i < lines.Count; i++)
+            {
+                if (App.IsCancelled)
+                    return;
+                string text = lines[i].Trim();
+                if (text.Length == 0 || text == "ignore" || text.StartsWith(Comments.LineCommentToken) || text.StartsWith("@"))
+                    continue;
+                if (text == "{")
+                {
+                    bool isType = pendingHeader.Length > 0;
+                    typeBodies.Push(isType);
+                    if (isType)
+                        EnterType(pendingHeader, pendingKind, category, typeBodies.Count > 1);
+                    pendingHeader = "";
+                    continue;
+                }
+                if (text.StartsWith("}"))
+                {
+                    if (typeBodies.Count > 0 && typeBodies.Pop())
+                        ConversionContext.Current.PopType();
+                    continue;
+                }
+                bool atTypeLevel = typeBodies.Count > 0 ? typeBodies.Peek() : hasTypeDeclarations;
+                if (!atTypeLevel)
+                    continue;
+                string className = ConversionContext.Current.ClassName;
+                SectionType kind = JavaSyntax.ClassifyLine(text, true, className);
+                if (JavaSyntax.IsTypeDeclaration(kind) && kind != SectionType.RecordHeader)
+                {
+                    pendingHeader = text;
+                    pendingKind = kind;
+                }
+                else if (kind == SectionType.PackageStatement)
+                    ConversionContext.Current.SetPackage(JavaSyntax.GetPackageName(text));
+                else if (ConversionContext.Current.CurrentTypeKind == TypeKind.EnumType && !EnumConstantsEnded(lines, i))
+                    CollectEnumConstants(text, category);
+                else if (kind == SectionType.MethodHeader || kind == SectionType.AbstractMethodHeader || kind == SectionType.APIDeclaration)
+                {
+                    if (category == MemberSearchScope.Members)
+                    {
+                        string declaration = TextUtilities.GetStatementText(lines, i);
+                        List<string> modifiers;
+                        JavaSyntax.RemoveModifiers(declaration, out modifiers);
+                        TargetData.Instance.AddMethod(declaration, JavaSyntax.GetMethodName(declaration), className, modifiers.Contains("private"), modifiers.Contains("static"), false, false,
+                            ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType);
+                    }
+                    if (ConversionContext.Current.CurrentTypeKind == TypeKind.EnumType)
+                        MarkComplexEnum(category);
+                    int open = CodeAnalysis.NextNonBlankLine(lines, i + 1);
+                    if (open > -1 && lines[open].Trim() == "{")
+                        i = System.Math.Max(i, JavaSyntax.FindClosingBraceLine(lines, open));
+                }
+                else if (kind == SectionType.FieldDeclaration && (category == MemberSearchScope.Members || category == MemberSearchScope.FieldInitializers))
+                {
+                    if (ConversionContext.Current.CurrentTypeKind == TypeKind.EnumType)
+                        MarkComplexEnum(category);
+                    string field = lines[i];
+                    bool handled, isInstanceMember;
+                    string typeHint;
+                    StatementConversions.ConvertFieldDeclaration(ref field, className, category, false, lines, ref i, state, out handled, out isInstanceMember, out typeHint);
+                }
+            }
+        }
+        finally
+        {
+            App.SuppressParameterNotes = false;
+        }
+    }
+
+    /// <summary>
+    /// A type's body starts: the type is recorded (its kind, type parameters and whether it is
+    /// an inner class), with its base types, and its members take the inherited ones.
+    /// </summary>
+    private static void EnterType(string header, SectionType kind, MemberSearchScope category, bool isNested)
+    {
+        List<string> modifiers;
+        JavaSyntax.RemoveModifiers(header, out modifiers);
+        string name = JavaSyntax.GetDeclaredTypeName(header);
+        List<string> typeParameters;
+        Dictionary<string, List<string>> bounds;
+        GenericHelper.ParseTypeParameters(header, out typeParameters, out bounds);
+        TypeKind typeKind = kind == SectionType.InterfaceHeader ? TypeKind.InterfaceType : kind == SectionType.EnumHeader ? TypeKind.EnumType : TypeKind.ClassType;
+        bool isStatic = modifiers.Contains("static") || typeKind != TypeKind.ClassType;
+        bool outerIsInterface = ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType;
+        ConversionContext.Current.PushType(name, typeParameters, bounds, typeKind, modifiers.Contains("abstract"), isStatic, false, null);
+        string path = ConversionContext.Current.TypePath;
+        if (category == MemberSearchScope.TypesAndStaticMembers)
+            TargetData.Instance.AddType(path, ConversionContext.Current.PackageName, typeParameters.Count, typeKind, isNested && !isStatic && !outerIsInterface);
+        TargetType type = TargetData.Instance.FindType(path);
+        if (type == null)
+            return;
+        string line = header;
+        var interfaces = new List<string>();
+        string baseClass;
+        bool isSerializable, isFinal, isStaticClass;
+        StatementConversions.ConvertClassHeader(ref line, interfaces, out baseClass, out isSerializable, out isFinal, out isStaticClass);
+        if (typeKind == TypeKind.InterfaceType)
+        {
+            int extendsIndex = TextUtilities.IndexOfWord(header, JavaKeywords.EXTENDS_KEYWORD, 0, true);
+            if (extendsIndex > -1)
+                interfaces.AddRange(TextUtilities.SplitOutsideBrackets(header.Substring(extendsIndex + JavaKeywords.EXTENDS_KEYWORD.Length).TrimEnd('{', ' '), ',', false));
+            baseClass = "";
+        }
+        if (category == MemberSearchScope.BaseClasses)
+        {
+            if (baseClass.Length > 0)
+            {
+                string baseName, baseArguments;
+                CodeAnalysis.SplitNameAndArguments(baseClass, out baseName, out baseArguments);
+                type.BaseClass = new TypeReference(CodeAnalysis.QualifyName(baseName), baseName, baseName, baseArguments);
+                type.BaseTypes.Add(type.BaseClass);
+            }
+            foreach (string implemented in interfaces)
+            {
+                string interfaceName, interfaceArguments;
+                CodeAnalysis.SplitNameAndArguments(implemented, out interfaceName, out interfaceArguments);
+                type.BaseTypes.Add(new TypeReference(CodeAnalysis.QualifyName(interfaceName), interfaceName, interfaceName, interfaceArguments));
+            }
+        }
+        else if (category == MemberSearchScope.BaseClassMembers && type.BaseClass != null)
+            TargetData.Instance.InheritMembers(path, type.BaseClass.Name);
+        else if (category == MemberSearchScope.BaseInterfaceMembers)
+        {
+            foreach (TypeReference baseType in type.BaseTypes)
+            {
+                if (type.BaseClass == null || baseType.Name != type.BaseClass.Name)
+                    TargetData.Instance.InheritMembers(path, baseType.Name);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Whether the constant list of the enum whose body holds line index has ended before it.
+    /// </summary>
+    private static bool EnumConstantsEnded(List<string> lines, int index)
+    {
+        for (int i = index - 1; i >= 0; i--)
+        {
+            string text = lines[i].Trim();
+            if (text == "{")
+                return false;
+            if (text.EndsWith(";") || text == "}")
+                return true;
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// The constants on an enum line, "A, B(2), C;", are recorded; a constant with arguments or a
+    /// body makes the enum complex.
+    /// </summary>
+    private static void CollectEnumConstants(string text, MemberSearchScope category)
+    {
+        foreach (string constant in TextUtilities.SplitOutsideBrackets(text.TrimEnd(';', ' '), ',', false))
+        {
+            string name = Identifiers.GetIdentifierAt(constant, 0);
+            if (category == MemberSearchScope.Members && name.Length > 0)
+                TargetData.Instance.AddEnumConstant(name, ConversionContext.Current.TypePath);
+            if (constant.IndexOf('{') > -1)
+                MarkComplexEnum(category);
+        }
+    }
+
+    private static void MarkComplexEnum(MemberSearchScope category)
+    {
+        TargetType type = TargetData.Instance.FindType(ConversionContext.Current.TypePath);
+        if (type != null && category == MemberSearchScope.Members)
+            type.IsComplexEnum = true;
     }
 }

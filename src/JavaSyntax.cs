@@ -238,6 +238,7 @@ internal static class JavaSyntax
     {
         string qualifiedName = Identifiers.IdentifierEndingAt(line.Trim().TrimEnd(';', ' '), -1);
         string simpleName = qualifiedName.Substring(qualifiedName.LastIndexOf('.') + 1);
+        TypeInference.Imports.Add(qualifiedName);
         isKnown = importedTypes.TryGetValue(simpleName, out string known) && known == qualifiedName;
         if (!isKnown)
             importedTypes[simpleName] = qualifiedName;
@@ -336,5 +337,16 @@ internal static class JavaSyntax
                 return Identifiers.GetIdentifierAt(rest, keyword.Length + 1);
         }
         return "";
+    }
+
+    /// <summary>
+    /// The line without its leading modifiers, and the modifiers as written, space-separated.
+    /// </summary>
+    public static string RemoveModifiers(string line, out string modifiers)
+    {
+        List<string> found;
+        string rest = RemoveModifiers(line, out found);
+        modifiers = string.Join(" ", found);
+        return rest;
     }
 }

@@ -51,6 +51,12 @@ internal static class JavaToPythonPasses
         public bool InEnum;
         public bool InMethodBody;
         public bool NeedsStaticInitializerCall;
+
+        /// <summary>
+        /// Inside a method a static member needs its class name; in the class body, where the
+        /// class is still being defined, it is used by its bare name.
+        /// </summary>
+        public bool QualifyStaticCalls => InMethodBody;
     }
 
     /// <summary>
@@ -89,10 +95,10 @@ internal static class JavaToPythonPasses
         if (!isNested)
         {
             ConversionContext.Current.Reset();
-            _g308._g309();
-            _g308._g310();
-            _g308._g315();
-            // Wraps the whole input in a synthetic "__init__" method whose body comes from _g3284.
+            ScopeResets.ResetFile();
+            ScopeResets.ResetClass();
+            ScopeResets.ResetMethod();
+            // Wraps the whole input in a synthetic "__init__" method whose body comes from InstanceFieldTracker.InsertInstanceFieldComments.
             // InMethodBody is cleared so that the inserted header is classified as a method
             // header.
             if (App.IsSnippetConversion && InstanceFieldTracker.HasTopLevelInstanceFields)
@@ -234,7 +240,7 @@ internal static class JavaToPythonPasses
         SectionType kind = SectionType.Other;
         bool isFieldDeclaration = false;
         bool inTry = false;
-        _g308.Copyright_Dorbevo_Software_Solutions_g311();
+        ScopeResets.ResetLine();
         Comments.SplitTrailingComment(ref javaLine, out comment);
         // A comment carrying the type-hint prefix is not kept as a comment. Its remainder becomes
         // the type hint that MainPass places before "=".
@@ -252,18 +258,18 @@ internal static class JavaToPythonPasses
         // ConvertImport.
         if (!TextUtilities.StartsWithAt(javaLine, 0, "import ", true, true, true))
         {
-            Copyright_Dorbevo_Software_Solutions_g181.Copyright_Dorbevo_Software_Solutions_g191(ref javaLine, javaLines, lineIndex);
-            Copyright_Dorbevo_Software_Solutions_g181._g190(ref javaLine);
-            _g628.Copyright_Dorbevo_Software_Solutions_g636(ref javaLine, false);
+            Literals.JoinTextBlock(ref javaLine, javaLines, lineIndex);
+            Literals.ConvertEscapes(ref javaLine);
+            MethodOverloads.RemoveCallTypeArguments(ref javaLine, false);
         }
 
-        _g1594.Copyright_Dorbevo_Software_Solutions_g1601(ref javaLine, javaLines, lineIndex);
+        JavaConstructs.ConvertArrayInitializers(ref javaLine, javaLines, lineIndex);
         // Outside a method body the line may be a field or member, so this rewrite runs before
         // classification.
         if (!state.InMethodBody)
         {
             bool assignsToThis;
-            _g482._g505(ref javaLine, out assignsToThis);
+            ControlStatements.CheckClassLevelAssignment(ref javaLine, out assignsToThis);
         }
 
         string annotationText;
@@ -301,10 +307,10 @@ internal static class JavaToPythonPasses
 
         string anonymousBaseType, anonymousArguments;
         int anonymousStart, anonymousEnd, anonymousBodyStart;
-        // The line is commented out only when an anonymous class is detected and _g767 then
+        // The line is commented out only when an anonymous class is detected and AnonymousClasses.Convert then
         // reports that it could not convert it.
-        if (_g759._g765(javaLine, javaLines, lineIndex, out anonymousBaseType, out anonymousArguments, out anonymousStart, out anonymousEnd, out anonymousBodyStart)
-            && !_g759._g767(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
+        if (AnonymousClasses.TryFind(javaLine, javaLines, lineIndex, out anonymousBaseType, out anonymousArguments, out anonymousStart, out anonymousEnd, out anonymousBodyStart)
+            && !AnonymousClasses.Convert(ref javaLine, state.InMethodBody, state.IsStaticMethod, state.ImportedTypes, state.ImportedMembers, anonymousBaseType, anonymousArguments, javaLines, lineIndex, anonymousStart))
         {
             StatementReader.CommentOutBlock(ref javaLine, javaLines, lineIndex);
             ConversionErrors.AddError(ConversionNoteType.AnonymousInnerClassCouldNotBeConverted);
@@ -331,9 +337,9 @@ internal static class JavaToPythonPasses
             // An earlier step may have emptied the line. In that case it is appended as a blank
             // line without further rewriting.
             if (javaLine.Trim().Length == 0) return false;
-            _g1578._g1585(javaLine, javaLines, lineIndex);
+            LineChecks.CheckSyntax(javaLine, javaLines, lineIndex);
             bool lineConverted;
-            if (_g1594._g1622(ref javaLine, javaLines, ref lineIndex, out lineConverted)) return true;
+            if (JavaConstructs.ConvertSwitchExpression(ref javaLine, javaLines, ref lineIndex, out lineConverted)) return true;
             if (lineConverted) return false;
             ConvertLambdaParameters(ref javaLine, state);
 
@@ -387,7 +393,7 @@ internal static class JavaToPythonPasses
                         if (convertedToStatements) return true;
                         if (Options.PythonTargetOptions.IncludeTypeHints) state.RequiredImports.AddTyping();
                         isFieldDeclaration = true;
-                        _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
+                        AnonymousClasses.WritePending(javaLines, ref javaLineNumber);
                         break;
                     case SectionType.ImportStatement:
                         bool importRemoved;
@@ -407,7 +413,7 @@ internal static class JavaToPythonPasses
                         break;
                     case SectionType.PackageStatement:
                         if (App.IsSnippetConversion)
-                            _g770.Copyright_Dorbevo_Software_Solutions_g781();
+                            ModuleImports.Reset();
                         // The package name is recorded for later name resolution, and the package
                         // line itself never reaches the output.
                         string packageName = JavaSyntax.GetPackageName(javaLine);
@@ -527,7 +533,7 @@ internal static class JavaToPythonPasses
                 else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.RETURN_KEYWORD, true, false, true))
                 {
                     // The return value is rewritten only when the method's return type is known
-                    // and _g3454 reports a change.
+                    // and TryConvertValue reports a change.
                     if (state.ReturnType != null)
                     {
                         int returnPos = Ordinal.IndexOf(javaLine, JavaKeywords.RETURN_KEYWORD);
@@ -554,7 +560,7 @@ internal static class JavaToPythonPasses
                         // pops both, so these two stacks must stay paired.
                         SwitchStatement switchConverter = new SwitchStatement(javaLine, javaLines, lineIndex);
                         state.SwitchStack.Push(switchConverter);
-                        // When the option is off or _g1709 is false, the switch header line itself
+                        // When the option is off or the switch cannot become match/case, the switch header line itself
                         // is not emitted.
                         if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && switchConverter.CanConvertToMatch)
                             StatementConverter.ConvertSwitchToMatch(ref javaLine);
@@ -563,12 +569,12 @@ internal static class JavaToPythonPasses
                     else if (TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.CASE_KEYWORD, true, false, true))
                     {
                         // case
-                        _g1594.Copyright_Dorbevo_Software_Solutions_g1596(ref javaLine);
+                        JavaConstructs.ConvertCaseLabel(ref javaLine);
                         if (Ordinal.EndsWith(javaLine, ':'))
                         {
                             bool caseConverted;
                             StatementConverter.ConvertCaseLabel(ref javaLine, state.SwitchStack, javaLines, lineIndex, out caseConverted);
-                            // A true result from _g1752 means the case label was fully handled, so
+                            // A true result from ConvertCaseLabel means the case label was fully handled, so
                             // the line is dropped.
                             if (caseConverted) return true;
                         }
@@ -617,7 +623,7 @@ internal static class JavaToPythonPasses
                 StatementConverter.ConvertArrayCreation(ref javaLine);
                 StatementConverter.ConvertStatementTail(ref javaLine, javaLines, lineIndex, modifiedJavaCode, isDoWhileEnd, out trailingCode, state, "");
                 string suffix = ConversionContext.Current.StatementQualifier;
-                if (suffix.Length > 0) _g742._g743(ref javaLine, suffix);
+                if (suffix.Length > 0) JavaConstructs.QualifyCalls(ref javaLine, suffix);
                 StatementConversions.ConvertConstructorCalls(ref javaLine);
                 StatementConversions.ConvertCasts(ref javaLine);
             }
@@ -625,17 +631,17 @@ internal static class JavaToPythonPasses
             // enum headers skip it.
             if (kind == SectionType.Other || kind == SectionType.FieldDeclaration || kind == SectionType.AbstractMethodHeader || kind == SectionType.MethodHeader)
             {
-                _g770._g740(ref javaLine, inTry || isFieldDeclaration);
+                ModuleImports.QualifyStaticImports(ref javaLine, inTry || isFieldDeclaration);
             }
 
             if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
             {
                 if (App.IsSnippetConversion)
                 {
-                    _g108._g114(javaLine);
-                    if (kind == SectionType.Other) _g108._g115(javaLine);
+                    TypeUsage.RecordDeclaration(javaLine);
+                    if (kind == SectionType.Other) TypeUsage.RecordCreationsAndStaticCalls(javaLine);
                 }
-                _g1594.Copyright_Dorbevo_Software_Solutions_g1606(ref javaLine);
+                JavaConstructs.NoteThisInAnonymousClass(ref javaLine);
                 StatementConversions.ConvertInstanceOf(ref javaLine, modifiedJavaCode, javaLines, lineIndex, state);
                 // ".class.getName()" becomes ".__name__" before the member and type rewrites
                 // below, which would otherwise see the ".class" form.
@@ -643,7 +649,7 @@ internal static class JavaToPythonPasses
                 StatementConverter.ConvertAssignmentsWithinExpressions(ref javaLine, isFieldDeclaration || inTry);
                 TargetData.Instance.AddOuterInstanceArguments(ref javaLine, false);
                 TargetData.Instance.QualifyNestedTypeNames(ref javaLine, false);
-                _g1594._g1617(ref javaLine);
+                JavaConstructs.ConvertOuterThis(ref javaLine);
                 string className = ConversionContext.Current.ClassName;
                 var replacements = new List<Replacement>();
                 TargetData.Instance.ReplaceMemberReferences(ref javaLine, className, inTry || isFieldDeclaration, replacements, state);
@@ -658,17 +664,17 @@ internal static class JavaToPythonPasses
                 Replacement.ApplyAll(ref javaLine, replacements);
                 JavaLibraryConversion.ConvertArrayMethods(ref javaLine);
                 StatementConverter.ConvertUnsignedRightShift(ref javaLine);
-                _g1719._g1730(ref javaLine);
+                StatementConverter.ConvertMethodReferences(ref javaLine);
             }
         }
         if (kind == SectionType.Other)
         {
             if (!isNested) TargetData.Instance.RemoveOutOfScopeVariables();
-            _g1719._g1738(ref javaLine);
-            _g1719._g1739(ref javaLine);
-            _g130._g143(ref javaLine, inTry);
+            StatementConverter.ExtractIncrements(ref javaLine);
+            StatementConverter.ConvertExceptionMembers(ref javaLine);
+            Operators.ConvertIntegerDivision(ref javaLine, inTry);
             JavaLibraryConversion.ConvertStringStaticMethods(ref javaLine);
-            _g3288._g3298(ref javaLine);
+            JavaLibraryConversion.ConvertUnboxingMethods(ref javaLine);
             JavaLibraryConversion.ConvertEnumMethods(ref javaLine);
             JavaLibraryConversion.ConvertObjectMethods(ref javaLine, state.RequiredImports);
             StatementConversions.ConvertEnumMethods(ref javaLine);
@@ -677,7 +683,7 @@ internal static class JavaToPythonPasses
             // pass.
             if (TextUtilities.IndexOfWord(javaLine, "math.", 0, true) > -1)
                 state.RequiredImports.AddMath();
-            _g1594._g1610(ref javaLine);
+            JavaConstructs.ConvertSystemExit(ref javaLine);
             JavaLibraryConversion.ConvertCharacterMethods(ref javaLine, importTracker);
             JavaLibraryConversion.ConvertConsoleMethods(ref javaLine, importTracker);
             JavaLibraryConversion.ConvertStringLiterals(ref javaLine);
@@ -687,9 +693,9 @@ internal static class JavaToPythonPasses
         ReservedWords.ReplaceReservedWords(ref javaLine);
         if (kind == SectionType.Other || kind == SectionType.FieldDeclaration)
         {
-            _g1719._g1733(ref javaLine);
+            StatementConverter.ConvertClassLiterals(ref javaLine);
             StatementConversions.ConvertNewExpressions(ref javaLine);
-            _g1719._g1729(ref javaLine);
+            StatementConverter.RemoveConstructorTypeArguments(ref javaLine);
         }
         return false;
     }
@@ -730,11 +736,11 @@ internal static class JavaToPythonPasses
                     {
                         commentOnly = true;
                         javaLine = TextUtilities.ReplaceCode(javaLine, "//", "#", false, false, true);
-                        javaLine = Options._g1757._g1762(javaLine);
+                        javaLine = Options.PythonTargetOptions.FormatComment(javaLine);
                     }
                     if (javaLine.Trim().Length > 1 && !commentOnly)
                     {
-                        // When the line limit applies and App._g57 reports the limit reached, the
+                        // When the line limit applies and App.LineLimitReached reports the limit reached, the
                         // pass stops. The lines collected so far are still returned.
                         if (!ignoreLineLimit && App.LineLimitActive) { if (App.LineLimitReached(++lineCount, modifiedJavaCode)) break; }
                         App.SetCurrentLine(javaLine);
@@ -777,9 +783,9 @@ internal static class JavaToPythonPasses
                         }
 
                         NumericLiterals.ConvertSuffixes(ref javaLine);
-                        _g1719.Copyright_Dorbevo_Software_Solutions_g1741(ref javaLine);
+                        StatementConverter.ConvertNumericConstants(ref javaLine);
 
-                        if (_g2378._g2422(javaLine, javaLines, ref javaLineNumber, javaLineComment)) continue;
+                        if (CodeAnalysis.MergeElseIf(javaLine, javaLines, ref javaLineNumber, javaLineComment)) continue;
 
                         int arrowIndex = -1;
                         // The search requires an index greater than 0, because an arrow at the
@@ -840,10 +846,10 @@ internal static class JavaToPythonPasses
                                 javaLine = Ordinal.ReplaceAt(javaLine, markerIndex, "-:>".Length, "->");
                         }
 
-                        _g1719._g1743(ref javaLine);
+                        StatementConverter.ConvertSizeCalls(ref javaLine);
                         Operators.ConvertOperators(ref javaLine);
-                        _g2378._g2408(ref javaLine);
-                        Copyright_Dorbevo_Software_Solutions_g181._g184(ref javaLine);
+                        CodeAnalysis.ConvertLengthCalls(ref javaLine);
+                        Literals.ConvertCharArithmetic(ref javaLine);
 
                         ConversionErrors.WritePythonNotes(modifiedJavaCode);
                     }
@@ -853,12 +859,12 @@ internal static class JavaToPythonPasses
                     javaLine = TextUtilities.NormalizeFinalLine(javaLine);
 
                     if (!commentOnly)
-                        Options._g1757.Copyright_Dorbevo_Software_Solutions_g1771(ref javaLine);
+                        Options.PythonTargetOptions.ApplyClassOptions(ref javaLine);
 
                     if (commentOnly)
                     {
                         bool commentHandled;
-                        _g1594.Copyright_Dorbevo_Software_Solutions_g1621(javaLine, modifiedJavaCode, javaLines, j, out commentHandled);
+                        JavaConstructs.SkipEmptyComment(javaLine, modifiedJavaCode, javaLines, j, out commentHandled);
                         if (commentHandled) continue;
                     }
                 }
@@ -871,17 +877,17 @@ internal static class JavaToPythonPasses
                 }
 
                 if (!commentOnly)
-                    Options._g342._g432(ref javaLine, javaLines, j);
+                    Options.General.ApplyIndentation(ref javaLine, javaLines, j);
 
-                // When _g1578._g1592 returns true, the line is not appended.
-                if (_g1578._g1592(javaLine, modifiedJavaCode)) continue;
+                // When LineChecks.SkipRepeatedBlankLine returns true, the line is not appended.
+                if (LineChecks.SkipRepeatedBlankLine(javaLine, modifiedJavaCode)) continue;
 
                 if (modifiedJavaCode.Length == 0)
                     modifiedJavaCode.Append(javaLine);
                 else modifiedJavaCode.Append(Environment.NewLine + javaLine);
 
                 if (javaLineComment.Length > 0)
-                    modifiedJavaCode.Append(" " + Options._g1757._g1762("#" + javaLineComment));
+                    modifiedJavaCode.Append(" " + Options.PythonTargetOptions.FormatComment("#" + javaLineComment));
             }
             catch
             {
@@ -895,8 +901,8 @@ internal static class JavaToPythonPasses
             General_Functions.RecordPassTime(fileName, Environment.TickCount - startingTickCount, "FP");
         // The file header is prepended only when a file name is given. Fragments converted without
         // a name never get it.
-        if (fileName.Length > 0 && Options._g342.Copyright_Dorbevo_Software_Solutions_g351.Length > 0)
-            return Options._g342.Copyright_Dorbevo_Software_Solutions_g351 + finalCode;
+        if (fileName.Length > 0 && Options.General.FileHeader.Length > 0)
+            return Options.General.FileHeader + finalCode;
         return finalCode;
     }
 
@@ -918,8 +924,8 @@ internal static class JavaToPythonPasses
             output.Append(Environment.NewLine + Environment.NewLine + TextUtilities.Outdent(TextUtilities.GetIndentation(javaLine), PyFormatting.Indent.Length) + "_static_initializer()");
             state.NeedsStaticInitializerCall = false;
         }
-        _g308._g315();
-        _g759.Copyright_Dorbevo_Software_Solutions_g766(javaLines, ref javaLineNumber);
+        ScopeResets.ResetMethod();
+        AnonymousClasses.WritePending(javaLines, ref javaLineNumber);
     }
 
     /// <summary>
@@ -956,7 +962,7 @@ internal static class JavaToPythonPasses
                 int firstStatementIndex = CodeAnalysis.NextNonBlankLine(javaLines, openingBraceIndex + 1);
                 string firstStatement = javaLines[firstStatementIndex];
                 string bodyIndent = TextUtilities.GetIndentation(javaLine);
-                // The header's indentation is taken as the body indentation. When _g2077 is above
+                // The header's indentation is taken as the body indentation. When NestedDepth is above
                 // zero and the indentation is longer than one level, one level is taken off.
                 if (ConversionContext.Current.NestedDepth > 0 && bodyIndent.Length > PyFormatting.Indent.Length)
                     bodyIndent = bodyIndent.Substring(PyFormatting.Indent.Length);
@@ -1138,7 +1144,7 @@ internal static class JavaToPythonPasses
             }
             else
             {
-                _g628._g643(ref javaLine, ref methodName, parameterCount);
+                MethodOverloads.RenameInheritedOverload(ref javaLine, ref methodName, parameterCount);
             }
 
             // For example, "f()" becomes "f(self)" and "f(int a)" becomes "f(self, int a)".
@@ -1227,17 +1233,17 @@ internal static class JavaToPythonPasses
             string foundTypeName, foundTypeArguments, foundTypeSuffix;
             if (Ordinal.EndsWith(collectionExpression, ".keySet()"))
             {
-                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".keySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                if (TypeInference.InferType(collectionExpression.Substring(0, collectionExpression.Length - ".keySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                     elementTypeName = GenericHelper.TypeArgumentAt(foundTypeArguments, 0);
             }
             else if (Ordinal.EndsWith(collectionExpression, ".values()"))
             {
-                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".values()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                if (TypeInference.InferType(collectionExpression.Substring(0, collectionExpression.Length - ".values()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                     elementTypeName = GenericHelper.TypeArgumentAt(foundTypeArguments, 1);
             }
             else if (Ordinal.EndsWith(collectionExpression, ".entrySet()"))
             {
-                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression.Substring(0, collectionExpression.Length - ".entrySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                if (TypeInference.InferType(collectionExpression.Substring(0, collectionExpression.Length - ".entrySet()".Length), out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                 {
                     elementTypeName = "java.util.Map.Entry";
                     typeArgumentsText = foundTypeArguments;
@@ -1246,7 +1252,7 @@ internal static class JavaToPythonPasses
             else
             {
                 string collectionType, collectionTypeArguments, collectionTypeSuffix;
-                if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression, out collectionType, out collectionTypeArguments, out collectionTypeSuffix, false, false))
+                if (TypeInference.InferType(collectionExpression, out collectionType, out collectionTypeArguments, out collectionTypeSuffix, false, false))
                 {
                     if (collectionTypeArguments.Length > 0 && (collectionType == "Iterable" || collectionType == "java.lang.Iterable"))
                     {
@@ -1255,7 +1261,7 @@ internal static class JavaToPythonPasses
                         typeArgumentsText = foundTypeArguments;
                         typeSuffixText = foundTypeSuffix;
                     }
-                    else if (Copyright_Dorbevo_Software_Solutions_g2861._g2319(collectionExpression + "[0]", out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
+                    else if (TypeInference.InferType(collectionExpression + "[0]", out foundTypeName, out foundTypeArguments, out foundTypeSuffix, false, false))
                     {
                         elementTypeName = foundTypeName;
                         typeArgumentsText = foundTypeArguments;
@@ -1292,8 +1298,8 @@ internal static class JavaToPythonPasses
             }
 
             string moduleName;
-            if (_g770._g779(Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !_g770._g784(moduleName))
-                _g770._g780(moduleName);
+            if (ModuleImports.TryGetModule(Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{';','.','*'}), -1), out moduleName) && moduleName.Length > 0 && !ModuleImports.IsImported(moduleName))
+                ModuleImports.AddImport(moduleName);
 
             ConversionErrors.AddError(ConversionNoteType.JavaImportStaticCouldNotBeConverted);
             javaLine = Comments.CommentOut(javaLine);
@@ -1306,14 +1312,14 @@ internal static class JavaToPythonPasses
             javaLine = TextUtilities.ReplaceCode(javaLine, ".*", "", false, false, true);
             string importedPackage = Identifiers.IdentifierEndingAt(javaLine.TrimEnd(new char[]{ ';' }), -1);
 
-            if (_g770._g784(importedPackage))
+            if (ModuleImports.IsImported(importedPackage))
             {
                 isRemoved = true;
                 return;
             }
 
             bool packageAdded;
-            _g770._g780(importedPackage, out packageAdded);
+            ModuleImports.AddImport(importedPackage, out packageAdded);
             javaLine = "from " + importedPackage + " import *";
         }
         else if (javaLine.IndexOf('.') > -1)
@@ -1407,11 +1413,11 @@ internal static class JavaToPythonPasses
                     if (JavaSyntax.IsInitializerBlock(javaLines, lineIndex, state.InMethodBody || ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType || state.InEnum))
                     {
                         if (ConversionContext.Current.InInitializerBlockMode)
-                            _g1594.Copyright_Dorbevo_Software_Solutions_g1616(javaLines, lineIndex);
+                            JavaConstructs.UnwrapInitializerBlock(javaLines, lineIndex);
                         else
                         {
                             var initializerLines = new System.Collections.Generic.List<string>();
-                            _g1594._g1615(javaLines, lineIndex, initializerLines);
+                            JavaConstructs.MoveInitializerBlock(javaLines, lineIndex, initializerLines);
                         }
                         // The initializer block was rewritten in place, so the index moves back
                         // one and the loop's increment re-reads the same position.
@@ -1437,10 +1443,10 @@ internal static class JavaToPythonPasses
                         CloseMethod(state, javaLine, javaLines, ref javaLineNumber, output);
                     if (closedClass)
                     {
-                        _g308._g310();
-                        if (Ordinal.IndexOf(ConversionContext.Current.ClassName, _g759._g762) == -1)
+                        ScopeResets.ResetClass();
+                        if (Ordinal.IndexOf(ConversionContext.Current.ClassName, AnonymousClasses.NameMarker) == -1)
                         {
-                            _g759._g764();
+                            AnonymousClasses.Reset();
                         }
                     }
                     if (closedClass || closedNestedClass) ConversionContext.Current.PopType();
@@ -1672,7 +1678,7 @@ internal static class JavaToPythonPasses
     /// </summary>
     private static void ConvertClassHeader(ref string javaLine, JavaToPythonPasses.ConversionState state, List<string> javaLines, int lineIndex, ref string baseList)
     {
-        _g308._g310();
+        ScopeResets.ResetClass();
         // Remove 'non-sealed' modifier.
         int nonSealedIndex = TextUtilities.IndexOfWord(javaLine, "non-sealed ", 0, true);
         if (nonSealedIndex > -1)
@@ -1702,9 +1708,9 @@ internal static class JavaToPythonPasses
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ClassBlock));
         bool isTopLevel = ConversionContext.Current.TypeDepth == 0;
         var baseClassNames = new System.Collections.Generic.HashSet<TypeReference>();
-        // For a name containing _g762, the implemented interfaces are recorded as bases. Any other
+        // For an anonymous class name, the implemented interfaces are recorded as bases. Any other
         // class is registered under its fully qualified name.
-        if (className.Contains(_g759._g762))
+        if (className.Contains(AnonymousClasses.NameMarker))
         {
             if (interfaces.Count > 0)
             {
@@ -1726,7 +1732,7 @@ internal static class JavaToPythonPasses
 
         string superClassName, superClassTypeArguments;
         CodeAnalysis.SplitNameAndArguments(baseClass, out superClassName, out superClassTypeArguments);
-        ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(_g759._g762), baseClassNames);
+        ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstract, isStatic, className.Contains(AnonymousClasses.NameMarker), baseClassNames);
 
         ConversionContext.Current.SetBase(superClassName, superClassTypeArguments);
         ConversionContext.Current.SetBaseTypeArgument(superClassName, GenericHelper.FirstTypeArgument(superClassTypeArguments));
@@ -1746,7 +1752,7 @@ internal static class JavaToPythonPasses
         // it is already provided, so no default constructor is added below.
         if (!isTopLevel && !isStatic)
         {
-            _g1594._g1604(javaLine, className, javaLines, lineIndex, baseClass);
+            JavaConstructs.AddInnerClassConstructor(javaLine, className, javaLines, lineIndex, baseClass);
             hasOuterInstance = true;
         }
         else hasOuterInstance = false;
@@ -1821,7 +1827,7 @@ internal static class JavaToPythonPasses
             state.RequiredImports.AddGeneric();
         }
         // Collection types are mapped to built-ins. The longer qualified names are rewritten after
-        // the short ones, so whether a qualified name still matches depends on _g2247.
+        // the short ones, so whether a qualified name still matches depends on ReplaceWord.
         if (bases.Length > 0)
         {
             bases = TextUtilities.ReplaceWord(bases, "ArrayList", "list", false, true);
@@ -2460,6 +2466,177 @@ internal static class StatementConverter
         {
             line = TextUtilities.ReplaceCode(line, ">>>", ">>", false, true, true);
             ConversionErrors.AddError(ConversionNoteType.UnsignedRightShift);
+        }
+    }
+
+    /// <summary>
+    /// A creation's type arguments have no place in Python: "Box&lt;Integer&gt;(5)" becomes
+    /// "Box(5)".
+    /// </summary>
+    public static void RemoveConstructorTypeArguments(ref string line)
+    {
+        int index = -1;
+        while ((index = TextUtilities.IndexOfCode(line, "<", index + 1, true, true)) > 0)
+        {
+            string name = Identifiers.IdentifierEndingAt(line, index - 1);
+            int close = Brackets.FindClosing(line, index);
+            if (name.Length == 0 || !char.IsUpper(name[name.LastIndexOf('.') + 1]) || close < 0 || TextUtilities.NextNonSpaceChar(line, close + 1) != '(')
+                continue;
+            string arguments = line.Substring(index + 1, close - index - 1);
+            if (arguments.Length > 0 && arguments.Trim(' ', ',', '.', '?', '[', ']', '<', '>').Length > 0 && !Identifiers.IsTypeName(GenericHelper.FirstTypeArgument(arguments).Trim().Split('<')[0].Replace("? extends ", "")))
+                continue;
+            line = line.Remove(index, close + 1 - index);
+        }
+    }
+
+    /// <summary>
+    /// A method reference becomes the callable that Python has for it: "this::run" is
+    /// "this.run", "Item::new" the class "Item", "System.out::println" "print", and
+    /// "String::valueOf" "str".
+    /// </summary>
+    public static void ConvertMethodReferences(ref string line)
+    {
+        int index;
+        while ((index = TextUtilities.IndexOfCode(line, "::", 0, true, true)) > -1)
+        {
+            string target = Expressions.IdentifierBefore(line, index + 1);
+            string member = Identifiers.GetIdentifierAt(line, index + 2);
+            int start = index - target.Length;
+            int end = index + 2 + (line.Length > index + 2 && line[index + 2] == ' ' ? 1 : 0) + member.Length;
+            string callable;
+            if (member == JavaKeywords.NEW_KEYWORD)
+                callable = target;
+            else if (target == "System.out" && (member == "println" || member == "print"))
+                callable = "print";
+            else if (target == "String" && member == "valueOf")
+                callable = "str";
+            else if (target == "Integer" && member == "parseInt")
+                callable = "int";
+            else if (target == "Double" && member == "parseDouble")
+                callable = "float";
+            else
+                callable = target + "." + member;
+            line = line.Substring(0, start) + callable + line.Substring(end);
+        }
+    }
+
+    /// <summary>
+    /// A class literal, "Item.class", is the class itself in Python: "Item".
+    /// </summary>
+    public static void ConvertClassLiterals(ref string line)
+    {
+        int index = -1;
+        while ((index = TextUtilities.IndexOfCode(line, ".class", index + 1, true, true)) > 0)
+        {
+            int end = index + ".class".Length;
+            if ((end < line.Length && TextUtilities.IsIdentifierChar(line[end])) || !TextUtilities.IsIdentifierChar(line[index - 1]))
+                continue;
+            line = line.Remove(index, ".class".Length);
+        }
+    }
+
+    /// <summary>
+    /// An increment inside a larger statement, "a[i++] = x", is taken out of it: the statement
+    /// uses the variable, and "i += 1" follows it (or comes before it, for "++i"), under a note.
+    /// </summary>
+    public static void ExtractIncrements(ref string line)
+    {
+        string code = line.Trim();
+        foreach (string keyword in new[] { "if", "elif", "while", "for", "return", "match", "case" })
+        {
+            if (TextUtilities.StartsWithAt(code, 0, keyword, false, false, true))
+                return;
+        }
+        string indentation = TextUtilities.GetIndentation(line);
+        string before = "", after = "";
+        foreach (string op in new[] { "++", "--" })
+        {
+            int index;
+            while ((index = TextUtilities.IndexOfCode(line, op, indentation.Length, true, true)) > -1)
+            {
+                string postfixName = Identifiers.IdentifierEndingAt(line, index - 1);
+                string prefixName = Identifiers.GetIdentifierAt(line, index + 2);
+                bool isPostfix = postfixName.Length > 0 && TextUtilities.IsIdentifierChar(line[index - 1]);
+                string name = isPostfix ? postfixName : prefixName;
+                if (name.Length == 0 || line.Trim() == (isPostfix ? name + op : op + name) || line.Trim() == (isPostfix ? name + op : op + name) + ";")
+                    return;
+                string update = indentation + name + (op == "++" ? " += 1" : " -= 1");
+                if (isPostfix)
+                {
+                    line = line.Remove(index, 2);
+                    after += Environment.NewLine + update;
+                }
+                else
+                {
+                    line = line.Remove(index, 2);
+                    before += update + Environment.NewLine;
+                }
+                ConversionErrors.AddError(ConversionNoteType.ExtractedAssignmentWithinExpression);
+            }
+        }
+        line = before + line.TrimEnd(';') + after;
+    }
+
+    /// <summary>
+    /// The members of an exception that Python writes otherwise: "e.getMessage()" is "str(e)"
+    /// and "e.printStackTrace()" is "print(e)".
+    /// </summary>
+    public static void ConvertExceptionMembers(ref string line)
+    {
+        foreach (string member in new[] { ".getMessage()", ".getLocalizedMessage()", ".printStackTrace()" })
+        {
+            int index;
+            while ((index = TextUtilities.IndexOfCode(line, member, 0, true, true)) > -1)
+            {
+                string target = Expressions.IdentifierBefore(line, index + 1);
+                if (target.Length == 0)
+                    break;
+                string call = (member == ".printStackTrace()" ? "print(" : "str(") + target + ")";
+                line = line.Substring(0, index - target.Length) + call + line.Substring(index + member.Length);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The limits of Java's number types are their values: "Integer.MAX_VALUE" is 2147483647,
+    /// "Double.MAX_VALUE" the largest float.
+    /// </summary>
+    public static void ConvertNumericConstants(ref string line)
+    {
+        if (line.IndexOf("_VALUE") < 0 && line.IndexOf("INFINITY") < 0 && line.IndexOf(".NaN") < 0)
+            return;
+        string[,] constants =
+        {
+            { "Integer.MAX_VALUE", "2147483647" }, { "Integer.MIN_VALUE", "-2147483648" },
+            { "Long.MAX_VALUE", "9223372036854775807" }, { "Long.MIN_VALUE", "-9223372036854775808" },
+            { "Short.MAX_VALUE", "32767" }, { "Short.MIN_VALUE", "-32768" },
+            { "Byte.MAX_VALUE", "127" }, { "Byte.MIN_VALUE", "-128" },
+            { "Double.MAX_VALUE", "1.7976931348623157e308" }, { "Double.MIN_VALUE", "5e-324" },
+            { "Float.MAX_VALUE", "3.4028235e38" }, { "Float.MIN_VALUE", "1.4e-45" },
+            { "Double.POSITIVE_INFINITY", "float(\"inf\")" }, { "Double.NEGATIVE_INFINITY", "float(\"-inf\")" }, { "Double.NaN", "float(\"nan\")" },
+            { "Float.POSITIVE_INFINITY", "float(\"inf\")" }, { "Float.NEGATIVE_INFINITY", "float(\"-inf\")" }, { "Float.NaN", "float(\"nan\")" }
+        };
+        for (int n = 0; n < constants.GetLength(0); n++)
+            line = TextUtilities.ReplaceCode(line, constants[n, 0], constants[n, 1], true, true, true);
+    }
+
+    /// <summary>
+    /// "x.size()" left after the typed conversions is "len(x)", and "x.isEmpty()" is
+    /// "len(x) == 0".
+    /// </summary>
+    public static void ConvertSizeCalls(ref string line)
+    {
+        foreach (string member in new[] { ".size()", ".isEmpty()" })
+        {
+            int index;
+            while ((index = TextUtilities.IndexOfCode(line, member, 0, true, true)) > -1)
+            {
+                string target = Expressions.IdentifierBefore(line, index + 1);
+                if (target.Length == 0)
+                    break;
+                string replacement = "len(" + target + ")" + (member == ".isEmpty()" ? " == 0" : "");
+                line = line.Substring(0, index - target.Length) + replacement + line.Substring(index + member.Length);
+            }
         }
     }
 

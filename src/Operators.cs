@@ -1,3 +1,4 @@
+using System;
 using System.Text;
 
 /// <summary>
@@ -140,5 +141,36 @@ internal static class Operators
             code = before + (before.Length > 0 && !before.EndsWith("(") && !before.EndsWith(" ") ? " " : "") + conditional + code.Substring(end);
         }
         return code;
+    }
+
+    /// <summary>
+    /// Java's '/' between whole numbers truncates toward zero: where both operands are known to
+    /// be integral the quotient is wrapped in int(); where only one is, the division is noted
+    /// for a check.
+    /// </summary>
+    public static void ConvertIntegerDivision(ref string line, bool isDeclaration)
+    {
+        int index = -1;
+        while ((index = TextUtilities.IndexOfCode(line, "/", index + 1, true, true)) > -1)
+        {
+            if ((index + 1 < line.Length && (line[index + 1] == '/' || line[index + 1] == '=' || line[index + 1] == '*')) || (index > 0 && (line[index - 1] == '/' || line[index - 1] == '*')))
+            {
+                index++;
+                continue;
+            }
+            string left = Expressions.OperandBefore(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
+            string right = Expressions.OperandAfter(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
+            bool leftIntegral = TypeInference.IsIntegral(left), rightIntegral = TypeInference.IsIntegral(right);
+            if (leftIntegral && rightIntegral && left.Length > 0 && right.Length > 0)
+            {
+                int start = line.LastIndexOf(left, index, StringComparison.Ordinal);
+                int end = line.IndexOf(right, index, StringComparison.Ordinal) + right.Length;
+                line = line.Substring(0, start) + "int(" + line.Substring(start, end - start) + ")" + line.Substring(end);
+                index = end + "int()".Length - 1;
+            }
+            else if ((leftIntegral || rightIntegral) && TypeInference.GetExpressionDataType(leftIntegral ? right : left) == PrimitiveType.None)
+                ConversionErrors.AddError(ConversionNoteType.PossibleIntegerDivision);
+            index++;
+        }
     }
 }

@@ -14,6 +14,12 @@ internal static class Program
     /// </summary>
     public static winMain MainWindow;
 
+    /// <summary>
+    /// Off the UI thread no window waits on a conversion, so the converter runs it on the
+    /// calling thread; the window's conversions run that way, through Task.Run.
+    /// </summary>
+    public static bool IsBatchMode => MainWindow == null || !Avalonia.Threading.Dispatcher.UIThread.CheckAccess();
+
     [STAThread]
     public static int Main(string[] args)
     {

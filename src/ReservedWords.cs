@@ -1,3 +1,5 @@
+using System.Linq;
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -31,7 +33,7 @@ internal static class ReservedWords
 
     /// <summary>
     /// Renames every identifier of the line, outside literals and comments, that is reserved in
-    /// Python.
+    /// Python, except the keywords that the conversion itself has written.
     /// </summary>
     public static void ReplaceReservedWords(ref string line)
     {
@@ -44,7 +46,10 @@ internal static class ReservedWords
                 int end = i;
                 while (end < line.Length && TextUtilities.IsIdentifierChar(line[end]))
                     end++;
-                TryGetReplacement(line.Substring(i, end - i), out string name);
+                string word = line.Substring(i, end - i);
+                string name = word;
+                if (!IsConverterKeyword(line, i, word))
+                    TryGetReplacement(word, out name);
                 result.Append(name);
                 i = end - 1;
             }
@@ -71,5 +76,30 @@ internal static class ReservedWords
     public static bool IsReservedName(string name)
     {
         return IsReserved(name);
+    }
+
+    /// <summary>
+    /// Whether the reserved word at index is a keyword that the conversion wrote, in its place in
+    /// a Python statement: "def", "elif", "except", "pass", "with", "from" and "import" at the
+    /// start of the line, "in" of a for, "as" of an except or with, "not", "and", "or" and "is".
+    /// </summary>
+    private static bool IsConverterKeyword(string line, int index, string word)
+    {
+        string code = line.TrimStart();
+        int start = line.Length - code.Length;
+        switch (word)
+        {
+            case "def": case "elif": case "except": case "pass": case "with": case "from": case "import": case "global": case "nonlocal": case "raise": case "del": case "lambda":
+                return index == start || (word == "import" && code.StartsWith("from ")) || (word == "def" && code.StartsWith("async "));
+            case "in":
+                string target = code.StartsWith("for ") && index > start + 4 ? line.Substring(start + 4, index - start - 4).Trim() : "";
+                return target.Length > 0 && target.Split(',').All(part => Identifiers.IsIdentifier(part.Trim()));
+            case "as":
+                return code.StartsWith("except") || code.StartsWith("with ") || code.StartsWith("import ") || code.StartsWith("from ");
+            case "not": case "and": case "or": case "is": case "None": case "True": case "False":
+                return true;
+            default:
+                return false;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using JavaToPythonConverter;
 internal static class StatementConversions
 {
     /// <summary>
@@ -992,7 +993,7 @@ internal static class StatementConversions
                 else if (implemented[i].Trim() == "Closeable" || implemented[i].Trim() == "java.io.Closeable")
                 {
                     interfaces.Add("Closeable");
-                    HelperClasses.Require(HelperClass.CloseableInterface);
+                    ConversionErrorManager.MarkErrorFileUsed(HelperKind.CloseableInterface);
                 }
                 else
                 {

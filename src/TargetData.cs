@@ -178,7 +178,7 @@ sealed class TargetData : TargetDataBase
 	/// <summary>
 	/// Declarations with a bracket outside strings and comments are not recorded as methods.
 	/// </summary>
-	public void AddMethod(string declaration, string name, string typeName, bool isStatic, bool isPrivate, bool isGenerated, bool isInNestedType, bool isInterfaceMember)
+	public void AddMethod(string declaration, string name, string typeName, bool isPrivate, bool isStatic, bool isGenerated, bool isInNestedType, bool isInterfaceMember)
 	{
 		if (TextUtilities.ContainsCodeChar(declaration, ']'))
 		{
@@ -254,14 +254,14 @@ sealed class TargetData : TargetDataBase
 
 		// Static and interface members are never overridable; a method counts as a final override
 		// only when it has both the final and the override keywords.
-		bool isOverridable = !isStatic && !isInterfaceMember && TextUtilities.IndexOfWord(declaration, JavaKeywords.Final, 0, true) == -1;
-		bool isFinalOverride = !isStatic && !isInterfaceMember && !isOverridable && TextUtilities.IndexOfWord(declaration, JavaKeywords.Override, 0, true) > -1;
+		bool isOverridable = !isPrivate && !isStatic && !isInterfaceMember && TextUtilities.IndexOfWord(declaration, JavaKeywords.Final, 0, true) == -1;
+		bool isFinalOverride = !isPrivate && !isStatic && !isInterfaceMember && !isOverridable && TextUtilities.IndexOfWord(declaration, JavaKeywords.Override, 0, true) > -1;
 
 		EnumeratedTargetCodeAccessLevels accessLevel = EnumeratedTargetCodeAccessLevels.None;
 		string newName;
-		if (isStatic)
+		if (isPrivate)
 		{
-			// Static methods are renamed with the member prefix, or "_" by default, after leading
+			// Private methods are renamed with the member prefix, or "_" by default, after leading
 			// underscores are removed.
 			newName = TextUtilities.ValueOrDefault(Options.PythonTargetOptions.MemberPrefix, "_") + name.TrimStart(new char[] {'_'});
 		}
@@ -287,7 +287,7 @@ sealed class TargetData : TargetDataBase
 		}
 		methodsByType[typeKey].Add(method);
 
-		if (!isStatic)
+		if (!isPrivate)
 		{
 			List<TargetDataMethod> namedMethods;
 			if (methodsByName.TryGetValue(name, out namedMethods))
@@ -792,6 +792,12 @@ sealed class TargetData : TargetDataBase
 		return false;
 	}
 
+	public bool IsComplexEnum(string qualifiedName)
+	{
+		TargetType type = LookupType(qualifiedName);
+		return type != null && type.Kind == TypeKind.EnumType && type.IsComplexEnum;
+	}
+
 	public bool IsInterfaceType(string typeName)
 	{
 		TargetType type = LookupType(typeName, 0);
@@ -952,20 +958,20 @@ sealed class TargetData : TargetDataBase
 	}
 
 	/// <summary>
-	/// A class member used without a qualifier where no instance is at hand (a static method,
-	/// or a static context) is qualified with the class name.
+	/// A class member used without a qualifier in a static method, where no instance is at hand,
+	/// is qualified with the class name; the name that a declaration declares is left alone.
 	/// </summary>
-	public void QualifyCall(ref string code, int position, string callerClassName, bool isStaticContext, JavaToPythonPasses.ConversionState state)
+	public void QualifyCall(ref string code, int position, string callerClassName, bool isDeclaration, JavaToPythonPasses.ConversionState state)
 	{
-		if (callerClassName.Length == 0 || position < 0 || position >= code.Length || TextUtilities.PreviousNonSpaceChar(code, position - 1) == '.')
+		if (callerClassName.Length == 0 || position < 0 || position >= code.Length || TextUtilities.PreviousNonSpaceChar(code, position - 1) == '.' || isDeclaration)
 			return;
-		if (isStaticContext || (state != null && state.IsStaticMethod))
+		if (state != null && state.InMethodBody && state.IsStaticMethod)
 			code = code.Insert(position, ConversionContext.Current.TypePath.Length > 0 ? ConversionContext.Current.TypePath + "." : callerClassName + ".");
 	}
 
-	public void QualifyUnresolvedReference(ref string code, int position, string className, bool isStaticContext, JavaToPythonPasses.ConversionState state)
+	public void QualifyUnresolvedReference(ref string code, int position, string className, bool isDeclaration, JavaToPythonPasses.ConversionState state)
 	{
-		QualifyCall(ref code, position, className, isStaticContext, state);
+		QualifyCall(ref code, position, className, isDeclaration, state);
 	}
 }
 
@@ -984,6 +990,8 @@ static partial class TypeInference
 		string text = expression.Trim();
 		if (TextUtilities.StartsWithAt(text, 0, JavaKeywords.THIS_KEYWORD + ".", false, true, true))
 			text = text.Substring(JavaKeywords.THIS_KEYWORD.Length + 1);
+		if (text.EndsWith(")") && Brackets.FindOpening(text, text.Length - 1) > 0)
+			return InferCallType(text, out typeName, out typeArguments, out arraySuffix);
 		string name = Identifiers.GetIdentifierAt(text, 0);
 		if (name.Length == 0 || name.Length != text.Length && text[name.Length] != '[')
 			return false;
@@ -1014,6 +1022,39 @@ static partial class TypeInference
 	}
 
 	/// <summary>
+	/// The return type of a call of a method that the code declares: "count()" of the current
+	/// type, or "c.count()" of the type of variable c.
+	/// </summary>
+	private static bool InferCallType(string call, out string typeName, out string typeArguments, out string arraySuffix)
+	{
+		typeName = typeArguments = arraySuffix = "";
+		int open = Brackets.FindOpening(call, call.Length - 1);
+		string target = call.Substring(0, open).Trim();
+		int dot = target.LastIndexOf('.');
+		string methodName = target.Substring(dot + 1);
+		string typePath = ConversionContext.Current.TypePath;
+		if (dot > -1)
+		{
+			string qualifierType, qualifierArguments, qualifierSuffix;
+			if (!InferType(target.Substring(0, dot), out qualifierType, out qualifierArguments, out qualifierSuffix, true, false) || qualifierSuffix.Length > 0)
+				return false;
+			TargetType type = TargetData.Instance.LookupType(qualifierType);
+			if (type == null)
+				return false;
+			typePath = type.Path;
+		}
+		string arguments = Brackets.GetArguments(call, open);
+		int argumentCount = arguments.Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
+		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => candidate.Name == methodName && candidate.ParameterCount == argumentCount && candidate.ReturnType != null);
+		if (method == null)
+			return false;
+		typeName = method.ReturnType.Type;
+		typeArguments = method.ReturnType.GenericSuffix;
+		arraySuffix = method.ReturnType.ArraySuffix;
+		return typeName.Length > 0 && typeName != "void";
+	}
+
+	/// <summary>
 	/// Reads a variable with its indexers, "a[i]": its name, the indexers, and the type of the
 	/// element that the expression reaches.
 	/// </summary>
@@ -1027,6 +1068,31 @@ static partial class TypeInference
 			return false;
 		typeName += arraySuffix;
 		return true;
+	}
+
+	/// <summary>
+	/// The type argument of a generic method's call, read from the argument passed for its
+	/// first parameter of a type-parameter type: "&lt;String&gt;" for first("a").
+	/// </summary>
+	public static string InferTypeArguments(string code, int position, int callEnd, List<MethodParameter> parameters)
+	{
+		int open = code.IndexOf('(', position);
+		if (parameters == null || open < 0 || open >= callEnd)
+			return "";
+		string[] arguments = TextUtilities.SplitOutsideBrackets(Brackets.GetArguments(code, open), ',', false);
+		for (int n = 0; n < parameters.Count && n < arguments.Length; n++)
+		{
+			string parameterType = parameters[n].TypeName;
+			if (parameterType.Length == 0 || !char.IsUpper(parameterType[0]) || parameterType.Length > 2)
+				continue;
+			PrimitiveType type = GetExpressionDataType(arguments[n]);
+			if (type == PrimitiveType.String)
+				return "<String>";
+			string typeName, typeArguments, arraySuffix;
+			if (InferType(arguments[n], out typeName, out typeArguments, out arraySuffix, false, false))
+				return "<" + typeName + typeArguments + arraySuffix + ">";
+		}
+		return "";
 	}
 
 	public static PrimitiveType GetDataType(string typeName)
@@ -1082,10 +1148,6 @@ static partial class TypeInference
 		return App.IsSnippetConversion && package == "java.util" && Options.JavaSourceOptions.AssumeJavaUtilImport;
 	}
 
-	/// <summary>
-	/// The imports that the file being converted declares.
-	/// </summary>
-	public static readonly HashSet<string> Imports = new HashSet<string>();
 }
 
 /// <summary>
@@ -1217,6 +1279,52 @@ abstract class TargetDataBase
 		return membersByType.TryGetValue(typeKey, out members) ? members.ConvertAll(member => member.Identifier) : new List<string>();
 	}
 
+	/// <summary>
+	/// A type takes the members and methods of a base type of the code that it does not declare
+	/// itself, so that they are qualified in its code as its own; private ones stay behind.
+	/// </summary>
+	public void InheritMembers(string typePath, string baseName)
+	{
+		TargetType baseType = LookupType(baseName);
+		if (baseType == null || baseType.Path == typePath)
+			return;
+		List<TargetDataMember> baseMembers;
+		if (membersByType.TryGetValue(baseType.Path, out baseMembers))
+		{
+			if (!membersByType.ContainsKey(typePath))
+				membersByType.Add(typePath, new List<TargetDataMember>());
+			List<TargetDataMember> members = membersByType[typePath];
+			foreach (TargetDataMember member in baseMembers)
+			{
+				List<TargetDataMember> named;
+				bool isPrivate = !membersByName.TryGetValue(member.Identifier, out named) || !named.Contains(member);
+				if (!isPrivate && !members.Exists(own => own.Identifier == member.Identifier))
+					members.Add(member);
+			}
+		}
+		List<TargetDataMethod> baseMethods;
+		if (methodsByType.TryGetValue(baseType.Path, out baseMethods))
+		{
+			if (!methodsByType.ContainsKey(typePath))
+				methodsByType.Add(typePath, new List<TargetDataMethod>());
+			List<TargetDataMethod> methods = methodsByType[typePath];
+			foreach (TargetDataMethod method in baseMethods)
+			{
+				if (!method.IsConstructor && !method.IsPrivate && !methods.Exists(own => own.Name == method.Name && own.ParameterCount == method.ParameterCount))
+					methods.Add(method);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The methods that the type with that path declares.
+	/// </summary>
+	public List<TargetDataMethod> GetMethodsOfType(string typeKey)
+	{
+		List<TargetDataMethod> methods;
+		return methodsByType.TryGetValue(typeKey, out methods) ? methods : new List<TargetDataMethod>();
+	}
+
 	public List<string> GetMethodNames(string typeKey)
 	{
 		List<TargetDataMethod> methods;
@@ -1234,15 +1342,15 @@ abstract class TargetDataBase
 	}
 
 	/// <summary>
-	/// Writes the names that single-type and static imports bring in as they are used in Python:
-	/// each imported simple name maps to the name that the import statement makes available.
+	/// An imported name written in full in the code is written as the import makes it
+	/// available: "java.util.List" becomes "List" after "import java.util.List".
 	/// </summary>
 	public void ApplyImportedNames(ref string line, Dictionary<string, string> importedNames)
 	{
 		foreach (KeyValuePair<string, string> name in importedNames)
 		{
-			if (name.Key != name.Value && TextUtilities.IndexOfWord(line, name.Key, 0, true) > -1)
-				line = TextUtilities.ReplaceWord(line, name.Key, name.Value, true, true);
+			if (name.Key != name.Value && TextUtilities.IndexOfWord(line, name.Value, 0, true) > -1 && !TextUtilities.StartsWithAt(line, 0, "import", true, false, true))
+				line = TextUtilities.ReplaceWord(line, name.Value, name.Key, true, true);
 		}
 	}
 
@@ -1422,6 +1530,24 @@ sealed class TargetType
 	}
 
 	public bool HasMember(string name) => memberNames.Contains(name);
+
+	/// <summary>
+	/// A static field recorded as a class constant.
+	/// </summary>
+	public void AddConstant(string name, bool isArray, CodeOrigin origin, bool isPrivate)
+	{
+		AddMemberName(name, false, origin);
+	}
+
+	/// <summary>
+	/// An enum with fields, constructors or methods, or constants with bodies: it has no simple
+	/// Python Enum form.
+	/// </summary>
+	public bool IsComplexEnum { get; set; }
+
+	// The names that the type descriptions use.
+	public int GenericCount => TypeParameterCount;
+	public TypeReference BaseType => BaseClass;
 }
 
 /// <summary>
@@ -1447,6 +1573,11 @@ sealed class Replacement
 	/// Applies the renamings to the line: "q.name" becomes "q.newName", and a bare name the new
 	/// name.
 	/// </summary>
+	public static void RemoveExisting(string name, string qualifier, List<Replacement> replacements)
+	{
+		replacements.RemoveAll(replacement => replacement.Name == name && replacement.Qualifier == qualifier);
+	}
+
 	public static void ApplyAll(ref string line, List<Replacement> replacements)
 	{
 		foreach (Replacement replacement in replacements)
@@ -1491,18 +1622,69 @@ static class VariableScopes
 }
 
 /// <summary>
-/// Overloaded methods: Python keeps one method per name, so each overload after the first of a
-/// type gets a numbered name.
+/// Overloaded methods: Python keeps one method per name, so the overloads of a type are named by
+/// their number of parameters.
 /// </summary>
 static class MethodOverloads
 {
 	public static void Register(TargetDataMethod method, Dictionary<string, List<TargetDataMethod>> methodsByType)
 	{
 		List<TargetDataMethod> methods;
-		if (method.IsConstructor || !methodsByType.TryGetValue(method.OwnerTypeName, out methods))
+		if (method.IsConstructor || !methodsByType.TryGetValue(ConversionContext.Current.CurrentTypeName, out methods))
 			return;
-		int overloads = methods.FindAll(other => other.Name == method.Name && !other.IsConstructor).Count;
-		if (overloads > 0 && method.ConvertedName.Length == 0)
-			method.SetConvertedName(method.Name + (overloads + 1));
+		List<TargetDataMethod> overloads = methods.FindAll(other => other.Name == method.Name && !other.IsConstructor && other.ParameterCount != method.ParameterCount);
+		if (overloads.Count == 0)
+			return;
+		overloads.Add(method);
+		foreach (TargetDataMethod overload in overloads)
+			overload.SetModuleName(OverloadName(overload.ConvertedName.Length > 0 && !overload.ConvertedName.EndsWith("_" + overload.ParameterCount) ? overload.ConvertedName : overload.Name, overload.ParameterCount));
+	}
+
+	/// <summary>
+	/// Explicit type arguments of a generic method's call are dropped: "Collections.&lt;String&gt;emptyList()"
+	/// becomes "Collections.emptyList()".
+	/// </summary>
+	public static void RemoveCallTypeArguments(ref string line, bool isDeclaration)
+	{
+		int index = -1;
+		while ((index = TextUtilities.IndexOfCode(line, ".<", index + 1, false, true)) > -1)
+		{
+			int close = Brackets.FindClosing(line, index + 1);
+			if (close > -1 && close + 1 < line.Length && TextUtilities.IsIdentifierChar(line[close + 1]))
+				line = line.Remove(index + 1, close - index);
+		}
+	}
+
+	/// <summary>
+	/// A method that overrides an overloaded method of a base type of the code takes the
+	/// overload's name, so that the override still replaces it.
+	/// </summary>
+	public static void RenameInheritedOverload(ref string header, ref string methodName, int parameterCount)
+	{
+		HashSet<TypeReference> baseTypes = new HashSet<TypeReference>();
+		TargetData.Instance.CollectSupertypes(ConversionContext.Current.TypePath, -1, baseTypes);
+		string name = methodName;
+		foreach (TypeReference baseType in baseTypes)
+		{
+			TargetType type = TargetData.Instance.LookupType(baseType.Name);
+			if (type == null)
+				continue;
+			List<TargetDataMethod> methods = TargetData.Instance.GetMethodsOfType(type.Path).FindAll(method => method.Name == name && !method.IsConstructor);
+			TargetDataMethod overload = methods.Find(method => method.ParameterCount == parameterCount && method.ConvertedName.Length > 0);
+			if (methods.Count > 1 && overload != null)
+			{
+				header = TextUtilities.ReplaceWord(header, methodName + "(", overload.ConvertedName + "(", false, true);
+				methodName = overload.ConvertedName;
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The Python name of the overload with that many parameters: "add_2".
+	/// </summary>
+	public static string OverloadName(string name, int parameterCount)
+	{
+		return name.EndsWith("_" + parameterCount) ? name : name + "_" + parameterCount;
 	}
 }

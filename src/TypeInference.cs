@@ -6,6 +6,11 @@ using System.Collections.Generic;
 internal static partial class TypeInference
 {
     /// <summary>
+    /// The imports that the file being converted declares.
+    /// </summary>
+    public static readonly HashSet<string> Imports = new HashSet<string>();
+
+    /// <summary>
     /// An import that Python does not need: a class of java.lang, or of the package being
     /// converted, which the converted module reaches without importing it.
     /// </summary>

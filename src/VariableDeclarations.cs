@@ -269,4 +269,17 @@ static class VariableDeclarations
         }
         return true;
     }
+
+    /// <summary>
+    /// The innermost open loop (for, while or do), or null.
+    /// </summary>
+    public static StackedClassOrBlockDescriptor FindNearestLoopBlock(Stack<StackedClassOrBlockDescriptor> blocks)
+    {
+        foreach (StackedClassOrBlockDescriptor block in blocks)
+        {
+            if (block.JavaContext == JavaToPythonConverter.CodeBlockKind.ForBlock || block.JavaContext == JavaToPythonConverter.CodeBlockKind.WhileBlock || block.JavaContext == JavaToPythonConverter.CodeBlockKind.DoWhileBlock)
+                return block;
+        }
+        return null;
+    }
 }

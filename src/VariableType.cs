@@ -1,3 +1,4 @@
+using JavaToPythonConverter;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -621,7 +622,7 @@ internal sealed class VariableType : VariableBase
 		TargetType declaration = TargetData.Instance.LookupType(Type);
 		if (declaration == null)
 			return false;
-		TargetDataMethod method = TargetData.Instance.GetTypeMethods(declaration.Path).Find(candidate => candidate.Name == methodName && candidate.ReturnType != null);
+		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(declaration.Path).Find(candidate => candidate.Name == methodName && candidate.ReturnType != null);
 		if (method == null)
 			return false;
 		typeName = method.ReturnType.Type;

@@ -61,47 +61,49 @@ namespace JavaToPythonConverter
                 // Types and static members are collected first; the base-class and member passes
                 // that follow run in this order on the same code.
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.TypesAndStaticMembers,
+                    MemberSearchScope.TypesAndStaticMembers,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.BaseClasses,
+                    MemberSearchScope.BaseClasses,
                     hasTypeDeclarations,
                     arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.Members,
+                    MemberSearchScope.Members,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.BaseInterfaceMembers,
+                    MemberSearchScope.BaseInterfaceMembers,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.BaseClassMembers,
+                    MemberSearchScope.BaseClassMembers,
                     hasTypeDeclarations,
                     arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
                 CodeCompare.CollectSymbols(_convertedJavaCode,
-                    SymbolCategory.FieldInitializers_JavaToPython,
+                    MemberSearchScope.FieldInitializers,
                     hasTypeDeclarations,
                     arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
 
-                _convertedJavaCode = PythonSourceMapping.ConvertToPython(_convertedJavaCode, false, false, null,
-                    hasTypeDeclarations, arguments.FilePath);
+                // Without type declarations the code is a list of statements, converted as a
+                // method body.
+                _convertedJavaCode = JavaToPythonPasses.MainPass(_convertedJavaCode, false, false,
+                    !hasTypeDeclarations, arguments.FilePath);
 
                 if (App.IsCancelled)
                     return;
 
                 pythonCode =
-                    PythonSourceMapping.Format(
+                    JavaToPythonPasses.FinalPass(
                         _convertedJavaCode, arguments.FilePath,
                         arguments.FullConversion);
 

@@ -22,9 +22,23 @@ internal class ConversionData
     /// </summary>
     public int MessageCount { get; private set; }
 
+    /// <summary>
+    /// Runs the converter's pipeline on the source, after the custom replacements that apply
+    /// before conversion; the symbols of an earlier conversion are forgotten first.
+    /// </summary>
     public void Convert()
     {
-        throw new NotSupportedException("The conversion engine is not in the build yet.");
+        App.IsSnippetConversion = FilePath.Length == 0;
+        App.CurrentFileName = FilePath;
+        ConversionContext.Current.ModuleName = FilePath.Length == 0 ? "" : System.IO.Path.GetFileNameWithoutExtension(FilePath);
+        TargetData.Instance.ClearData();
+        InstanceFieldTracker.Clear();
+        ConversionErrors.ResetCount();
+        if (App.IsSnippetConversion)
+            ConversionErrorManager.ResetErrorFiles();
+        string source = Dorbevo.FormCustomStringReplacements.Apply(SourceCode, true);
+        OutputCode = JavaToPythonConverter.CodeConverter.Convert(source, FullConversion, FilePath);
+        MessageCount = ConversionErrors.NotesWritten;
     }
 }
 

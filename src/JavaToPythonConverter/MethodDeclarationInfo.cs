@@ -36,11 +36,13 @@ namespace JavaToPythonConverter
             }
             IsAbstract = !hasReturnType && !isConstructor;
             SetOrigin(origin, moduleName);
+            TypeParameterCount = GenericHelper.CountArguments(typeParameters);
             IsOverridable = isOverridable;
             IsFinalOverride = isFinalOverride;
             if (HasReturnType)
             {
-                ReturnType = new VariableType(returnTypeName, returnTypeArguments, "", ConversionContext.Current);
+                CodeAnalysis.SplitType(returnTypeName, out string returnName, out string _, out string returnSuffix);
+                ReturnType = new VariableType(returnName, returnTypeArguments, returnSuffix, ConversionContext.Current);
             }
         }
 
@@ -61,6 +63,14 @@ namespace JavaToPythonConverter
         {
             ModuleName = moduleName;
         }
+
+        /// <summary>
+        /// The method's name in Python when it differs from the Java name: the private prefix,
+        /// or the number of an overload.
+        /// </summary>
+        public string ConvertedName => ModuleName;
+
+        public EnumeratedTargetCodeAccessLevels AccessLevel => Origin;
 
         public override bool HasReturnTypeInfo
         {
@@ -507,7 +517,6 @@ internal abstract class MemberDeclarationInfo
         ScopeKey = ConversionContext.Current.TypePath;
         PackageName = ConversionContext.Current.PackageName;
         ClassName = "";
-        ConvertedName = "";
         Modifiers = isStatic ? JavaKeywords.STATIC_KEYWORD : "";
     }
 
@@ -533,13 +542,6 @@ internal abstract class MemberDeclarationInfo
     public string ClassName { get; protected set; }
 
     /// <summary>
-    /// The method's name in Python when it differs from the Java name.
-    /// </summary>
-    public string ConvertedName { get; private set; }
-
-    public EnumeratedTargetCodeAccessLevels AccessLevel { get; protected set; }
-
-    /// <summary>
     /// A method declared outside any class is a module-level function, called by its bare name.
     /// </summary>
     public bool CanBeGlobal => ScopeKey.Length == 0;
@@ -554,11 +556,6 @@ internal abstract class MemberDeclarationInfo
     public List<string> ParameterDefaults => Parameters == null ? new List<string>() : Parameters.ConvertAll(parameter => "");
 
     public int TypeParameterCount { get; protected set; }
-
-    public void SetConvertedName(string convertedName)
-    {
-        ConvertedName = convertedName;
-    }
 
     public virtual bool HasReturnTypeInfo => false;
 
@@ -656,6 +653,32 @@ internal static class MethodCallLocator
     /// arguments after the name are returned; callStart and callEnd span the qualifier through
     /// the closing parenthesis.
     /// </summary>
+    /// <summary>
+    /// The '(' of the argument list after the name at position, past any type arguments, which
+    /// typeArguments gets; -1 when no argument list follows.
+    /// </summary>
+    public static int FindArgumentList(string code, int position, string name, out string typeArguments)
+    {
+        typeArguments = "";
+        int index = position + name.Length;
+        if (index < code.Length && code[index] == '<')
+        {
+            int close = Brackets.FindClosingAngle(code, index);
+            if (close < 0)
+                return -1;
+            typeArguments = code.Substring(index, close + 1 - index);
+            index = close + 1;
+        }
+        while (index < code.Length && code[index] == ' ')
+            index++;
+        return index < code.Length && code[index] == '(' ? index : -1;
+    }
+
+    public static void SplitType(string typeText, out string typeName, out string typeArguments, out string arraySuffix)
+    {
+        CodeAnalysis.SplitType(typeText, out typeName, out typeArguments, out arraySuffix);
+    }
+
     public static bool IsMethodCall(string code, string name, int position, VariableScope level, bool isStatic, string className, string modifiers, string packageName,
         out string qualifier, out string typeArguments, string callerClassName, out int callStart, out int callEnd, CallSignature callInfo, bool isStaticContext,
         CodeOrigin origin, List<MethodParameter> parameters, List<string> parameterNames, List<string> parameterDefaults)

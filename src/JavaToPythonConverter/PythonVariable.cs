@@ -11,7 +11,7 @@ namespace JavaToPythonConverter
         public string DeclaringMethod{get; private set;}
         public bool IsReadOnly{get; private set;}
         
-        public TargetDataMember(string name, bool isMember, string declaringClass, bool isStatic, bool isReadOnly, bool useOwnerClass, EnumeratedTargetCodeAccessLevels scope, string declaringMethod, int position, bool isConstant, bool hasValue, string typeName, string typeArguments, string fullTypeName) : base(name, isMember, isConstant, hasValue, isStatic, declaringClass, position)
+        public TargetDataMember(string name, bool isMember, string declaringClass, bool isPrivate, bool isReadOnly, bool useOwnerClass, EnumeratedTargetCodeAccessLevels scope, string declaringMethod, int position, bool isConstant, bool isStatic, string typeName, string typeArguments, string fullTypeName) : base(name, isMember, isConstant, isStatic, isPrivate, declaringClass, position)
         {
             // Members with an owner class are qualified either by that class or by the class
             // currently being converted. With no owner class, the qualifier is empty.
@@ -272,13 +272,13 @@ abstract class VariableBase
         Original = this;
     }
 
-    protected VariableBase(string name, bool isMember, bool isConstant, bool hasValue, bool isStatic, string ownerClass, int scopeLevel) : this()
+    protected VariableBase(string name, bool isMember, bool isConstant, bool isStatic, bool isPrivate, string ownerClass, int scopeLevel) : this()
     {
         Name = name;
         IsInstanceMember = isMember;
         IsConstant = isConstant;
-        HasValue = hasValue;
         IsStatic = isStatic;
+        IsPrivate = isPrivate;
         OwnerClass = ownerClass;
         ScopeLevel = scopeLevel;
     }
@@ -287,8 +287,8 @@ abstract class VariableBase
     public string Identifier => Name;
     public bool IsInstanceMember { get; }
     public bool IsConstant { get; }
-    public bool HasValue { get; }
     public bool IsStatic { get; }
+    public bool IsPrivate { get; }
     public string OwnerClass { get; }
 
     /// <summary>

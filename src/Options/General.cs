@@ -43,6 +43,34 @@ namespace Options
             get { return DorbevoSettings.GetBoolean("sync_vertical_scrolling", true); }
             set { DorbevoSettings.SetBoolean("sync_vertical_scrolling", value); }
         }
+
+        /// <summary>
+        /// Text put before the code of each converted file, "" for none.
+        /// </summary>
+        public static string FileHeader
+        {
+            get { return DorbevoSettings.GetString("file_header", ""); }
+            set { DorbevoSettings.SetString("file_header", value); }
+        }
+
+        /// <summary>
+        /// A line whose indentation was kept from the source (a comment, a continued line) is
+        /// indented with the unit that the options say, level for level.
+        /// </summary>
+        public static void ApplyIndentation(ref string line, System.Collections.Generic.List<string> lines, int index)
+        {
+            string indentation = TextUtilities.GetIndentation(line);
+            if (indentation.Length == 0)
+                return;
+            string unit = PyFormatting.Indent;
+            int width = 0;
+            foreach (char c in indentation)
+                width += c == '\t' ? NumberOfSpaces : 1;
+            int spaces = UseTabs ? 1 : System.Math.Max(1, NumberOfSpaces);
+            int levels = UseTabs ? width / System.Math.Max(1, NumberOfSpaces) : width / spaces;
+            int rest = UseTabs ? width % System.Math.Max(1, NumberOfSpaces) : width % spaces;
+            line = TextUtilities.Repeat(levels, unit) + new string(' ', rest) + line.TrimStart();
+        }
     }
 }
 

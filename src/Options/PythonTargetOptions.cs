@@ -73,6 +73,28 @@ namespace Options
 			set    { DorbevoSettings.SetBoolean(ConvertSwitchToMatchCaseKey, value); }
 		}
 
+		/// <summary>
+		/// A Python comment with one space after its '#': "#note" becomes "# note".
+		/// </summary>
+		public static string FormatComment(string comment)
+		{
+			string indentation = TextUtilities.GetIndentation(comment);
+			string text = comment.TrimStart();
+			if (text.StartsWith("#") && text.Length > 1 && text[1] != ' ' && text[1] != '#' && text[1] != '!')
+				text = "# " + text.Substring(1);
+			return indentation + text;
+		}
+
+		/// <summary>
+		/// With the option on, a class without a base, "class A:", inherits object explicitly.
+		/// </summary>
+		public static void ApplyClassOptions(ref string line)
+		{
+			string code = line.TrimStart();
+			if (ClassesExplicitlyInheritObject && code.StartsWith("class ") && code.EndsWith(":") && code.IndexOf('(') < 0)
+				line = line.Substring(0, line.Length - 1) + "(object):";
+		}
+
 		// The names that other engine files use for the same settings.
 		public static bool AddTypeHints => IncludeTypeHints;
 		public static bool ConvertToUPPERCASE => AllCapsConstants;
