@@ -186,7 +186,8 @@ internal static class ConversionErrorManager
 /// <summary>
 /// The last step of a conversion: a snippet gets the helper classes and main function that it
 /// used appended; for a file, the folder conversion writes them beside the output instead.
-/// "ignore" marker lines go, and the placeholder "python_print" becomes print.
+/// "ignore" marker lines go, the placeholder "python_print" becomes print, and an empty block
+/// gets "pass".
 /// </summary>
 internal static class OutputCleanup
 {
@@ -200,6 +201,20 @@ internal static class OutputCleanup
         // touches them; in the output they are print.
         for (int i = 0; i < lines.Count; i++)
             lines[i] = TextUtilities.ReplaceWord(lines[i], "python_print", "print", true, true);
+        // A block header whose block kept no statement (an empty Java block, a case that only
+        // breaks) gets "pass".
+        for (int i = lines.Count - 1; i >= 0; i--)
+        {
+            string code = lines[i].Trim();
+            if (!code.EndsWith(":") || code.StartsWith("#"))
+                continue;
+            int next = i + 1;
+            while (next < lines.Count && (lines[next].Trim().Length == 0 || lines[next].TrimStart().StartsWith("#")))
+                next++;
+            string indentation = TextUtilities.GetIndentation(lines[i]);
+            if (next >= lines.Count || TextUtilities.GetIndentation(lines[next]).Length <= indentation.Length)
+                lines.Insert(i + 1, indentation + PyFormatting.Indent + "pass");
+        }
         pythonCode = string.Join("\r\n", lines);
     }
 }

@@ -220,7 +220,7 @@ internal static class Expressions
             }
             else if (TextUtilities.IsIdentifierChar(c) || c == '.' || c == '@')
                 i++;
-            else if (c == ' ' && i + 1 < code.Length && (code[i + 1] == '.' || code[i + 1] == '('))
+            else if (c == ' ' && i + 1 < code.Length && (code[i + 1] == '.' || code[i + 1] == '(' || code.Substring(index, i - index) == JavaKeywords.NEW_KEYWORD))
                 i++;
             else
                 break;

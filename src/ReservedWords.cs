@@ -92,8 +92,13 @@ internal static class ReservedWords
             case "def": case "elif": case "except": case "pass": case "with": case "from": case "import": case "global": case "nonlocal": case "raise": case "del": case "lambda":
                 return index == start || (word == "import" && code.StartsWith("from ")) || (word == "def" && code.StartsWith("async "));
             case "in":
-                string target = code.StartsWith("for ") && index > start + 4 ? line.Substring(start + 4, index - start - 4).Trim() : "";
-                return target.Length > 0 && target.Split(',').All(part => Identifiers.IsIdentifier(part.Trim()));
+                // Between two operands, "x in items", it is the membership test that the
+                // conversion wrote; a Java name "in" stands where an operand does.
+                char before = TextUtilities.PreviousNonSpaceChar(line, index - 1);
+                char after = TextUtilities.NextNonSpaceChar(line, index + 2);
+                return index > 0 && line[index - 1] == ' ' && index + 2 < line.Length && line[index + 2] == ' '
+                    && (TextUtilities.IsIdentifierChar(before) || before == ')' || before == ']' || before == '"' || before == '\'')
+                    && (TextUtilities.IsIdentifierChar(after) || after == '(' || after == '[' || after == '"' || after == '\'' || after == '{');
             case "as":
                 return code.StartsWith("except") || code.StartsWith("with ") || code.StartsWith("import ") || code.StartsWith("from ");
             case "not": case "and": case "or": case "is": case "None": case "True": case "False":
