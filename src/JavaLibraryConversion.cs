@@ -52,6 +52,35 @@ internal static class JavaLibraryConversion
 		AddExceptionMappings();
 	}
 	
+	/// <summary>
+	/// The Java exception classes that Python has under another name are written with that name,
+	/// in throw, catch and declarations: "new IllegalArgumentException(x)" becomes
+	/// "ValueError(x)".
+	/// </summary>
+	public static void ConvertExceptionTypes(ref string code)
+	{
+		foreach (KeyValuePair<string, string> exceptionClass in exceptionClassNames)
+		{
+			ExceptionMapping mapping = exceptionMappings[exceptionClass.Value];
+			int index = -1;
+			while ((index = TextUtilities.IndexOfWord(code, exceptionClass.Key, index + 1, true)) > -1)
+			{
+				int start = index;
+				if (index > 0 && code[index - 1] == '.')
+				{
+					if (!TextUtilities.MatchesBefore(code, index - 1, exceptionClass.Value.Substring(0, exceptionClass.Value.Length - exceptionClass.Key.Length), false, true, true))
+						continue;
+					start = index - (exceptionClass.Value.Length - exceptionClass.Key.Length);
+				}
+				string pythonName = mapping.GetPythonName(code.Substring(start, index + exceptionClass.Key.Length - start));
+				if (pythonName.Length == 0)
+					continue;
+				code = code.Substring(0, start) + pythonName + code.Substring(index + exceptionClass.Key.Length);
+				index = start + pythonName.Length - 1;
+			}
+		}
+	}
+
 	private static void AddExceptionMappings()
 	{
 		AddExceptionMapping("java.lang.RuntimeException", "Exception");

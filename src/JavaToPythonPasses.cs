@@ -688,6 +688,7 @@ internal static class JavaToPythonPasses
             JavaLibraryConversion.ConvertConsoleMethods(ref javaLine, importTracker);
             JavaLibraryConversion.ConvertStringLiterals(ref javaLine);
             JavaLibraryConversion.ConvertWrapperMethods(ref javaLine);
+            JavaLibraryConversion.ConvertExceptionTypes(ref javaLine);
             JavaLibraryConversion.ConvertDateTimeTypes(ref javaLine, state.RequiredImports);
         }
         ReservedWords.ReplaceReservedWords(ref javaLine);
@@ -1589,6 +1590,7 @@ internal static class JavaToPythonPasses
             {
                 string[] exceptionTypes = TextUtilities.SplitOutsideBrackets(catchParameter, '|', false);
                 javaLine = TextUtilities.GetIndentation(javaLine) + "except (";
+                string caughtAs = "";
                 for (int k = 0; k < exceptionTypes.Length; k++)
                 {
                     if (k > 0) javaLine = javaLine + ", ";
@@ -1599,10 +1601,11 @@ internal static class JavaToPythonPasses
                     {
                         string typeName = exceptionType.Substring(0, spaceIndex);
                         string variableName = exceptionType.Substring(spaceIndex).Trim();
-                        javaLine = javaLine + typeName + " as " + variableName;
+                        javaLine = javaLine + typeName;
+                        caughtAs = " as " + variableName;
                     }
                 }
-                javaLine = javaLine + "):";
+                javaLine = javaLine + ")" + caughtAs + ":";
             }
             else
             {
@@ -2323,7 +2326,8 @@ internal static class StatementConverter
 
     /// <summary>
     /// A case label becomes "if x == v:" (the first) or "elif x == v:"; labels without a body of
-    /// their own join the next one with "or". With match/case it stays "case v:".
+    /// their own join the next one with "or". With match/case it stays "case v:". Enum constants
+    /// get their enum.
     /// </summary>
     public static void ConvertCaseLabel(ref string line, Stack<SwitchStatement> switches, List<string> lines, int index, out bool handled)
     {
@@ -2333,6 +2337,8 @@ internal static class StatementConverter
         SwitchStatement current = switches.Peek();
         string indentation = TextUtilities.GetIndentation(line);
         string value = line.Trim().Substring("case".Length).Trim().TrimEnd(':').Trim();
+        // An enum constant of a label is written with its enum, as Python has no unqualified form.
+        value = string.Join(", ", TextUtilities.SplitOutsideBrackets(value, ',', false).Select(label => Identifiers.IsIdentifier(label) && TargetData.Instance.QualifyEnumConstant(label).Length > 0 ? TargetData.Instance.QualifyEnumConstant(label) : label));
         if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && current.CanConvertToMatch)
         {
             line = indentation + "case " + string.Join(" | ", TextUtilities.SplitOutsideBrackets(value, ',', false)) + ":";

@@ -487,7 +487,7 @@ sealed class TargetData : TargetDataBase
 			List<TargetDataMember> namedMembers;
 			// Names qualified by this or super are skipped here and handled as members of the
 			// current type.
-			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && membersByName.TryGetValue(identifier, out namedMembers))
+			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMembers(identifier, out namedMembers))
 			{
 				foreach (TargetDataMember member in namedMembers)
 				{
@@ -656,7 +656,7 @@ sealed class TargetData : TargetDataBase
 			int identifierStart = dotIndex + 1;
 			string identifier = Identifiers.GetIdentifierAt(line, identifierStart);
 			List<TargetDataMethod> namedMethods;
-			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && methodsByName.TryGetValue(identifier, out namedMethods))
+			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMethods(identifier, out namedMethods))
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
@@ -992,7 +992,24 @@ static partial class TypeInference
 			text = text.Substring(JavaKeywords.THIS_KEYWORD.Length + 1);
 		if (text.EndsWith(")") && Brackets.FindOpening(text, text.Length - 1) > 0)
 			return InferCallType(text, out typeName, out typeArguments, out arraySuffix);
+		int indexer = text.EndsWith("]") ? Brackets.FindOpening(text, text.Length - 1) : -1;
+		if (indexer > 0 && text.Substring(0, indexer).IndexOf('.') > -1)
+		{
+			// An element of an array, list or map reached through a member: "shop.stock[k]".
+			if (!InferType(text.Substring(0, indexer), out typeName, out typeArguments, out arraySuffix, allowCalls, allowLiterals))
+				return false;
+			if (arraySuffix.Length >= 2)
+			{
+				arraySuffix = arraySuffix.Substring(2);
+				return true;
+			}
+			CodeAnalysis.SplitType(GenericHelper.GetElementDeclaration(typeArguments), out typeName, out typeArguments, out arraySuffix);
+			return typeName.Length > 0;
+		}
 		string name = Identifiers.GetIdentifierAt(text, 0);
+		int memberDot = text.LastIndexOf('.');
+		if (memberDot > 0 && text.IndexOf('[') < 0 && Identifiers.IsIdentifier(text.Substring(memberDot + 1)))
+			return InferMemberType(text.Substring(0, memberDot), text.Substring(memberDot + 1), out typeName, out typeArguments, out arraySuffix);
 		if (name.Length == 0 || name.Length != text.Length && text[name.Length] != '[')
 			return false;
 		TargetDataMember variable = TargetData.Instance.FindVariable(name);
@@ -1022,6 +1039,56 @@ static partial class TypeInference
 	}
 
 	/// <summary>
+	/// The type of a field reached through an object, "shop.items": a field of the object's type.
+	/// </summary>
+	private static bool InferMemberType(string qualifier, string member, out string typeName, out string typeArguments, out string arraySuffix)
+	{
+		typeName = typeArguments = arraySuffix = "";
+		string qualifierType, qualifierArguments, qualifierSuffix;
+		if (!InferType(qualifier, out qualifierType, out qualifierArguments, out qualifierSuffix, true, false) || qualifierSuffix.Length > 0)
+			return false;
+		TargetType type = TargetData.Instance.LookupType(qualifierType);
+		TargetDataMember field = type == null ? null : TargetData.Instance.GetFieldsOfType(type.Path).Find(candidate => candidate.Identifier == member || candidate.NewName == member);
+		if (field == null || field.VariableType == null)
+			return false;
+		typeName = field.VariableType.Type;
+		typeArguments = field.VariableType.GenericSuffix;
+		arraySuffix = field.VariableType.ArraySuffix;
+		return typeName.Length > 0;
+	}
+
+	/// <summary>
+	/// The type that a Java library method gives on a value of a known type: a size, length or
+	/// index is an int, a test a boolean, a list's get its element and a map's get its value.
+	/// </summary>
+	private static bool InferLibraryCallType(string type, string typeArguments, string method, out string typeName, out string resultArguments)
+	{
+		resultArguments = "";
+		switch (method)
+		{
+			case "size": case "length": case "indexOf": case "lastIndexOf": case "compareTo": case "hashCode": case "ordinal":
+				typeName = "int";
+				return true;
+			case "isEmpty": case "contains": case "containsKey": case "containsValue": case "equals": case "startsWith": case "endsWith":
+				typeName = "boolean";
+				return true;
+			case "toString": case "substring": case "trim": case "toUpperCase": case "toLowerCase": case "name":
+				typeName = "String";
+				return true;
+			case "charAt":
+				typeName = "char";
+				return true;
+			case "get": case "remove": case "getOrDefault":
+				string element;
+				CodeAnalysis.SplitType(GenericHelper.GetElementDeclaration(typeArguments), out typeName, out resultArguments, out element);
+				return typeName.Length > 0 && (JavaTypes.IsCollectionType(type) || JavaTypes.IsMapType(type));
+			default:
+				typeName = "";
+				return false;
+		}
+	}
+
+	/// <summary>
 	/// The return type of a call of a method that the code declares: "count()" of the current
 	/// type, or "c.count()" of the type of variable c.
 	/// </summary>
@@ -1030,22 +1097,36 @@ static partial class TypeInference
 		typeName = typeArguments = arraySuffix = "";
 		int open = Brackets.FindOpening(call, call.Length - 1);
 		string target = call.Substring(0, open).Trim();
+		if (target == "len" || target == "str" || target == "int" || target == "float")
+		{
+			// The converted forms of a size, a string and the number conversions.
+			typeName = target == "len" || target == "int" ? "int" : target == "str" ? "String" : "double";
+			return true;
+		}
 		int dot = target.LastIndexOf('.');
 		string methodName = target.Substring(dot + 1);
 		string typePath = ConversionContext.Current.TypePath;
 		if (dot > -1)
 		{
 			string qualifierType, qualifierArguments, qualifierSuffix;
-			if (!InferType(target.Substring(0, dot), out qualifierType, out qualifierArguments, out qualifierSuffix, true, false) || qualifierSuffix.Length > 0)
+			if (!InferType(target.Substring(0, dot), out qualifierType, out qualifierArguments, out qualifierSuffix, true, false))
+				return false;
+			if (qualifierSuffix.Length > 0 && methodName != "clone")
 				return false;
 			TargetType type = TargetData.Instance.LookupType(qualifierType);
 			if (type == null)
-				return false;
+				return InferLibraryCallType(qualifierType, qualifierArguments, methodName, out typeName, out typeArguments);
 			typePath = type.Path;
 		}
 		string arguments = Brackets.GetArguments(call, open);
 		int argumentCount = arguments.Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
 		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => candidate.Name == methodName && candidate.ParameterCount == argumentCount && candidate.ReturnType != null);
+		if (method == null && dot > -1)
+		{
+			string qualifierType, qualifierArguments, qualifierSuffix;
+			InferType(target.Substring(0, dot), out qualifierType, out qualifierArguments, out qualifierSuffix, true, false);
+			return InferLibraryCallType(qualifierType, qualifierArguments, methodName, out typeName, out typeArguments);
+		}
 		if (method == null)
 			return false;
 		typeName = method.ReturnType.Type;
@@ -1314,6 +1395,52 @@ abstract class TargetDataBase
 					methods.Add(method);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The members of that name that a qualified reference can mean: those of any type that
+	/// are not private, else the current type's own, which its code reaches through any object.
+	/// </summary>
+	protected bool TryGetNamedMembers(string name, out List<TargetDataMember> members)
+	{
+		if (membersByName.TryGetValue(name, out members))
+			return true;
+		List<TargetDataMember> own;
+		members = membersByType.TryGetValue(ConversionContext.Current.TypePath, out own) ? own.FindAll(member => member.Identifier == name && member.IsInstanceMember) : null;
+		return members != null && members.Count > 0;
+	}
+
+	protected bool TryGetNamedMethods(string name, out List<TargetDataMethod> methods)
+	{
+		if (methodsByName.TryGetValue(name, out methods))
+			return true;
+		List<TargetDataMethod> own;
+		methods = methodsByType.TryGetValue(ConversionContext.Current.TypePath, out own) ? own.FindAll(method => method.Name == name && !method.IsConstructor) : null;
+		return methods != null && methods.Count > 0;
+	}
+
+	/// <summary>
+	/// The enum constant of that name, qualified with its enum's path: "Shop.Category.FOOD" for
+	/// the case label "FOOD"; "" when no enum of the code has it.
+	/// </summary>
+	public string QualifyEnumConstant(string name)
+	{
+		foreach (TargetType type in types.Values)
+		{
+			List<TargetDataMember> members;
+			if (type.Kind == TypeKind.EnumType && membersByType.TryGetValue(type.Path, out members) && members.Exists(member => member.Identifier == name))
+				return type.Path + "." + name;
+		}
+		return "";
+	}
+
+	/// <summary>
+	/// The fields that the type with that path declares, private ones too.
+	/// </summary>
+	public List<TargetDataMember> GetFieldsOfType(string typeKey)
+	{
+		List<TargetDataMember> members;
+		return membersByType.TryGetValue(typeKey, out members) ? members : new List<TargetDataMember>();
 	}
 
 	/// <summary>
