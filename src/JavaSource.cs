@@ -174,11 +174,23 @@ internal static class JavaSource
                 _current.Append(c);
                 if (c == ';' && _parens == 0 && _inlineBraces == 0)
                     Flush(lines);
+                else if (c == ':' && _parens == 0 && _inlineBraces == 0 && IsSwitchLabel(_current.ToString()))
+                    Flush(lines);
                 else if (_parens == 0 && _inlineBraces == 0 && EndsControlHeader(_current.ToString(), c, code.Substring(i + 1)))
                     Flush(lines);
             }
             if (_parens <= 0 && _inlineBraces <= 0 && !EndsOpen(_current.ToString()))
                 Flush(lines);
+        }
+
+        /// <summary>
+        /// "case 1:" or "default:": a switch label ends its own line, so the statements after it
+        /// on the same line go on the next.
+        /// </summary>
+        private static bool IsSwitchLabel(string text)
+        {
+            string code = text.Trim();
+            return code == "default:" || (TextUtilities.StartsWithAt(code, 0, "case", false, false, true) && code.IndexOf('?') < 0 && code.IndexOf("->") < 0);
         }
 
         /// <summary>

@@ -2339,16 +2339,17 @@ internal static class StatementConverter
         string value = line.Trim().Substring("case".Length).Trim().TrimEnd(':').Trim();
         // An enum constant of a label is written with its enum, as Python has no unqualified form.
         value = string.Join(", ", TextUtilities.SplitOutsideBrackets(value, ',', false).Select(label => Identifiers.IsIdentifier(label) && TargetData.Instance.QualifyEnumConstant(label).Length > 0 ? TargetData.Instance.QualifyEnumConstant(label) : label));
-        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && current.CanConvertToMatch)
-        {
-            line = indentation + "case " + string.Join(" | ", TextUtilities.SplitOutsideBrackets(value, ',', false)) + ":";
-            return;
-        }
         current.PendingLabels.AddRange(TextUtilities.SplitOutsideBrackets(value, ',', false));
         int next = CodeAnalysis.NextNonBlankLine(lines, index + 1);
         if (next > -1 && (TextUtilities.StartsWithAt(lines[next], 0, "case", true, false, true) || Ordinal.RemoveWhitespace(lines[next]) == "default:"))
         {
             handled = true;
+            return;
+        }
+        if (Options.PythonTargetOptions.ConvertSwitchToMatchCase && current.CanConvertToMatch)
+        {
+            line = indentation + "case " + string.Join(" | ", current.PendingLabels) + ":";
+            current.PendingLabels.Clear();
             return;
         }
         string test = string.Join(" or ", current.PendingLabels.Select(label => current.Expression + " == " + label));

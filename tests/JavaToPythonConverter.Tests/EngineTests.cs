@@ -1,0 +1,128 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using JavaToPythonConverter;
+using Xunit;
+
+public class EngineTests
+{
+    public EngineTests()
+    {
+        TestSetup.Init();
+        DorbevoSettings.Clear();
+    }
+
+    private static string Convert(string java, bool fullConversion = true, string path = "")
+    {
+        var conversion = new ConversionData(java, fullConversion, path);
+        conversion.Convert();
+        return conversion.OutputCode.Replace("\r\n", "\n");
+    }
+
+    /// <summary>
+    /// Runs python3 on the code; the result is what it printed, or the error it gave.
+    /// </summary>
+    private static string RunPython(string code, string arguments)
+    {
+        string file = Path.Combine(TestSetup.ConfigFolder, Guid.NewGuid().ToString("N") + ".py");
+        File.WriteAllText(file, code);
+        var start = new ProcessStartInfo("python3", arguments + " \"" + file + "\"") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+        using (Process python = Process.Start(start))
+        {
+            string output = python.StandardOutput.ReadToEnd() + python.StandardError.ReadToEnd();
+            python.WaitForExit();
+            return output.Replace("\r\n", "\n");
+        }
+    }
+
+    [Theory]
+    [InlineData("AnonymousInnerClasses")]
+    [InlineData("Arrays")]
+    [InlineData("Collections")]
+    [InlineData("Enums")]
+    [InlineData("ExceptionHandling")]
+    [InlineData("Inheritance")]
+    [InlineData("Loops")]
+    [InlineData("Strings")]
+    [InlineData("Switch")]
+    public void EachSampleConvertsToPythonThatCompiles(string sample)
+    {
+        Samples.GetSourceAndTarget(sample, out string source, out string target);
+        string python = Convert(source);
+        Assert.NotEqual("", python.Trim());
+        Assert.Equal("", RunPython(python, "-m py_compile"));
+    }
+
+    [Fact]
+    public void ProgramConvertsToPythonThatPrintsWhatJavaPrints()
+    {
+        string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Shop.java");
+        string python = Convert(File.ReadAllText(file), true, file);
+        string output = RunPython(python + "\n\nShop.main([])\n", "");
+        Assert.Equal("Corner has 2 items\napples left: 4\nsales: 6\nerror: unknown item pear\ntools\ntotal stock: 6\n", output);
+    }
+
+    [Fact]
+    public void DeclarationsBecomeInstanceAndClassAttributes()
+    {
+        string python = Convert("class Point {\n private int x;\n private static int count = 0;\n public int y;\n Point(int x) { this.x = x; count++; }\n int getX() { int twice = x * 2; return x; }\n}");
+        Assert.Contains("class Point:\n    __count = 0\n    def __init__(self, x):\n", python);
+        Assert.Contains("        self.__x = 0\n        self.y = 0\n", python);
+        Assert.Contains("        self.__x = x\n        Point.__count += 1\n", python);
+        Assert.Contains("        twice = self.__x * 2\n        return self.__x", python);
+    }
+
+    [Fact]
+    public void LoopsBecomeRangesWhileLoopsAndForIn()
+    {
+        string python = Convert("for (int i = 0; i < n; i += 2) { a(i); }\nfor (int i = 0, j = 5; i < j; i++, j--) { b(); }\nfor (String s : names) { c(s); }\ndo { d(); } while (more());");
+        Assert.Contains("for i in range(0, n, +2):\n    a(i)\n", python);
+        Assert.Contains("i = 0\nj = 5\nwhile i < j:\n    b()\n    i += 1\n    j -= 1\n", python);
+        Assert.Contains("for s in names:\n    c(s)\n", python);
+        Assert.Contains("loop_condition = True\nwhile loop_condition:\n    d()\n    loop_condition = more()", python);
+    }
+
+    [Fact]
+    public void SwitchBecomesAnIfChainOrMatchCase()
+    {
+        string java = "switch (k) {\n case 1: case 2: one(); break;\n case 3: three(); break;\n default: other();\n}";
+        Assert.Contains("if k == 1 or k == 2:\n    one()\nelif k == 3:\n    three()\nelse:\n    other()", Convert(java));
+
+        Options.PythonTargetOptions.ConvertSwitchToMatchCase = true;
+        Assert.Contains("match k:\n    case 1 | 2:\n        one()\n    case 3:\n        three()\n    case _:\n        other()", Convert(java));
+    }
+
+    [Fact]
+    public void ExceptionsCatchSeveralTypesAndRaisePythonErrors()
+    {
+        string python = Convert("try {\n run();\n} catch (IOException | IllegalStateException e) {\n throw new IllegalArgumentException(\"bad\");\n} finally {\n done();\n}");
+        Assert.Contains("try:\n    run()\nexcept (IOException, IllegalStateException) as e:\n    raise ValueError(\"bad\")\nfinally:\n    done()", python);
+    }
+
+    [Fact]
+    public void EnumsBecomeEnumClassesAndTheirCaseLabelsAreQualified()
+    {
+        string python = Convert("class Light {\n enum Color { RED, GREEN }\n String name(Color c) {\n switch (c) {\n case RED: return \"stop\";\n default: return \"go\";\n }\n }\n}");
+        Assert.StartsWith("from enum import Enum\n", python);
+        Assert.Contains("    class Color(Enum):\n        RED = 0\n        GREEN = 1\n", python);
+        Assert.Contains("if c == Light.Color.RED:", python);
+    }
+
+    [Fact]
+    public void LibraryCallsBecomePythonBuiltinsAndMethods()
+    {
+        string python = Convert("List<Integer> list = new ArrayList<>();\nlist.add(3);\nint n = list.size();\nString s = \"abc\";\nint k = s.length() + Math.abs(n);\nSystem.out.println(\"k=\" + k);\nMap<String, Integer> m = new HashMap<>();\nm.put(\"a\", 1);\nboolean b = m.containsKey(\"a\");");
+        Assert.Contains("list = []\nlist.append(3)\nn = len(list)\n", python);
+        Assert.Contains("k = len(s) + abs(n)\nprint(\"k=\" + str(k))\n", python);
+        Assert.Contains("m = {}\nm[\"a\"] = 1\nb = \"a\" in m.keys()", python);
+    }
+
+    [Fact]
+    public void ImportsOfJavaLibrariesGoAndTypesOfTheCodeAreImportedFromTheirModule()
+    {
+        string python = Convert("package app;\nimport java.util.List;\nimport app.model.Item;\nclass A {\n}", true, "A.java");
+        Assert.DoesNotContain("java.util", python);
+        Assert.DoesNotContain("package", python);
+        Assert.Contains("class A:", python);
+    }
+}
