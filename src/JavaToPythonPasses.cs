@@ -689,6 +689,8 @@ internal static class JavaToPythonPasses
             JavaLibraryConversion.ConvertStringLiterals(ref javaLine);
             JavaLibraryConversion.ConvertWrapperMethods(ref javaLine);
             JavaLibraryConversion.ConvertExceptionTypes(ref javaLine);
+            // Statements that end their path early (return, throw) reach the casts here.
+            StatementConversions.ConvertCasts(ref javaLine);
             JavaLibraryConversion.ConvertDateTimeTypes(ref javaLine, state.RequiredImports);
         }
         ReservedWords.ReplaceReservedWords(ref javaLine);

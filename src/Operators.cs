@@ -161,9 +161,23 @@ internal static class Operators
             string left = Expressions.OperandBefore(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
             string right = Expressions.OperandAfter(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
             bool leftIntegral = TypeInference.IsIntegral(left), rightIntegral = TypeInference.IsIntegral(right);
+            // "a * b / c" divides the product: the left operand takes in the '*' and '%' before it.
+            int leftStart = line.LastIndexOf(left, index, StringComparison.Ordinal);
+            char previous = TextUtilities.PreviousNonSpaceChar(line, leftStart - 1);
+            while (leftStart > 0 && (previous == '*' || previous == '%'))
+            {
+                int operatorIndex = line.LastIndexOf(previous, leftStart - 1);
+                string factor = Expressions.OperandBefore(line, operatorIndex, OperatorPrecedence.MultiplicativeOrHigher).Trim();
+                if (factor.Length == 0)
+                    break;
+                leftIntegral &= TypeInference.IsIntegral(factor);
+                leftStart = line.LastIndexOf(factor, operatorIndex, StringComparison.Ordinal);
+                left = line.Substring(leftStart, index - leftStart).Trim();
+                previous = TextUtilities.PreviousNonSpaceChar(line, leftStart - 1);
+            }
             if (leftIntegral && rightIntegral && left.Length > 0 && right.Length > 0)
             {
-                int start = line.LastIndexOf(left, index, StringComparison.Ordinal);
+                int start = leftStart;
                 int end = line.IndexOf(right, index, StringComparison.Ordinal) + right.Length;
                 line = line.Substring(0, start) + "int(" + line.Substring(start, end - start) + ")" + line.Substring(end);
                 index = end + "int()".Length - 1;

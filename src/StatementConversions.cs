@@ -865,8 +865,8 @@ internal static class StatementConversions
             string castType, castOperand;
             if (CodeAnalysis.TryParseCast(ref line, index + 1, out castEnd, out castType, out castOperand))
             {
-                //is a cast.
-                var afterCast = closeIndex + 1;
+                //is a cast, now rewritten inside the parentheses, which close further left.
+                var afterCast = Brackets.FindClosing(line, index) + 1;
 
                 string typeName, typeArguments, arraySuffix;
                 Expressions.SplitType(castType, out typeName, out typeArguments, out arraySuffix);
@@ -876,6 +876,22 @@ internal static class StatementConversions
                     VariableType.Apply(new VariableType(typeName, typeArguments, arraySuffix, new ConversionContext()), ref line, ref index, ref afterCast);
                 }
             }
+        }
+
+        // A cast that stands alone, "(double) sum", has no parentheses around it: the type's '('
+        // follows no name, so it is no call.
+        index = -1;
+        while ((index = TextUtilities.IndexOfOutsideLiterals(line, "(", index + 1, false, true)) > -1)
+        {
+            char before = TextUtilities.PreviousNonSpaceChar(line, index - 1);
+            if ((TextUtilities.IsIdentifierChar(before) && !JavaKeywords.IsKeyword(Identifiers.IdentifierEndingAt(line, index - 1))) || before == ')' || before == ']')
+            {
+                continue;
+            }
+
+            int castEnd;
+            string castType, castOperand;
+            CodeAnalysis.TryParseCast(ref line, index, out castEnd, out castType, out castOperand);
         }
     }
 

@@ -990,6 +990,8 @@ static partial class TypeInference
 		string text = expression.Trim();
 		if (TextUtilities.StartsWithAt(text, 0, JavaKeywords.THIS_KEYWORD + ".", false, true, true))
 			text = text.Substring(JavaKeywords.THIS_KEYWORD.Length + 1);
+		else if (TextUtilities.StartsWithAt(text, 0, PyFormatting.Self + ".", false, true, true))
+			text = text.Substring(PyFormatting.Self.Length + 1);
 		if (text.EndsWith(")") && Brackets.FindOpening(text, text.Length - 1) > 0)
 			return InferCallType(text, out typeName, out typeArguments, out arraySuffix);
 		int indexer = text.EndsWith("]") ? Brackets.FindOpening(text, text.Length - 1) : -1;
@@ -1342,7 +1344,7 @@ abstract class TargetDataBase
 		{
 			foreach (TargetDataMember member in members)
 			{
-				if (member.Identifier == name)
+				if (member.Identifier == name || member.NewName == name)
 					return member;
 			}
 		}
