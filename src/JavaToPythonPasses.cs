@@ -609,6 +609,9 @@ internal static class JavaToPythonPasses
                         ConversionErrors.AddError(ConversionNoteType.SynchronizedBlock);
                         StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
                         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.SynchronizedBlock));
+                        // The header stays as a comment; the block's statements stay at its level.
+                        javaLine = Comments.CommentOut(javaLine);
+                        return false;
                     }
                     else if (isCompleteStatement && TextUtilities.StartsWithAt(javaLine, 0, JavaKeywords.TRY_KEYWORD, true, false, true))
                     {
@@ -2117,7 +2120,7 @@ internal static class StatementConverter
     /// </summary>
     public static string GetBlockIndentation(string line, JavaToPythonPasses.ConversionState state)
     {
-        int depth = state.BlockStack.Count(b => b.JavaContext != CodeBlockKind.UnknownBlock || b.Status == ParseState.WaitingForClosingBrace);
+        int depth = state.BlockStack.Count(b => (b.JavaContext != CodeBlockKind.UnknownBlock || b.Status == ParseState.WaitingForClosingBrace) && b.JavaContext != CodeBlockKind.SynchronizedBlock);
         string code = line.Trim();
         bool isLabel = TextUtilities.StartsWithAt(code, 0, "case", false, false, true) || Ordinal.RemoveWhitespace(code) == "default:";
         bool matchCase = state.SwitchStack.Count > 0 && Options.PythonTargetOptions.ConvertSwitchToMatchCase && state.SwitchStack.Peek().CanConvertToMatch;

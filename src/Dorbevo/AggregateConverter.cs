@@ -48,6 +48,7 @@ namespace AggregateConverterAvalonia
             window.SetBusy(true);
             window.ConversionLinksEnabled = false;
             window.TurnOnProgress(codeFiles.Count);
+            window.FolderConversionAllowed = false;
             int messages = 0;
             bool completed = false;
             string error = null;
@@ -91,6 +92,7 @@ namespace AggregateConverterAvalonia
             {
                 window.TurnOffProgress();
                 window.SetBusy(false);
+                window.FolderConversionAllowed = true;
                 General_Functions.EndConversion(AppCore.ConversionAborted);
             }
 

@@ -24,7 +24,9 @@ internal class ConversionData
 
     /// <summary>
     /// Runs the converter's pipeline on the source, after the custom replacements that apply
-    /// before conversion; the symbols of an earlier conversion are forgotten first.
+    /// before conversion; the symbols of an earlier conversion are forgotten first. The user's
+    /// type replacements rename the types in the output (the member replacements of a type have
+    /// already applied to its members' uses).
     /// </summary>
     public void Convert()
     {
@@ -37,8 +39,23 @@ internal class ConversionData
         if (App.IsSnippetConversion)
             ConversionErrorManager.ResetErrorFiles();
         string source = Dorbevo.FormCustomStringReplacements.Apply(SourceCode, true);
-        OutputCode = JavaToPythonConverter.CodeConverter.Convert(source, FullConversion, FilePath);
+        OutputCode = ApplyTypeReplacements(JavaToPythonConverter.CodeConverter.Convert(source, FullConversion, FilePath));
         MessageCount = ConversionErrors.NotesWritten;
+    }
+
+    private static string ApplyTypeReplacements(string code)
+    {
+        System.Collections.Generic.Dictionary<string, string> types;
+        System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dorbevo.MemberReplacement>> members;
+        Dorbevo.TypeAndMemberReplacements.Load(out types, out members);
+        foreach (System.Collections.Generic.KeyValuePair<string, string> type in types)
+        {
+            string original = CodeAnalysis.RemoveTypeArguments(type.Key);
+            string replacement = CodeAnalysis.RemoveTypeArguments(type.Value);
+            if (original.Length > 0 && replacement.Length > 0)
+                code = TextUtilities.ReplaceCode(code, original, replacement, true, true, true);
+        }
+        return code;
     }
 }
 

@@ -25,6 +25,24 @@ public class EditionTests
     }
 
     [Fact]
+    public void FreeEditionConvertsASnippetUpToTheLineLimitAndAFullConversionInFull()
+    {
+        var source = new System.Text.StringBuilder();
+        for (int n = 1; n <= 150; n++)
+            source.Append("int v" + n + " = " + n + ";\n");
+
+        var snippet = new ConversionData(source.ToString(), false, "");
+        snippet.Convert();
+        Assert.Contains("v100 = 100", snippet.OutputCode);
+        Assert.DoesNotContain("v101 = 101", snippet.OutputCode);
+        Assert.EndsWith("# The Free Edition converts up to 100 lines of a snippet at a time.", snippet.OutputCode.TrimEnd());
+
+        var full = new ConversionData(source.ToString(), true, "");
+        full.Convert();
+        Assert.Contains("v150 = 150", full.OutputCode);
+    }
+
+    [Fact]
     public void UpdateCheckReadsTheLatestBuildAndTheFlaggedVersionFromTheSite()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);

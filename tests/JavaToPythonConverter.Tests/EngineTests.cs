@@ -118,6 +118,20 @@ public class EngineTests
     }
 
     [Fact]
+    public void TypeAndCustomReplacementsShowInTheNextConversion()
+    {
+        Dorbevo.TypeAndMemberReplacements.Save(new System.Collections.Generic.Dictionary<string, string> { { "Widget", "Gadget" } },
+            new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dorbevo.MemberReplacement>>());
+        Dorbevo.FormCustomStringReplacements.StringReplacements = new System.Collections.Generic.List<Dorbevo.StringReplacement>
+        {
+            new Dorbevo.StringReplacement("legacy", "modern", false, true, true, false, false, true, true)
+        };
+        string python = Convert("Widget w = new Widget();\nw.legacy();");
+        Assert.Contains("w = Gadget()\nw.modern()", python);
+        Dorbevo.FormCustomStringReplacements.StringReplacements = new System.Collections.Generic.List<Dorbevo.StringReplacement>();
+    }
+
+    [Fact]
     public void ImportsOfJavaLibrariesGoAndTypesOfTheCodeAreImportedFromTheirModule()
     {
         string python = Convert("package app;\nimport java.util.List;\nimport app.model.Item;\nclass A {\n}", true, "A.java");
