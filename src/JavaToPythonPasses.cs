@@ -2357,7 +2357,8 @@ internal static class StatementConverter
             current.PendingLabels.Clear();
             return;
         }
-        string test = string.Join(" or ", current.PendingLabels.Select(label => current.Expression + " == " + label));
+        // A string label compares by value, as a switch on strings does.
+        string test = string.Join(" or ", current.PendingLabels.Select(label => label.StartsWith("\"") ? current.Expression + ".equals(" + label + ")" : current.Expression + " == " + label));
         current.PendingLabels.Clear();
         line = indentation + (current.FirstCaseWritten ? "elif " : "if ") + test + ":";
         current.FirstCaseWritten = true;

@@ -46,11 +46,11 @@ internal static class JavaTypes
     }
 
     /// <summary>
-    /// Primitive types and their wrappers hold values, not references.
+    /// Primitive types, their wrappers and String are values: equal values are equal objects.
     /// </summary>
     public static bool IsValueType(string typeName)
     {
-        return UnboxedType(typeName).Length > 0;
+        return UnboxedType(typeName).Length > 0 || typeName == "String" || typeName == "java.lang.String";
     }
 
     /// <summary>

@@ -1068,7 +1068,7 @@ static partial class TypeInference
 		resultArguments = "";
 		switch (method)
 		{
-			case "size": case "length": case "indexOf": case "lastIndexOf": case "compareTo": case "hashCode": case "ordinal":
+			case "size": case "length": case "indexOf": case "lastIndexOf": case "compareTo": case "hashCode": case "ordinal": case "find": case "rfind": case "count":
 				typeName = "int";
 				return true;
 			case "isEmpty": case "contains": case "containsKey": case "containsValue": case "equals": case "startsWith": case "endsWith":
@@ -1138,19 +1138,12 @@ static partial class TypeInference
 	}
 
 	/// <summary>
-	/// Reads a variable with its indexers, "a[i]": its name, the indexers, and the type of the
-	/// element that the expression reaches.
+	/// The declared type of a variable expression, "a" or "a[i]": its type name, type arguments
+	/// and the array suffix that is left.
 	/// </summary>
-	public static bool TryParseVariable(string expression, out string typeName, out string name, out string indexers, bool allowCalls, bool allowLiterals)
+	public static bool TryParseVariable(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowCalls, bool allowLiterals)
 	{
-		string text = expression.Trim();
-		name = Identifiers.GetIdentifierAt(text, 0);
-		indexers = name.Length < text.Length ? text.Substring(name.Length) : "";
-		string typeArguments, arraySuffix;
-		if (!InferType(text, out typeName, out typeArguments, out arraySuffix, allowCalls, allowLiterals))
-			return false;
-		typeName += arraySuffix;
-		return true;
+		return InferType(expression, out typeName, out typeArguments, out arraySuffix, allowCalls, allowLiterals);
 	}
 
 	/// <summary>
