@@ -1047,7 +1047,10 @@ static partial class TypeInference
 	{
 		typeName = typeArguments = arraySuffix = "";
 		string qualifierType, qualifierArguments, qualifierSuffix;
-		if (!InferType(qualifier, out qualifierType, out qualifierArguments, out qualifierSuffix, true, false) || qualifierSuffix.Length > 0)
+		// A static field is reached through its class, "Bank.count".
+		if (!InferType(qualifier, out qualifierType, out qualifierArguments, out qualifierSuffix, true, false))
+			qualifierType = TargetData.Instance.LookupType(qualifier) != null ? qualifier : "";
+		if (qualifierType.Length == 0 || qualifierSuffix.Length > 0)
 			return false;
 		TargetType type = TargetData.Instance.LookupType(qualifierType);
 		TargetDataMember field = type == null ? null : TargetData.Instance.GetFieldsOfType(type.Path).Find(candidate => candidate.Identifier == member || candidate.NewName == member);
@@ -1524,7 +1527,8 @@ abstract class TargetDataBase
 				char before = TextUtilities.PreviousNonSpaceChar(line, index - 1);
 				char after = TextUtilities.NextNonSpaceChar(line, index + type.Name.Length);
 				bool isCreation = TextUtilities.MatchesBefore(line, index - 1, JavaKeywords.NEW_KEYWORD, true, false, true);
-				if (before == '.' || (!isCreation && after != '.') || Ordinal.StartsWith(ConversionContext.Current.TypePath + ".", type.Path + "."))
+				bool isCaught = TextUtilities.StartsWithAt(line, 0, "except", true, false, true) || TextUtilities.StartsWithAt(line, 0, JavaKeywords.CATCH_KEYWORD, true, false, true);
+				if (before == '.' || (!isCreation && !isCaught && after != '.') || Ordinal.StartsWith(ConversionContext.Current.TypePath + ".", type.Path + "."))
 					continue;
 				line = line.Insert(index, type.OuterPath + ".");
 				index += type.OuterPath.Length + 1;

@@ -100,6 +100,13 @@ public class EngineTests
     }
 
     [Fact]
+    public void NestedTypesAreReachedThroughTheirOuterClass()
+    {
+        string python = Convert("class Bank {\n static class Failure extends Exception {\n Failure(String m) { super(m); }\n }\n static int opened = 0;\n static void run() {\n try {\n throw new Failure(\"x\");\n } catch (Failure e) {\n System.out.println(\"n=\" + opened);\n }\n }\n}");
+        Assert.Contains("        try:\n            raise Bank.Failure(\"x\")\n        except Bank.Failure as e:\n            print(\"n=\" + str(Bank.opened))", python);
+    }
+
+    [Fact]
     public void EnumsBecomeEnumClassesAndTheirCaseLabelsAreQualified()
     {
         string python = Convert("class Light {\n enum Color { RED, GREEN }\n String name(Color c) {\n switch (c) {\n case RED: return \"stop\";\n default: return \"go\";\n }\n }\n}");
