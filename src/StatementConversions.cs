@@ -608,7 +608,7 @@ internal static class StatementConversions
                 {
                     // When hints are enabled, void methods get a None return hint.
                     var hint = " -:> None";
-                    line = line + hint;
+                    line = line.TrimEnd().TrimEnd(';') + hint;
                 }
             }
             else
@@ -620,7 +620,7 @@ internal static class StatementConversions
                 if (Options.PythonTargetOptions.AddTypeHints)
                 {
                     var hint = " -:> " + TypeHints.GetTypeHint(typeName, typeArguments, arraySuffix, state, false);
-                    line = line + hint;
+                    line = line.TrimEnd().TrimEnd(';') + hint;
                 }
             }
         }
