@@ -360,7 +360,8 @@ internal static class CodeCompare
                     ConversionContext.Current.SetPackage(JavaSyntax.GetPackageName(text));
                 else if (ConversionContext.Current.CurrentTypeKind == TypeKind.EnumType && !EnumConstantsEnded(lines, i))
                     CollectEnumConstants(text, category);
-                else if (kind == SectionType.MethodHeader || kind == SectionType.AbstractMethodHeader || kind == SectionType.APIDeclaration)
+                else if (kind == SectionType.MethodHeader || kind == SectionType.AbstractMethodHeader || kind == SectionType.APIDeclaration
+                    || (kind == SectionType.Other && ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType && text.EndsWith(";") && JavaSyntax.GetMethodName(text).Length > 0))
                 {
                     if (category == MemberSearchScope.Members)
                     {

@@ -923,11 +923,13 @@ internal static class JavaToPythonPasses
         state.IsConstructor = false;
         state.IsStaticMethod = false;
         state.ReturnType = null;
-        // A "_static_initializer" method needs a call emitted after it. The call goes one indent
-        // level less than the closing line, so it lands at class level.
+        // A "_static_initializer" method needs a call once its class is complete, as its body
+        // reaches the class by name: the class block writes the call after the class, at the
+        // class header's indentation.
         if (state.NeedsStaticInitializerCall)
         {
-            output.Append(Environment.NewLine + Environment.NewLine + TextUtilities.Outdent(TextUtilities.GetIndentation(javaLine), PyFormatting.Indent.Length) + "_static_initializer()");
+            if (state.BlockStack.Count > 0)
+                state.BlockStack.Peek().SetPendingText(Environment.NewLine + Environment.NewLine + TextUtilities.Outdent(TextUtilities.GetIndentation(javaLine), PyFormatting.Indent.Length) + ConversionContext.Current.TypePath + "._static_initializer()");
             state.NeedsStaticInitializerCall = false;
         }
         ScopeResets.ResetMethod();

@@ -176,11 +176,12 @@ sealed class TargetData : TargetDataBase
 	}
 
 	/// <summary>
-	/// Declarations with a bracket outside strings and comments are not recorded as methods.
+	/// Declarations with a bracket outside strings and comments, other than the "[]" of an
+	/// array type, are not recorded as methods.
 	/// </summary>
 	public void AddMethod(string declaration, string name, string typeName, bool isPrivate, bool isStatic, bool isGenerated, bool isInNestedType, bool isInterfaceMember)
 	{
-		if (TextUtilities.ContainsCodeChar(declaration, ']'))
+		if (TextUtilities.ContainsCodeChar(declaration.Replace("[]", ""), ']'))
 		{
 			return;
 		}
@@ -1114,7 +1115,10 @@ static partial class TypeInference
 		if (dot > -1)
 		{
 			string qualifierType, qualifierArguments, qualifierSuffix;
+			// A static method is called through its class, "Bank.open()".
 			if (!InferType(target.Substring(0, dot), out qualifierType, out qualifierArguments, out qualifierSuffix, true, false))
+				qualifierType = TargetData.Instance.LookupType(target.Substring(0, dot)) != null ? target.Substring(0, dot) : "";
+			if (qualifierType.Length == 0)
 				return false;
 			if (qualifierSuffix.Length > 0 && methodName != "clone")
 				return false;

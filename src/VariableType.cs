@@ -21,6 +21,7 @@ internal sealed class VariableType : VariableBase
 	private bool isCollectionInterface; // flag indicating that the var Type was declared as Collection
 	private bool isAbstractList; // flag indicating that the var Type was declared as AbstractList
 	private bool isMap; // flag indicating that the var Type is a Java Map
+	private readonly FunctionalInterfaceType functionalInterface; // the java.util.function interface that the type is, if any
 
 	private VariableType arrayElementType;
 	private VariableType listElementType;
@@ -107,6 +108,10 @@ internal sealed class VariableType : VariableBase
 			if (!Ordinal.StartsWithText(Type, "java."))
 				CollectInheritedTypes(baseType, Type, GenericCount, declarationFound);
 		}
+
+		string simpleName = Type.Substring(Type.LastIndexOf('.') + 1);
+		if (ArraySuffix.Length == 0 && Enum.TryParse(simpleName, out FunctionalInterfaceType functionalType) && simpleName == functionalType.ToString())
+			functionalInterface = functionalType;
 
 		valueConverter = new ValueConverter(Type, GenericSuffix, ArraySuffix);
 
@@ -419,6 +424,19 @@ internal sealed class VariableType : VariableBase
 					}
 
 					continue;
+				}
+
+				// A functional interface's one method is the call of the Python callable that the
+				// lambda became: "f.apply(x)" is "f(x)".
+				if (variable.functionalInterface != FunctionalInterfaceType.None && varEnd < line.Length && line[varEnd] == '.')
+				{
+					string method = Identifiers.GetIdentifierAt(line, varEnd + 1);
+					if ((method == "apply" || method == "accept" || method == "test" || method == "get" || method.StartsWith("applyAs") || method.StartsWith("getAs"))
+						&& TextUtilities.NextNonSpaceChar(line, varEnd + 1 + method.Length) == '(')
+					{
+						line = line.Remove(varEnd, 1 + method.Length);
+						return;
+					}
 				}
 
 				if (variable.memberMappings != null)

@@ -139,6 +139,18 @@ public class EngineTests
     }
 
     [Fact]
+    public void StaticInitializersInterfaceMethodsAndLambdasRunAsJavaRunsThem()
+    {
+        string python = Convert("import java.util.function.Function;\nclass Misc {\n static int[] primes = {2, 3, 5};\n static int base;\n static { base = 100; }\n"
+            + " interface Shape {\n double area();\n default String label() { return \"area \" + area(); }\n }\n"
+            + " static class Square implements Shape {\n public double area() { return 4.0; }\n }\n"
+            + " static int sum(int[] values) {\n int total = base;\n for (int v : values) { total += v; }\n return total;\n }\n"
+            + " public static void main(String[] args) {\n System.out.println(\"sum \" + sum(primes));\n System.out.println(new Square().label());\n"
+            + " Function<Integer, Integer> twice = x -> x * 2;\n System.out.println(twice.apply(21));\n }\n}");
+        Assert.Equal("sum 110\narea 4.0\n42\n", RunPython(python, ""));
+    }
+
+    [Fact]
     public void ImportsOfJavaLibrariesGoAndTypesOfTheCodeAreImportedFromTheirModule()
     {
         string python = Convert("package app;\nimport java.util.List;\nimport app.model.Item;\nclass A {\n}", true, "A.java");
