@@ -143,7 +143,8 @@ internal static class Expressions
     /// <summary>
     /// The expression that starts after index: operands joined by operators, up to a ';', ',',
     /// an unmatched closing bracket, an assignment, or a second operand with no operator before
-    /// it (the "t" of "instanceof T t", the "implements" after a base class).
+    /// it (the "t" of "instanceof T t", the "implements" after a base class); after "instanceof",
+    /// the type alone.
     /// </summary>
     public static string GetExpressionAfter(string code, int index, OperatorPrecedence precedence)
     {
@@ -152,6 +153,8 @@ internal static class Expressions
             start++;
         int i = start, end = start;
         bool expectOperand = true;
+        // What follows "instanceof" is a type, which no operator continues.
+        bool isType = index >= 0 && TextUtilities.MatchesBefore(code, index, "instanceof", true, false, true);
         while (i < code.Length)
         {
             char c = code[i];
@@ -160,6 +163,8 @@ internal static class Expressions
                 i++;
                 continue;
             }
+            if (!expectOperand && isType)
+                break;
             if (expectOperand)
             {
                 if (c == '-' || c == '+' || c == '!' || c == '~')
@@ -255,8 +260,11 @@ internal static class Expressions
 
     /// <summary>
     /// The expression that ends before index, back to a '(' or '[' that is not closed in it, a
-    /// ',' or ';', an assignment, a '?' or ':', or a logical operator.
+    /// ',' or ';', an assignment, a '?' or ':', a logical operator, or a keyword that an expression
+    /// follows ("return", "if", "not" ...); leading whitespace is not part of it.
     /// </summary>
+    private static readonly string[] KeywordsBeforeExpression = { JavaKeywords.RETURN_KEYWORD, "if", "elif", "while", "not", "and", "or", "assert" };
+
     public static string GetExpressionBefore(string code, int index, OperatorPrecedence precedence)
     {
         int end = index - 1;
@@ -283,11 +291,13 @@ internal static class Expressions
                 break;
             else if ((c == '&' || c == '|') && i > 0 && code[i - 1] == c)
                 break;
-            else if (TextUtilities.MatchesBefore(code, i, JavaKeywords.RETURN_KEYWORD, false, false, true))
+            else if (Array.Exists(KeywordsBeforeExpression, keyword => TextUtilities.MatchesBefore(code, i, keyword, false, false, true)))
                 break;
             else
                 i--;
         }
+        while (i < end && char.IsWhiteSpace(code[i + 1]))
+            i++;
         return code.Substring(i + 1, end - i);
     }
 

@@ -1858,6 +1858,8 @@ internal static class JavaToPythonPasses
             bases = TextUtilities.ReplaceWord(bases, "java.util.TreeMap", "dict", false, true);
             bases = TextUtilities.ReplaceWord(bases, "SortedMap", "dict", false, true);
             bases = TextUtilities.ReplaceWord(bases, "java.util.SortedMap", "dict", false, true);
+            // Exception bases take the Python names that raise and except use for them.
+            JavaLibraryConversion.ConvertExceptionTypes(ref bases);
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";

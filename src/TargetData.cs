@@ -1129,7 +1129,7 @@ static partial class TypeInference
 		}
 		string arguments = Brackets.GetArguments(call, open);
 		int argumentCount = arguments.Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
-		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => candidate.Name == methodName && candidate.ParameterCount == argumentCount && candidate.ReturnType != null);
+		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => (candidate.Name == methodName || candidate.ConvertedName == methodName) && candidate.ParameterCount == argumentCount && candidate.ReturnType != null);
 		if (method == null && dot > -1)
 		{
 			string qualifierType, qualifierArguments, qualifierSuffix;
@@ -1516,8 +1516,8 @@ abstract class TargetDataBase
 	}
 
 	/// <summary>
-	/// A nested type is not in scope inside the methods of a Python class: a creation or static
-	/// use of a nested type by its simple name is qualified with the path of its outer types.
+	/// A nested type is not in scope inside the methods of a Python class: a creation, static use,
+	/// caught type or isinstance test of a nested type by its simple name is qualified with the path of its outer types.
 	/// </summary>
 	public void QualifyNestedTypeNames(ref string line, bool isDeclaration)
 	{
@@ -1532,7 +1532,9 @@ abstract class TargetDataBase
 				char after = TextUtilities.NextNonSpaceChar(line, index + type.Name.Length);
 				bool isCreation = TextUtilities.MatchesBefore(line, index - 1, JavaKeywords.NEW_KEYWORD, true, false, true);
 				bool isCaught = TextUtilities.StartsWithAt(line, 0, "except", true, false, true) || TextUtilities.StartsWithAt(line, 0, JavaKeywords.CATCH_KEYWORD, true, false, true);
-				if (before == '.' || (!isCreation && !isCaught && after != '.') || Ordinal.StartsWith(ConversionContext.Current.TypePath + ".", type.Path + "."))
+				int close = after == ')' ? line.IndexOf(')', index) : -1;
+				bool isTypeTest = before == ',' && close > -1 && TextUtilities.MatchesBefore(line, Brackets.FindOpening(line, close) - 1, "isinstance", false, false, true);
+				if (before == '.' || (!isCreation && !isCaught && !isTypeTest && after != '.') || Ordinal.StartsWith(ConversionContext.Current.TypePath + ".", type.Path + "."))
 					continue;
 				line = line.Insert(index, type.OuterPath + ".");
 				index += type.OuterPath.Length + 1;
