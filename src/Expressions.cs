@@ -35,6 +35,8 @@ internal static class Expressions
             }
             else if (TextUtilities.IsIdentifierChar(c) || c == '.')
                 i--;
+            else if (c == '>' && i + 1 < code.Length && code[i + 1] == '(' && Brackets.FindOpeningAngle(code, i) > 0)
+                i = Brackets.FindOpeningAngle(code, i) - 1; // the type arguments of a generic call, "first<String>(a)"
             else if (c == '"' || c == '\'')
             {
                 int open = code.LastIndexOf(c, i - 1);
@@ -375,11 +377,23 @@ internal static class Expressions
     }
 
     /// <summary>
-    /// Whether the text between start and end is enclosed by a pair of parentheses there.
+    /// Whether the text between start and end is enclosed by a pair of grouping parentheses
+    /// there, not by the argument list of a call ("f(x)").
     /// </summary>
     public static bool IsParenthesized(string code, int start, int end)
     {
-        return start > 0 && end < code.Length && code[start - 1] == '(' && code[end] == ')';
+        if (start <= 0 || end >= code.Length || code[start - 1] != '(' || code[end] != ')')
+            return false;
+        int wordEnd = start - 2;
+        while (wordEnd >= 0 && code[wordEnd] == ' ')
+            wordEnd--;
+        int wordStart = wordEnd;
+        while (wordStart >= 0 && TextUtilities.IsIdentifierChar(code[wordStart]))
+            wordStart--;
+        string word = code.Substring(wordStart + 1, wordEnd - wordStart);
+        if (word.Length > 0)
+            return JavaKeywords.IsKeyword(word) || ReservedWords.IsReserved(word);
+        return wordEnd < 0 || (code[wordEnd] != ')' && code[wordEnd] != ']' && code[wordEnd] != '>');
     }
 
     /// <summary>

@@ -633,6 +633,14 @@ internal static class StatementConversions
             line = TextUtilities.ReplaceWord(line, returnTypeText + " ", "", false, true);
             TextUtilities.CollapseSpaces(ref line);
         }
+
+        // The type parameters that now follow the name have no place in a def; they live on as
+        // the generic type parameters of the method's hints.
+        var typeParametersIndex = line.IndexOf('<');
+        if (typeParametersIndex > -1 && typeParametersIndex < line.IndexOf('(') && Brackets.FindClosingAngle(line, typeParametersIndex) > -1)
+        {
+            line = line.Remove(typeParametersIndex, Brackets.FindClosingAngle(line, typeParametersIndex) + 1 - typeParametersIndex);
+        }
     }
 
     /// <summary>

@@ -128,6 +128,14 @@ public class EngineTests
     }
 
     [Fact]
+    public void GenericMethodsBecomePlainDefsAndObjectMethodsOfTheirResultsConvert()
+    {
+        string python = Convert("class G {\n static <T extends Comparable<T>> T first(List<T> items) { return items.get(0); }\n static String m(List<Integer> nums) {\n return \"first \" + first(nums).toString();\n }\n}");
+        Assert.Contains("    def first(items):\n        return items[0]", python);
+        Assert.Contains("        return \"first \" + str(G.first(nums))", python);
+    }
+
+    [Fact]
     public void TypeAndCustomReplacementsShowInTheNextConversion()
     {
         Dorbevo.TypeAndMemberReplacements.Save(new System.Collections.Generic.Dictionary<string, string> { { "Widget", "Gadget" } },
