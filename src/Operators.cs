@@ -153,6 +153,15 @@ internal static class Operators
         int index = -1;
         while ((index = TextUtilities.IndexOfCode(line, "/", index + 1, true, true)) > -1)
         {
+            if (index + 1 < line.Length && line[index + 1] == '=' && TypeInference.IsIntegral(line.Substring(0, index).Trim())
+                && TypeInference.IsIntegral(line.Substring(index + 2).Trim().TrimEnd(';')))
+            {
+                // "x /= y" of whole numbers is "x = int(x / y)".
+                string target = line.Substring(0, index).Trim(), divisor = line.Substring(index + 2).Trim().TrimEnd(';');
+                line = line.Substring(0, index).TrimEnd() + " = int(" + target + " / " + (Expressions.NeedsParentheses(divisor) ? "(" + divisor + ")" : divisor) + ")" + (line.TrimEnd().EndsWith(";") ? ";" : "");
+                index = line.Length - 1;
+                continue;
+            }
             if ((index + 1 < line.Length && (line[index + 1] == '/' || line[index + 1] == '=' || line[index + 1] == '*')) || (index > 0 && (line[index - 1] == '/' || line[index - 1] == '*')))
             {
                 index++;

@@ -1129,7 +1129,8 @@ static partial class TypeInference
 		}
 		string arguments = Brackets.GetArguments(call, open);
 		int argumentCount = arguments.Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
-		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => (candidate.Name == methodName || candidate.ConvertedName == methodName) && candidate.ParameterCount == argumentCount && candidate.ReturnType != null);
+		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => (candidate.Name == methodName || candidate.ConvertedName == methodName) && candidate.ReturnType != null
+			&& (candidate.ParameterCount == argumentCount || candidate.VarArgsIndex > -1 && argumentCount >= candidate.VarArgsIndex));
 		if (method == null && dot > -1)
 		{
 			string qualifierType, qualifierArguments, qualifierSuffix;
