@@ -32,6 +32,28 @@ internal static class AnonymousClasses
         baseType = arguments = "";
         start = end = bodyStart = -1;
         string code = line.TrimEnd();
+        int nameStart;
+        if (!EndsWithCreation(code, out baseType, out nameStart))
+            return false;
+        int next = CodeAnalysis.NextNonBlankLine(lines, index + 1);
+        if (next < 0 || lines[next].Trim() != "{")
+            return false;
+        arguments = Brackets.GetArguments(code, Brackets.FindOpening(code, code.Length - 1));
+        start = code.LastIndexOf(JavaKeywords.NEW_KEYWORD, nameStart, System.StringComparison.Ordinal);
+        end = code.Length;
+        bodyStart = next;
+        return true;
+    }
+
+    /// <summary>
+    /// Whether the code ends with a creation, "new Base(args)": name is the created type, and
+    /// nameStart the index before it.
+    /// </summary>
+    public static bool EndsWithCreation(string text, out string name, out int nameStart)
+    {
+        name = "";
+        nameStart = -1;
+        string code = text.TrimEnd();
         if (!code.EndsWith(")"))
             return false;
         int open = Brackets.FindOpening(code, code.Length - 1);
@@ -40,24 +62,14 @@ internal static class AnonymousClasses
         int nameEnd = open;
         while (nameEnd > 0 && code[nameEnd - 1] == ' ')
             nameEnd--;
-        int nameStart = nameEnd > 0 && code[nameEnd - 1] == '>' ? Brackets.FindOpening(code, nameEnd - 1) : nameEnd;
+        nameStart = nameEnd > 0 && code[nameEnd - 1] == '>' ? Brackets.FindOpening(code, nameEnd - 1) : nameEnd;
         if (nameStart < 0)
             return false;
         nameStart -= Identifiers.IdentifierEndingAt(code, nameStart - 1).Length;
-        string name = nameStart < 0 ? "" : code.Substring(nameStart, nameEnd - nameStart).Trim();
+        name = nameStart < 0 ? "" : code.Substring(nameStart, nameEnd - nameStart).Trim();
         while (nameStart > 0 && code[nameStart - 1] == ' ')
             nameStart--;
-        if (name.Length == 0 || !TextUtilities.MatchesBefore(code, nameStart - 1, JavaKeywords.NEW_KEYWORD, true, false, true))
-            return false;
-        int next = CodeAnalysis.NextNonBlankLine(lines, index + 1);
-        if (next < 0 || lines[next].Trim() != "{")
-            return false;
-        baseType = name;
-        arguments = Brackets.GetArguments(code, open);
-        start = code.LastIndexOf(JavaKeywords.NEW_KEYWORD, nameStart, System.StringComparison.Ordinal);
-        end = code.Length;
-        bodyStart = next;
-        return true;
+        return name.Length > 0 && TextUtilities.MatchesBefore(code, nameStart - 1, JavaKeywords.NEW_KEYWORD, true, false, true);
     }
 
     /// <summary>

@@ -95,6 +95,9 @@ internal static class JavaSource
         private readonly StringBuilder _current = new StringBuilder();
         private string _indentation = "";
         private int _parens, _inlineBraces;
+        // The anonymous classes created inside brackets, "f(new T() {": the brackets open around
+        // each and the blocks open in its body.
+        private readonly Stack<int[]> _anonymousClasses = new Stack<int[]>();
 
         public void SplitLine(string line, List<string> lines)
         {
@@ -136,6 +139,23 @@ internal static class JavaSource
                 }
                 if (c == '(' || c == '[') _parens++;
                 else if (c == ')' || c == ']') _parens--;
+                if (c == '{' && _parens > 0 && _inlineBraces == 0 && AnonymousClasses.EndsWithCreation(_current.ToString(), out _, out _))
+                {
+                    // An anonymous class body splits into lines as a class body does; the
+                    // statement goes on after its closing brace.
+                    _anonymousClasses.Push(new[] { _parens, 0 });
+                    _parens = 0;
+                    Flush(lines);
+                    lines.Add(_indentation + "{");
+                    continue;
+                }
+                if (c == '}' && _parens == 0 && _inlineBraces == 0 && _anonymousClasses.Count > 0 && _anonymousClasses.Peek()[1] == 0)
+                {
+                    Flush(lines);
+                    _parens = _anonymousClasses.Pop()[0];
+                    _current.Append(c);
+                    continue;
+                }
                 if (c == '{' && _parens == 0)
                 {
                     if (_inlineBraces > 0 || IsInlineBrace(_current.ToString()))
@@ -144,6 +164,8 @@ internal static class JavaSource
                         _current.Append(c);
                         continue;
                     }
+                    if (_anonymousClasses.Count > 0)
+                        _anonymousClasses.Peek()[1]++;
                     Flush(lines);
                     lines.Add(_indentation + "{");
                     continue;
@@ -156,6 +178,8 @@ internal static class JavaSource
                         _current.Append(c);
                         continue;
                     }
+                    if (_anonymousClasses.Count > 0)
+                        _anonymousClasses.Peek()[1]--;
                     Flush(lines);
                     string after = code.Substring(i + 1).TrimStart();
                     if (TextUtilities.StartsWithAt(after, 0, "while", false, false, true))

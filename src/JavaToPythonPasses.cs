@@ -1082,7 +1082,8 @@ internal static class JavaToPythonPasses
                     TargetType constructors = TargetData.Instance.CurrentType;
                     if (constructors != null)
                     {
-                        if (constructors.ConstructorCount == 1)
+                        // The constructor that an inner class is given counts as its only one.
+                        if (constructors.ConstructorCount == 1 || (constructors.ConstructorCount == 0 && addOuterInstance))
                             InstanceFieldTracker.InsertInstanceFieldComments(javaLines, ref openingBraceIndex, bodyIndent);
                         else if (constructors.ConstructorCount > 1)
                         {

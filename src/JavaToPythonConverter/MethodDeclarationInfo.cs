@@ -294,10 +294,10 @@ namespace JavaToPythonConverter
             {
                 if (qualifyWithOuterInstance && qualifier != JavaConstructs.OuterInstanceName)
                 {
-                    // One outer-instance prefix is added per nesting level; with depth 2 the call
+                    // One outer-instance prefix is added per nesting level after "self."; with depth 2 the call
                     // gets the prefix twice, and the qualifier becomes that prefix without its
                     // final dot.
-                    string outerPrefix = TextUtilities.Repeat(nestingDepth, JavaConstructs.OuterInstanceName + ".");
+                    string outerPrefix = nestingDepth > 0 ? PyFormatting.Self + "." + TextUtilities.Repeat(nestingDepth, JavaConstructs.OuterInstanceName + ".") : "";
                     code = code.Insert(position, outerPrefix);
                     position += outerPrefix.Length;
                     callEnd += outerPrefix.Length;

@@ -190,11 +190,11 @@ namespace JavaToPythonConverter
                 // instance, so that reference is not qualified twice.
                 if (addOuterPrefix && Name != JavaConstructs.OuterInstanceName && qualifier != JavaConstructs.OuterInstanceName)
                 {
-                    // The outer-instance prefix is repeated once per nesting level, so a depth of
-                    // 2 gives two copies of OuterInstanceName, each followed by a dot. A depth of
+                    // The outer-instance prefix, after "self.", is repeated once per nesting level,
+                    // so a depth of 2 gives two copies of OuterInstanceName, each followed by a dot. A depth of
                     // 0 inserts nothing, yet qualifier is still overwritten with the empty trimmed
                     // text.
-                    string outerPrefix = TextUtilities.Repeat(nestingDepth, JavaConstructs.OuterInstanceName + ".");
+                    string outerPrefix = nestingDepth > 0 ? PyFormatting.Self + "." + TextUtilities.Repeat(nestingDepth, JavaConstructs.OuterInstanceName + ".") : "";
                     code = code.Insert(index, outerPrefix);
                     index += outerPrefix.Length;
                     end += outerPrefix.Length;

@@ -110,6 +110,16 @@ public class EngineTests
     }
 
     [Fact]
+    public void InnerClassesReachTheirOuterObjectAndAnonymousClassArgumentsBecomeNestedClasses()
+    {
+        string python = Convert("class Ev {\n interface Listener { void on(String n); }\n List<Listener> listeners = new ArrayList<>();\n int fired = 0;\n"
+            + " class Counter implements Listener {\n int seen = 0;\n public void on(String n) { seen++; fired++; }\n }\n"
+            + " void run() {\n Counter c = new Counter();\n listeners.add(c);\n listeners.add(new Listener() {\n public void on(String n) { System.out.println(\"got \" + n); }\n });\n"
+            + " for (Listener l : listeners) { l.on(\"a\"); }\n System.out.println(\"seen \" + c.seen + \" fired \" + fired);\n }\n}");
+        Assert.Equal("got a\nseen 1 fired 1\n", RunPython(python + "\n\nEv().run()\n", ""));
+    }
+
+    [Fact]
     public void EnumsBecomeEnumClassesAndTheirCaseLabelsAreQualified()
     {
         string python = Convert("class Light {\n enum Color { RED, GREEN }\n String name(Color c) {\n switch (c) {\n case RED: return \"stop\";\n default: return \"go\";\n }\n }\n}");
