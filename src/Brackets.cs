@@ -119,21 +119,23 @@ internal static class Brackets
     }
 
     /// <summary>
-    /// The index just after the "[]" pairs (or "[n]" groups) that start at start.
+    /// The index of the last ']' of the "[]" pairs (or "[n]" groups) that start at start, or -1
+    /// when no bracket stands there.
     /// </summary>
     public static int FindEndOfArrayBrackets(string text, int start)
     {
-        int index = text.IndexOf('[', start);
-        while (index > -1 && index < text.Length && text[index] == '[')
+        int index = start, last = -1;
+        while (index < text.Length && text[index] == '[')
         {
             int close = FindClosing(text, index);
             if (close < 0)
                 break;
+            last = close;
             index = close + 1;
             while (index < text.Length && text[index] == ' ')
                 index++;
         }
-        return index;
+        return last;
     }
 
     /// <summary>

@@ -214,7 +214,7 @@ internal static class CodeAnalysis
 
     /// <summary>
     /// "x.length()" and the array field "x.length" left after the typed conversions become
-    /// "len(x)".
+    /// "len(x)", unless the code declares length() for x.
     /// </summary>
     public static void ConvertLengthCalls(ref string line)
     {
@@ -226,7 +226,7 @@ internal static class CodeAnalysis
                 continue;
             bool isCall = TextUtilities.StartsWithAt(line, end, "()", false, true, true);
             string target = Expressions.IdentifierBefore(line, index + 1);
-            if (target.Length == 0 || (!isCall && TextUtilities.NextNonSpaceChar(line, end) == '('))
+            if (target.Length == 0 || (!isCall && TextUtilities.NextNonSpaceChar(line, end) == '(') || (isCall && TargetData.Instance.FindMethod(target + ".length()", true) != null))
                 continue;
             int start = index - target.Length;
             string replacement = "len(" + target + ")";

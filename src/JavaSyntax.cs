@@ -128,7 +128,7 @@ internal static class JavaSyntax
             return false;
         string[] words = TextUtilities.SplitOutsideBrackets(declarators[0], ' ', false);
         return words.Length == 2 && IsTypeText(words[0]) && Identifiers.IsIdentifier(words[1].Replace("[]", ""))
-            && words[0] != "return" && words[0] != "new" && words[0] != "throw" && words[0] != "else" && words[0] != "case";
+            && !JavaKeywords.IsKeyword(words[0]) && !ReservedWords.IsReserved(words[0]);
     }
 
     /// <summary>

@@ -2640,18 +2640,20 @@ internal static class StatementConverter
 
     /// <summary>
     /// "x.size()" left after the typed conversions is "len(x)", and "x.isEmpty()" is
-    /// "len(x) == 0".
+    /// "len(x) == 0", unless the code declares that method for x.
     /// </summary>
     public static void ConvertSizeCalls(ref string line)
     {
         foreach (string member in new[] { ".size()", ".isEmpty()" })
         {
-            int index;
-            while ((index = TextUtilities.IndexOfCode(line, member, 0, true, true)) > -1)
+            int index = -1;
+            while ((index = TextUtilities.IndexOfCode(line, member, index + 1, true, true)) > -1)
             {
                 string target = Expressions.IdentifierBefore(line, index + 1);
                 if (target.Length == 0)
                     break;
+                if (TargetData.Instance.FindMethod(target + member, true) != null)
+                    continue;
                 string replacement = "len(" + target + ")" + (member == ".isEmpty()" ? " == 0" : "");
                 line = line.Substring(0, index - target.Length) + replacement + line.Substring(index + member.Length);
             }

@@ -35,7 +35,7 @@ internal static class JavaTypes
         CodeAnalysis.SplitNameAndArguments(text.Substring(0, end), out typeName, out typeArguments);
         if (end == bracket)
         {
-            int after = Brackets.FindEndOfArrayBrackets(text, bracket);
+            int after = System.Math.Max(bracket, Brackets.FindEndOfArrayBrackets(text, bracket) + 1);
             foreach (char c in text.Substring(bracket, after - bracket))
             {
                 if (c == '[')

@@ -65,11 +65,13 @@ public class EngineTests
     [Fact]
     public void DeclarationsBecomeInstanceAndClassAttributes()
     {
-        string python = Convert("class Point {\n private int x;\n private static int count = 0;\n public int y;\n Point(int x) { this.x = x; count++; }\n int getX() { int twice = x * 2; return x; }\n}");
+        string python = Convert("class Point {\n private int x;\n private static int count = 0;\n public int y;\n Point(int x) { this.x = x; count++; }\n int getX() { int twice = x * 2; return x; }\n"
+            + " int first(int[] a) {\n int f = a[0];\n if (x > f) {\n return x;\n }\n while (y < f) {\n y++;\n }\n return f;\n }\n}");
         Assert.Contains("class Point:\n    __count = 0\n    def __init__(self, x):\n", python);
         Assert.Contains("        self.__x = 0\n        self.y = 0\n", python);
         Assert.Contains("        self.__x = x\n        Point.__count += 1\n", python);
         Assert.Contains("        twice = self.__x * 2\n        return self.__x", python);
+        Assert.Contains("        f = a[0]\n        if self.__x > f:\n            return self.__x\n        while self.y < f:\n            self.y += 1\n", python);
     }
 
     [Fact]
@@ -135,6 +137,9 @@ public class EngineTests
         Assert.Contains("list = []\nlist.append(3)\nn = len(list)\n", python);
         Assert.Contains("k = len(s) + abs(n)\nprint(\"k=\" + str(k))\n", python);
         Assert.Contains("m = {}\nm[\"a\"] = 1\nb = \"a\" in m.keys()", python);
+
+        python = Convert("class Pile {\n int n;\n int size() { return n; }\n boolean isEmpty() { return n == 0; }\n static int count(Pile p) { return p.isEmpty() ? 0 : p.size(); }\n}");
+        Assert.Contains("return 0 if p.isEmpty() else p.size()", python);
     }
 
     [Fact]
