@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Headless;
+using Dorbevo;
+using Xunit;
+
+public class FolderTests
+{
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<Dorbevo.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+
+    [Fact]
+    public void FolderConvertsEachJavaFileAtItsPathCopiesOtherFilesAndIsRemembered()
+    {
+        using (HeadlessUnitTestSession session = HeadlessUnitTestSession.StartNew(typeof(FolderTests)))
+            session.Dispatch(ConvertFolder, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
+    }
+
+    /// <summary>
+    /// The folder tab's job, on the UI thread of a main window without a screen.
+    /// </summary>
+    private static async Task ConvertFolder()
+    {
+        TestSetup.Init();
+        string source = Path.Combine(TestSetup.ConfigFolder, "folder-src"), target = Path.Combine(TestSetup.ConfigFolder, "folder-out");
+        Directory.CreateDirectory(Path.Combine(source, "app", "model"));
+        File.WriteAllText(Path.Combine(source, "app", "Main.java"), "package app;\nclass Main {\n public static void main(String[] args) {\n System.out.println(\"hi\");\n }\n}\n");
+        File.WriteAllText(Path.Combine(source, "app", "model", "Item.java"), "package app.model;\nclass Item {\n private int count;\n int twice() { return count * 2; }\n}\n");
+        File.WriteAllText(Path.Combine(source, "notes.txt"), "notes");
+        Options.General.CopyNonCodeFiles = true;
+        new winMain();
+
+        Assert.True(await AggregateConverterAvalonia.Converter.AggregateConvert(source, target, false, true));
+        Assert.Contains("def twice(self):", File.ReadAllText(Path.Combine(target, "app", "model", "Item.py")));
+        Assert.Contains("print(\"hi\")", File.ReadAllText(Path.Combine(target, "app", "Main.py")));
+        Assert.Equal("notes", File.ReadAllText(Path.Combine(target, "notes.txt")));
+        Assert.Contains(ConversionHistory.Entries, entry => entry[0] == Path.GetFullPath(source) && entry[1] == Path.GetFullPath(target));
+
+        Assert.False(await AggregateConverterAvalonia.Converter.AggregateConvert("", target, false, true));
+    }
+}
