@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Headless;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -19,5 +23,26 @@ public static class TestSetup
 
     public static void Init()
     {
+    }
+
+    private static HeadlessUnitTestSession _session;
+
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<Dorbevo.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+
+    /// <summary>
+    /// Runs a job of the windows on the UI thread of Avalonia's headless platform.
+    /// </summary>
+    public static void OnUIThread(Func<Task> job)
+    {
+        _session = _session ?? HeadlessUnitTestSession.StartNew(typeof(TestSetup));
+        try
+        {
+            _session.Dispatch(job, CancellationToken.None).GetAwaiter().GetResult();
+        }
+        finally
+        {
+            // The other tests convert as the program does off its window.
+            Program.MainWindow = null;
+        }
     }
 }

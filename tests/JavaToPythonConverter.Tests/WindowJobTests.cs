@@ -1,20 +1,33 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Avalonia;
-using Avalonia.Headless;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
 using Dorbevo;
 using Xunit;
 
-public class FolderTests
+/// <summary>
+/// The jobs of the windows, on a main window without a screen.
+/// </summary>
+public class WindowJobTests
 {
-    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<Dorbevo.App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
-
     [Fact]
     public void FolderConvertsEachJavaFileAtItsPathCopiesOtherFilesAndIsRemembered()
     {
-        using (HeadlessUnitTestSession session = HeadlessUnitTestSession.StartNew(typeof(FolderTests)))
-            session.Dispatch(ConvertFolder, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
+        TestSetup.OnUIThread(ConvertFolder);
+    }
+
+    [Fact]
+    public void FindInOptionDialogsListsTheDialogThatHoldsTheTerm()
+    {
+        TestSetup.OnUIThread(() =>
+        {
+            var window = new winFindInOptionDialogs();
+            window.txtFindTerm.Text = "walrus";
+            window.cmdFind.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            Assert.Equal(new[] { "Miscellaneous Options" }, System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<ListBoxItem>(window.lsbOptionDialogs.Items), item => item.Content));
+            return Task.CompletedTask;
+        });
     }
 
     /// <summary>
