@@ -39,7 +39,7 @@ public class WindowJobTests
         string source = Path.Combine(TestSetup.ConfigFolder, "folder-src"), target = Path.Combine(TestSetup.ConfigFolder, "folder-out");
         Directory.CreateDirectory(Path.Combine(source, "app", "model"));
         File.WriteAllText(Path.Combine(source, "app", "Main.java"), "package app;\nclass Main {\n public static void main(String[] args) {\n System.out.println(\"hi\");\n }\n}\n");
-        File.WriteAllText(Path.Combine(source, "app", "model", "Item.java"), "package app.model;\nclass Item {\n private int count;\n int twice() { return count * 2; }\n}\n");
+        File.WriteAllText(Path.Combine(source, "app", "model", "Item.java"), "package app.model;\nclass Item {\n private int count;\n int twice() { final int k = 2; return count * k; }\n}\n");
         File.WriteAllText(Path.Combine(source, "notes.txt"), "notes");
         Options.General.CopyNonCodeFiles = true;
         new winMain();
@@ -49,6 +49,11 @@ public class WindowJobTests
         Assert.Contains("print(\"hi\")", File.ReadAllText(Path.Combine(target, "app", "Main.py")));
         Assert.Equal("notes", File.ReadAllText(Path.Combine(target, "notes.txt")));
         Assert.Contains(ConversionHistory.Entries, entry => entry[0] == Path.GetFullPath(source) && entry[1] == Path.GetFullPath(target));
+
+        // After the run: the compare window's pairs and the remaining messages.
+        Assert.Equal(2, System.Linq.Enumerable.Count(CompareLauncher.FilePairs(source, target)));
+        var messages = new AvaloniaMVVM.ViewModels.RemainingMessagesViewModel(new System.Collections.Generic.List<string> { Path.Combine(target, "app", "model", "Item.py") }, out bool noMessages);
+        Assert.Contains(messages._messageList, message => message._lineText.StartsWith("Warning: ") && message._lineText.Contains("final"));
 
         Assert.False(await AggregateConverterAvalonia.Converter.AggregateConvert("", target, false, true));
     }
