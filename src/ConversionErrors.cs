@@ -176,7 +176,7 @@ internal static class StatementErrorMessages
     {
         configs.Add(ConversionNoteType.AssignmentsWithinExpressionsNotConverted, new ErrorConfig("Assignments within expressions are not converted by " + App.ProductName + ":", NoteLevel.ToDo, true));
         configs.Add(ConversionNoteType.ExtractedAssignmentWithinExpression, new ErrorConfig("An assignment within an expression was extracted from the following statement:", NoteLevel.Warning, true));
-        configs.Add(ConversionNoteType.MultipleConstructors, new ErrorConfig("Python does not allow multiple constructors - the constructors of this class were merged:", NoteLevel.ToDo, true));
+        configs.Add(ConversionNoteType.MultipleConstructors, new ErrorConfig("Python does not allow multiple constructors - the last __init__ of this class replaces the ones before it:", NoteLevel.ToDo, true));
         configs.Add(ConversionNoteType.MethodOverloads, new ErrorConfig("Python does not allow method overloads - this method was renamed:", NoteLevel.Note, true));
         configs.Add(ConversionNoteType.InstanceOfOperatorPatternVariable, new ErrorConfig("The pattern variable of this 'instanceof' test was assigned separately:", NoteLevel.Note, true));
         configs.Add(ConversionNoteType.SealedInterface, new ErrorConfig("Python has no sealed interfaces - 'sealed' and 'permits' were removed:", NoteLevel.Note, true));

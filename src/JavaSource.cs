@@ -408,7 +408,10 @@ internal static class CodeCompare
                     string field = lines[i];
                     bool handled, isInstanceMember;
                     string typeHint;
-                    StatementConversions.ConvertFieldDeclaration(ref field, className, category, false, lines, ref i, state, out handled, out isInstanceMember, out typeHint);
+                    // The declarators after the first go on lines of their own after this one,
+                    // which the loop reaches next.
+                    int fieldLine = i;
+                    StatementConversions.ConvertFieldDeclaration(ref field, className, category, false, lines, ref fieldLine, state, out handled, out isInstanceMember, out typeHint);
                 }
             }
         }

@@ -37,7 +37,15 @@ public static class TestSetup
         _session = _session ?? HeadlessUnitTestSession.StartNew(typeof(TestSetup));
         try
         {
-            _session.Dispatch(job, CancellationToken.None).GetAwaiter().GetResult();
+            _session.Dispatch(() =>
+            {
+                // The job's awaits come back to the UI thread, which runs them until it is done.
+                Task task = job();
+                var done = new CancellationTokenSource();
+                task.ContinueWith(_ => done.Cancel(), TaskScheduler.Default);
+                Avalonia.Threading.Dispatcher.UIThread.MainLoop(done.Token);
+                task.GetAwaiter().GetResult();
+            }, CancellationToken.None).GetAwaiter().GetResult();
         }
         finally
         {
