@@ -18,6 +18,22 @@ public class WindowJobTests
     }
 
     [Fact]
+    public void SnippetAndSampleConvertIntoTheOutputPane()
+    {
+        TestSetup.OnUIThread(async () =>
+        {
+            var window = new winMain();
+            FormNetSnippetConversion.RunAfterConversion = false; // no Free Edition notice left from an earlier conversion
+            await Form_Main.ConvertSnippetAndShow("System.out.println(\"hi\");", "", "", false);
+            Assert.Equal("print(\"hi\")", window.txtSnippetOutput.Text.Trim());
+
+            await Form_Main.ConvertSample(true, JavaToPythonConverter.Sample.Loops);
+            Assert.Contains("for ", window.SourceCode);
+            Assert.Contains(" in range(", window.txtSnippetOutput.Text);
+        });
+    }
+
+    [Fact]
     public void FindInOptionDialogsListsTheDialogThatHoldsTheTerm()
     {
         TestSetup.OnUIThread(() =>
