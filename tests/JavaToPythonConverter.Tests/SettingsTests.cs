@@ -25,6 +25,25 @@ public class SettingsTests
     }
 
     [Fact]
+    public void MiscellaneousOptionsSaveOnOkAndCancelChangesNothing()
+    {
+        Options.PythonTargetOptions.ConvertSwitchToMatchCase = false;
+        foreach (string button in new[] { "cmdCancel", "cmdOK" })
+        {
+            using (var form = new frmMiscOptions())
+            {
+                form.Show();
+                ((System.Windows.Forms.CheckBox)form.Controls.Find("chkMatchCase", true)[0]).Checked = true;
+                ((System.Windows.Forms.Button)form.Controls.Find(button, true)[0]).PerformClick();
+            }
+            Assert.Equal(button == "cmdOK", Options.PythonTargetOptions.ConvertSwitchToMatchCase);
+        }
+        DorbevoSettings.Load();
+        Assert.True(Options.PythonTargetOptions.ConvertSwitchToMatchCase);
+        Options.PythonTargetOptions.ConvertSwitchToMatchCase = false;
+    }
+
+    [Fact]
     public void OptionsFileExportsImportsAndRefusesAForeignFile()
     {
         string folder = Path.Combine(TestSetup.ConfigFolder, "export");
