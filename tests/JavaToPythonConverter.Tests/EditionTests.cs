@@ -43,6 +43,29 @@ public class EditionTests
     }
 
     [Fact]
+    public void HelpOpensItsTopicThroughTheDesktopOpener()
+    {
+        string folder = Path.Combine(TestSetup.ConfigFolder, "opener"), opened = Path.Combine(folder, "opened.txt");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"$1\" > '" + opened + "'\n");
+        Process.Start("chmod", "+x \"" + Path.Combine(folder, "xdg-open") + "\"").WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+        try
+        {
+            DorbevoSettings.SetString("site_url", "http://127.0.0.1:8765");
+            AppCore.DisplayHelpViaWeb("misc-options");
+            for (int wait = 0; wait < 50 && !(File.Exists(opened) && new FileInfo(opened).Length > 0); wait++)
+                Thread.Sleep(100);
+            Assert.Equal("http://127.0.0.1:8765/help/java-to-python/misc-options.html", File.ReadAllText(opened).Trim());
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+    }
+
+    [Fact]
     public void UpdateCheckReadsTheLatestBuildAndTheFlaggedVersionFromTheSite()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
