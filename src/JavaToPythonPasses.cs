@@ -2308,7 +2308,7 @@ internal static class StatementConverter
         string name = null, op = null;
         if (code.EndsWith("++") || code.EndsWith("--")) { name = code.Substring(0, code.Length - 2).Trim(); op = code.Substring(code.Length - 2); }
         else if (code.StartsWith("++") || code.StartsWith("--")) { name = code.Substring(2).Trim(); op = code.Substring(0, 2); }
-        if (name != null && name.Length > 0 && name.Split('.', '[', ']').Where(p => p.Length > 0).All(p => Identifiers.IsIdentifier(p) || int.TryParse(p, out int _)))
+        if (name != null && name.Length > 0 && TextUtilities.IsIdentifierChar(name[0]) && Expressions.IdentifierBefore(name + ".", name.Length + 1) == name)
             statement = indentation + name + (op == "++" ? " += 1" : " -= 1");
     }
 

@@ -470,7 +470,8 @@ sealed class TargetData : TargetDataBase
 
 	public void ReplaceQualifiedMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
-		if (membersByName.Count == 0)
+		// Private members are not in membersByName, but the current type's own are reachable.
+		if (membersByName.Count == 0 && membersByType.Count == 0)
 		{
 			return;
 		}
