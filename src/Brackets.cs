@@ -108,7 +108,8 @@ internal static class Brackets
         char open = kind == BracketType.Round ? '(' : kind == BracketType.Square ? '[' : kind == BracketType.Curly ? '{' : '<';
         for (int i = index - 1; i >= 0; i--)
         {
-            if (text[i] == open)
+            // A '<' is a bracket only where it opens type arguments, not where it compares.
+            if (text[i] == open && (kind != BracketType.Angle || TextUtilities.IsTypeArgumentBracket(text, i)))
             {
                 int close = FindClosing(text, i);
                 if (close == -1 || close > index)

@@ -65,10 +65,10 @@ public class EngineTests
     [Fact]
     public void DeclarationsBecomeInstanceAndClassAttributes()
     {
-        string python = Convert("class Point {\n private int x;\n private static int count = 0;\n public int y, z;\n Point(int x) { this.x = x; count++; }\n int getX() { int twice = x * 2; return x; }\n"
+        string python = Convert("class Point {\n private int x;\n private static int count = 0;\n public int y, z;\n Map<String, List<Integer>> groups = new HashMap<>();\n Point(int x) { this.x = x; count++; }\n int getX() { int twice = x * 2; return x; }\n"
             + " int first(int[] a) {\n int f = a[0];\n if (x > f) {\n return x;\n }\n while (y < f) {\n y++;\n }\n return f;\n }\n static int of(Point p, int[] c) {\n c[p.x - 1]++;\n return p.x;\n }\n}");
         Assert.Contains("class Point:\n    __count = 0\n    def __init__(self, x):\n", python);
-        Assert.Contains("        self.__x = 0\n        self.y = 0\n        self.z = 0\n", python);
+        Assert.Contains("        self.__x = 0\n        self.y = 0\n        self.z = 0\n        self.groups = {}\n", python);
         Assert.Contains("        self.__x = x\n        Point.__count += 1\n", python);
         Assert.Contains("        twice = self.__x * 2\n        return self.__x", python);
         Assert.Contains("        c[p.__x - 1] += 1\n        return p.__x", python);
@@ -152,10 +152,10 @@ public class EngineTests
     }
 
     [Fact]
-    public void DivisionOfWholeNumbersTruncatesAsInJava()
+    public void DivisionOfWholeNumbersTruncatesAndConditionalsBecomeIfElse()
     {
-        string python = Convert("int x = 7;\nint q = x / 2;\nx /= 2;\ndouble d = 7;\nd /= 2;");
-        Assert.Contains("q = int(x / 2)\nx = int(x / 2)\nd = 7\nd /= 2", python);
+        string python = Convert("int x = 7;\nint q = x / 2;\nx /= 2;\ndouble d = 7;\nd /= 2;\nint m = x < q ? x : q;");
+        Assert.Contains("q = int(x / 2)\nx = int(x / 2)\nd = 7\nd /= 2\nm = x if x < q else q", python);
     }
 
     [Fact]
