@@ -62,7 +62,32 @@ internal static class Expressions
         if (end < 0)
             return "";
         int start = PrimaryStart(code, end);
+        // At a looser level the operand takes in the operators that bind at least as tightly:
+        // "a * b" before a '+'.
+        for (int op = start - 1; ; )
+        {
+            while (op >= 0 && code[op] == ' ')
+                op--;
+            if (op < 1 || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || code[op - 1] == code[op] || code[op - 1] == '=')
+                break;
+            int previousEnd = op - 1;
+            while (previousEnd >= 0 && code[previousEnd] == ' ')
+                previousEnd--;
+            int previousStart = previousEnd < 0 ? 0 : PrimaryStart(code, previousEnd);
+            if (previousEnd < 0 || previousStart > previousEnd)
+                break;
+            start = previousStart;
+            op = start - 1;
+        }
         return code.Substring(start, end - start + 1);
+    }
+
+    /// <summary>
+    /// The binary operators that an operand at the given level may hold.
+    /// </summary>
+    private static string OperatorsWithin(OperatorPrecedence precedence)
+    {
+        return precedence >= OperatorPrecedence.AdditiveOrHigher ? "*/%+-" : precedence >= OperatorPrecedence.MultiplicativeOrHigher ? "*/%" : "";
     }
 
     /// <summary>
@@ -96,9 +121,20 @@ internal static class Expressions
             else if (TextUtilities.IsIdentifierChar(c) || c == '.')
                 i++;
             else
-                break;
+            {
+                int op = i;
+                while (op < code.Length && code[op] == ' ')
+                    op++;
+                if (op + 1 >= code.Length || i == start || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || code[op + 1] == code[op] || code[op + 1] == '=')
+                    break;
+                i = op + 1;
+                while (i < code.Length && code[i] == ' ')
+                    i++;
+                if (i < code.Length && (code[i] == '-' || code[i] == '+'))
+                    i++;
+            }
         }
-        return code.Substring(start, i - start);
+        return code.Substring(start, i - start).TrimEnd();
     }
 
     /// <summary>

@@ -2250,7 +2250,9 @@ internal static class StatementConverter
                 break;
             }
         }
-        if (endValue.Length == 0 || step == "+0" || step == "-0")
+        // A condition that tests more than the loop variable ("i < n && ok") needs the while loop.
+        string end = endValue;
+        if (endValue.Length == 0 || step == "+0" || step == "-0" || new[] { "&&", "||", "?", "==", "!=", "<", ">" }.Any(other => TextUtilities.IndexOfCode(end, other, 0, true, true) > -1))
             return;
 
         // The loop variable must not change inside the body, or range() would count differently.
@@ -2286,6 +2288,7 @@ internal static class StatementConverter
             // "int i = 0" declares as well: the type goes, "i = 0" stays.
             int equals = part.IndexOf('=');
             string assignment = equals > 0 && JavaSyntax.IsDeclaration(part) ? Identifiers.LastWord(part.Substring(0, equals), -1) + " = " + part.Substring(equals + 1).Trim() : part.Trim();
+            ReservedWords.ReplaceReservedWords(ref assignment);
             output.Append(Environment.NewLine + indentation + assignment);
         }
         line = indentation + "while " + (condition.Trim().Length > 0 ? condition.Trim() : "True") + ":";
@@ -2294,6 +2297,7 @@ internal static class StatementConverter
         {
             string statement = part;
             ConvertIncrement(ref statement);
+            ReservedWords.ReplaceReservedWords(ref statement);
             updateText += Environment.NewLine + indentation + PyFormatting.Indent + statement;
         }
     }

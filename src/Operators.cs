@@ -167,8 +167,8 @@ internal static class Operators
                 index++;
                 continue;
             }
-            string left = Expressions.OperandBefore(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
-            string right = Expressions.OperandAfter(line, index, OperatorPrecedence.MultiplicativeOrHigher).Trim();
+            string left = Expressions.OperandBefore(line, index, OperatorPrecedence.UnaryOps).Trim();
+            string right = Expressions.OperandAfter(line, index, OperatorPrecedence.UnaryOps).Trim();
             bool leftIntegral = TypeInference.IsIntegral(left), rightIntegral = TypeInference.IsIntegral(right);
             // "a * b / c" divides the product: the left operand takes in the '*' and '%' before it.
             int leftStart = line.LastIndexOf(left, index, StringComparison.Ordinal);
@@ -176,7 +176,7 @@ internal static class Operators
             while (leftStart > 0 && (previous == '*' || previous == '%'))
             {
                 int operatorIndex = line.LastIndexOf(previous, leftStart - 1);
-                string factor = Expressions.OperandBefore(line, operatorIndex, OperatorPrecedence.MultiplicativeOrHigher).Trim();
+                string factor = Expressions.OperandBefore(line, operatorIndex, OperatorPrecedence.UnaryOps).Trim();
                 if (factor.Length == 0)
                     break;
                 leftIntegral &= TypeInference.IsIntegral(factor);

@@ -89,7 +89,10 @@ internal static class ReservedWords
         int start = line.Length - code.Length;
         switch (word)
         {
-            case "def": case "elif": case "except": case "pass": case "with": case "from": case "import": case "global": case "nonlocal": case "raise": case "del": case "lambda":
+            case "pass":
+                // The statement "pass", not a Java variable named so: "pass = 0".
+                return index == start && (code.TrimEnd() == "pass" || code.Substring(4).TrimStart().StartsWith(Comments.LineCommentToken));
+            case "def": case "elif": case "except": case "with": case "from": case "import": case "global": case "nonlocal": case "raise": case "del": case "lambda":
                 return index == start || (word == "import" && code.StartsWith("from ")) || (word == "def" && code.StartsWith("async "));
             case "in":
                 // Between two operands, "x in items", it is the membership test that the

@@ -1196,6 +1196,19 @@ static partial class TypeInference
 	public static PrimitiveType GetExpressionDataType(string expression)
 	{
 		string text = expression.Trim();
+		while (text.StartsWith("(") && Brackets.FindClosing(text, 0) == text.Length - 1)
+			text = text.Substring(1, text.Length - 2).Trim();
+		List<string> operands = ArithmeticOperands(text);
+		if (operands.Count > 1)
+		{
+			// "a + b * 2": a string operand makes a string, a floating one a double, a long one
+			// a long; whole numbers and chars make an int.
+			PrimitiveType[] types = operands.ConvertAll(GetExpressionDataType).ToArray();
+			if (Array.IndexOf(types, PrimitiveType.String) > -1) return PrimitiveType.String;
+			if (Array.Exists(types, type => type != PrimitiveType.Char && !JavaTypes.IsNumeric(type))) return PrimitiveType.None;
+			if (Array.Exists(types, type => type == PrimitiveType.Double || type == PrimitiveType.Float)) return PrimitiveType.Double;
+			return Array.IndexOf(types, PrimitiveType.Long) > -1 ? PrimitiveType.Long : PrimitiveType.Int;
+		}
 		if (text.StartsWith("\""))
 			return PrimitiveType.String;
 		if (text.StartsWith("'"))
@@ -1208,6 +1221,38 @@ static partial class TypeInference
 		if (InferType(text, out typeName, out typeArguments, out arraySuffix, false, false) && arraySuffix.Length == 0)
 			return JavaTypes.GetBasicType(typeName);
 		return PrimitiveType.None;
+	}
+
+	/// <summary>
+	/// The operands of an arithmetic expression joined at its top level by + - * / %; one
+	/// operand, the whole text, when there is no such operator.
+	/// </summary>
+	private static List<string> ArithmeticOperands(string text)
+	{
+		var operands = new List<string>();
+		byte[] map = TextUtilities.CodeMap(text);
+		int depth = 0, start = 0;
+		for (int i = 0; i < text.Length; i++)
+		{
+			char c = text[i];
+			if (map[i] != 0) continue;
+			if (c == '(' || c == '[') depth++;
+			else if (c == ')' || c == ']') depth--;
+			else if (depth == 0 && "?:<>=!&|".IndexOf(c) > -1)
+				return new List<string> { text };
+			else if (depth == 0 && "+-*/%".IndexOf(c) > -1)
+			{
+				char before = TextUtilities.PreviousNonSpaceChar(text, i - 1);
+				bool isExponent = (before == 'e' || before == 'E') && i > 1 && char.IsDigit(text[i - 2]);
+				if ((TextUtilities.IsIdentifierChar(before) && !isExponent) || before == ')' || before == ']' || before == '"' || before == '\'')
+				{
+					operands.Add(text.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+		}
+		operands.Add(text.Substring(start));
+		return operands;
 	}
 
 	public static bool IsIntegral(string expression)

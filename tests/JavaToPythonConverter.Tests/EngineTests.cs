@@ -78,11 +78,12 @@ public class EngineTests
     [Fact]
     public void LoopsBecomeRangesWhileLoopsAndForIn()
     {
-        string python = Convert("for (int i = 0; i < n; i += 2) { a(i); }\nfor (int i = 0, j = 5; i < j; i++, j--) { b(); }\nfor (String s : names) { c(s); }\ndo { d(); } while (more());");
+        string python = Convert("for (int i = 0; i < n; i += 2) { a(i); }\nfor (int i = 0, j = 5; i < j; i++, j--) { b(); }\nfor (String s : names) { c(s); }\ndo { d(); } while (more());\nfor (int pass = 0; pass < n && ok; pass++) { h(); }");
         Assert.Contains("for i in range(0, n, +2):\n    a(i)\n", python);
         Assert.Contains("i = 0\nj = 5\nwhile i < j:\n    b()\n    i += 1\n    j -= 1\n", python);
         Assert.Contains("for s in names:\n    c(s)\n", python);
         Assert.Contains("loop_condition = True\nwhile loop_condition:\n    d()\n    loop_condition = more()", python);
+        Assert.Contains("pass_ = 0\nwhile pass_ < n and ok:\n    h()\n    pass_ += 1", python);
     }
 
     [Fact]
@@ -154,8 +155,8 @@ public class EngineTests
     [Fact]
     public void DivisionOfWholeNumbersTruncatesAndConditionalsBecomeIfElse()
     {
-        string python = Convert("int x = 7;\nint q = x / 2;\nx /= 2;\ndouble d = 7;\nd /= 2;\nint m = x < q ? x : q;");
-        Assert.Contains("q = int(x / 2)\nx = int(x / 2)\nd = 7\nd /= 2\nm = x if x < q else q", python);
+        string python = Convert("int x = 7;\nint q = x / 2;\nx /= 2;\ndouble d = 7;\nd /= 2;\nint m = x < q ? x : q;\nint mid = (x + q) / 2;\nString s = \"m\" + x * 2 + (q + 1);");
+        Assert.Contains("q = int(x / 2)\nx = int(x / 2)\nd = 7\nd /= 2\nm = x if x < q else q\nmid = int((x + q) / 2)\ns = \"m\" + str(x * 2) + str(q + 1)", python);
     }
 
     [Fact]
