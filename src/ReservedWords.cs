@@ -100,6 +100,7 @@ internal static class ReservedWords
                 char before = TextUtilities.PreviousNonSpaceChar(line, index - 1);
                 char after = TextUtilities.NextNonSpaceChar(line, index + 2);
                 return index > 0 && line[index - 1] == ' ' && index + 2 < line.Length && line[index + 2] == ' '
+                    && !TextUtilities.MatchesBefore(line, index - 1, "for", true, false, true)
                     && (TextUtilities.IsIdentifierChar(before) || before == ')' || before == ']' || before == '"' || before == '\'')
                     && (TextUtilities.IsIdentifierChar(after) || after == '(' || after == '[' || after == '"' || after == '\'' || after == '{');
             case "as":

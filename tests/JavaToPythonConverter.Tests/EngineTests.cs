@@ -78,10 +78,10 @@ public class EngineTests
     [Fact]
     public void LoopsBecomeRangesWhileLoopsAndForIn()
     {
-        string python = Convert("for (int i = 0; i < n; i += 2) { a(i); }\nfor (int i = 0, j = 5; i < j; i++, j--) { b(); }\nfor (String s : names) { c(s); }\ndo { d(); } while (more());\nfor (int pass = 0; pass < n && ok; pass++) { h(); }");
+        string python = Convert("for (int i = 0; i < n; i += 2) { a(i); }\nfor (int i = 0, j = 5; i < j; i++, j--) { b(); }\nfor (String in : names) { c(in); }\ndo { d(); } while (more());\nfor (int pass = 0; pass < n && ok; pass++) { h(); }");
         Assert.Contains("for i in range(0, n, +2):\n    a(i)\n", python);
         Assert.Contains("i = 0\nj = 5\nwhile i < j:\n    b()\n    i += 1\n    j -= 1\n", python);
-        Assert.Contains("for s in names:\n    c(s)\n", python);
+        Assert.Contains("for in_ in names:\n    c(in_)\n", python);
         Assert.Contains("loop_condition = True\nwhile loop_condition:\n    d()\n    loop_condition = more()", python);
         Assert.Contains("pass_ = 0\nwhile pass_ < n and ok:\n    h()\n    pass_ += 1", python);
     }
