@@ -208,13 +208,15 @@ internal static class JavaSource
         }
 
         /// <summary>
-        /// "case 1:" or "default:": a switch label ends its own line, so the statements after it
-        /// on the same line go on the next.
+        /// "case 1:", "default:" or a statement label: a label ends its own line, so the
+        /// statements after it on the same line go on the next.
         /// </summary>
         private static bool IsSwitchLabel(string text)
         {
             string code = text.Trim();
-            return code == "default:" || (TextUtilities.StartsWithAt(code, 0, "case", false, false, true) && code.IndexOf('?') < 0 && code.IndexOf("->") < 0);
+            // A statement label, "outer:", ends its line the same way.
+            return code == "default:" || (TextUtilities.StartsWithAt(code, 0, "case", false, false, true) && code.IndexOf('?') < 0 && code.IndexOf("->") < 0)
+                || (code.Length > 1 && Identifiers.IsIdentifier(code.Substring(0, code.Length - 1).Trim()) && !JavaKeywords.IsKeyword(code.Substring(0, code.Length - 1).Trim()));
         }
 
         /// <summary>
