@@ -408,6 +408,9 @@ internal static class CodeCompare
                     if (ConversionContext.Current.CurrentTypeKind == TypeKind.EnumType)
                         MarkComplexEnum(category);
                     string field = lines[i];
+                    // Interface fields are constants of the interface, as the main pass writes them.
+                    if (ConversionContext.Current.CurrentTypeKind == TypeKind.InterfaceType && TextUtilities.IndexOfWord(field, "static", 0, true) < 0)
+                        field = TextUtilities.GetIndentation(field) + "static " + field.TrimStart();
                     bool handled, isInstanceMember;
                     string typeHint;
                     // The declarators after the first go on lines of their own after this one,
