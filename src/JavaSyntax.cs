@@ -126,7 +126,8 @@ internal static class JavaSyntax
         string[] declarators = TextUtilities.SplitOutsideBrackets(code, ',', false);
         if (declarators.Length == 0)
             return false;
-        string[] words = TextUtilities.SplitOutsideBrackets(declarators[0], ' ', false);
+        // "List<T> [] a" and "int a []" keep the brackets with the word before them.
+        string[] words = TextUtilities.SplitOutsideBrackets(System.Text.RegularExpressions.Regex.Replace(declarators[0], @"\s+\[", "["), ' ', false);
         return words.Length == 2 && IsTypeText(words[0]) && Identifiers.IsIdentifier(words[1].Replace("[]", ""))
             && !JavaKeywords.IsKeyword(words[0]) && !ReservedWords.IsReserved(words[0]);
     }
