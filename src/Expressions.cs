@@ -296,13 +296,13 @@ internal static class Expressions
         return i < code.Length && code[i] == '=' && (i + 1 >= code.Length || code[i + 1] != '=') && (i == index || code[i - 1] != '!' && !(i == index + 1 && (code[index] == '<' || code[index] == '>')));
     }
 
+    private static readonly string[] KeywordsBeforeExpression = { JavaKeywords.RETURN_KEYWORD, "if", "elif", "while", "not", "and", "or", "assert" };
+
     /// <summary>
     /// The expression that ends before index, back to a '(' or '[' that is not closed in it, a
     /// ',' or ';', an assignment, a '?' or ':', a logical operator, or a keyword that an expression
     /// follows ("return", "if", "not" ...); leading whitespace is not part of it.
     /// </summary>
-    private static readonly string[] KeywordsBeforeExpression = { JavaKeywords.RETURN_KEYWORD, "if", "elif", "while", "not", "and", "or", "assert" };
-
     public static string GetExpressionBefore(string code, int index, OperatorPrecedence precedence)
     {
         int end = index - 1;

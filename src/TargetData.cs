@@ -1564,7 +1564,8 @@ abstract class TargetDataBase
 
 	/// <summary>
 	/// A nested type is not in scope inside the methods of a Python class: a creation, static use,
-	/// caught type or isinstance test of a nested type by its simple name is qualified with the path of its outer types.
+	/// caught type or isinstance test of a nested type by its simple name is qualified with the
+	/// path of its outer types.
 	/// </summary>
 	public void QualifyNestedTypeNames(ref string line, bool isDeclaration)
 	{
