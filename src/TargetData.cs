@@ -211,7 +211,7 @@ sealed class TargetData : TargetDataBase
 			}
 		}
 
-		hasReturnType = !isConstructor && !isAbstract;
+		hasReturnType = !isConstructor;
 		if (hasReturnType)
 		{
 			string modifiers;

@@ -179,10 +179,11 @@ public class EngineTests
         string python = Convert("import java.util.function.Function;\nclass Misc {\n static int[] primes = {2, 3, 5};\n static int base;\n static { base = 100; }\n"
             + " interface Shape {\n double SCALE = 2.0;\n double area();\n default String label() { return \"area \" + area() * SCALE; }\n }\n"
             + " static class Square implements Shape {\n public double area() { return 4.0; }\n }\n"
+            + " static abstract class Base {\n abstract int size();\n String show() { return \"size \" + size(); }\n }\n static class Three extends Base {\n int size() { return 3; }\n }\n"
             + " static int sum(int[] values) {\n int total = base;\n for (int v : values) { total += v; }\n return total;\n }\n static int count(String... names) { return names.length; }\n"
-            + " public static void main(String[] args) {\n System.out.println(\"sum \" + sum(primes) + \" count \" + count(\"a\", \"b\"));\n System.out.println(new Square().label());\n"
+            + " public static void main(String[] args) {\n System.out.println(\"sum \" + sum(primes) + \" count \" + count(\"a\", \"b\"));\n System.out.println(new Square().label() + \" \" + new Three().show());\n"
             + " Function<Integer, Integer> twice = x -> x * 2;\n System.out.println(twice.apply(21));\n }\n}");
-        Assert.Equal("sum 110 count 2\narea 8.0\n42\n", RunPython(python, ""));
+        Assert.Equal("sum 110 count 2\narea 8.0 size 3\n42\n", RunPython(python, ""));
     }
 
     [Fact]
