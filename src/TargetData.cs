@@ -470,7 +470,7 @@ sealed class TargetData : TargetDataBase
 
 	public void ReplaceQualifiedMemberReferences(ref string line, string sourceLine, bool isStaticContext, List<Replacement> replacements, JavaToPythonPasses.ConversionState state)
 	{
-		// Private members are not in membersByName, but the current type's own are reachable.
+		// Private members are not in membersByName, but those of the current top-level type are reachable.
 		if (membersByName.Count == 0 && membersByType.Count == 0)
 		{
 			return;
@@ -489,7 +489,7 @@ sealed class TargetData : TargetDataBase
 			List<TargetDataMember> namedMembers;
 			// Names qualified by this or super are skipped here and handled as members of the
 			// current type.
-			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMembers(identifier, out namedMembers))
+			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMembers(identifier, Expressions.IdentifierBefore(line, dotIndex + 1), out namedMembers))
 			{
 				foreach (TargetDataMember member in namedMembers)
 				{
@@ -1450,12 +1450,19 @@ abstract class TargetDataBase
 	/// The members of that name that a qualified reference can mean: those of any type that
 	/// are not private, else the current type's own, which its code reaches through any object.
 	/// </summary>
-	protected bool TryGetNamedMembers(string name, out List<TargetDataMember> members)
+	protected bool TryGetNamedMembers(string name, string qualifier, out List<TargetDataMember> members)
 	{
 		if (membersByName.TryGetValue(name, out members))
 			return true;
+		// Private members are reachable anywhere in their top-level type, nested types included,
+		// through an object of their own type.
+		string path = ConversionContext.Current.TypePath;
+		string topLevel = path.IndexOf('.') < 0 ? path : path.Substring(0, path.IndexOf('.'));
+		string typeName, typeArguments, arraySuffix;
+		TargetType type = TypeInference.InferType(qualifier, out typeName, out typeArguments, out arraySuffix, true, false) && arraySuffix.Length == 0 ? LookupType(typeName) : null;
 		List<TargetDataMember> own;
-		members = membersByType.TryGetValue(ConversionContext.Current.TypePath, out own) ? own.FindAll(member => member.Identifier == name && member.IsInstanceMember) : null;
+		members = type != null && (type.Path == topLevel || type.Path.StartsWith(topLevel + ".", StringComparison.Ordinal)) && membersByType.TryGetValue(type.Path, out own)
+			? own.FindAll(member => member.Identifier == name && member.IsInstanceMember) : null;
 		return members != null && members.Count > 0;
 	}
 

@@ -106,11 +106,12 @@ public class EngineTests
     [Fact]
     public void NestedTypesAreReachedThroughTheirOuterClassAndExceptionBasesTakePythonNames()
     {
-        string python = Convert("class Bank {\n static class Failure extends Exception {\n Failure(String m) { super(m); }\n }\n static int opened = 0;\n static void run() {\n try {\n throw new Failure(\"x\");\n } catch (Failure e) {\n System.out.println(\"n=\" + opened);\n }\n }\n"
-            + " static boolean failed(Object o) {\n if (o instanceof Failure && opened > 0) {\n return true;\n }\n return false;\n }\n}");
+        string python = Convert("class Bank {\n static class Failure extends Exception {\n private int code;\n Failure(String m) { super(m); }\n }\n static int opened = 0;\n static void run() {\n try {\n throw new Failure(\"x\");\n } catch (Failure e) {\n System.out.println(\"n=\" + opened);\n }\n }\n"
+            + " static boolean failed(Object o) {\n if (o instanceof Failure && opened > 0) {\n return true;\n }\n return false;\n }\n static int code(Failure f) { return f.code; }\n}");
         Assert.Contains("        try:\n            raise Bank.Failure(\"x\")\n        except Bank.Failure as e:\n            print(\"n=\" + str(Bank.opened))", python);
         Assert.Contains("    class Failure(RuntimeError):", python);
         Assert.Contains("        if isinstance(o, Bank.Failure) and Bank.opened > 0:\n            return True", python);
+        Assert.Contains("        return f.__code", python);
     }
 
     [Fact]
