@@ -158,7 +158,6 @@ namespace Dorbevo
       if (tabMain.SelectedIndex == 0)
       {
         ActivateAggregateTab();
-      tabMain.SelectedIndex = LastMainTab;
       }
       else if (tabMain.SelectedIndex == 1)
       {

@@ -34,6 +34,28 @@ public class WindowJobTests
     }
 
     [Fact]
+    public void TheWindowOpensOnTheLastTabAndBothTabsCanBeChosen()
+    {
+        TestSetup.OnUIThread(() =>
+        {
+            DorbevoSettings.SetInteger("last_main_tab", 1);
+            try
+            {
+                var window = new winMain();
+                Assert.Equal(1, window.tabMain.SelectedIndex);
+                window.tabMain.SelectedIndex = 0;
+                Assert.Equal(0, window.tabMain.SelectedIndex);
+                Assert.True(window.mnuConvertFolder.IsEnabled);
+            }
+            finally
+            {
+                DorbevoSettings.SetInteger("last_main_tab", 0);
+            }
+            return Task.CompletedTask;
+        });
+    }
+
+    [Fact]
     public void FindInOptionDialogsListsTheDialogThatHoldsTheTerm()
     {
         TestSetup.OnUIThread(() =>
