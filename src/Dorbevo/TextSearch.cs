@@ -63,9 +63,10 @@ namespace Dorbevo
             }
 
             _textBox.Focus();
+            // Setting the caret clears the selection, so it goes first.
+            _textBox.CaretIndex = index + _searchTerm.Length;
             _textBox.SelectionStart = index;
             _textBox.SelectionEnd = index + _searchTerm.Length;
-            _textBox.CaretIndex = index + _searchTerm.Length;
         }
 
         public static int FindNext(string text, string term, int start, bool matchCase, bool wholeWord)

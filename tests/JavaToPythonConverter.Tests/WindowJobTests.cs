@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Dorbevo;
 using Xunit;
@@ -52,6 +54,31 @@ public class WindowJobTests
                 DorbevoSettings.SetInteger("last_main_tab", 0);
             }
             return Task.CompletedTask;
+        });
+    }
+
+    [Fact]
+    public void CtrlFAndF3SelectTheMatchesInTheFocusedPane()
+    {
+        TestSetup.OnUIThread(async () =>
+        {
+            var window = new winMain();
+            window.Show();
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs(); // the history grid sorts once it is shown
+            window.tabMain.SelectedIndex = 1;
+            window.txtSnippetSource.Text = "line 1\nline 12\nline 12\n";
+            window.txtSnippetSource.Focus();
+            window.KeyPress(Key.F, RawInputModifiers.Control, PhysicalKey.F, "f");
+            var find = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<winFind>(window.OwnedWindows));
+            find.txtFindTerm.Text = "line 12";
+            find.cmdFind.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+            await Task.Delay(100);
+            Assert.Equal((7, 14), (window.txtSnippetSource.SelectionStart, window.txtSnippetSource.SelectionEnd));
+
+            window.KeyPress(Key.F3, RawInputModifiers.None, PhysicalKey.F3, "");
+            await Task.Delay(100);
+            Assert.Equal((15, 22), (window.txtSnippetSource.SelectionStart, window.txtSnippetSource.SelectionEnd));
+            window.Close();
         });
     }
 
