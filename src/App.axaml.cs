@@ -13,6 +13,9 @@ namespace Dorbevo
     {
         public override void Initialize()
         {
+            // A Windows Forms form would otherwise put its own context on the UI thread, and awaits
+            // there would wait for a Windows Forms message loop that has ended with the form.
+            System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
             AvaloniaXamlLoader.Load(this);
         }
 

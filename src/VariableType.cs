@@ -41,6 +41,7 @@ internal sealed class VariableType : VariableBase
 			generic = "<Object>";
 
 		string mappedType, mappedGeneric;
+		string declaredType = type; // member replacements are kept under the type's name in the code
 		if (JavaTypes.TryMapType(type, generic, out mappedType, out mappedGeneric))
 		{
 			type = mappedType;
@@ -74,7 +75,7 @@ internal sealed class VariableType : VariableBase
 			baseType = declaration.BaseType;
 		else
 			baseType = null;
-		memberMappings = GetMemberMappings(Type, GenericSuffix, baseType);
+		memberMappings = GetMemberMappings(declaredType, GenericSuffix, baseType);
 
 		if (declarationFound && declaration.Kind == TypeKind.EnumType)
 			IsEnum = true;

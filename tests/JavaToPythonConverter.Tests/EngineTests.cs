@@ -163,14 +163,15 @@ public class EngineTests
     [Fact]
     public void TypeAndCustomReplacementsShowInTheNextConversion()
     {
+        var spin = new Dorbevo.MemberReplacement("spin", true, true, false, 1, "rotate", true, true, false, "", -1, false, "");
         Dorbevo.TypeAndMemberReplacements.Save(new System.Collections.Generic.Dictionary<string, string> { { "Widget", "Gadget" } },
-            new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dorbevo.MemberReplacement>>());
+            new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Dorbevo.MemberReplacement>> { { "Widget", new System.Collections.Generic.List<Dorbevo.MemberReplacement> { spin } } });
         Dorbevo.FormCustomStringReplacements.StringReplacements = new System.Collections.Generic.List<Dorbevo.StringReplacement>
         {
             new Dorbevo.StringReplacement("legacy", "modern", false, true, true, false, false, true, true)
         };
-        string python = Convert("Widget w = new Widget();\nw.legacy();");
-        Assert.Contains("w = Gadget()\nw.modern()", python);
+        string python = Convert("Widget w = new Widget();\nw.legacy();\nw.spin(3);");
+        Assert.Contains("w = Gadget()\nw.modern()\nw.rotate(3)", python);
         Dorbevo.FormCustomStringReplacements.StringReplacements = new System.Collections.Generic.List<Dorbevo.StringReplacement>();
     }
 

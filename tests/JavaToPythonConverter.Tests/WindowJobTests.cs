@@ -83,6 +83,44 @@ public class WindowJobTests
     }
 
     [Fact]
+    public void OkInMiscellaneousOptionsConvertsTheSnippetAgain()
+    {
+        TestSetup.OnUIThread(async () =>
+        {
+            Options.PythonTargetOptions.ConvertSwitchToMatchCase = false;
+            var window = new winMain();
+            window.Show();
+            FormNetSnippetConversion.RunAfterConversion = false;
+            window.SourceCode = "switch (k) {\n case 1: one(); break;\n default: other();\n}";
+            await Form_Main.ConvertSnippetAndShow(window.SourceCode, "", "", false);
+
+            // The form's modal loop runs this timer, which ticks match/case and clicks OK.
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                {
+                    timer.Stop();
+                    ((System.Windows.Forms.CheckBox)form.Controls.Find("chkMatchCase", true)[0]).Checked = true;
+                    ((System.Windows.Forms.Button)form.Controls.Find("cmdOK", true)[0]).PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+            var item = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<MenuItem>(window.mnuOptions.Items), i => (string)i.Header == "Miscellaneous Options...");
+            item.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            for (int wait = 0; wait < 100 && !window.txtSnippetOutput.Text.Contains("match k:"); wait++)
+            {
+                Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+                System.Threading.Thread.Sleep(50);
+            }
+            Options.PythonTargetOptions.ConvertSwitchToMatchCase = false;
+            Assert.Contains("match k:", window.txtSnippetOutput.Text);
+            window.Close();
+        });
+    }
+
+    [Fact]
     public void FindInOptionDialogsListsTheDialogThatHoldsTheTerm()
     {
         TestSetup.OnUIThread(() =>
