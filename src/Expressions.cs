@@ -68,9 +68,10 @@ internal static class Expressions
         {
             while (op >= 0 && code[op] == ' ')
                 op--;
-            if (op < 1 || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || code[op - 1] == code[op] || code[op - 1] == '=')
+            int length = op >= 1 && code[op] == '*' && code[op - 1] == '*' ? 2 : 1; // a power is one operator
+            if (op < length || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || (length == 1 && code[op - 1] == code[op]) || code[op - length] == '=')
                 break;
-            int previousEnd = op - 1;
+            int previousEnd = op - length;
             while (previousEnd >= 0 && code[previousEnd] == ' ')
                 previousEnd--;
             int previousStart = previousEnd < 0 ? 0 : PrimaryStart(code, previousEnd);
@@ -125,9 +126,10 @@ internal static class Expressions
                 int op = i;
                 while (op < code.Length && code[op] == ' ')
                     op++;
-                if (op + 1 >= code.Length || i == start || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || code[op + 1] == code[op] || code[op + 1] == '=')
+                int length = op + 1 < code.Length && code[op] == '*' && code[op + 1] == '*' ? 2 : 1; // a power is one operator
+                if (op + length >= code.Length || i == start || OperatorsWithin(precedence).IndexOf(code[op]) < 0 || (length == 1 && code[op + 1] == code[op]) || code[op + length] == '=')
                     break;
-                i = op + 1;
+                i = op + length;
                 while (i < code.Length && code[i] == ' ')
                     i++;
                 if (i < code.Length && (code[i] == '-' || code[i] == '+'))

@@ -1247,6 +1247,8 @@ static partial class TypeInference
 				if ((TextUtilities.IsIdentifierChar(before) && !isExponent) || before == ')' || before == ']' || before == '"' || before == '\'')
 				{
 					operands.Add(text.Substring(start, i - start));
+					if (c == '*' && i + 1 < text.Length && text[i + 1] == '*')
+						i++; // a power "**" is one operator
 					start = i + 1;
 				}
 			}

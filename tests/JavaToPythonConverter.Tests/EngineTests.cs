@@ -161,6 +161,15 @@ public class EngineTests
     }
 
     [Fact]
+    public void APowerInAConcatenationIsWrappedWhole()
+    {
+        string python = Convert("System.out.println(\"2^10 = \" + Math.pow(2, 10));\nString label = \"p\";\nint a = 3, b = 2;\nSystem.out.println(label + Math.pow(a, b) + \" end\");\nSystem.out.println(Math.pow(a, b) + \" end\");");
+        Assert.Contains("print(\"2^10 = \" + str(2 ** 10))", python);
+        Assert.Contains("print(label + str(a ** b) + \" end\")\nprint(str(a ** b) + \" end\")", python);
+        Assert.DoesNotContain("Error", RunPython(python, ""));
+    }
+
+    [Fact]
     public void TypeAndCustomReplacementsShowInTheNextConversion()
     {
         var spin = new Dorbevo.MemberReplacement("spin", true, true, false, 1, "rotate", true, true, false, "", -1, false, "");
