@@ -3,5 +3,5 @@
 /// </summary>
 internal enum BlockType
 {
-	NoBlock, IfBlock, ElseIfBlock, ForBlock, WhileBlock, DoWhileBlock, SwitchBlock, OtherBlock
+	NoBlock, IfBlock, ElseIfBlock, ElseBlock, ForBlock, WhileBlock, DoWhileBlock, SwitchBlock, OtherBlock
 }

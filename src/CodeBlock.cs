@@ -5,7 +5,7 @@ internal sealed class CodeBlock
 {
     public BlockType Type { get; private set; }
 
-    public BlockState State { get; private set; }
+    public ParseState State { get; private set; }
 
     public string HeaderText { get; private set; } = "";
 
@@ -15,10 +15,10 @@ internal sealed class CodeBlock
     public CodeBlock(BlockType type)
     {
         Type = type;
-        State = BlockState.HeaderState;
+        State = ParseState.HeaderState;
     }
 
-    public CodeBlock(BlockType type, BlockState state)
+    public CodeBlock(BlockType type, ParseState state)
     {
         Type = type;
         State = state;
@@ -31,7 +31,7 @@ internal sealed class CodeBlock
 
     public void SetWaitingForClosingBrace()
     {
-        State = BlockState.WaitingForClosingBrace;
+        State = ParseState.WaitingForClosingBrace;
     }
 
     /// <summary>

@@ -158,11 +158,6 @@ internal sealed class ConversionContext
             Top.Interfaces = new List<string>(interfaces);
     }
 
-    public bool ImplementsInterface(string name)
-    {
-        return Top != null && Top.Interfaces.Any(i => i == name || i.StartsWith(name + "<"));
-    }
-
     /// <summary>
     /// The key under which the symbol table keeps the current type's members: its path of type
     /// names, as "Outer.Inner".

@@ -10,11 +10,9 @@ internal static class JavaKeywords
     public const string CLASS_KEYWORD = "class";
     public const string CONTINUE_KEYWORD = "continue";
     public const string DEFAULT_KEYWORD = "default";
-    public const string ENUM_KEYWORD = "enum";
     public const string EXTENDS_KEYWORD = "extends";
     public const string FINAL_KEYWORD = "final";
     public const string IMPLEMENTS_KEYWORD = "implements";
-    public const string INTERFACE_KEYWORD = "interface";
     public const string PRIVATE_KEYWORD = "private";
     public const string PROTECTED_KEYWORD = "protected";
     public const string PUBLIC_KEYWORD = "public";

@@ -9,26 +9,6 @@ internal static class MultiLineParser
     private static readonly List<string> _literals = new List<string>();
 
     /// <summary>
-    /// Replaces each string and character literal of the line by a marker, so that rewrites of the
-    /// code cannot touch the literal's text.
-    /// </summary>
-    public static void MaskLiterals(ref string line)
-    {
-        byte[] map = TextUtilities.CodeMap(line);
-        for (int i = line.Length - 1; i >= 0; i--)
-        {
-            if ((line[i] == '"' || line[i] == '\'') && map[i] != 0 && (i == 0 || map[i - 1] == 0))
-            {
-                int close = TextUtilities.FindClosingQuote(line, i);
-                if (close < 0)
-                    continue;
-                _literals.Add(line.Substring(i, close + 1 - i));
-                line = line.Substring(0, i) + "@@" + (_literals.Count - 1) + "@@" + line.Substring(close + 1);
-            }
-        }
-    }
-
-    /// <summary>
     /// Puts the literals back in place of their markers; literal gets the last one restored and
     /// the flags tell whether it was a string or a character.
     /// </summary>

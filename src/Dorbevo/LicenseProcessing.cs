@@ -64,14 +64,6 @@ namespace Dorbevo
 
         private static readonly System.Collections.Generic.HashSet<string> _bannedCodes = new System.Collections.Generic.HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-        /// <summary>
-        /// Records a code that the licence server has reported as banned.
-        /// </summary>
-        public static void Ban(string registrationCode)
-        {
-            _bannedCodes.Add(registrationCode.Trim());
-        }
-
         public static bool IsBanned(string registrationCode)
         {
             return registrationCode.Trim().Length > 0 && _bannedCodes.Contains(registrationCode.Trim());

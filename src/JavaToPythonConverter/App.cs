@@ -23,8 +23,6 @@ internal static class App
     /// </summary>
     public static bool IsSnippetConversion;
 
-    public static bool IsLoadingSample;
-
     public static bool IsFreeEdition => LicenseProcessing.IsFreeEdition;
 
     /// <summary>
