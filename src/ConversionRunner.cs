@@ -17,6 +17,7 @@ static class ConversionRunner
 	/// means only one conversion at a time.
 	/// </summary>
 	private static _g2647 currentMethod;
+	private static Exception workerError;
 
 	static ConversionRunner()
 	{
@@ -26,6 +27,7 @@ static class ConversionRunner
 
 		worker.DoWork += worker_DoWork;
 		worker.ProgressChanged += worker_ProgressChanged;
+		worker.RunWorkerCompleted += (sender, e) => workerError = e.Error;
 	}
 
 	private static void worker_DoWork(object sender, DoWorkEventArgs e)
@@ -124,6 +126,7 @@ static class ConversionRunner
 				// Busy-waits with DoEvents so progress events and repaints are processed while
 				// still blocking the caller until the conversion ends; the 1 ms sleep keeps the
 				// loop from spinning at full CPU.
+				workerError = null;
 				worker.RunWorkerAsync();
 
 				while (worker.IsBusy)
@@ -131,6 +134,9 @@ static class ConversionRunner
 					Application.DoEvents();
 					Thread.Sleep(1);
 				}
+				// A conversion that threw on the worker fails here too.
+				if (workerError != null)
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(workerError).Throw();
 			}
 		}
 		finally

@@ -137,7 +137,10 @@ internal class EnumConverter
                         _lastEnumValue = nextValue;
                     }
                     else
+                    {
                         _lastEnumValue = enumValue.Substring(equalsIndex + 1).Trim();
+                        enumValue = memberName + " = " + _lastEnumValue;
+                    }
                 }
                 sb.Append("\r\n" + indent + enumValue);
             }

@@ -166,9 +166,9 @@ internal static class Form_Main
         // Both values are filled in by the call; they start as null.
         Samples.GetSourceAndTarget(sample.ToString(), out sourceCode, out targetCode);
 
-        Dependencies.PrepareForConvert();
-
         FormNetSnippetConversion.IsConvertingSnippet = true;
+
+        Dependencies.PrepareForConvert();
 
         try
         {

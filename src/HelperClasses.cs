@@ -3,7 +3,7 @@ static class HelperClasses
 
         static public string CloseableInterfaceFileName
         {
-            get { return "closeable_interface.h"; }
+            get { return "closeable_interface.py"; }
         }
         static public string ClosesableInterfaceClassName
         {
@@ -49,12 +49,8 @@ static class HelperClasses
                 "        return out\r\r" +
 
                 "    @staticmethod\r" +
-                "    def fill(lst, value):\r" +
-                "        for i in range(0, len(lst)):\r" +
-                "            lst[i] = value\r\r" +
-
-                "    @staticmethod\r" +
-                "    def fill(lst, from_index, to_index, value):\r" +
+                "    def fill(lst, *args):\r" +
+                "        from_index, to_index, value = (0, len(lst)) + args if len(args) == 1 else args\r" +
                 "        for i in range(from_index, to_index):\r" +
                 "            lst[i] = value\r";
             }

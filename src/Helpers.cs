@@ -549,7 +549,7 @@ internal static class Helpers
 			}
 			// A second '<' right after the first is skipped, so the pair is never read as a
 			// generic opener.
-			if (line[leftAngle + 1] == '<')
+			if (leftAngle + 1 < line.Length && line[leftAngle + 1] == '<')
 			{
 				leftAngle++;
 			}
@@ -578,6 +578,11 @@ internal static class Helpers
 							else if (TextSearch.StartsWithText(parameters[i].TrimStart(), "? extends "))
 							{
 								parameters[i] = parameters[i].TrimStart().Substring("? extends ".Length);
+							}
+							else if (TextSearch.StartsWithText(parameters[i].TrimStart(), "? super "))
+							{
+								ConversionNotes.Add(ConversionNote.GenericSuperConstraint);
+								parameters[i] = parameters[i].TrimStart().Substring("? super ".Length);
 							}
 							if (newGenericParameters.Length > 0)
 							{
@@ -757,6 +762,7 @@ internal static class Helpers
 		superClass = "";
 		isSerializable = false;
 		isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD, 0, true) > -1;
+		isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.FINAL_KEYWORD, 0, true) > -1;
 
 		line = TextUtilities.ReplaceWord(line, "strictfp ", "", false, true);
 		line = TextUtilities.ReplaceWord(line, "abstract ", "", false, true);
@@ -802,9 +808,6 @@ internal static class Helpers
 			superClass = CodeAnalysis.GetRightOperand(after, -1, OperandOptions.None);
 			line = line.Substring(0, extendsIndex).TrimEnd();
 		}
-
-		// Checked after final was removed, so this is true only if a final word remains.
-		isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.FINAL_KEYWORD, 0, true) > -1;
 
 		RemoveLeadingModifier(ref line); //remove leading modifier
 	}
@@ -940,7 +943,10 @@ internal static class Helpers
 			int lineEnd = TextSearch.IndexOfText(t, "*/");
 			if (lineEnd > -1)
 			{
-				t = TextUtilities.ReplaceAt(t, lineEnd, 2, "");
+				// Code after the comment's end goes on the next line.
+				if (t.Substring(lineEnd + 2).Trim().Length > 0)
+					lines.Insert(i + 1, TextUtilities.GetIndentation(t) + t.Substring(lineEnd + 2).Trim());
+				t = TextUtilities.ReplaceAt(t, lineEnd, t.Length - lineEnd, "");
 				t = "//" + t;
 
 				isLineCommented = true;
@@ -1082,6 +1088,8 @@ internal static class Helpers
 			{
 				int left = line.IndexOf("[", newIndex);
 				int right = Brackets.FindClosingSquare(line, left);
+				while (right > -1 && TextUtilities.NextNonSpaceChar(line, right + 1) == '[')
+					right = Brackets.FindClosingSquare(line, line.IndexOf('[', right));
 				string arrayText = line.Substring(left, 1 + right - left);
 				// The dimension count is one more than the number of "][" pairs, e.g. "[3][4]"
 				// gives 2.

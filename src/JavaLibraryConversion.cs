@@ -84,8 +84,8 @@ internal static class JavaLibraryConversion
 	private static void AddExceptionMappings()
 	{
 		AddExceptionMapping("java.lang.RuntimeException", "Exception");
-		AddExceptionMapping("java.lang.Throwable", "RuntimeError");
-		AddExceptionMapping("java.lang.Exception", "RuntimeError");
+		AddExceptionMapping("java.lang.Throwable", "Exception");
+		AddExceptionMapping("java.lang.Exception", "Exception");
 		
 		AddExceptionMapping("java.lang.IllegalArgumentException", "ValueError");
 		
@@ -518,8 +518,24 @@ internal static class JavaLibraryConversion
 		if (imports.ImportsMath && TextUtilities.IndexOfWord(code, "E", 0, true) > -1)
 			code = TextUtilities.ReplaceWord(code, "E", "math.e", true, true);
 		
-		// Each table entry maps a Java Math method to its Python math name. For example, floorMod
-		// becomes fmod.
+		// Python's % floors like floorMod (math.fmod keeps the dividend's sign): "Math.floorMod(a,
+		// b)", or "floorMod(a, b)" under a static import, becomes "a % b".
+		int _floorModIndex = -1;
+		while ((_floorModIndex = TextUtilities.IndexOfWord(code, "floorMod(", _floorModIndex + 1, true)) > -1)
+		{
+			bool _qualified = TextUtilities.MatchesBefore(code, _floorModIndex - 1, "Math.", false, false, true);
+			if (!_qualified && (!imports.ImportsMath || (_floorModIndex > 0 && code[_floorModIndex - 1] == '.')))
+				continue;
+			int _callStart = _qualified ? _floorModIndex - "Math.".Length : _floorModIndex;
+			int _openParenIndex = code.IndexOf('(', _floorModIndex);
+			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
+			string[] _argsArray = _closingParenIndex > -1 ? TextUtilities.SplitTopLevel(Brackets.GetContents(code, _openParenIndex, _closingParenIndex), ',', false) : new string[0];
+			if (_argsArray.Length == 2)
+				code = TextUtilities.ReplaceRange(code, _callStart, _closingParenIndex + 1 - _callStart, (Expressions.NeedsParentheses(_argsArray[0].Trim()) ? "(" + _argsArray[0].Trim() + ")" : _argsArray[0].Trim()) + " % " + (Expressions.NeedsParentheses(_argsArray[1].Trim()) ? "(" + _argsArray[1].Trim() + ")" : _argsArray[1].Trim()));
+		}
+
+		// Each table entry maps a Java Math method to its Python math name. For example, copySign
+		// becomes copysign.
 		if (TextUtilities.IndexOfWord(code, "Math.", 0, true) > -1 || imports.ImportsMath)
 		{
 			foreach (string _mathMethod in mathMethods.Keys)
@@ -527,7 +543,7 @@ internal static class JavaLibraryConversion
 				code = TextUtilities.ReplaceWord(code, "Math." + _mathMethod, "math." + mathMethods[_mathMethod], true, true);
 				
 				if (imports.ImportsMath)
-					code = TextUtilities.ReplaceWord(code, _mathMethod, "math." + _mathMethod, true, true);
+					code = TextUtilities.ReplaceWord(code, _mathMethod, "math." + mathMethods[_mathMethod], true, true);
 			}
 		}
 		
@@ -1313,8 +1329,8 @@ internal static class JavaLibraryConversion
 		if (MethodRewriter.ToProperty(ref code, endIndex, "getSecond()", "second"))
 			return;
 		
-		// For each unit, the replace keyword is the lower-cased unit name. For example,
-		// plusHours(2) on t builds ".replace(hours = t.hours + 2)".
+		// For each unit, the replace keyword is the lower-cased unit name in the singular. For
+		// example, plusHours(2) on t builds ".replace(hour = t.hour + 2)".
 		foreach (string _timeUnit in timeUnits)
 		{
 			if (TextUtilities.MatchesAt(code, endIndex, ".plus" + _timeUnit + "(", false, true, true))
@@ -1326,7 +1342,7 @@ internal static class JavaLibraryConversion
 					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
-						string _hour = _timeUnit.ToLower() + " = " + identifier + "." + _timeUnit.ToLower() + " + " + _args;
+						string _hour = _timeUnit.ToLower().TrimEnd('s') + " = " + identifier + "." + _timeUnit.ToLower().TrimEnd('s') + " + " + _args;
 						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
 						ConvertFollowingMemberAccess(ref code, "java.time.LocalDateTime", ref startIndex, endIndex);
 					}
@@ -1343,7 +1359,7 @@ internal static class JavaLibraryConversion
 					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
 					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
-						string _hour = _timeUnit.ToLower() + " = " + identifier + "." + _timeUnit.ToLower() + " - " + _args;
+						string _hour = _timeUnit.ToLower().TrimEnd('s') + " = " + identifier + "." + _timeUnit.ToLower().TrimEnd('s') + " - " + _args;
 						code = TextUtilities.ReplaceRange(code, endIndex, _closingParenIndex + 1 - endIndex, ".replace(" + _hour + ")");
 						ConvertFollowingMemberAccess(ref code, "java.time.LocalDateTime", ref startIndex, endIndex);
 					}

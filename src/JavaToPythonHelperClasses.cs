@@ -4,7 +4,7 @@ internal static class JavaToPythonHelperClasses
     /// The file name is returned as a fixed literal, while the array helper's file name is built
     /// from the class name plus the header extension.
     /// </summary>
-    public static string CloseableInterfaceFileName { get { return "closeable_interface.h"; } }
+    public static string CloseableInterfaceFileName { get { return "closeable_interface.py"; } }
 
     public static string ClosesableInterfaceClassName { get { return "Closeable"; } }
 
@@ -29,8 +29,8 @@ internal static class JavaToPythonHelperClasses
     public static string ArrayHelperCopyOfMethodName { get { return "copy_of"; } }
 
     /// <summary>
-    /// Python keeps only the last def of a given name, so the second fill (with an index range)
-    /// replaces the first; a two-argument fill call would fail at runtime.
+    /// Python keeps only the last def of a given name, so one fill takes both Java forms: a value
+    /// alone fills the whole list, an index range and a value fill that range.
     /// </summary>
     public static string ArrayHelperClassText
     {
@@ -51,12 +51,8 @@ internal static class JavaToPythonHelperClasses
 "        return out\r\n" +
 "\r\n" +
 "    @staticmethod\r\n" +
-"    def fill(lst, value):\r\n" +
-"        for i in range(0, len(lst)):\r\n" +
-"            lst[i] = value\r\n" +
-"\r\n" +
-"    @staticmethod\r\n" +
-"    def fill(lst, from_index, to_index, value):\r\n" +
+"    def fill(lst, *args):\r\n" +
+"        from_index, to_index, value = (0, len(lst)) + args if len(args) == 1 else args\r\n" +
 "        for i in range(from_index, to_index):\r\n" +
 "            lst[i] = value\r\n";
             return text;

@@ -1474,6 +1474,7 @@ internal static class JavaToPythonPasses
                 }
                 // A closing brace with no open block is dropped without output.
                 TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
+                skipLine = true;
                 return;
             }
             if (isElse)
@@ -1903,6 +1904,8 @@ internal static class JavaToPythonPasses
 
         string bases = "";
         int extendsIndex = TextUtilities.IndexOfWord(javaLine, JavaKeywords.EXTENDS_KEYWORD, 0, true);
+        while (extendsIndex > -1 && Brackets.IsInside(javaLine, extendsIndex, BracketType.Angle))
+            extendsIndex = TextUtilities.IndexOfWord(javaLine, JavaKeywords.EXTENDS_KEYWORD, extendsIndex + 1, true);
         if (extendsIndex > -1)
         {
             // The extends keyword counts only outside angle brackets, so a bound such as "<T
@@ -1941,9 +1944,8 @@ internal static class JavaToPythonPasses
         {
             bases = TextUtilities.ReplaceWord(bases, "List", "list", false, true);
             bases = TextUtilities.ReplaceWord(bases, "java.util.List", "list", false, true);
-            // Unlike class headers, Map here is mapped to "dictionary".
-            bases = TextUtilities.ReplaceWord(bases, "Map", "dictionary", false, true);
-            bases = TextUtilities.ReplaceWord(bases, "java.util.Map", "dictionary", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "Map", "dict", false, true);
+            bases = TextUtilities.ReplaceWord(bases, "java.util.Map", "dict", false, true);
             baseList = "(" + bases + ")";
         }
         else javaLine = javaLine + ":";

@@ -190,7 +190,7 @@ internal sealed class Method_Info : Member_Info_Base
 		// keeps its value because it is still needed for generic substitution below.
 		if (type_args.Length > 0)
 		{
-			code = Text_Processing.Replace_First(code, name + type_args, name, false, false, true);
+			code = code.Remove(name_pos + name.Length, type_args.Length);
 			match_end -= type_args.Length;
 		}
 		if (_Static && prefix.Length > 0)
@@ -238,7 +238,7 @@ internal sealed class Method_Info : Member_Info_Base
 		}
 		if (_Parameters != null && name_pos < code.Length && Text_Processing.Is_At_Name(code, name_pos, name, false, true, true))
 		{
-			int args_open = Type_Parsing.Find_Arguments_Start(code, name_pos, name, out type_args);
+			int args_open = Type_Parsing.Find_Arguments_Start(code, name_pos, name, out _);
 			// A method with parameter info that has no argument list here is reported as not
 			// converted.
 			if (args_open == -1)

@@ -33,13 +33,13 @@ internal static class MiscMethods
                 conversionTask.Start();
                 // The UI thread is not blocked with Wait: DoEvents lets the posted progress
                 // reports and repaints run, and the 10 ms sleep keeps the loop from spinning a
-                // core. An exception in the task is not rethrown here, since the task is never
-                // awaited or waited on.
+                // core. An exception in the task is rethrown once it has completed.
                 while (conversionTask.IsCompleted == false)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(10);
                 }
+                conversionTask.GetAwaiter().GetResult();
             }
         }
         finally

@@ -992,8 +992,7 @@ internal static class StatementConversions
         isSerializable = false;
 
         isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true) > -1; //static
-        // "final" is removed here, so the later isFinal check finds it only if the word remains in
-        // another spelling. The final isFinal result depends on this order.
+        isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1;
         line = TextUtilities.ReplaceWord(line, "strictfp ", "", false, true);
         line = TextUtilities.ReplaceWord(line, "abstract ", "", false, true);
         line = TextUtilities.ReplaceWord(line, "final ", "", false, true);
@@ -1038,7 +1037,6 @@ internal static class StatementConversions
             line = line.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
         }
 
-        isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1;
         RemoveAccessModifier(ref line);
     }
 

@@ -79,12 +79,18 @@ internal class Type_Info : Type_Info_Base
 	}
 	/// <summary>
 	/// Splits on each operator in turn and recurses into each operand. The value is edited in place
-	/// by replacing the first match of each converted operand.
+	/// by replacing the first match of each converted operand. An operand that is a character
+	/// literal becomes its number: 'a' becomes ord('a').
 	/// </summary>
 	public static bool Convert_Operands(ref string value, System_Type_Enum system_type)
 	{
 		string stripped = Expression_Helper.Strip_Outer_Parentheses(value.Trim());
 		bool converted = false;
+		if (stripped.Length > 2 && stripped[0] == '\'' && stripped.IndexOf('\'', 1) == stripped.Length - 1)
+		{
+			value = "ord(" + stripped + ")";
+			return true;
+		}
 		foreach (char operator_char in _operators)
 		{
 			// An operator at index 0 is a leading sign, not a binary operator, so "> 0" skips it.

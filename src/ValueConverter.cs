@@ -82,13 +82,18 @@ internal sealed class ValueConverter : TypeDescriptor
 
 	/// <summary>
 	/// Splits the value on each operator at the top level and recurses into each operand. Operator
-	/// positions at index 0 are ignored, so a leading sign is not treated as a split. Nothing here
-	/// rewrites an operand directly, so the result depends on nested splits.
+	/// positions at index 0 are ignored, so a leading sign is not treated as a split. An operand
+	/// that is a character literal is a number here: 'a' becomes ord('a').
 	/// </summary>
 	public static bool ConvertOperands(ref string value, PrimitiveType basicType)
 	{
 		string fixVal = Expressions.StripParentheses(value.Trim());
 		bool isModified = false;
+		if (fixVal.Length > 2 && fixVal[0] == '\'' && TextUtilities.FindClosingQuote(fixVal, 0) == fixVal.Length - 1)
+		{
+			value = "ord(" + fixVal + ")";
+			return true;
+		}
 
 		foreach (char ch in OperatorChars)
 		{

@@ -77,12 +77,12 @@ namespace Dorbevo
 
         public void SetConvertedCode(string code)
         {
-            // When Linux line endings are on, CRLF is turned into LF. The trailing "\r\n" added
-            // below is still CRLF either way.
+            // When Linux line endings are on, CRLF is turned into LF, and so is the trailing line
+            // break added below.
             if (Options.General.UseSlashNLineEndings)
                 code = LibCommon.FileService.ReplaceText(code, "\r\n", "\n", true, true);
 
-            txtSnippetOutput.Text = code + "\r\n";
+            txtSnippetOutput.Text = code + (Options.General.UseSlashNLineEndings ? "\n" : "\r\n");
             EnableOutputCodeActions();
         }
 

@@ -90,8 +90,8 @@ namespace Dorbevo
 
         private async void ctxCompareConvertedCodeToOriginalCode_Click(object? _p0, RoutedEventArgs e)
         {
-            // This handler reads SelectedItem without checking how many rows are selected, unlike
-            // the other history handlers.
+            if (grdHistory.SelectedItems.Count != 1)
+                return;
             AvaloniaMVVM.ViewModels.HistoryItem _a = (AvaloniaMVVM.ViewModels.HistoryItem)grdHistory.SelectedItem;
 
             string _originalFile = _a._sourceLocation;

@@ -116,8 +116,12 @@ namespace Dorbevo
         // leave the other viewer alone.
         if (e.OffsetDelta.Y != 0)
         {
+          double? offsetBefore = _convertedScrollViewer?.Offset.Y;
           _originalScrollEventActive = true;
           ScrollSync.SyncVerticalOffset(_originalScrollViewer, _convertedScrollViewer);
+          // An offset that did not move raises no event in the other viewer to clear the flag.
+          if (_convertedScrollViewer?.Offset.Y == offsetBefore)
+            _originalScrollEventActive = false;
         }
       }
     }
@@ -137,8 +141,12 @@ namespace Dorbevo
       {
         if (e.OffsetDelta.Y != 0)
         {
+          double? offsetBefore = _originalScrollViewer?.Offset.Y;
           _convertedScrollEventActive = true;
           ScrollSync.SyncVerticalOffset(_convertedScrollViewer, _originalScrollViewer);
+          // An offset that did not move raises no event in the other viewer to clear the flag.
+          if (_originalScrollViewer?.Offset.Y == offsetBefore)
+            _convertedScrollEventActive = false;
         }
       }
     }

@@ -22,18 +22,21 @@ namespace Dorbevo
         }
 
         /// <summary>
-        /// The field options are relabelled "Instance field" and "Static field" here, replacing the
-        /// XAML "field/property" text.
+        /// For a source language without properties, the field options are relabelled "Instance
+        /// field" and "Static field" here, replacing the XAML "field/property" text.
         /// </summary>
         public winMemberReplacement(bool newMode, MemberReplacement memberReplacement, string selectedClass, Dictionary<string, List<MemberReplacement>> clonedMemberReplacements) : this()
         {
             _newMode = newMode;
             _clonedMemberReplacements = clonedMemberReplacements;
 
-            optOriginalInstancePropertyOrField.Content = "Instance field";
-            optOriginalStaticPropertyOrField.Content = "Static field";
-            optReplacementInstancePropertyOrField.Content = "Instance field";
-            optReplacementStaticPropertyOrField.Content = "Static field";
+            if (AppCore.SourceHasNoProperties)
+            {
+                optOriginalInstancePropertyOrField.Content = "Instance field";
+                optOriginalStaticPropertyOrField.Content = "Static field";
+                optReplacementInstancePropertyOrField.Content = "Instance field";
+                optReplacementStaticPropertyOrField.Content = "Static field";
+            }
 
             _selectedClass = selectedClass;
 

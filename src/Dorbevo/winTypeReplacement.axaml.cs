@@ -258,6 +258,14 @@ internal partial class winTypeReplacement : Window
                     }
                 }
 
+                // Closing up the spaces around '?' can give the name of a rule that already exists.
+                if (_clonedTypesWithReplacements.ContainsKey(originalType) && originalType != _oldOriginalType)
+                {
+                    await MessageDialogs.ShowMessage(this, "You have already entered a type with this name.");
+                    txtOriginalType.Focus();
+                    return;
+                }
+
                 // Results are published only on acceptance. On cancel, NewOriginalType and
                 // NewReplacementType stay empty and DialogResult stays Cancel.
                 _newOriginalType = originalType;

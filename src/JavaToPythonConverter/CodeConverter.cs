@@ -12,6 +12,7 @@ namespace JavaToPythonConverter
     internal class CodeConverter
     {
         private static readonly BackgroundWorker backgroundWorker1;
+        private static Exception workerError;
 
         static CodeConverter()
         {
@@ -22,6 +23,7 @@ namespace JavaToPythonConverter
             backgroundWorker1.WorkerSupportsCancellation = true;
             backgroundWorker1.DoWork +=
                 new DoWorkEventHandler(BackgroundWorker_DoWork);
+            backgroundWorker1.RunWorkerCompleted += (sender, e) => workerError = e.Error;
         }
 
         /// <summary>
@@ -144,12 +146,16 @@ namespace JavaToPythonConverter
                 }
                 else
                 {
+                    workerError = null;
                     backgroundWorker1.RunWorkerAsync(arguments);
                     // Pumps window messages while waiting, so the UI keeps repainting and a cancel
                     // request can be handled. Other UI events can also fire during this loop, so
                     // callers guard re-entry with App.IsConverting.
                     while (backgroundWorker1.IsBusy)
                         System.Windows.Forms.Application.DoEvents();
+                    // A stage that threw on the worker fails the conversion here too.
+                    if (workerError != null)
+                        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(workerError).Throw();
                 }
                 return arguments.Result;
             }

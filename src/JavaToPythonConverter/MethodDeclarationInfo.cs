@@ -421,6 +421,7 @@ namespace JavaToPythonConverter
                     {
                         code = code.Insert(position, selfQualifier + ".");
                         position += (selfQualifier + ".").Length;
+                        callEnd += (selfQualifier + ".").Length;
                     }
                 }
             }

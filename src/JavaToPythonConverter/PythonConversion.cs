@@ -1983,6 +1983,7 @@ namespace JavaToPythonConverter
                     string[] alternatives = _g1975._g2019(catchParameter, '|', false);
 
                     line = _g1975._g1993(line) + "except (";
+                    string caughtAs = "";
 
                     for (int alternativeIndex = 0; alternativeIndex < alternatives.Length; alternativeIndex++)
                     {
@@ -1995,11 +1996,12 @@ namespace JavaToPythonConverter
                         {
                             string exceptionType = alternative.Substring(0, spaceIndex);
                             string exceptionName = alternative.Substring(spaceIndex).Trim();
-                            line = line + exceptionType + " as " + exceptionName;
+                            line = line + exceptionType;
+                            caughtAs = " as " + exceptionName;
                         }
                     }
 
-                    line = line + "):";
+                    line = line + ")" + caughtAs + ":";
                 }
                 else
                 {

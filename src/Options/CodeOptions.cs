@@ -211,9 +211,9 @@ internal static class CodeOptions
             foreach (string import in imports)
             {
                 // Appending "." means a prefix only matches a whole package segment: "java"
-                // matches "java.util.List" but the bare item "java" does not. The match position
-                // is not checked, so any occurrence counts, not only a leading one.
-                if (TextUtilities.Find(item, import + ".", 0, true) > -1)
+                // matches "java.util.List" but the bare item "java" does not. Only a leading match
+                // counts.
+                if (TextUtilities.Find(item, import + ".", 0, true) == 0)
                 {
                     return true;
                 }

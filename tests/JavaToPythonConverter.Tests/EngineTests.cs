@@ -109,7 +109,7 @@ public class EngineTests
         string python = Convert("class Bank {\n static class Failure extends Exception {\n private int code;\n Failure(String m) { super(m); }\n }\n static int opened = 0;\n static void run() {\n try {\n throw new Failure(\"x\");\n } catch (Failure e) {\n System.out.println(\"n=\" + opened);\n }\n }\n"
             + " static boolean failed(Object o) {\n if (o instanceof Failure && opened > 0) {\n return true;\n }\n return false;\n }\n static int code(Failure f) { return f.code; }\n}");
         Assert.Contains("        try:\n            raise Bank.Failure(\"x\")\n        except Bank.Failure as e:\n            print(\"n=\" + str(Bank.opened))", python);
-        Assert.Contains("    class Failure(RuntimeError):", python);
+        Assert.Contains("    class Failure(Exception):", python);
         Assert.Contains("        if isinstance(o, Bank.Failure) and Bank.opened > 0:\n            return True", python);
         Assert.Contains("        return f.__code", python);
     }
@@ -141,8 +141,28 @@ public class EngineTests
         Assert.Contains("k = len(s) + abs(n)\nprint(\"k=\" + str(k))\n", python);
         Assert.Contains("m = {}\nm[\"a\"] = 1\nb = \"a\" in m.keys()", python);
 
+        python = Convert("class Clock {\n static LocalDateTime later(LocalDateTime t) { return t.plusHours(2); }\n}");
+        Assert.Contains("return t.replace(hour = t.hour + 2)", python);
+
         python = Convert("class Pile {\n int n;\n int size() { return n; }\n boolean isEmpty() { return n == 0; }\n static int count(Pile p) { return p.isEmpty() ? 0 : p.size(); }\n}");
         Assert.Contains("return 0 if p.isEmpty() else p.size()", python);
+    }
+
+    [Fact]
+    public void HelperClassesMainFunctionFloorModAndCaughtErrorsRunAsInJava()
+    {
+        string python = Convert("import java.util.Arrays;\nclass Calc {\n public static void main(String[] args) {\n int[] row = new int[4];\n Arrays.fill(row, 7);\n Arrays.fill(row, 1, 3, 0);\n int n = -7;\n int code = 'c' - 'a';\n"
+            + " System.out.println(row[0] + \" \" + row[1] + \" \" + Math.floorMod(n, 3) + \" \" + code);\n try {\n throw new IndexOutOfBoundsException(\"bad\");\n } catch (Exception e) {\n System.out.println(\"caught\");\n }\n }\n}");
+        Assert.Equal("7 0 2 2\ncaught\n", RunPython(python, ""));
+    }
+
+    [Fact]
+    public void InterfaceHeadersKeepTheirBasesAndAStrayClosingBraceIsDropped()
+    {
+        string python = Convert("interface Store<T extends Comparable<T>> extends Iterable<T> {\n int count();\n}\ninterface Keyed<K> extends Map<K, String> {\n}");
+        Assert.Contains("class Store(Iterable):", python);
+        Assert.Contains("class Keyed(dict):", python);
+        Assert.Equal("a = 1\nb = 2", Convert("int a = 1;\n}\nint b = 2;").Trim());
     }
 
     [Fact]

@@ -17,9 +17,8 @@ namespace AvaloniaMVVM.ViewModels
 
             foreach (KeyValuePair<Conversion_Status_Enum, Message_Expected_State_Enum> messages in Convert_Code_Main.Checks_For_Messages_Dictionary)
             {
-                // The text shown is the expected-state enum name, not the status key, so rows with
-                // equal text differ only by key.
-                list.Add(new SingleMessage(messages.Key, messages.Value.ToString(), Convert_Code_Main.Get_Message_Activation_State(messages.Key)));
+                // The text shown is the message's own name, so each row can be told apart.
+                list.Add(new SingleMessage(messages.Key, messages.Key.ToString(), Convert_Code_Main.Get_Message_Activation_State(messages.Key)));
             }
 
             // Ordinal-agnostic culture compare on the shown text; List.Sort is unstable, so equal
