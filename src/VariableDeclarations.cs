@@ -142,7 +142,11 @@ static class VariableDeclarations
                 // A suffix on the type applies to every declarator; otherwise brackets after the
                 // name, as in "int a[]", apply only to that one.
                 if (arraySuffix.Length > 0)
+                {
                     dimensions = arraySuffix;
+                    arrayDimensions.Add(dimensions);
+                    hasArrayDimensions = true;
+                }
                 else if (TextUtilities.ContainsUnquoted(remainder, 0, '[', true))
                 {
                     remainder = remainder.TrimStart();
