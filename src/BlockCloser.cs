@@ -16,12 +16,12 @@ internal static class BlockCloser
     /// The trailing comment is cleared after being appended, so the caller's copy is not written
     /// twice.
     /// </summary>
-    public static void AppendClosingLine(string cfi, StringBuilder sb, ref string trailingComment, bool keepSemicolon)
+    public static void AppendClosingLine(string line, StringBuilder sb, ref string trailingComment, bool keepSemicolon)
     {
-        _lastClosedBlock.AppendTo(cfi, sb, keepSemicolon);
+        _lastClosedBlock.AppendTo(line, sb, keepSemicolon);
         if (trailingComment.Length > 0)
         {
-            sb.Append(" " + Comments.LineCommentToken + trailingComment);
+            sb.Append(" " + Comments.LineComment + trailingComment);
             trailingComment = "";
         }
     }
@@ -51,7 +51,7 @@ internal static class BlockCloser
                 case CodeBlockKind.ClassBlock: closedClass = true; break;
                 default: break;
             }
-            _lastClosedBlock = new BlockCloser.ClosedBlock(block);
+            _lastClosedBlock = new ClosedBlock(block);
         }
     }
 
@@ -66,17 +66,17 @@ internal static class BlockCloser
             _pendingText = block.PendingText;
         }
 
-        public void AppendTo(string cfi, StringBuilder sb, bool keepSemicolon)
+        public void AppendTo(string line, StringBuilder sb, bool keepSemicolon)
         {
             if (_pendingText.Length > 0) sb.Append(_pendingText);
             // A line holding only a closing brace produces no output, since Python has no closing
             // braces; only pending text is written.
-            if (cfi.Trim() != "}" && cfi.Trim() != "};")
+            if (line.Trim() != "}" && line.Trim() != "};")
             {
                 if (keepSemicolon)
-                    sb.Append("\r\n" + cfi);
+                    sb.Append("\r\n" + line);
                 else
-                    sb.Append("\r\n" + cfi.TrimEnd(';'));
+                    sb.Append("\r\n" + line.TrimEnd(';'));
             }
         }
     }

@@ -3,18 +3,14 @@
 /// </summary>
 internal static class Comments
 {
-    public const string LineCommentToken = "//";
-
-    // The names that other engine files use for the token.
-    public const string LineComment = LineCommentToken;
-    public const string SourceLineComment = LineCommentToken;
+    public const string LineComment = "//";
 
     /// <summary>
     /// The index of the line comment in code, or -1.
     /// </summary>
     public static int IndexOfLineComment(string line)
     {
-        return TextUtilities.IndexOfCode(line, LineCommentToken, 0, false, true);
+        return TextUtilities.IndexOfCode(line, LineComment, 0, false, true);
     }
 
     /// <summary>
@@ -24,10 +20,10 @@ internal static class Comments
     public static void SplitTrailingComment(ref string line, out string comment)
     {
         comment = "";
-        int index = TextUtilities.IndexOfCode(line, LineCommentToken, 0, false, true);
+        int index = TextUtilities.IndexOfCode(line, LineComment, 0, false, true);
         if (index < 0 || line.Substring(0, index).Trim().Length == 0)
             return;
-        comment = line.Substring(index + LineCommentToken.Length);
+        comment = line.Substring(index + LineComment.Length);
         line = line.Substring(0, index).TrimEnd();
     }
 
@@ -36,6 +32,6 @@ internal static class Comments
     /// </summary>
     public static string CommentOut(string line)
     {
-        return TextUtilities.GetIndentation(line) + LineCommentToken + line.TrimStart();
+        return TextUtilities.GetIndentation(line) + LineComment + line.TrimStart();
     }
 }

@@ -111,7 +111,7 @@ internal static class ConversionErrors
     /// </summary>
     public static void WriteNotes(StringBuilder output)
     {
-        Write(output, Comments.LineCommentToken);
+        Write(output, Comments.LineComment);
     }
 
     /// <summary>
@@ -144,8 +144,8 @@ internal static class ConversionErrors
     /// </summary>
     public static void ReportException(StringBuilder output, bool isNested, Exception exception)
     {
-        AppendLine(output, TextUtilities.CurrentIndent + Comments.LineCommentToken + Options.Tokens.TaskMessageToken + " " + App.ProductName + " could not convert the following line (" + exception.Message + "):");
-        AppendLine(output, TextUtilities.CurrentIndent + Comments.LineCommentToken + (isNested ? App.CurrentLine : App.CurrentSourceLine).Trim());
+        AppendLine(output, TextUtilities.CurrentIndent + Comments.LineComment + Options.Tokens.TaskMessageToken + " " + App.ProductName + " could not convert the following line (" + exception.Message + "):");
+        AppendLine(output, TextUtilities.CurrentIndent + Comments.LineComment + (isNested ? App.CurrentLine : App.CurrentSourceLine).Trim());
         NotesWritten++;
     }
 

@@ -12,7 +12,7 @@ internal static class DocComments
     public static void Convert(string line, System.Collections.Generic.List<string> lines, int index, ref int currentIndex, ref bool inDocComment)
     {
         string indentation = TextUtilities.GetIndentation(line);
-        string text = line.TrimStart().Substring(Comments.LineCommentToken.Length);
+        string text = line.TrimStart().Substring(Comments.LineComment.Length);
         if (text.StartsWith("*") && !text.StartsWith("**"))
             inDocComment = true;
         else if (text.StartsWith("**"))
@@ -39,7 +39,7 @@ internal static class DocComments
         }
         text = System.Text.RegularExpressions.Regex.Replace(text, @"\{@(?:code|literal) ([^}]*)\}", "``$1``");
         text = System.Text.RegularExpressions.Regex.Replace(text, @"\{@(?:link|linkplain) ([^} ]*)[^}]*\}", "$1");
-        lines[index] = indentation + Comments.LineCommentToken + " " + text.TrimEnd();
+        lines[index] = indentation + Comments.LineComment + " " + text.TrimEnd();
         currentIndex = index;
     }
 }

@@ -18,9 +18,9 @@ internal class EnumConverter
         _lastEnumValue = "-1";
     }
 
-    public void ConvertEnumHeader(ref string cfi, JavaToPythonPasses.ConversionState state, ref SectionType syntaxType, List<string> allLines, int lineIndex, out bool lineConsumed)
+    public void ConvertEnumHeader(ref string line, JavaToPythonPasses.ConversionState state, ref SectionType syntaxType, List<string> allLines, int lineIndex, out bool lineConsumed)
     {
-        string typeName = JavaSyntax.GetDeclaredTypeName(cfi);
+        string typeName = JavaSyntax.GetDeclaredTypeName(line);
         string packageName = ConversionContext.Current.PackageName;
         string fullName;
         if (packageName.Length > 0)
@@ -33,24 +33,24 @@ internal class EnumConverter
         if (_isComplexEnum)
         {
             ConversionErrors.AddError(ConversionNoteType.ComplexEnum);
-            StatementReader.CommentOutBlock(ref cfi, allLines, lineIndex);
+            StatementReader.CommentOutBlock(ref line, allLines, lineIndex);
             lineConsumed = true;
         }
         else
         {
             lineConsumed = false;
-            cfi = TextUtilities.ReplaceWholeWord(cfi, JavaKeywords.Static + " ", "", false, true);
-            JavaSyntax.RemoveAccessModifiers(ref cfi);
+            line = TextUtilities.ReplaceWholeWord(line, JavaKeywords.Static + " ", "", false, true);
+            JavaSyntax.RemoveAccessModifiers(ref line);
             // The whole header is replaced, so modifiers, implements clauses and the brace are
             // dropped and only the indent and name are kept.
-            cfi = TextUtilities.LeadingWhitespace(cfi) + "class " + typeName + "(Enum):";
+            line = TextUtilities.LeadingWhitespace(line) + "class " + typeName + "(Enum):";
             state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.EnumBlock));
             syntaxType = SectionType.ClassHeader;
         }
     }
 
     public void ConvertEnumConstants(
-        ref string cfi,
+        ref string line,
         JavaToPythonPasses.ConversionState state,
         List<string> allLines,
         int lineIndex,
@@ -68,21 +68,21 @@ internal class EnumConverter
         }
 
         // Blank lines and lines holding only a brace carry no constants.
-        if (cfi.Trim().Length != 0 && cfi.Trim() != "{" && cfi.Trim() != "}")
+        if (line.Trim().Length != 0 && line.Trim() != "{" && line.Trim() != "}")
         {
             if (!_terminalSemicolonFound)
             {
                 // Before the constant list ends, a brace or lambda arrow means body code rather
                 // than a plain constant; a trailing semicolon there still ends the constant list.
-                if (TextUtilities.IndexOfUnquoted(cfi, '{', 0) > -1 || TextUtilities.IndexOfUnquoted(cfi, "->", 0, true, true) > -1)
+                if (TextUtilities.IndexOfUnquoted(line, '{', 0) > -1 || TextUtilities.IndexOfUnquoted(line, "->", 0, true, true) > -1)
                 {
-                    if (TextUtilities.EndsWith(cfi, ';')) _terminalSemicolonFound = true;
+                    if (TextUtilities.EndsWith(line, ';')) _terminalSemicolonFound = true;
                     return;
                 }
             }
 
             SectionType syntaxType;
-            MultiLineParser.ConsumeEnumConstants(ref cfi, allLines, lineIndex, out string[] enumValues, out bool includesBrace, out syntaxType, _terminalSemicolonFound);
+            MultiLineParser.ConsumeEnumConstants(ref line, allLines, lineIndex, out string[] enumValues, out bool includesBrace, out syntaxType, _terminalSemicolonFound);
             if (includesBrace)
             {
                 lineHandled = true;
@@ -94,12 +94,12 @@ internal class EnumConverter
             if (syntaxType == SectionType.RecordHeader)
             {
                 ConversionErrors.AddError(ConversionNoteType.RecordsNotConverted);
-                StatementReader.CommentOutBlock(ref cfi, allLines, lineIndex);
+                StatementReader.CommentOutBlock(ref line, allLines, lineIndex);
                 lineHandled = true;
                 return;
             }
 
-            string indent = TextUtilities.LeadingWhitespace(cfi);
+            string indent = TextUtilities.LeadingWhitespace(line);
             for (int j = 0; j < enumValues.Length; j++)
             {
                 // A semicolon ends the constant list, so any following lines are treated as class

@@ -842,7 +842,7 @@ internal static class Helpers
 			// closing tag.
 			if (isWithinJoined)
 			{
-				if (TextUtilities.StartsWithAt(t, 0, Comments.LineCommentToken, true, true, true) && TextUtilities.IndexOfCode(t, javaOnlyNextLineEndingTag, 0, false, true) > -1)
+				if (TextUtilities.StartsWithAt(t, 0, Comments.LineComment, true, true, true) && TextUtilities.IndexOfCode(t, javaOnlyNextLineEndingTag, 0, false, true) > -1)
 				{
 					isWithinJoined = false;
 				}
@@ -853,7 +853,7 @@ internal static class Helpers
 			{
 				// Lines inside JavaOnly tags are commented out; the closing tag line becomes
 				// "ignore".
-				if (TextUtilities.StartsWithAt(t, 0, Comments.LineCommentToken, true, true, true) && TextUtilities.IndexOfCode(t, javaOnlyEndingTag, 0, false, true) > -1)
+				if (TextUtilities.StartsWithAt(t, 0, Comments.LineComment, true, true, true) && TextUtilities.IndexOfCode(t, javaOnlyEndingTag, 0, false, true) > -1)
 				{
 					isWithinErrorTags = false;
 					lines[i] = "ignore";
@@ -865,7 +865,7 @@ internal static class Helpers
 			}
 			else
 			{
-				if (TextUtilities.StartsWithAt(t, 0, Comments.LineCommentToken, true, true, true))
+				if (TextUtilities.StartsWithAt(t, 0, Comments.LineComment, true, true, true))
 				{
 					if (Options.Current.JavaOnlyNextLineTag.Length > 0 && TextUtilities.IndexOfCode(t, javaOnlyNextLineBeginningTag, 0, false, true) > -1)
 					{
@@ -875,8 +875,8 @@ internal static class Helpers
 					}
 					else if (Options.Current.JavaOnlyTag.Length > 0 && !isWithinJoinedTags && TextUtilities.IndexOfCode(t, javaOnlyBeginningTag, 0, false, true) > -1)
 					{
-						int lineCommentIndex = TextSearch.IndexOfText(t, Comments.LineCommentToken);
-						if (TextUtilities.StartsWithAt(t, lineCommentIndex + Comments.LineCommentToken.Length, javaOnlyBeginningTag, true, true, true))
+						int lineCommentIndex = TextSearch.IndexOfText(t, Comments.LineComment);
+						if (TextUtilities.StartsWithAt(t, lineCommentIndex + Comments.LineComment.Length, javaOnlyBeginningTag, true, true, true))
 						{
 							isWithinErrorTags = true;
 							lines[i] = "ignore";
@@ -887,7 +887,7 @@ internal static class Helpers
 
 				if (!isWithinJoinedTags)
 				{
-					if (TextUtilities.StartsWithAt(t, 0, Comments.LineCommentToken, true, true, true))
+					if (TextUtilities.StartsWithAt(t, 0, Comments.LineComment, true, true, true))
 					{
 						continue;
 					}
@@ -927,7 +927,7 @@ internal static class Helpers
 			int iteratorFor_i = i;
 			String t = lines[i].TrimEnd('\r');
 
-			if (TextUtilities.StartsWithAt(t, 0, Comments.LineCommentToken, true, true, true))
+			if (TextUtilities.StartsWithAt(t, 0, Comments.LineComment, true, true, true))
 			{
 				CommentedCodeHandler.Process(t, lines, i, ref iteratorFor_i, ref isWithinJavaOnlyTags);
 			}

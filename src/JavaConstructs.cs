@@ -266,10 +266,10 @@ internal static class JavaConstructs
         ConversionErrors.AddError(ConversionNoteType.SwitchExpressionNotConverted);
         StatementReader.CommentOutBlock(ref line, lines, index);
         int end = CodeAnalysis.NextNonBlankLine(lines, index + 1);
-        if (end > -1 && lines[end].Trim() == Comments.LineCommentToken + "{")
+        if (end > -1 && lines[end].Trim() == Comments.LineComment + "{")
         {
             int close = end;
-            while (close + 1 < lines.Count && lines[close].TrimStart().StartsWith(Comments.LineCommentToken) && !lines[close].Trim().StartsWith(Comments.LineCommentToken + "}"))
+            while (close + 1 < lines.Count && lines[close].TrimStart().StartsWith(Comments.LineComment) && !lines[close].Trim().StartsWith(Comments.LineComment + "}"))
                 close++;
             if (close + 1 < lines.Count && lines[close + 1].Trim() == ";")
                 lines[close + 1] = "";

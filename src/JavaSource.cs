@@ -37,7 +37,7 @@ internal static class JavaSource
                 int end = line.IndexOf("*/");
                 string text = (end < 0 ? line : line.Substring(0, end)).Trim().TrimStart('*').Trim();
                 if (text.Length > 0)
-                    result.Add(indentation + Comments.LineCommentToken + " " + text);
+                    result.Add(indentation + Comments.LineComment + " " + text);
                 if (end < 0)
                     continue;
                 inComment = false;
@@ -69,7 +69,7 @@ internal static class JavaSource
                     result.Add(code);
                 string text = line.Substring(start + 2).Trim().TrimStart('*').Trim();
                 if (text.Length > 0)
-                    result.Add(indentation + Comments.LineCommentToken + " " + text);
+                    result.Add(indentation + Comments.LineComment + " " + text);
                 inComment = true;
                 continue;
             }
@@ -77,9 +77,9 @@ internal static class JavaSource
             string after = line.Substring(close + 2);
             string rest = (code + " " + after.Trim()).TrimEnd();
             if (rest.Trim().Length == 0)
-                result.Add(indentation + Comments.LineCommentToken + " " + comment);
+                result.Add(indentation + Comments.LineComment + " " + comment);
             else
-                result.AddRange(BlockCommentsToLineComments(rest + (comment.Length > 0 ? " " + Comments.LineCommentToken + " " + comment : "")));
+                result.AddRange(BlockCommentsToLineComments(rest + (comment.Length > 0 ? " " + Comments.LineComment + " " + comment : "")));
         }
         return result;
     }
@@ -105,7 +105,7 @@ internal static class JavaSource
             bool continuing = _current.Length > 0;
             if (!continuing)
                 _indentation = TextUtilities.GetIndentation(line);
-            if (code.Length == 0 || code.StartsWith(Comments.LineCommentToken))
+            if (code.Length == 0 || code.StartsWith(Comments.LineComment))
             {
                 if (!continuing)
                     lines.Add(line);
@@ -250,7 +250,7 @@ internal static class JavaSource
         private static bool EndsControlHeader(string current, char last, string after)
         {
             string rest = after.TrimStart();
-            if (rest.Length == 0 || rest.StartsWith("{") || rest.StartsWith(";") || rest.StartsWith(Comments.LineCommentToken))
+            if (rest.Length == 0 || rest.StartsWith("{") || rest.StartsWith(";") || rest.StartsWith(Comments.LineComment))
                 return false;
             string code = current.Trim();
             if (last == ')')
@@ -327,7 +327,7 @@ internal static class CodeCompare
             string text = line.Trim();
             if (text == "{") depth++;
             else if (text == "}") depth--;
-            else if (depth == 0 && text.Length > 0 && !text.StartsWith(Comments.LineCommentToken) && !text.StartsWith("@")
+            else if (depth == 0 && text.Length > 0 && !text.StartsWith(Comments.LineComment) && !text.StartsWith("@")
                 && (JavaSyntax.IsTypeDeclaration(JavaSyntax.ClassifyLine(text, true, "")) || JavaSyntax.ClassifyLine(text, true, "") == SectionType.MethodHeader))
                 return true;
         }
@@ -355,7 +355,7 @@ internal static class CodeCompare
                 if (App.IsCancelled)
                     return;
                 string text = lines[i].Trim();
-                if (text.Length == 0 || text == "ignore" || text.StartsWith(Comments.LineCommentToken) || text.StartsWith("@"))
+                if (text.Length == 0 || text == "ignore" || text.StartsWith(Comments.LineComment) || text.StartsWith("@"))
                     continue;
                 if (text == "{")
                 {

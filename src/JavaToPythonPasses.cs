@@ -147,10 +147,10 @@ internal static class JavaToPythonPasses
                 if (javaLine.Trim().Length > 0)
                 {
                     if (!isNested)
-                        javaLine = StatementConverter.GetBlockIndentation(javaLine, state) + javaLine.TrimStart(System.Array.Empty<char>());
+                        javaLine = StatementConverter.GetBlockIndentation(javaLine, state) + javaLine.TrimStart();
                     // Blank lines, "pass" lines and comment-only lines skip conversion but are
                     // still appended below.
-                    if (javaLine.TrimStart(System.Array.Empty<char>()) != "pass" && !TextUtilities.StartsWithAt(javaLine, 0, Comments.LineCommentToken, true, true, true))
+                    if (javaLine.TrimStart() != "pass" && !TextUtilities.StartsWithAt(javaLine, 0, Comments.LineComment, true, true, true))
                     {
                         // A true result means the line is fully handled. It is either dropped or
                         // already written to the output, so the append steps below must not run.
@@ -164,7 +164,7 @@ internal static class JavaToPythonPasses
                 {
                     int assignIndex = javaLine.IndexOf('=');
                     if (assignIndex > -1)
-                        javaLine = javaLine.Substring(0, assignIndex).TrimEnd(System.Array.Empty<char>()) + typeHintFieldDeclaration + " = " + javaLine.Substring(assignIndex + 1).TrimStart(System.Array.Empty<char>());
+                        javaLine = javaLine.Substring(0, assignIndex).TrimEnd() + typeHintFieldDeclaration + " = " + javaLine.Substring(assignIndex + 1).TrimStart();
                     else
                         javaLine += typeHintFieldDeclaration;
                 }
@@ -187,13 +187,13 @@ internal static class JavaToPythonPasses
                 else modifiedJavaCode.Append(Environment.NewLine + javaLine.TrimEnd(new char[] { ';' }));
 
                 if (comment.Length > 0)
-                    modifiedJavaCode.Append(" " + Comments.LineCommentToken + comment);
+                    modifiedJavaCode.Append(" " + Comments.LineComment + comment);
                 // Code that followed the closing "while(...)" of a do-while on the same line is
                 // converted as its own fragment with fresh state. It is emitted on the next line
                 // with this line's indentation.
                 if (isDoWhileEnd && trailingCode.Length > 0)
                 {
-                    string trailingLine = TextUtilities.GetIndentation(javaLine) + ConvertFragment(trailingCode, true, null, false).TrimStart(System.Array.Empty<char>());
+                    string trailingLine = TextUtilities.GetIndentation(javaLine) + ConvertFragment(trailingCode, true, null, false).TrimStart();
                     modifiedJavaCode.Append(Environment.NewLine + trailingLine);
                 }
                 // The do-while closing line closes its loop block here, because it is not a lone
@@ -539,7 +539,7 @@ internal static class JavaToPythonPasses
                         int returnPos = Ordinal.IndexOf(javaLine, JavaKeywords.RETURN_KEYWORD);
                         if (returnPos > -1)
                         {
-                            string value = javaLine.Substring(returnPos + JavaKeywords.RETURN_KEYWORD.Length).TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';', ' '});
+                            string value = javaLine.Substring(returnPos + JavaKeywords.RETURN_KEYWORD.Length).TrimStart().TrimEnd(new char[]{';', ' '});
                             if (state.ReturnType.TryConvertValue(ref value, false))
                                 javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.RETURN_KEYWORD + " " + value + ";";
                         }
@@ -738,7 +738,7 @@ internal static class JavaToPythonPasses
                     // A comment-only line longer than one character gets '#' in place of "//" and
                     // skips the keyword rewrites. A single character is too short to be a "//"
                     // comment.
-                    if (javaLine.Trim().Length > 1 && TextUtilities.StartsWithAt(javaLine, 0, Comments.LineCommentToken, true, true, true))
+                    if (javaLine.Trim().Length > 1 && TextUtilities.StartsWithAt(javaLine, 0, Comments.LineComment, true, true, true))
                     {
                         commentOnly = true;
                         javaLine = TextUtilities.ReplaceCode(javaLine, "//", "#", false, false, true);
@@ -1088,7 +1088,7 @@ internal static class JavaToPythonPasses
                         else if (constructors.ConstructorCount > 1)
                         {
                             int nextStatementIndex = CodeAnalysis.NextNonBlankLine(javaLines, openingBraceIndex + 1);
-                            if (nextStatementIndex > -1 && !Ordinal.StartsWith(javaLines[nextStatementIndex].TrimStart(System.Array.Empty<char>()), "this("))
+                            if (nextStatementIndex > -1 && !Ordinal.StartsWith(javaLines[nextStatementIndex].TrimStart(), "this("))
                             {
                                 openingBraceIndex++;
                                 javaLines.Insert(openingBraceIndex, bodyIndent + "this." + PyFormatting.InitializerMethodName + "();");
@@ -1166,7 +1166,7 @@ internal static class JavaToPythonPasses
             }
         }
 
-        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()) + ":";
+        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart() + ":";
         StatementConverter.ConsumeHeaderBrace(javaLines, lineIndex, false);
 
         state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
@@ -1212,8 +1212,8 @@ internal static class JavaToPythonPasses
         int colonIndex = TextUtilities.IndexOfWord(javaLine, ":", 0, true);
         int declarationStart = parenIndex + 1;
         string declaration = javaLine.Substring(declarationStart, colonIndex - declarationStart).Trim();
-        string iteratedCollection = javaLine.Substring(colonIndex + 1).TrimStart(System.Array.Empty<char>());
-        iteratedCollection = iteratedCollection.Remove(iteratedCollection.Length - 1, 1).TrimEnd(System.Array.Empty<char>());
+        string iteratedCollection = javaLine.Substring(colonIndex + 1).TrimStart();
+        iteratedCollection = iteratedCollection.Remove(iteratedCollection.Length - 1, 1).TrimEnd();
         string variableName, declaredType, typeSuffixText;
         List<string> variableNames;
         bool hasInitializers;
@@ -1511,7 +1511,7 @@ internal static class JavaToPythonPasses
                 StackedClassOrBlockDescriptor loopBlock = VariableDeclarations.FindNearestLoopBlock(state.BlockStack);
                 if (loopBlock != null && loopBlock.PendingText.Length > 0)
                 {
-                    output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock.PendingText.TrimStart(System.Array.Empty<char>()));
+                    output.Append(Environment.NewLine + TextUtilities.GetIndentation(javaLine) + loopBlock.PendingText.TrimStart());
                     return;
                 }
             }
@@ -1629,7 +1629,7 @@ internal static class JavaToPythonPasses
                     string variableName = Identifiers.LastWord(catchParameter, -1);
                     int lastSpace = catchParameter.LastIndexOf(' ');
                     string typeName, typeArguments, typeSuffix;
-                    CodeAnalysis.SplitType(catchParameter.Substring(0, lastSpace).TrimEnd(System.Array.Empty<char>()), out typeName, out typeArguments, out typeSuffix);
+                    CodeAnalysis.SplitType(catchParameter.Substring(0, lastSpace).TrimEnd(), out typeName, out typeArguments, out typeSuffix);
                     int usageIndex;
                     // The exception variable is registered for type lookups only when later lines
                     // use it.
@@ -1661,7 +1661,7 @@ internal static class JavaToPythonPasses
         StatementConversions.ConvertMethodHeader(ref javaLine, ConversionContext.Current.ClassName, false, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
         javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
         state.InMethodBody = true;
-        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+        javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart().TrimEnd(new char[]{';'});
         javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "}");
         javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
         javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "{");
@@ -1881,7 +1881,7 @@ internal static class JavaToPythonPasses
             javaLine = javaLine.Remove(sealedIndex, "sealed ".Length);
             int permitsIndex = TextUtilities.IndexOfWord(javaLine, "permits", 0, true);
             if (permitsIndex > -1)
-                javaLine = javaLine.Substring(0, permitsIndex).TrimEnd(System.Array.Empty<char>());
+                javaLine = javaLine.Substring(0, permitsIndex).TrimEnd();
         }
 
         string interfaceName = JavaSyntax.GetInterfaceName(javaLine);
@@ -1913,7 +1913,7 @@ internal static class JavaToPythonPasses
             if (!Brackets.IsInside(javaLine, extendsIndex, BracketType.Angle))
             {
                 string extendedList = javaLine.Substring(extendsIndex + JavaKeywords.EXTENDS_KEYWORD.Length).Trim();
-                javaLine = javaLine.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
+                javaLine = javaLine.Substring(0, extendsIndex).TrimEnd();
                 javaLine = RemoveGenericParameters(javaLine);
 
                 string[] extendedInterfaces = TextUtilities.SplitOutsideBrackets(extendedList, ',', false);
@@ -1962,7 +1962,7 @@ internal static class JavaToPythonPasses
         {
             int genericStart = Brackets.FindOpeningAngle(typeText, typeText.Length - 1);
             if (genericStart > -1)
-                return typeText.Substring(0, genericStart).TrimEnd(System.Array.Empty<char>());
+                return typeText.Substring(0, genericStart).TrimEnd();
             else return typeText;
         }
         return typeText;
@@ -1980,7 +1980,7 @@ internal static class JavaToPythonPasses
         else if (memberKind == SectionType.MethodHeader)
         {
             if (JavaSyntax.GetAccessModifier(javaLine).Length == 0)
-                javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.PUBLIC_KEYWORD + " " + javaLine.TrimStart(System.Array.Empty<char>());
+                javaLine = TextUtilities.GetIndentation(javaLine) + JavaKeywords.PUBLIC_KEYWORD + " " + javaLine.TrimStart();
             if (JavaSyntax.HasDefaultBody(javaLine, javaLines, lineIndex))
             {
                 javaLine = TextUtilities.ReplaceWord(javaLine, JavaKeywords.DEFAULT_KEYWORD + " ", "", false, true);
@@ -2001,7 +2001,7 @@ internal static class JavaToPythonPasses
                     javaLine = Ordinal.ReplaceAt(javaLine, modifierIndex, accessModifier.Length, accessModifier + " static");
                     return;
                 }
-                javaLine = TextUtilities.GetIndentation(javaLine) + "static " + javaLine.TrimStart(System.Array.Empty<char>());
+                javaLine = TextUtilities.GetIndentation(javaLine) + "static " + javaLine.TrimStart();
                 return;
             }
         }
@@ -2023,7 +2023,7 @@ internal static class JavaToPythonPasses
             int parameterCount;
             StatementConversions.ConvertMethodHeader(ref javaLine, "", true, out returnsVoid, out methodName, out returnType, false, state, out parameterCount);
             state.InMethodBody = true;
-            javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart(System.Array.Empty<char>()).TrimEnd(new char[]{';'});
+            javaLine = TextUtilities.GetIndentation(javaLine) + "def " + javaLine.TrimStart().TrimEnd(new char[]{';'});
             // Inserted in reverse order at lineIndex + 1, so the lines appear as "{", "pass", "}".
             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + "}");
             javaLines.Insert(lineIndex + 1, TextUtilities.GetIndentation(javaLine) + PyFormatting.Indent + "pass");
@@ -2103,7 +2103,7 @@ internal static class JavaToPythonPasses
                     if (assignIndex > -1 && !Brackets.IsInside(resource, assignIndex, BracketType.Round))
                     {
                         string variableName = Identifiers.IdentifierEndingAt(resource, assignIndex - 1);
-                        string initializer = resource.Substring(assignIndex + 1).TrimStart(System.Array.Empty<char>());
+                        string initializer = resource.Substring(assignIndex + 1).TrimStart();
                         withItems = withItems + initializer + " as " + variableName;
                     }
                     else withItems += resource;
@@ -2264,7 +2264,7 @@ internal static class StatementConverter
         {
             string code = Ordinal.RemoveWhitespace(lines[i]);
             if (code.Contains(loopVariable + "++") || code.Contains("++" + loopVariable) || code.Contains(loopVariable + "--") || code.Contains("--" + loopVariable)
-                || Regex(code, loopVariable))
+                || AssignsTo(code, loopVariable))
                 return;
         }
         if (Ordinal.EndsWith(endValue, ".size()"))
@@ -2272,7 +2272,7 @@ internal static class StatementConverter
         convertedToWhile = false;
     }
 
-    private static bool Regex(string code, string variable)
+    private static bool AssignsTo(string code, string variable)
     {
         return System.Text.RegularExpressions.Regex.IsMatch(code, @"(^|[^\w.$])" + System.Text.RegularExpressions.Regex.Escape(variable) + @"([+\-*/%&|^]|<<|>>)?=(?!=)");
     }

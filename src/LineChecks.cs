@@ -11,7 +11,7 @@ internal static class LineChecks
     public static void CheckSyntax(string line, System.Collections.Generic.List<string> lines, int index)
     {
         string code = line.Trim();
-        if (code.Length == 0 || TextUtilities.StartsWithAt(code, 0, Comments.LineCommentToken, false, true, true))
+        if (code.Length == 0 || TextUtilities.StartsWithAt(code, 0, Comments.LineComment, false, true, true))
             return;
         byte[] map = TextUtilities.CodeMap(code);
         int round = 0, square = 0;

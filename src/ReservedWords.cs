@@ -91,7 +91,7 @@ internal static class ReservedWords
         {
             case "pass":
                 // The statement "pass", not a Java variable named so: "pass = 0".
-                return index == start && (code.TrimEnd() == "pass" || code.Substring(4).TrimStart().StartsWith(Comments.LineCommentToken));
+                return index == start && (code.TrimEnd() == "pass" || code.Substring(4).TrimStart().StartsWith(Comments.LineComment));
             case "def": case "elif": case "except": case "with": case "from": case "import": case "global": case "nonlocal": case "raise": case "del": case "lambda":
                 return index == start || (word == "import" && code.StartsWith("from ")) || (word == "def" && code.StartsWith("async "));
             case "in":

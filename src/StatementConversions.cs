@@ -155,7 +155,7 @@ internal static class StatementConversions
                 {
                     // initializers[0] holds the "= expr" text. Only what follows the first '=' is
                     // kept as the value. An initializer without '=' gives an empty value.
-                    initialValue = initializers[0].Substring(equalsIndex + 1).TrimStart(System.Array.Empty<char>());
+                    initialValue = initializers[0].Substring(equalsIndex + 1).TrimStart();
                 }
                 else
                 {
@@ -331,9 +331,9 @@ internal static class StatementConversions
             }
 
             // An initializer made only of whitespace is treated as absent.
-            if (hasInitializers && initializers[0].TrimStart(System.Array.Empty<char>()).Length > 0)
+            if (hasInitializers && initializers[0].TrimStart().Length > 0)
             {
-                line = line + " " + initializers[0].TrimStart(System.Array.Empty<char>());
+                line = line + " " + initializers[0].TrimStart();
             }
             else if (effectiveArraySuffix.Length > 0)
             {
@@ -479,7 +479,7 @@ internal static class StatementConversions
         if (throwsIndex > -1)
         {
             // The whole throws clause is cut off; only a conversion note remains.
-            line = line.Substring(0, throwsIndex).TrimEnd(System.Array.Empty<char>());
+            line = line.Substring(0, throwsIndex).TrimEnd();
             ConversionErrors.Add(ConversionNoteType.MethodThrowsClause);
         }
 
@@ -777,9 +777,9 @@ internal static class StatementConversions
                     {
                         if (parts[i].Trim() != "?") //a plain wildcard is dropped.
                         {
-                            if (Ordinal.StartsWith(parts[i].TrimStart(System.Array.Empty<char>()), "? extends "))
+                            if (Ordinal.StartsWith(parts[i].TrimStart(), "? extends "))
                             {
-                                parts[i] = parts[i].TrimStart(System.Array.Empty<char>()).Substring("? extends ".Length);
+                                parts[i] = parts[i].TrimStart().Substring("? extends ".Length);
                             }
 
                             if (arguments.Length > 0)
@@ -809,7 +809,7 @@ internal static class StatementConversions
                                     // Array arguments are supported only when a single bracket
                                     // pair ends the argument. Multi-dimensional arrays mark the
                                     // whole list as unsupported.
-                                    if (Brackets.FindClosingSquare(parts[i], bracketIndex) != parts[i].TrimEnd(System.Array.Empty<char>()).Length - 1)
+                                    if (Brackets.FindClosingSquare(parts[i], bracketIndex) != parts[i].TrimEnd().Length - 1)
                                     {
                                         unsupported = true;
                                         break;
@@ -1026,7 +1026,7 @@ internal static class StatementConversions
 
             // Implements is cut before extends is looked for, so the extends clause is the text
             // left between "extends" and the end of the line.
-            line = line.Substring(0, implementsIndex).TrimEnd(System.Array.Empty<char>());
+            line = line.Substring(0, implementsIndex).TrimEnd();
         }
 
         var extendsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Extends, 0, true); //extends
@@ -1034,7 +1034,7 @@ internal static class StatementConversions
         {
             var extended = line.Substring(extendsIndex + JavaKeywords.Extends.Length).Trim();
             baseClass = Expressions.GetExpressionAfter(extended, -1, OperatorPrecedence.None);
-            line = line.Substring(0, extendsIndex).TrimEnd(System.Array.Empty<char>());
+            line = line.Substring(0, extendsIndex).TrimEnd();
         }
 
         RemoveAccessModifier(ref line);
@@ -1076,7 +1076,7 @@ internal static class StatementConversions
             {
                 // A removed section ends only on a line that starts with a line comment and holds
                 // the closing tag. Every line up to and including it is marked "ignore".
-                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, removedSectionEnd, 0, false, true) > -1)
+                if (TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, removedSectionEnd, 0, false, true) > -1)
                 {
                     inRemovedSection = false;
                 }
@@ -1085,7 +1085,7 @@ internal static class StatementConversions
             }
             else if (inCommentedSection)
             {
-                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, commentedSectionEnd, 0, false, true) > -1)
+                if (TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true) && TextUtilities.IndexOfOutsideLiterals(line, commentedSectionEnd, 0, false, true) > -1)
                 {
                     inCommentedSection = false;
                     lines[index] = "ignore";
@@ -1099,7 +1099,7 @@ internal static class StatementConversions
             {
                 bool isCommentLine;
                 int insertedCount;
-                if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
+                if (TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true))
                 {
                     if (Options.JavaSourceOptions.RemoveSectionTag.Length > 0 && TextUtilities.IndexOfOutsideLiterals(line, removedSectionStart, 0, false, true) > -1)
                     {
@@ -1109,8 +1109,8 @@ internal static class StatementConversions
                     }
                     else if (Options.JavaSourceOptions.CommentSectionTag.Length > 0 && !inBlockComment && TextUtilities.IndexOfOutsideLiterals(line, commentedSectionStart, 0, false, true) > -1)
                     {
-                        var commentIndex = Ordinal.IndexOf(line, Comments.SourceLineComment);
-                        if (TextUtilities.MatchesAt(line, commentIndex + Comments.SourceLineComment.Length, commentedSectionStart, true, true, true))
+                        var commentIndex = Ordinal.IndexOf(line, Comments.LineComment);
+                        if (TextUtilities.MatchesAt(line, commentIndex + Comments.LineComment.Length, commentedSectionStart, true, true, true))
                         {
                             inCommentedSection = true;
                             lines[index] = "ignore";
@@ -1121,7 +1121,7 @@ internal static class StatementConversions
 
                 if (!inBlockComment)
                 {
-                    if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
+                    if (TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true))
                     {
                         continue;
                     }
@@ -1157,7 +1157,7 @@ internal static class StatementConversions
             var currentIndex = index;
 
             var line = lines[index].TrimEnd(new char[] { '\r' });
-            if (TextUtilities.MatchesAt(line, 0, Comments.SourceLineComment, true, true, true))
+            if (TextUtilities.MatchesAt(line, 0, Comments.LineComment, true, true, true))
             {
                 DocComments.Convert(line, lines, index, ref currentIndex, ref docCommentState);
             }
@@ -1265,7 +1265,7 @@ internal static class StatementConversions
                                 lineIndex = lineIndex + 1;
                                 lines.Insert(lineIndex, TextUtilities.GetIndentation(line) + commentText);
 
-                                line = line.Substring(0, braceIndex).TrimEnd(System.Array.Empty<char>());
+                                line = line.Substring(0, braceIndex).TrimEnd();
                                 // The comment now sits on its own inserted line. The scan of this
                                 // line is done, and the comment is left to the pass over that
                                 // line.
@@ -1336,7 +1336,7 @@ internal static class StatementConversions
                 var angleCloseIndex = Brackets.FindClosingAngle(line, angleIndex);
                 if (angleCloseIndex > -1)
                 {
-                    line = line.Substring(0, angleIndex).TrimEnd(System.Array.Empty<char>()) + line.Substring(angleCloseIndex + 1).TrimStart(System.Array.Empty<char>());
+                    line = line.Substring(0, angleIndex).TrimEnd() + line.Substring(angleCloseIndex + 1).TrimStart();
 
                     // rest is recomputed because the removed generic arguments shifted the text
                     // after "new ".
@@ -1410,7 +1410,7 @@ internal static class StatementConversions
 
                 if (argumentsOpenIndex > -1)
                 {
-                    constructedType = expression.Substring(0, argumentsOpenIndex).TrimEnd(System.Array.Empty<char>());
+                    constructedType = expression.Substring(0, argumentsOpenIndex).TrimEnd();
 
                     var argumentsCloseIndex = Brackets.FindClosing(expression, argumentsOpenIndex);
                     if (argumentsCloseIndex > -1)
@@ -1549,7 +1549,7 @@ internal static class StatementConversions
                     }
 
                     var openLine = Expressions.FindNextCodeLine(lines, lineIndex + 1);
-                    if (openLine > -1 && Ordinal.StartsWith(lines[openLine].TrimStart(System.Array.Empty<char>()), '{'))
+                    if (openLine > -1 && Ordinal.StartsWith(lines[openLine].TrimStart(), '{'))
                     {
                         converted = true;
 
@@ -1605,9 +1605,9 @@ internal static class StatementConversions
                                 string previous = "";
                                 for (int followingIndex = closeLine + 1; followingIndex < lines.Count; followingIndex++)
                                 {
-                                    var following = lines[followingIndex].TrimStart(System.Array.Empty<char>());
+                                    var following = lines[followingIndex].TrimStart();
 
-                                    if (following.TrimEnd(System.Array.Empty<char>()).Length == 0 || TextUtilities.MatchesAt(following, 0, Comments.LineComment, true, true, true))
+                                    if (following.TrimEnd().Length == 0 || TextUtilities.MatchesAt(following, 0, Comments.LineComment, true, true, true))
                                     {
                                         continue;
                                     }
@@ -1619,11 +1619,11 @@ internal static class StatementConversions
                                     {
                                         lines[followingIndex] = Comments.CommentOut(lines[followingIndex]);
                                     }
-                                    else if (Ordinal.StartsWith(following, '{') && Ordinal.EndsWith(previous.TrimEnd(System.Array.Empty<char>()), "->"))
+                                    else if (Ordinal.StartsWith(following, '{') && Ordinal.EndsWith(previous.TrimEnd(), "->"))
                                     {
                                         var nestedClose = StatementConverter.FindBlockEnd(lines, followingIndex);
                                         StatementConverter.ConvertNestedBlockLambda(lines, followingIndex - 1);
-                                        previous = lines[nestedClose].TrimStart(System.Array.Empty<char>());
+                                        previous = lines[nestedClose].TrimStart();
                                         continue;
                                     }
                                     else
