@@ -38,7 +38,7 @@ internal static class AnonymousClasses
         int next = CodeAnalysis.NextNonBlankLine(lines, index + 1);
         if (next < 0 || lines[next].Trim() != "{")
             return false;
-        arguments = Brackets.GetArguments(code, Brackets.FindOpening(code, code.Length - 1));
+        arguments = Brackets.InnerText(code, Brackets.FindOpening(code, code.Length - 1));
         start = code.LastIndexOf(JavaKeywords.NEW_KEYWORD, nameStart, System.StringComparison.Ordinal);
         end = code.Length;
         bodyStart = next;

@@ -139,43 +139,6 @@ internal static class Brackets
         return last;
     }
 
-    /// <summary>
-    /// The text between the bracket at openIndex and its match; the name that the library
-    /// conversion uses.
-    /// </summary>
-    public static string GetContents(string text, int openIndex)
-    {
-        return TextBetween(text, openIndex);
-    }
-
-    public static string GetContents(string text, int openIndex, int closeIndex)
-    {
-        return TextBetween(text, openIndex, closeIndex);
-    }
-
-    /// <summary>
-    /// The trimmed argument list of the call whose '(' is at openIndex.
-    /// </summary>
-    public static string GetArguments(string text, int openIndex)
-    {
-        return InnerText(text, openIndex);
-    }
-
-    public static string GetArgumentText(string text, int openIndex)
-    {
-        return InnerText(text, openIndex);
-    }
-
-    public static string GetArgumentText(string text, int openIndex, int closeIndex)
-    {
-        return TextBetween(text, openIndex, closeIndex);
-    }
-
-    public static string GetEnclosedText(string text, int openIndex, int closeIndex)
-    {
-        return TextBetween(text, openIndex, closeIndex);
-    }
-
     public static int FindClosingAngle(string text, int openIndex)
     {
         return openIndex > -1 && openIndex < text.Length && text[openIndex] == '<' ? FindClosing(text, openIndex) : -1;
@@ -184,11 +147,6 @@ internal static class Brackets
     public static int FindClosingSquare(string text, int openIndex)
     {
         return openIndex > -1 && openIndex < text.Length && text[openIndex] == '[' ? FindClosing(text, openIndex) : -1;
-    }
-
-    public static int FindMatchingOpenParenthesis(string text, int closeIndex)
-    {
-        return FindOpening(text, closeIndex);
     }
 
     /// <summary>
@@ -240,11 +198,6 @@ internal static class Brackets
             i = close;
         }
         return count;
-    }
-
-    public static string GetEnclosedText(string text, int openIndex)
-    {
-        return TextBetween(text, openIndex);
     }
 
     /// <summary>

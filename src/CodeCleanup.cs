@@ -99,7 +99,7 @@ static class CodeCleanup
 
 			// After a cancel, no settings are saved, no other files are copied and no root files
 			// are written.
-			if (App.Cancel == true)
+			if (App.IsCancelled == true)
 			{
 				if (ConsoleApp.IsConsoleApplication == true)
 				{

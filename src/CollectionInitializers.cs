@@ -19,7 +19,7 @@ internal static class CollectionInitializers
             int close = Brackets.FindClosing(text, open);
             if (close < 0)
                 return false;
-            string items = Brackets.GetArguments(text, open);
+            string items = Brackets.InnerText(text, open);
             string outer = text.Substring(0, index).Trim();
             string after = text.Substring(close + 1).Trim();
             // A creation around the factory call, "new ArrayList<>(...)", adds nothing in Python.
@@ -44,7 +44,7 @@ internal static class CollectionInitializers
         int open = "Map.of".Length;
         if (Brackets.FindClosing(text, open) != text.Length - 1)
             return false;
-        string[] items = TextUtilities.SplitOutsideBrackets(Brackets.GetArguments(text, open), ',', false);
+        string[] items = TextUtilities.SplitOutsideBrackets(Brackets.InnerText(text, open), ',', false);
         if (items.Length % 2 != 0)
             return false;
         var pairs = new System.Collections.Generic.List<string>();

@@ -54,7 +54,7 @@ internal static class ConversionErrorManager
     /// Appends each used helper to the converted text and clears its used flag, so a second call
     /// adds nothing unless the helper is marked again.
     /// </summary>
-    public static void AppendErrorContentToConvertedCode(ref string cfi)
+    public static void AppendErrorContentToConvertedCode(ref string convertedCode)
     {
         foreach (HelperKind file in _errorFileDict.Keys)
         {
@@ -72,7 +72,7 @@ internal static class ConversionErrorManager
             else
                 sb.Append("\r\n\r\n" + _errorFileDict[file].TextContent);
 
-            cfi += sb.ToString();
+            convertedCode += sb.ToString();
             _errorFileDict[file].ResetUsedFile();
         }
     }

@@ -39,11 +39,11 @@ internal class EnumConverter
         else
         {
             lineConsumed = false;
-            line = TextUtilities.ReplaceWholeWord(line, JavaKeywords.Static + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
             JavaSyntax.RemoveAccessModifiers(ref line);
             // The whole header is replaced, so modifiers, implements clauses and the brace are
             // dropped and only the indent and name are kept.
-            line = TextUtilities.LeadingWhitespace(line) + "class " + typeName + "(Enum):";
+            line = TextUtilities.GetIndentation(line) + "class " + typeName + "(Enum):";
             state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.EnumBlock));
             syntaxType = SectionType.ClassHeader;
         }
@@ -99,7 +99,7 @@ internal class EnumConverter
                 return;
             }
 
-            string indent = TextUtilities.LeadingWhitespace(line);
+            string indent = TextUtilities.GetIndentation(line);
             for (int j = 0; j < enumValues.Length; j++)
             {
                 // A semicolon ends the constant list, so any following lines are treated as class
@@ -117,7 +117,7 @@ internal class EnumConverter
                 // integer argument also becomes the base for later implicit values.
                 if (TextUtilities.EndsWith(enumValue, ')')) // Setup initialization constructors
                 {
-                    int openIndex = Brackets.FindMatchingOpenParenthesis(enumValue, enumValue.Length - 1);
+                    int openIndex = Brackets.FindOpening(enumValue, enumValue.Length - 1);
                     if (openIndex > -1)
                     {
                         string arguments = Brackets.TextBetween(enumValue, openIndex, enumValue.Length - 1);

@@ -342,14 +342,6 @@ internal static class Expressions
     }
 
     /// <summary>
-    /// The qualifier of the member access whose '.' is at position - 1.
-    /// </summary>
-    public static string GetQualifierBefore(string code, int position)
-    {
-        return IdentifierBefore(code, position);
-    }
-
-    /// <summary>
     /// "c ? a : b" split at its top-level '?' and ':': the start and text of each branch.
     /// </summary>
     public static bool TrySplitConditional(string value, out int firstStart, out string first, out int secondStart, out string second)
@@ -475,11 +467,6 @@ internal static class Expressions
     public static void SplitDeclaration(string typeText, out string typeName, out string typeArguments, out string arraySuffix)
     {
         CodeAnalysis.SplitType(typeText, out typeName, out typeArguments, out arraySuffix);
-    }
-
-    public static int FindNextCodeLine(IList<string> lines, int index)
-    {
-        return CodeAnalysis.NextNonBlankLine(lines, index);
     }
 
     /// <summary>

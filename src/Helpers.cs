@@ -453,7 +453,7 @@ internal static class Helpers
 		// does not shift the positions still to be visited. A hit at index 0 ends the loop.
 		while (instanceofPos > 0 && (instanceofPos = TextUtilities.LastIndexOfWord(line, "instanceof", instanceofPos - 1, true)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -543,7 +543,7 @@ internal static class Helpers
 		int leftAngle = -1;
 		while ((leftAngle = TextUtilities.IndexOfCode(line, '<', leftAngle + 1)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -652,7 +652,7 @@ internal static class Helpers
 		int start = -1;
 		while ((start = TextUtilities.IndexOfCode(line, "((", start + 1, false, true)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -689,7 +689,7 @@ internal static class Helpers
 		int dotClassPos = -1;
 		while ((dotClassPos = TextUtilities.IndexOfWord(line, JavaLanguage.DotClass, dotClassPos + 1, true)) > -1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -827,7 +827,7 @@ internal static class Helpers
 
 		while (i < lines.Count - 1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -917,7 +917,7 @@ internal static class Helpers
 		// line-comment form.
 		while (i < lines.Count - 1)
 		{
-			if (App.CancelRequested)
+			if (App.IsCancelled)
 			{
 				break;
 			}
@@ -967,7 +967,7 @@ internal static class Helpers
 			int openCommentIndex = -1;
 			while ((openCommentIndex = TextUtilities.IndexOfCode(t, "/*", openCommentIndex + 1, false, true)) > -1)
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 				{
 					break;
 				}

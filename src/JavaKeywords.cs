@@ -28,22 +28,7 @@ internal static class JavaKeywords
     public const string WHILE_KEYWORD = "while";
     public const string NEW_KEYWORD = "new";
 
-    // The names that other engine files use for the same keywords.
-    public const string Abstract = ABSTRACT_KEYWORD;
-    public const string Extends = EXTENDS_KEYWORD;
-    public const string Final = FINAL_KEYWORD;
-    public const string Implements = IMPLEMENTS_KEYWORD;
-    public const string New = NEW_KEYWORD;
     public const string Override = "@Override";
-    public const string Private = PRIVATE_KEYWORD;
-    public const string Protected = PROTECTED_KEYWORD;
-    public const string Public = PUBLIC_KEYWORD;
-    public const string Static = STATIC_KEYWORD;
-    public const string Super = SUPER_KEYWORD;
-    public const string This = THIS_KEYWORD;
-    public const string Throws = THROWS_KEYWORD;
-    public const string Void = VOID_KEYWORD;
-    public const string While = WHILE_KEYWORD;
 
     private static readonly System.Collections.Generic.HashSet<string> _statementKeywords = new System.Collections.Generic.HashSet<string>
     {

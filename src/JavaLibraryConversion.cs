@@ -146,7 +146,7 @@ internal static class JavaLibraryConversion
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 				if (_closingParenIndex > -1)
 				{
-					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+					string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 					// For example, Color.valueOf(x) becomes Color[x]. Python enums are indexed by
 					// member name.
 					code = TextUtilities.ReplaceRange(code, _valueOfIndex, _closingParenIndex + 1 - _valueOfIndex, "[" + _args + "]");
@@ -195,7 +195,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -222,7 +222,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -244,7 +244,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -297,7 +297,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -321,7 +321,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -361,7 +361,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _systemIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _systemIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _systemIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					int _startOfSystem = Ordinal.IndexOf(code, "System");
@@ -407,7 +407,7 @@ internal static class JavaLibraryConversion
 				if (_closingParenIndex == -1)
 					return false;
 				
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length == 0)
 					return false;
 				
@@ -419,7 +419,7 @@ internal static class JavaLibraryConversion
 					code = code.Insert(_closingParenIndex, ", end = \"\"");
 					code = TextUtilities.ReplaceRange(code, _printfIndex, "System.out.printf".Length, "python_print");
 					if (_printfStatementAssigned)
-						code = TextUtilities.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
+						code = TextUtilities.GetIndentation(code) + code.Substring(_printfIndex);
 				}
 				else
 				{
@@ -445,7 +445,7 @@ internal static class JavaLibraryConversion
 					
 					code = TextUtilities.ReplaceRange(code, _printfIndex, _closingParenIndex + 1 - _printfIndex, _result);
 					if (_printfStatementAssigned)
-						code = TextUtilities.GetLeadingWhitespace(code) + code.Substring(_printfIndex);
+						code = TextUtilities.GetIndentation(code) + code.Substring(_printfIndex);
 				}
 				return true;
 			}
@@ -529,7 +529,7 @@ internal static class JavaLibraryConversion
 			int _callStart = _qualified ? _floorModIndex - "Math.".Length : _floorModIndex;
 			int _openParenIndex = code.IndexOf('(', _floorModIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
-			string[] _argsArray = _closingParenIndex > -1 ? TextUtilities.SplitTopLevel(Brackets.GetContents(code, _openParenIndex, _closingParenIndex), ',', false) : new string[0];
+			string[] _argsArray = _closingParenIndex > -1 ? TextUtilities.SplitTopLevel(Brackets.TextBetween(code, _openParenIndex, _closingParenIndex), ',', false) : new string[0];
 			if (_argsArray.Length == 2)
 				code = TextUtilities.ReplaceRange(code, _callStart, _closingParenIndex + 1 - _callStart, (Expressions.NeedsParentheses(_argsArray[0].Trim()) ? "(" + _argsArray[0].Trim() + ")" : _argsArray[0].Trim()) + " % " + (Expressions.NeedsParentheses(_argsArray[1].Trim()) ? "(" + _argsArray[1].Trim() + ")" : _argsArray[1].Trim()));
 		}
@@ -558,7 +558,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -644,7 +644,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					int _startOfTypeWrapper = Ordinal.LastIndexOf(code, _typeWrapper, _valueOfMethodIndex);
@@ -795,7 +795,7 @@ internal static class JavaLibraryConversion
 					int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 					if (_closingParenIndex > -1)
 					{
-						string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+						string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 						if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 						{
 							int _startOfObj = Ordinal.LastIndexOf(code, _objectToCompare, _equalsIndex);
@@ -820,7 +820,7 @@ internal static class JavaLibraryConversion
 					int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 					if (_closingParenIndex > -1)
 					{
-						string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+						string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 						if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 						{
 							int _startOfObj = Ordinal.LastIndexOf(code, _objectToCompare, _equalsIndex);
@@ -905,7 +905,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex);
 				if (_args.Length == 0)
 				{
 					code = TextUtilities.ReplaceRange(code, _newDateIndex, _closingParenIndex + 1 - _newDateIndex, "datetime.datetime.now()");
@@ -948,7 +948,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex);
 				if (_args.Length > 0)
 				{
 					int _len = TextUtilities.SplitTopLevel(_args, ',', false).Length;
@@ -1151,7 +1151,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -1180,7 +1180,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -1237,7 +1237,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					string _timeAmt = "";
@@ -1292,7 +1292,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -1339,7 +1339,7 @@ internal static class JavaLibraryConversion
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 				if (_closingParenIndex > -1)
 				{
-					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+					string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
 						string _hour = _timeUnit.ToLower().TrimEnd('s') + " = " + identifier + "." + _timeUnit.ToLower().TrimEnd('s') + " + " + _args;
@@ -1356,7 +1356,7 @@ internal static class JavaLibraryConversion
 				int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 				if (_closingParenIndex > -1)
 				{
-					string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+					string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 					if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					{
 						string _hour = _timeUnit.ToLower().TrimEnd('s') + " = " + identifier + "." + _timeUnit.ToLower().TrimEnd('s') + " - " + _args;
@@ -1376,7 +1376,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1 && _closingParenIndex + 1 < code.Length)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					string _restOfExp = code.Substring(_closingParenIndex + 1).TrimStart();
@@ -1446,7 +1446,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					// "!m.containsKey(k)" becomes "k not in m.keys()". The '!' lies before
@@ -1475,7 +1475,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
@@ -1492,7 +1492,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 				{
 					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier + ".values()");
@@ -1626,7 +1626,7 @@ internal static class JavaLibraryConversion
 		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".add(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
-			string _args = Brackets.GetArguments(code, _openParenIndex);
+			string _args = Brackets.InnerText(code, _openParenIndex);
 			if (_args.Length > 0)
 			{
 				string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);
@@ -1676,7 +1676,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
 			}
@@ -1694,7 +1694,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, "(" + identifier + ".index(" + _args + ") if " + _args + " in " + identifier + " else -1)");
 			}
@@ -1704,7 +1704,7 @@ internal static class JavaLibraryConversion
 		if (endIndex < code.Length && TextUtilities.MatchesAt(code, endIndex, ".remove(", false, true, true))
 		{
 			int _openParenIndex = code.IndexOf('(', endIndex);
-			string _args = Brackets.GetContents(code, _openParenIndex);
+			string _args = Brackets.TextBetween(code, _openParenIndex);
 			if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 			{
 				// An integral argument removes by position (pop). Any other argument removes by
@@ -1723,7 +1723,7 @@ internal static class JavaLibraryConversion
 		{
 			int _openParenIndex = code.LastIndexOf('(', startIndex);
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
-			if (_closingParenIndex > -1 && Brackets.GetContents(code, _openParenIndex, _closingParenIndex) == identifier)
+			if (_closingParenIndex > -1 && Brackets.TextBetween(code, _openParenIndex, _closingParenIndex) == identifier)
 			{
 				int _startOfStatement;
 				if (TextUtilities.MatchesBefore(code, startIndex - 1, "java.util.Collections.reverse(", false, true, true))
@@ -1743,7 +1743,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string[] _args = TextUtilities.SplitTopLevel(Brackets.GetContents(code, _openParenIndex, _closingParenIndex), ',', false);
+				string[] _args = TextUtilities.SplitTopLevel(Brackets.TextBetween(code, _openParenIndex, _closingParenIndex), ',', false);
 				if (_args.Length == 1 && _args[0].Trim() == identifier)
 				{
 					int _startOfStatement;
@@ -1778,7 +1778,7 @@ internal static class JavaLibraryConversion
 			if (_closingParenIndex == -1)
 				return;
 			
-			string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+			string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 			if (_args.Length == 0)
 				continue;
 			
@@ -2019,7 +2019,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex, _closingParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex, _closingParenIndex);
 				if (_args.Length > 0 && TextUtilities.SplitTopLevel(_args, ',', false).Length == 1)
 					code = TextUtilities.ReplaceRange(code, startIndex, _closingParenIndex + 1 - startIndex, _args + " in " + identifier);
 			}
@@ -2046,7 +2046,7 @@ internal static class JavaLibraryConversion
 			int _closingParenIndex = Brackets.FindClosing(code, _openParenIndex);
 			if (_closingParenIndex > -1)
 			{
-				string _args = Brackets.GetContents(code, _openParenIndex);
+				string _args = Brackets.TextBetween(code, _openParenIndex);
 				if (_args.Length > 0)
 				{
 					string[] _argsArray = TextUtilities.SplitTopLevel(_args, ',', false);

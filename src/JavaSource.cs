@@ -313,7 +313,7 @@ internal static class JavaCode
 /// <summary>
 /// Looks at the whole source before the passes run.
 /// </summary>
-internal static class CodeCompare
+internal static class SymbolCollector
 {
     /// <summary>
     /// Whether the source declares a type (or, in a snippet, a method) at its top level; a snippet

@@ -2741,7 +2741,7 @@ internal static class StatementConverter
     {
         string indentation = TextUtilities.GetIndentation(line);
         insertedInBlock = insertionPoint == InsertionPoint.IfBlock;
-        foreach (string statementLine in TextUtilities.SplitLines(statement.Trim()))
+        foreach (string statementLine in TextUtilities.ConvertToLinesArray(statement.Trim()))
         {
             if (statementLine.Trim().Length > 0)
                 output.Append(Environment.NewLine + indentation + prefix + statementLine.Trim() + suffix);

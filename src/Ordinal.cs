@@ -86,23 +86,9 @@ internal static class Ordinal
         return text.IndexOf(find) > -1;
     }
 
-    public static int IndexOfFrom(string text, string find, int start)
-    {
-        return IndexOf(text, find, start);
-    }
-
-    public static int LastIndexOfFrom(string text, string find, int start)
-    {
-        return LastIndexOf(text, find, start);
-    }
-
     public static string ReplaceRange(string text, int index, int length, string replacement)
     {
         return ReplaceAt(text, index, length, replacement);
     }
 
-    public static bool StartsWithText(string text, string start)
-    {
-        return StartsWith(text, start);
-    }
 }

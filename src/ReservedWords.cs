@@ -73,11 +73,6 @@ internal static class ReservedWords
         return _builtIns.Contains(name);
     }
 
-    public static bool IsReservedName(string name)
-    {
-        return IsReserved(name);
-    }
-
     /// <summary>
     /// Whether the reserved word at index is a keyword that the conversion wrote, in its place in
     /// a Python statement: "def", "elif", "except", "pass", "with", "from" and "import" at the

@@ -15,14 +15,14 @@ internal static class StatementConversions
         {
             // Passing index + 1 puts the lookup position on the dot, so the qualifier is the name
             // just before ".valueOf".
-            var qualifier = Expressions.GetQualifierBefore(line, index + 1); //the part of the statement before .valueOf.
+            var qualifier = Expressions.IdentifierBefore(line, index + 1); //the part of the statement before .valueOf.
             if (qualifier.Length > 0 && TargetData.Instance.IsEnum(qualifier))
             {
                 var openIndex = line.IndexOf('(', index); //get the valueOf argument
                 var closeIndex = Brackets.FindClosing(line, openIndex);
                 if (closeIndex > -1)
                 {
-                    var argument = Brackets.GetEnclosedText(line, openIndex, closeIndex);
+                    var argument = Brackets.TextBetween(line, openIndex, closeIndex);
                     // The range runs from the dot to the closing parenthesis. For example,
                     // "Color.valueOf(s)" becomes "Color[s]", and the qualifier stays in place.
                     line = Ordinal.ReplaceRange(line, index, 1 + closeIndex - index, "[" + argument + "]"); //enum_name.valueOf(argument) > enum_name[argument]
@@ -33,7 +33,7 @@ internal static class StatementConversions
         var valuesIndex = -1;
         while ((valuesIndex = TextUtilities.IndexOfOutsideLiterals(line, ".values()", valuesIndex + 1, false, true)) > -1)
         {
-            var enumName = Expressions.GetQualifierBefore(line, valuesIndex + 1);
+            var enumName = Expressions.IdentifierBefore(line, valuesIndex + 1);
             if (enumName.Length > 0 && TargetData.Instance.IsEnum(enumName))
             {
                 var start = Ordinal.LastIndexOf(line, enumName, valuesIndex);
@@ -71,9 +71,9 @@ internal static class StatementConversions
     public static void ConvertFieldDeclaration(ref string line, string className, MemberSearchScope context, bool renameVariables, System.Collections.Generic.List<string> lines, ref int lineIndex, JavaToPythonPasses.ConversionState state, out bool declarationFlag, out bool isInstanceMember, out string typeHint)
     {
         typeHint = ""; //type hint
-        var isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true) > -1; //static
+        var isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD, 0, true) > -1; //static
         isInstanceMember = !isStatic;
-        var isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1; //final
+        var isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.FINAL_KEYWORD, 0, true) > -1; //final
 
         // A static final field counts as a constant only when it has an initializer. "static final
         // int X;" is still registered as a non-constant field.
@@ -82,7 +82,7 @@ internal static class StatementConversions
         {
             // Normalizes the modifier order to "static final" so later text matching sees a single
             // spelling.
-            line = TextUtilities.ReplaceWord(line, JavaKeywords.Final + " " + JavaKeywords.Static, JavaKeywords.Static + " " + JavaKeywords.Final, false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.FINAL_KEYWORD + " " + JavaKeywords.STATIC_KEYWORD, JavaKeywords.STATIC_KEYWORD + " " + JavaKeywords.FINAL_KEYWORD, false, true);
         }
 
         string modifiers, arraySuffix;
@@ -97,8 +97,8 @@ internal static class StatementConversions
 
         if (VariableDeclarations.ParseVariableDeclaration(line, true, out modifiers, out arraySuffix, out names, out hasInitializers, out initializers, out typeArguments, out declarationFlag, out variableArraySuffixes, out hasVariableArraySuffix, out typeName, out unusedFlag))
         {
-            bool isPrivate = TextUtilities.IndexOfWord(line, JavaKeywords.Private + " ", 0, true) > -1; //private
-            bool isProtected = !isPrivate && TextUtilities.IndexOfWord(line, JavaKeywords.Protected + " ", 0, true) > -1; //protected
+            bool isPrivate = TextUtilities.IndexOfWord(line, JavaKeywords.PRIVATE_KEYWORD + " ", 0, true) > -1; //private
+            bool isProtected = !isPrivate && TextUtilities.IndexOfWord(line, JavaKeywords.PROTECTED_KEYWORD + " ", 0, true) > -1; //protected
             bool isConstantField;
             string effectiveArraySuffix, initialValue;
 
@@ -249,7 +249,7 @@ internal static class StatementConversions
         // A final local keeps its final status only when its initializer has several
         // comma-separated parts or is an array initializer. In every other case "final" is dropped
         // and a note records it.
-        if (TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1)
+        if (TextUtilities.IndexOfWord(line, JavaKeywords.FINAL_KEYWORD, 0, true) > -1)
         {
             isFinal = true;
             var equalsIndex = TextUtilities.IndexOfOutsideLiterals(line, '=', 0);
@@ -270,7 +270,7 @@ internal static class StatementConversions
 
             if (!isFinal)
             {
-                line = TextUtilities.ReplaceWord(line, JavaKeywords.Final + " ", "", false, true);
+                line = TextUtilities.ReplaceWord(line, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
                 ConversionErrors.Add(ConversionNoteType.OriginalVariableMarkedFinal);
             }
         }
@@ -475,7 +475,7 @@ internal static class StatementConversions
             isSynchronized = false;
         }
 
-        var throwsIndex = TextUtilities.IndexOfOutsideLiterals(line, JavaKeywords.Throws, 0, false, true); //throws
+        var throwsIndex = TextUtilities.IndexOfOutsideLiterals(line, JavaKeywords.THROWS_KEYWORD, 0, false, true); //throws
         if (throwsIndex > -1)
         {
             // The whole throws clause is cut off; only a conversion note remains.
@@ -508,7 +508,7 @@ internal static class StatementConversions
 
         // A header counts as a constructor when its name equals the class name and it has no void.
         // The checks further down can also set this for headers outside any class.
-        state.IsConstructor = className.Length > 0 && className == methodName && TextUtilities.IndexOfWord(line, JavaKeywords.Void, 0, true) == -1;
+        state.IsConstructor = className.Length > 0 && className == methodName && TextUtilities.IndexOfWord(line, JavaKeywords.VOID_KEYWORD, 0, true) == -1;
 
         var openIndex = line.IndexOf('(');
         if (openIndex > -1)
@@ -516,7 +516,7 @@ internal static class StatementConversions
             var closeIndex = Brackets.FindClosing(line, openIndex);
             if (closeIndex > -1)
             {
-                var parameters = ConvertParameters(Brackets.GetArgumentText(line, openIndex, closeIndex), registerParameters, false, -1, state);
+                var parameters = ConvertParameters(Brackets.TextBetween(line, openIndex, closeIndex), registerParameters, false, -1, state);
                 if (parameters.Length > 0)
                 {
                     line = Ordinal.ReplaceRange(line, openIndex + 1, closeIndex - openIndex - 1, parameters);
@@ -576,7 +576,7 @@ internal static class StatementConversions
             {
                 if (wordCount == 2)
                 {
-                    var staticIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true);
+                    var staticIndex = TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD, 0, true);
                     if (JavaSyntax.StartsWithAccessModifier(line) || (staticIndex > -1 && staticIndex < openIndex))
                     {
                         isConstructor = true;
@@ -602,7 +602,7 @@ internal static class StatementConversions
 
         if (!state.IsConstructor)
         {
-            if (returnTypeText == JavaKeywords.Void)
+            if (returnTypeText == JavaKeywords.VOID_KEYWORD)
             {
                 if (Options.PythonTargetOptions.AddTypeHints)
                 {
@@ -652,7 +652,7 @@ internal static class StatementConversions
         int index = line.Length;
         while (index > 0 && (index = TextUtilities.LastIndexOfWord(line, "instanceof", index - 1, true)) > -1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -689,7 +689,7 @@ internal static class StatementConversions
                         var operandText = Expressions.GetExpressionBefore(line, index, OperatorPrecedence.None).Trim();
                         // Patterns in a while header are not expanded, since statements inserted
                         // before the loop would run only once. A note is added instead.
-                        if (operandText.Length > 0 && !TextUtilities.MatchesAt(line, 0, JavaKeywords.While, true, true, true))
+                        if (operandText.Length > 0 && !TextUtilities.MatchesAt(line, 0, JavaKeywords.WHILE_KEYWORD, true, true, true))
                         {
                             var insertionPoint = StatementConverter.GetInsertionPoint(line);
                             var tempName = TemporaryNames.Next;
@@ -751,7 +751,7 @@ internal static class StatementConversions
         var index = -1;
         while ((index = TextUtilities.IndexOfOutsideLiterals(line, '<', index + 1)) > -1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -766,7 +766,7 @@ internal static class StatementConversions
             int closeIndex;
             if ((closeIndex = Brackets.FindClosingAngle(line, index)) > -1)
             {
-                var argumentText = Brackets.GetArgumentText(line, index);
+                var argumentText = Brackets.InnerText(line, index);
                 var arguments = "";
                 if (argumentText.Trim().Length > 0)
                 {
@@ -788,7 +788,7 @@ internal static class StatementConversions
                             }
                             var typeName = Identifiers.GetIdentifierAt(parts[i], 0);
 
-                            if (Ordinal.IndexOf(parts[i], " " + JavaKeywords.Super) > -1)
+                            if (Ordinal.IndexOf(parts[i], " " + JavaKeywords.SUPER_KEYWORD) > -1)
                             {
                                 ConversionErrors.Add(ConversionNoteType.GenericSuperConstraint);
                                 parts[i] = typeName;
@@ -815,9 +815,9 @@ internal static class StatementConversions
                                         break;
                                     }
                                 }
-                                else if (TextUtilities.MatchesAt(parts[i], 0, typeName + " " + JavaKeywords.Extends, true, true, true)) //bounded type parameter - keep only the type itself.
+                                else if (TextUtilities.MatchesAt(parts[i], 0, typeName + " " + JavaKeywords.EXTENDS_KEYWORD, true, true, true)) //bounded type parameter - keep only the type itself.
                                 {
-                                    var extendsIndex = TextUtilities.IndexOfWord(parts[i], JavaKeywords.Extends, 0, true);
+                                    var extendsIndex = TextUtilities.IndexOfWord(parts[i], JavaKeywords.EXTENDS_KEYWORD, 0, true);
                                     parts[i] = parts[i].Substring(0, extendsIndex).Trim();
                                 }
                                 else if (!Ordinal.StartsWith(Ordinal.RemoveWhitespace(parts[i]), typeName + "<"))
@@ -858,7 +858,7 @@ internal static class StatementConversions
         // inside another parenthesis.
         while ((index = TextUtilities.IndexOfOutsideLiterals(line, "((", index + 1, false, true)) > -1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -918,7 +918,7 @@ internal static class StatementConversions
         int index = -1;
         while ((index = TextUtilities.IndexOfWord(line, ReservedWords.New, index + 1, true)) > -1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -991,22 +991,22 @@ internal static class StatementConversions
         baseClass = "";
         isSerializable = false;
 
-        isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.Static, 0, true) > -1; //static
-        isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.Final, 0, true) > -1;
+        isStatic = TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD, 0, true) > -1; //static
+        isFinal = TextUtilities.IndexOfWord(line, JavaKeywords.FINAL_KEYWORD, 0, true) > -1;
         line = TextUtilities.ReplaceWord(line, "strictfp ", "", false, true);
         line = TextUtilities.ReplaceWord(line, "abstract ", "", false, true);
         line = TextUtilities.ReplaceWord(line, "final ", "", false, true);
         if (isStatic)
         {
-            line = TextUtilities.ReplaceWord(line, JavaKeywords.Static + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
         }
 
-        var implementsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Implements, 0, true);
+        var implementsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.IMPLEMENTS_KEYWORD, 0, true);
         // An "implements" that appears inside angle brackets is ignored, because it belongs to a
         // generic argument and not to the class clause.
         if (implementsIndex > -1 && !Brackets.IsInside(line, implementsIndex, BracketType.Angle))
         {
-            var implemented = TextUtilities.SplitOutsideBrackets(line.Substring(implementsIndex + JavaKeywords.Implements.Length).Trim(), ',', false);
+            var implemented = TextUtilities.SplitOutsideBrackets(line.Substring(implementsIndex + JavaKeywords.IMPLEMENTS_KEYWORD.Length).Trim(), ',', false);
             for (int i = 0; i < implemented.Length; i++)
             {
                 if (implemented[i].Trim() == "Serializable" || implemented[i].Trim() == "java.io.Serializable")
@@ -1029,10 +1029,10 @@ internal static class StatementConversions
             line = line.Substring(0, implementsIndex).TrimEnd();
         }
 
-        var extendsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Extends, 0, true); //extends
+        var extendsIndex = TextUtilities.IndexOfWord(line, JavaKeywords.EXTENDS_KEYWORD, 0, true); //extends
         if (extendsIndex > -1 && !Brackets.IsInside(line, extendsIndex, BracketType.Angle))
         {
-            var extended = line.Substring(extendsIndex + JavaKeywords.Extends.Length).Trim();
+            var extended = line.Substring(extendsIndex + JavaKeywords.EXTENDS_KEYWORD.Length).Trim();
             baseClass = Expressions.GetExpressionAfter(extended, -1, OperatorPrecedence.None);
             line = line.Substring(0, extendsIndex).TrimEnd();
         }
@@ -1062,7 +1062,7 @@ internal static class StatementConversions
         int index = -1;
         while (index < lines.Count - 1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -1147,7 +1147,7 @@ internal static class StatementConversions
         index = -1;
         while (index < lines.Count - 1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return;
             }
@@ -1201,7 +1201,7 @@ internal static class StatementConversions
             var startIndex = -1;
             while ((startIndex = TextUtilities.IndexOfOutsideLiterals(line, "/*", startIndex + 1, false, true)) > -1)
             {
-                if (App.CancelRequested)
+                if (App.IsCancelled)
                 {
                     return;
                 }
@@ -1356,7 +1356,7 @@ internal static class StatementConversions
                     var braceCloseIndex = Brackets.FindClosing(line, braceIndex);
                     if (braceCloseIndex > -1)
                     {
-                        var elements = Brackets.GetEnclosedText(line, braceIndex, braceCloseIndex);
+                        var elements = Brackets.TextBetween(line, braceIndex, braceCloseIndex);
                         if (elements.Trim().Length > 0)
                         {
                             elements = TextUtilities.ReplaceOutsideLiterals(elements, "{", "[", true, false, true);
@@ -1381,7 +1381,7 @@ internal static class StatementConversions
                 {
                     //see if it has a size argument.
                     string replacement;
-                    if (Brackets.GetEnclosedText(line, bracketIndex).Trim().Length > 0)
+                    if (Brackets.TextBetween(line, bracketIndex).Trim().Length > 0)
                     {
                         // "new int[n]" becomes a list of n default values of the element type.
                         replacement = StatementConverter.CreateSizedArray(line.Substring(bracketIndex, 1 + bracketCloseIndex - bracketIndex), VariableDeclarations.GetDefaultValue(typeName));
@@ -1419,7 +1419,7 @@ internal static class StatementConversions
                         var expressionEnd = expressionIndex + expression.Length;
                         if (JavaTypes.IsBoxedType(constructedType))
                         {
-                            var argument = Brackets.GetEnclosedText(expression, argumentsOpenIndex, argumentsCloseIndex); //the argument to the constructor.
+                            var argument = Brackets.TextBetween(expression, argumentsOpenIndex, argumentsCloseIndex); //the argument to the constructor.
 
                             var openIndex = line.IndexOf('(', index);
                             var closeIndex = Brackets.FindClosing(line, openIndex);
@@ -1501,7 +1501,7 @@ internal static class StatementConversions
     /// </summary>
     public static string ConvertBlockLambdas(string code)
     {
-        var lines = new System.Collections.Generic.List<string>(TextUtilities.SplitLines(code));
+        var lines = new System.Collections.Generic.List<string>(TextUtilities.ConvertToLinesArray(code));
         var result = new System.Text.StringBuilder();
 
         bool converted = false;
@@ -1509,7 +1509,7 @@ internal static class StatementConversions
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
         {
-            if (App.CancelRequested)
+            if (App.IsCancelled)
             {
                 return "";
             }
@@ -1548,7 +1548,7 @@ internal static class StatementConversions
                         break;
                     }
 
-                    var openLine = Expressions.FindNextCodeLine(lines, lineIndex + 1);
+                    var openLine = CodeAnalysis.NextNonBlankLine(lines, lineIndex + 1);
                     if (openLine > -1 && Ordinal.StartsWith(lines[openLine].TrimStart(), '{'))
                     {
                         converted = true;

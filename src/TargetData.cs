@@ -186,7 +186,7 @@ sealed class TargetData : TargetDataBase
 			return;
 		}
 
-		bool isAbstract = TextUtilities.IndexOfWord(declaration, JavaKeywords.Abstract, 0, true) > -1;
+		bool isAbstract = TextUtilities.IndexOfWord(declaration, JavaKeywords.ABSTRACT_KEYWORD, 0, true) > -1;
 		bool isConstructor = false;
 		bool hasReturnType;
 		string typeParameters, returnType, returnTypeArguments, typeKey;
@@ -204,7 +204,7 @@ sealed class TargetData : TargetDataBase
 				string modifier = JavaSyntax.GetAccessModifier(declaration);
 				// Without a type name, the declaration must start with an access modifier or the
 				// public keyword followed by the name and an opening parenthesis.
-				if (TextUtilities.MatchesAt(declaration, 0, modifier + " " + name + "(", true, true, true) || TextUtilities.MatchesAt(declaration, 0, JavaKeywords.Public + " " + name + "(", true, true, true))
+				if (TextUtilities.MatchesAt(declaration, 0, modifier + " " + name + "(", true, true, true) || TextUtilities.MatchesAt(declaration, 0, JavaKeywords.PUBLIC_KEYWORD + " " + name + "(", true, true, true))
 				{
 					isConstructor = true;
 				}
@@ -255,7 +255,7 @@ sealed class TargetData : TargetDataBase
 
 		// Static and interface members are never overridable; a method counts as a final override
 		// only when it has both the final and the override keywords.
-		bool isOverridable = !isPrivate && !isStatic && !isInterfaceMember && TextUtilities.IndexOfWord(declaration, JavaKeywords.Final, 0, true) == -1;
+		bool isOverridable = !isPrivate && !isStatic && !isInterfaceMember && TextUtilities.IndexOfWord(declaration, JavaKeywords.FINAL_KEYWORD, 0, true) == -1;
 		bool isFinalOverride = !isPrivate && !isStatic && !isInterfaceMember && !isOverridable && TextUtilities.IndexOfWord(declaration, JavaKeywords.Override, 0, true) > -1;
 
 		EnumeratedTargetCodeAccessLevels accessLevel = EnumeratedTargetCodeAccessLevels.None;
@@ -316,7 +316,7 @@ sealed class TargetData : TargetDataBase
 		int openParenIndex = declaration.IndexOf('(');
 		if (openParenIndex > -1)
 		{
-			string parameterList = Brackets.GetContents(declaration, openParenIndex);
+			string parameterList = Brackets.TextBetween(declaration, openParenIndex);
 			// A constructor of an inner class gets a leading parameter for the outer instance,
 			// which also adds one to both counts.
 			if (name == typeName)
@@ -489,7 +489,7 @@ sealed class TargetData : TargetDataBase
 			List<TargetDataMember> namedMembers;
 			// Names qualified by this or super are skipped here and handled as members of the
 			// current type.
-			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMembers(identifier, Expressions.IdentifierBefore(line, dotIndex + 1), out namedMembers))
+			if (identifier.Length != 0 && !TextUtilities.MatchesBefore(line, dotIndex - 1, JavaKeywords.THIS_KEYWORD, false, false, true) && !TextUtilities.MatchesBefore(line, dotIndex - 1, JavaKeywords.SUPER_KEYWORD, false, false, true) && TryGetNamedMembers(identifier, Expressions.IdentifierBefore(line, dotIndex + 1), out namedMembers))
 			{
 				foreach (TargetDataMember member in namedMembers)
 				{
@@ -575,7 +575,7 @@ sealed class TargetData : TargetDataBase
 			{
 				// The base constructor call is rewritten only when a super( call is present and
 				// the base type has methods recorded under its name.
-				int superIndex = TextUtilities.IndexOfWord(line, JavaKeywords.Super + "(", 0, true);
+				int superIndex = TextUtilities.IndexOfWord(line, JavaKeywords.SUPER_KEYWORD + "(", 0, true);
 				if (superIndex > -1)
 				{
 					foreach (TargetDataMethod method in baseConstructors)
@@ -590,14 +590,14 @@ sealed class TargetData : TargetDataBase
 		}
 
 		newIndex = -1;
-		while ((newIndex = TextUtilities.IndexOfWord(line, JavaKeywords.New, newIndex + 1, true)) > -1)
+		while ((newIndex = TextUtilities.IndexOfWord(line, JavaKeywords.NEW_KEYWORD, newIndex + 1, true)) > -1)
 		{
 			if (App.IsCancelled)
 			{
 				return;
 			}
 
-			int typeStart = newIndex + JavaKeywords.New.Length;
+			int typeStart = newIndex + JavaKeywords.NEW_KEYWORD.Length;
 			string typeName = Identifiers.GetTypeNameAt(line, typeStart);
 			if (typeName.Length > 0)
 			{
@@ -658,7 +658,7 @@ sealed class TargetData : TargetDataBase
 			int identifierStart = dotIndex + 1;
 			string identifier = Identifiers.GetIdentifierAt(line, identifierStart);
 			List<TargetDataMethod> namedMethods;
-			if (identifier.Length != 0 && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.This, false, false, true) && !TextUtilities.EndsWithAt(line, dotIndex - 1, JavaKeywords.Super, false, false, true) && TryGetNamedMethods(identifier, out namedMethods))
+			if (identifier.Length != 0 && !TextUtilities.MatchesBefore(line, dotIndex - 1, JavaKeywords.THIS_KEYWORD, false, false, true) && !TextUtilities.MatchesBefore(line, dotIndex - 1, JavaKeywords.SUPER_KEYWORD, false, false, true) && TryGetNamedMethods(identifier, out namedMethods))
 			{
 				foreach (TargetDataMethod method in namedMethods)
 				{
@@ -1128,7 +1128,7 @@ static partial class TypeInference
 				return InferLibraryCallType(qualifierType, qualifierArguments, methodName, out typeName, out typeArguments);
 			typePath = type.Path;
 		}
-		string arguments = Brackets.GetArguments(call, open);
+		string arguments = Brackets.InnerText(call, open);
 		int argumentCount = arguments.Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
 		TargetDataMethod method = TargetData.Instance.GetMethodsOfType(typePath).Find(candidate => (candidate.Name == methodName || candidate.ConvertedName == methodName) && candidate.ReturnType != null
 			&& (candidate.ParameterCount == argumentCount || candidate.VarArgsIndex > -1 && argumentCount >= candidate.VarArgsIndex));
@@ -1164,7 +1164,7 @@ static partial class TypeInference
 		int open = code.IndexOf('(', position);
 		if (parameters == null || open < 0 || open >= callEnd)
 			return "";
-		string[] arguments = TextUtilities.SplitOutsideBrackets(Brackets.GetArguments(code, open), ',', false);
+		string[] arguments = TextUtilities.SplitOutsideBrackets(Brackets.InnerText(code, open), ',', false);
 		for (int n = 0; n < parameters.Count && n < arguments.Length; n++)
 		{
 			string parameterType = parameters[n].TypeName;
@@ -1367,7 +1367,7 @@ abstract class TargetDataBase
 			if (paren < 0 || !methodsByType.TryGetValue(ConversionContext.Current.TypePath, out methods))
 				return null;
 			string name = Identifiers.IdentifierEndingAt(declaration.Substring(0, paren), -1);
-			int parameterCount = Brackets.GetContents(declaration, paren).Trim().Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.GetContents(declaration, paren), ',', false).Length;
+			int parameterCount = Brackets.TextBetween(declaration, paren).Trim().Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.TextBetween(declaration, paren), ',', false).Length;
 			TargetDataMethod found = null;
 			foreach (TargetDataMethod method in methods)
 			{
@@ -1561,7 +1561,7 @@ abstract class TargetDataBase
 			TargetType type = LookupType(CodeAnalysis.RemoveTypeArguments(typeName));
 			if (type == null || !type.IsInnerClass)
 				continue;
-			string arguments = Brackets.GetContents(line, paren);
+			string arguments = Brackets.TextBetween(line, paren);
 			if (Ordinal.StartsWith(arguments.TrimStart(), JavaConstructs.OuterInstanceName))
 				continue;
 			string outer = type.OuterPath == ConversionContext.Current.TypePath ? (isStaticContext ? "" : JavaKeywords.THIS_KEYWORD) : JavaConstructs.OuterInstanceName;

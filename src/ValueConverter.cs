@@ -106,7 +106,7 @@ internal sealed class ValueConverter : TypeDescriptor
 					for (int k = 0; k < split.Length; k++)
 					{
 						string checkVal = split[k].Trim();
-						if (App.CancelRequested)
+						if (App.IsCancelled)
 							return false;
 
 						if (ConvertOperands(ref checkVal, basicType))
@@ -194,7 +194,7 @@ internal sealed class ValueConverter : TypeDescriptor
 	{
 		// A value right after a closing parenthesis looks like a cast target, so it is not treated
 		// as an assignment.
-		if (varStart > 0 && TextUtilities.PreviousChar(line, varStart - 1) == ')')
+		if (varStart > 0 && TextUtilities.PreviousNonSpaceChar(line, varStart - 1) == ')')
 			return;
 
 		if (varEnd < line.Length)
@@ -203,13 +203,13 @@ internal sealed class ValueConverter : TypeDescriptor
 			string parensVal = Expressions.GetAssignmentAfter(line, varEnd, out parensOpen);
 			if (parensVal.Length > 0)
 			{
-				int closeParens = Ordinal.IndexOfFrom(line, parensVal, varEnd) + parensVal.Length;
+				int closeParens = Ordinal.IndexOf(line, parensVal, varEnd) + parensVal.Length;
 				string fixVal = Expressions.GetExpressionAfter(line, closeParens - 1, OperatorPrecedence.None).Trim();
 				int tempLen = fixVal.Length;
 				if (tempLen == 0)
 					return;
 	
-				int tempStart = Ordinal.IndexOfFrom(line, fixVal, closeParens);
+				int tempStart = Ordinal.IndexOf(line, fixVal, closeParens);
 				if (TryConvertValue(ref fixVal, parensOpen))
 					line = Ordinal.ReplaceAt(line, tempStart, tempLen, fixVal);
 
@@ -221,19 +221,19 @@ internal sealed class ValueConverter : TypeDescriptor
 		{
 			// A member access such as "x.foo = ..." assigns to the member and not the variable, so
 			// this variable's type must not convert the value.
-			if (varEnd < line.Length && TextUtilities.NextChar(line, varEnd) == '.')
+			if (varEnd < line.Length && TextUtilities.NextNonSpaceChar(line, varEnd) == '.')
 				return;
 
 			string undoVal = Expressions.GetAssignmentBefore(line, varStart);
 			if (undoVal.Length > 0)
 			{
-				int castStart = Ordinal.LastIndexOfFrom(line, undoVal, varStart - 1);
+				int castStart = Ordinal.LastIndexOf(line, undoVal, varStart - 1);
 				string fixVal = Expressions.GetExpressionBefore(line, castStart, OperatorPrecedence.None).Trim();
 				int tempLen = fixVal.Length;
 				if (tempLen == 0)
 					return;
 
-				int tempStart = Ordinal.LastIndexOfFrom(line, fixVal, castStart);
+				int tempStart = Ordinal.LastIndexOf(line, fixVal, castStart);
 				if (TryConvertValue(ref fixVal, true))
 				{
 					line = Ordinal.ReplaceAt(line, tempStart, tempLen, fixVal);

@@ -106,7 +106,7 @@ internal sealed class VariableType : VariableBase
 			ClassifyType(Type);
 			// Supertypes are walked only for types outside the java. namespace; library types are
 			// classified by their own name alone.
-			if (!Ordinal.StartsWithText(Type, "java."))
+			if (!Ordinal.StartsWith(Type, "java."))
 				CollectInheritedTypes(baseType, Type, GenericCount, declarationFound);
 		}
 
@@ -151,7 +151,7 @@ internal sealed class VariableType : VariableBase
 			ClassifyType(baseType.Type);
 
 			TargetType foundClass;
-			if (!Ordinal.StartsWithText(baseType.Type, "java.") && TargetData.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
+			if (!Ordinal.StartsWith(baseType.Type, "java.") && TargetData.Instance.TryFindClass(baseType.Type, baseType.GenericCount, out foundClass))
 			{
 				System.Collections.Generic.HashSet<TypeReference> objects = new System.Collections.Generic.HashSet<TypeReference>();
 				TargetData.Instance.CollectSupertypes(foundClass.Name, foundClass.GenericCount, objects);
@@ -159,7 +159,7 @@ internal sealed class VariableType : VariableBase
 				foreach (TypeReference obj in objects)
 					ClassifyType(obj.Type);
 
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 
 				CollectInheritedTypes(foundClass.BaseType, foundClass.Name, foundClass.GenericCount, true);
@@ -244,10 +244,10 @@ internal sealed class VariableType : VariableBase
 
 		if (IsArray) // if it is an array (this is false for Lists, which set IsList instead)
 		{
-			if (varEnd < line.Length && TextUtilities.NextChar(line, varEnd) == '[')
+			if (varEnd < line.Length && TextUtilities.NextNonSpaceChar(line, varEnd) == '[')
 			{
 				varStart = line.IndexOf('[', varEnd);
-				nextChar = TextUtilities.NextChar(line, varStart + 1);
+				nextChar = TextUtilities.NextNonSpaceChar(line, varStart + 1);
 
 				// Empty or incomplete brackets such as "[]" or "[," are declarations and not
 				// element access, so they are skipped.
@@ -288,7 +288,7 @@ internal sealed class VariableType : VariableBase
 
 			if (varEnd < line.Length)
 			{
-				if (TextUtilities.NextChar(line, varEnd) == '[')
+				if (TextUtilities.NextNonSpaceChar(line, varEnd) == '[')
 				{
 					varStart = line.IndexOf('[', varEnd);
 					finalBracket = Brackets.FindClosing(line, varStart);
@@ -347,7 +347,7 @@ internal sealed class VariableType : VariableBase
 			// valid.
 			if (NestedAccess.TryFind(line, varStart, varEnd, out nestedStart, out nestedEnd))
 			{
-				if (App.CancelRequested)
+				if (App.IsCancelled)
 					return;
 
 				int nestedEndExclusive = nestedEnd + 1;
@@ -407,7 +407,7 @@ internal sealed class VariableType : VariableBase
 					{
 						char bracketOpen = '[', bracketClose = ']';
 						BracketType bracketType = BracketType.Square;
-						if (line.Contains(bracketClose + ".length") && TextUtilities.NextChar(line, varEnd) == bracketOpen)
+						if (line.Contains(bracketClose + ".length") && TextUtilities.NextNonSpaceChar(line, varEnd) == bracketOpen)
 						{
 							int bracketStart = line.IndexOf(bracketOpen, varEnd);
 							int bracketEnd = Brackets.FindClosingChain(line, bracketStart);
@@ -417,7 +417,7 @@ internal sealed class VariableType : VariableBase
 							if (bracketEnd > -1 && bracketEnd + 1 < line.Length && TextUtilities.MatchesAt(line, bracketEnd + 1, ".length", false, false, true) && Brackets.CountGroups(line.Substring(bracketStart, 1 + bracketEnd - bracketStart), bracketType) < variable.ArrayRank)
 							{
 								line = Ordinal.ReplaceAt(line, varStart, 1 + bracketEnd + ".length".Length - varStart, "len(" + line.Substring(varStart, 1 + bracketEnd - varStart) + ")");
-								varStart = Ordinal.IndexOfFrom(line, varName, varStart);
+								varStart = Ordinal.IndexOf(line, varName, varStart);
 								varEnd = varStart + varName.Length;
 								return;
 							}
@@ -487,7 +487,7 @@ internal sealed class VariableType : VariableBase
 						int parenEnd = Brackets.FindClosing(line, parenStart);
 						if (parenEnd > -1)
 						{
-							string parameters = Brackets.GetContents(line, parenStart, parenEnd);
+							string parameters = Brackets.TextBetween(line, parenStart, parenEnd);
 							// Only a single argument is converted, using the element type, so
 							// values appended to a typed list are rewritten the same way as a
 							// typed assignment.
@@ -508,7 +508,7 @@ internal sealed class VariableType : VariableBase
 						int parenEnd = Brackets.FindClosing(line, parenStart);
 						if (parenEnd > -1)
 						{
-							string parameters = Brackets.GetContents(line, parenStart, parenEnd);
+							string parameters = Brackets.TextBetween(line, parenStart, parenEnd);
 							if (parameters.Length > 0)
 							{
 								string[] split = TextUtilities.SplitTopLevel(parameters, ',', false);
@@ -691,7 +691,7 @@ static class MemberMappingConverter
 		int memberEnd = end + 1 + member.Length;
 		bool isCall = TextUtilities.NextNonSpaceChar(line, memberEnd) == '(';
 		int open = isCall ? line.IndexOf('(', memberEnd) : -1;
-		int argumentCount = !isCall ? 0 : Brackets.GetArguments(line, open).Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.GetArguments(line, open), ',', false).Length;
+		int argumentCount = !isCall ? 0 : Brackets.InnerText(line, open).Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(Brackets.InnerText(line, open), ',', false).Length;
 		foreach (Dorbevo.MemberReplacement candidate in mappings)
 		{
 			if (candidate.OriginalName != member || candidate.OriginalIsMethod != isCall || (isCall && candidate.ExpectedArgumentCount > -1 && candidate.ExpectedArgumentCount != argumentCount))
@@ -701,7 +701,7 @@ static class MemberMappingConverter
 				line = line.Substring(0, end + 1) + candidate.ReplacementName + line.Substring(memberEnd);
 			else
 			{
-				string arguments = Brackets.GetArguments(line, open);
+				string arguments = Brackets.InnerText(line, open);
 				int close = Brackets.FindClosing(line, open);
 				string call = candidate.ReplacementClass + "." + candidate.ReplacementName + "(" + variableName + (arguments.Length > 0 ? ", " + arguments : "") + ")";
 				line = line.Substring(0, start) + call + line.Substring(close + 1);
@@ -730,7 +730,7 @@ static class ObjectMethods
 			int close = Brackets.FindClosing(line, open);
 			if (close < 0)
 				return;
-			line = line.Substring(0, end) + " == " + Brackets.GetArguments(line, open) + line.Substring(close + 1);
+			line = line.Substring(0, end) + " == " + Brackets.InnerText(line, open) + line.Substring(close + 1);
 		}
 		else if (TextUtilities.StartsWithAt(line, end, ".hashCode()", false, true, true) || TextUtilities.StartsWithAt(line, end, ".toString()", false, true, true))
 		{

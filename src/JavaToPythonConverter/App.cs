@@ -75,10 +75,6 @@ internal static class App
         CurrentLine = line;
     }
 
-    // The names that other engine files use for the cancel flag.
-    public static bool CancelRequested => IsCancelled;
-    public static bool Cancel => IsCancelled;
-
     /// <summary>
     /// The file being converted, "" for a snippet.
     /// </summary>

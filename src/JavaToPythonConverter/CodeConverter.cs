@@ -58,38 +58,38 @@ namespace JavaToPythonConverter
             {
                 // Computed once and passed to every later stage so all of them treat the code the
                 // same way.
-                hasTypeDeclarations = CodeCompare.HasTypeDeclarations(_convertedJavaCode);
+                hasTypeDeclarations = SymbolCollector.HasTypeDeclarations(_convertedJavaCode);
 
                 // Types and static members are collected first; the base-class and member passes
                 // that follow run in this order on the same code.
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.TypesAndStaticMembers,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.BaseClasses,
                     hasTypeDeclarations,
                     arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.Members,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.BaseInterfaceMembers,
                     hasTypeDeclarations, arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.BaseClassMembers,
                     hasTypeDeclarations,
                     arguments.FilePath, "");
                 if (App.IsCancelled)
                     return;
-                CodeCompare.CollectSymbols(_convertedJavaCode,
+                SymbolCollector.CollectSymbols(_convertedJavaCode,
                     MemberSearchScope.FieldInitializers,
                     hasTypeDeclarations,
                     arguments.FilePath, "");

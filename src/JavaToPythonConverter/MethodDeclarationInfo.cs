@@ -169,13 +169,13 @@ namespace JavaToPythonConverter
 
         public bool ReplaceConstructorChaining(ref string code, string callerClassName, bool isStaticContext, List<Replacement> imports, JavaToPythonPasses.ConversionState options)
         {
-            int position = TextUtilities.IndexOfText(code, JavaKeywords.This + "(", 0, true);
+            int position = TextUtilities.IndexOfText(code, JavaKeywords.THIS_KEYWORD + "(", 0, true);
             string qualifier, typeArguments;
             int callStart, callEnd;
             if (position > -1
-                && MethodCallLocator.IsMethodCall(code, JavaKeywords.This, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                && MethodCallLocator.IsMethodCall(code, JavaKeywords.THIS_KEYWORD, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                     callerClassName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
-                && ConvertCall(ref code, JavaKeywords.This, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
+                && ConvertCall(ref code, JavaKeywords.THIS_KEYWORD, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
             {
                 return true;
             }
@@ -190,9 +190,9 @@ namespace JavaToPythonConverter
             // Only the constructor declared in the class named by className handles the super
             // call.
             if (IsConstructor && ClassName == className
-                && MethodCallLocator.IsMethodCall(code, JavaKeywords.Super, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
+                && MethodCallLocator.IsMethodCall(code, JavaKeywords.SUPER_KEYWORD, position, VariableScope.ClassLevel, IsStatic, ClassName, Modifiers, PackageName, out qualifier, out typeArguments,
                     callerClassName, out callStart, out callEnd, CallInfo, isStaticContext, CodeOrigin.UserCode, Parameters, ParameterNames, ParameterDefaults)
-                && ConvertCall(ref code, JavaKeywords.Super, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
+                && ConvertCall(ref code, JavaKeywords.SUPER_KEYWORD, qualifier, typeArguments, false, 0, ref callStart, ref position, ref callEnd, imports, options))
             {
                 return true;
             }
@@ -225,7 +225,7 @@ namespace JavaToPythonConverter
             // position past inserted prefixes, so an inserted text is not matched again.
             while ((position = TextUtilities.IndexOfWord(code, name, position + 1, false, true)) > -1)
             {
-                if (App.CancelRequested)
+                if (App.IsCancelled)
                 {
                     return;
                 }
@@ -315,7 +315,7 @@ namespace JavaToPythonConverter
                     return false;
                 }
 
-                string arguments = Brackets.GetContents(code, openParenPosition);
+                string arguments = Brackets.TextBetween(code, openParenPosition);
                 if (arguments.Length > 0)
                 {
                     // Arguments are split only on commas outside brackets, so nested calls and
@@ -385,7 +385,7 @@ namespace JavaToPythonConverter
                 if (IsConstructor)
                 {
                     // Python has no "new", so it is removed before a constructor call.
-                    if (TextUtilities.IsWordBefore(code, position - 1, "new", true, false, true))
+                    if (TextUtilities.MatchesBefore(code, position - 1, "new", true, false, true))
                     {
                         int newPosition = TextUtilities.LastIndexOf(code, "new ", position);
                         code = code.Remove(newPosition, "new ".Length);
@@ -401,7 +401,7 @@ namespace JavaToPythonConverter
                     {
                         if (qualifier.Length == 0 && !IsStatic)
                         {
-                            selfQualifier = JavaKeywords.This;
+                            selfQualifier = JavaKeywords.THIS_KEYWORD;
                             Replacement.RemoveExisting(Name, selfQualifier, imports);
                             imports.Add(new Replacement(selfQualifier, Name, ModuleName, true));
                         }
@@ -412,7 +412,7 @@ namespace JavaToPythonConverter
                     }
                     else if (qualifier.Length == 0 && !IsStatic)
                     {
-                        selfQualifier = JavaKeywords.This;
+                        selfQualifier = JavaKeywords.THIS_KEYWORD;
                     }
 
                     // Unqualified instance calls are prefixed with the self keyword so they
@@ -706,7 +706,7 @@ internal static class MethodCallLocator
         int closeParen = Brackets.FindClosing(code, paren);
         if (closeParen < 0)
             return false;
-        string arguments = Brackets.GetContents(code, paren);
+        string arguments = Brackets.TextBetween(code, paren);
         int argumentCount = arguments.Trim().Length == 0 ? 0 : TextUtilities.SplitOutsideBrackets(arguments, ',', false).Length;
         if (!callInfo.Accepts(argumentCount))
             return false;

@@ -93,7 +93,7 @@ namespace JavaToPythonConverter
 
         public void ReplaceMemberReferences(ref string code, string className, bool isAssignment, List<Replacement> declarations, JavaToPythonPasses.ConversionState context)
         {
-            if (TextUtilities.IndexOfIdentifier(code, Name, 0, false, true) > -1)
+            if (TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
                 QualifyAllReferences(ref code, VariableScope.ClassLevel, className, isAssignment, false, 0, declarations, context);
         }
 
@@ -103,17 +103,17 @@ namespace JavaToPythonConverter
             // as written.
             if (ReservedWords.IsBuiltInName(Name))
                 return;
-            if (ReservedWords.IsReservedName(Name))
+            if (ReservedWords.IsReserved(Name))
                 return;
             
             if (IsStatic)
             {
-                if (TextUtilities.IndexOfIdentifier(code, Name, 0, false, true) > -1)
+                if (TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
                     QualifyAllReferences(ref code, VariableScope.ClassLevel, outerClassName, isAssignment, false, nestingDepth, declarations, context);
             }
             else
             {
-                if (AllowGlobalReferences && TextUtilities.IndexOfIdentifier(code, Name, 0, false, true) > -1)
+                if (AllowGlobalReferences && TextUtilities.IndexOfWord(code, Name, 0, false, true) > -1)
                     QualifyAllReferences(ref code, VariableScope.Global, className, isAssignment, false, 0, declarations, context);
 
                 // "self" and "cls" are never given class-level qualification. Only unqualified
@@ -138,7 +138,7 @@ namespace JavaToPythonConverter
 
             // Each search starts one character past the previous match. Because QualifyReference
             // moves index past any text it inserts, the same reference is never matched twice.
-            while ((index = TextUtilities.IndexOfIdentifier(code, Name, index + 1, false, true)) > -1)
+            while ((index = TextUtilities.IndexOfWord(code, Name, index + 1, false, true)) > -1)
             {
                 if (App.IsCancelled)
                     return;
