@@ -110,7 +110,7 @@ internal class EnumConverter
 
                 string memberName;
                 if (TextUtilities.Contains(enumValue, "@@")) MultiLineParser.RestoreLiterals(ref enumValue, out string _, out bool _, out bool _);
-                memberName = Identifiers.RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(enumValue, 0);
+                memberName = Identifiers.GetIdentifierAt(enumValue, 0);
                 if (Options.PythonTargetOptions.AllCapsEnumItemNames) memberName = memberName.ToUpper();
 
                 // A constructor argument becomes the value: A(5) gives "A = 5", and a plain

@@ -24,14 +24,6 @@ internal static class GenericHelper
     }
 
     /// <summary>
-    /// The type that a list of one type argument names: "T" of "&lt;T&gt;".
-    /// </summary>
-    public static string MapType(string typeArguments)
-    {
-        return SingleTypeArgument(typeArguments);
-    }
-
-    /// <summary>
     /// The element type of a collection's type arguments: the last argument, so the value type of
     /// a map.
     /// </summary>

@@ -89,12 +89,4 @@ internal static class Identifiers
         string last = name.Substring(name.LastIndexOf('.') + 1);
         return JavaTypes.GetBasicType(last) != PrimitiveType.None || (last.Length > 0 && char.IsUpper(last[0]) && IsIdentifier(last));
     }
-
-    /// <summary>
-    /// The identifier at position, with what follows it dropped: "A" of "A(5)" or "A = 2".
-    /// </summary>
-    public static string RemoveTrailingTextKeepOnlyPrecedingAlphaNumericsOrUnderscores(string text, int position)
-    {
-        return GetIdentifierAt(text, position);
-    }
 }

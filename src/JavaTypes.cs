@@ -195,11 +195,6 @@ internal static class JavaTypes
         return UnboxedType(typeName).Length > 0 && UnboxedType(typeName) != WithoutPackage(typeName, "java.lang");
     }
 
-    public static bool IsWrapper(string typeName)
-    {
-        return IsBoxedType(typeName);
-    }
-
     /// <summary>
     /// The list and queue types of the Java collections.
     /// </summary>

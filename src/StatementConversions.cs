@@ -16,7 +16,7 @@ internal static class StatementConversions
             // Passing index + 1 puts the lookup position on the dot, so the qualifier is the name
             // just before ".valueOf".
             var qualifier = Expressions.IdentifierBefore(line, index + 1); //the part of the statement before .valueOf.
-            if (qualifier.Length > 0 && TargetData.Instance.IsEnum(qualifier))
+            if (qualifier.Length > 0 && TargetData.Instance.IsEnumType(qualifier))
             {
                 var openIndex = line.IndexOf('(', index); //get the valueOf argument
                 var closeIndex = Brackets.FindClosing(line, openIndex);
@@ -34,7 +34,7 @@ internal static class StatementConversions
         while ((valuesIndex = TextUtilities.IndexOfOutsideLiterals(line, ".values()", valuesIndex + 1, false, true)) > -1)
         {
             var enumName = Expressions.IdentifierBefore(line, valuesIndex + 1);
-            if (enumName.Length > 0 && TargetData.Instance.IsEnum(enumName))
+            if (enumName.Length > 0 && TargetData.Instance.IsEnumType(enumName))
             {
                 var start = Ordinal.LastIndexOf(line, enumName, valuesIndex);
                 var end = valuesIndex + ".values()".Length;
@@ -208,7 +208,7 @@ internal static class StatementConversions
 
                 if (isStatic)
                 {
-                    var currentClass = TargetData.Instance.CurrentClass;
+                    var currentClass = TargetData.Instance.CurrentType;
                     if (currentClass != null)
                     {
                         currentClass.AddConstant(names[0], effectiveArraySuffix.Length > 0, CodeOrigin.UserCode, isPrivate);
@@ -225,9 +225,9 @@ internal static class StatementConversions
 
                 // Local renaming applies only in the Methods context, and never to variables
                 // scoped as NonLocal.
-                if (context == MemberSearchScope.Methods && TargetData.Instance.TryGetLocalRename(names[0], out newName, out scope) && scope != EnumeratedTargetCodeAccessLevels.NonLocal)
+                if (context == MemberSearchScope.Methods && TargetData.Instance.TryGetMemberNewName(names[0], out newName, out scope) && scope != EnumeratedTargetCodeAccessLevels.NonLocal)
                 {
-                    TargetData.Instance.SetVariableScope(names[0], scope);
+                    TargetData.Instance.SetAccessLevel(names[0], scope);
                     if (renameVariables)
                     {
                         line = TextUtilities.ReplaceWord(line, names[0], newName, false, true);
@@ -341,7 +341,7 @@ internal static class StatementConversions
             }
             else if (isClassLiteral)
             {
-                line = line + " = typeof(" + GenericHelper.MapType(typeArguments) + ")";
+                line = line + " = typeof(" + GenericHelper.SingleTypeArgument(typeArguments) + ")";
             }
             else if (TargetData.Instance.NeedsConstruction(typeName))
             {

@@ -813,18 +813,6 @@ sealed class TargetData : TargetDataBase
 		return AddLocalVariable(name, scopeLevel, isConstant, typeArguments, arraySuffix, typeName);
 	}
 
-	public TargetType CurrentClass => CurrentTargetType;
-
-	public void SetVariableScope(string name, EnumeratedTargetCodeAccessLevels scope)
-	{
-		SetAccessLevel(name, scope);
-	}
-
-	public bool TryGetLocalRename(string name, out string newName, out EnumeratedTargetCodeAccessLevels scope)
-	{
-		return TryGetMemberNewName(name, out newName, out scope);
-	}
-
 	public bool TryGetCurrentMethodNewName(out string newName)
 	{
 		EnumeratedTargetCodeAccessLevels accessLevel;
@@ -835,11 +823,6 @@ sealed class TargetData : TargetDataBase
 	{
 		TargetType type = LookupType(typeName);
 		return type != null && type.Kind == TypeKind.EnumType;
-	}
-
-	public bool IsEnum(string typeName)
-	{
-		return IsEnumType(typeName);
 	}
 
 	public bool IsUserDefinedType(string typeName)
@@ -1826,7 +1809,7 @@ static class MethodOverloads
 			return;
 		overloads.Add(method);
 		foreach (TargetDataMethod overload in overloads)
-			overload.SetModuleName(OverloadName(overload.ConvertedName.Length > 0 && !overload.ConvertedName.EndsWith("_" + overload.ParameterCount) ? overload.ConvertedName : overload.Name, overload.ParameterCount));
+			overload.SetConvertedName(OverloadName(overload.ConvertedName.Length > 0 && !overload.ConvertedName.EndsWith("_" + overload.ParameterCount) ? overload.ConvertedName : overload.Name, overload.ParameterCount));
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ static class VariableDeclarations
             case "Object": return "None";
         }
 
-        if (TargetData.Instance.IsEnum(typeName))
+        if (TargetData.Instance.IsEnumType(typeName))
             return "0";
 
         return "None";
@@ -211,24 +211,24 @@ static class VariableDeclarations
     /// <summary>
     /// Parses a method parameter declaration into its name, type, generic arguments and array suffix.
     /// </summary>
-    public static bool ParseParameter(ref string cfi, out string name, out string arraySuffix, out string genericArguments, out string typeName, out bool isVarArgs, out bool isFinal)
+    public static bool ParseParameter(ref string parameter, out string name, out string arraySuffix, out string genericArguments, out string typeName, out bool isVarArgs, out bool isFinal)
     {
         genericArguments = "";
         isVarArgs = false;
         isFinal = false;
 
-        MultiLineParser.RestoreLiterals(ref cfi, out string _, out bool _, out bool _);
-        if (TextUtilities.IndexOfWord(cfi, JavaKeywords.FINAL_KEYWORD, 0, true) > -1)
+        MultiLineParser.RestoreLiterals(ref parameter, out string _, out bool _, out bool _);
+        if (TextUtilities.IndexOfWord(parameter, JavaKeywords.FINAL_KEYWORD, 0, true) > -1)
         {
             isFinal = true;
-            cfi = TextUtilities.ReplaceWord(cfi, JavaKeywords.FINAL_KEYWORD, "", false, true);
+            parameter = TextUtilities.ReplaceWord(parameter, JavaKeywords.FINAL_KEYWORD, "", false, true);
         }
-        cfi = cfi.Trim();
-        if (cfi.Contains("..."))
+        parameter = parameter.Trim();
+        if (parameter.Contains("..."))
         {
-            int ellipsisIndex = TextUtilities.IndexOf(cfi, "...");
-            string typeText = cfi.Substring(0, ellipsisIndex).Trim();
-            name = cfi.Substring(ellipsisIndex + "...".Length).Trim();
+            int ellipsisIndex = TextUtilities.IndexOf(parameter, "...");
+            string typeText = parameter.Substring(0, ellipsisIndex).Trim();
+            name = parameter.Substring(ellipsisIndex + "...".Length).Trim();
             isVarArgs = true;
             string baseType;
             if (Ordinal.EndsWith(typeText, ']'))
@@ -259,7 +259,7 @@ static class VariableDeclarations
 
             return true;
         }
-        CodeAnalysis.SplitDeclaration(cfi, out typeName, out genericArguments, out arraySuffix, out string rest);
+        CodeAnalysis.SplitDeclaration(parameter, out typeName, out genericArguments, out arraySuffix, out string rest);
         rest = rest.Trim();
         name = Identifiers.GetIdentifierAt(rest, 0);
         if (name.Length == 0) return false;

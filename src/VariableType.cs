@@ -82,13 +82,13 @@ internal sealed class VariableType : VariableBase
 
 		PrimitiveType basicType = JavaTypes.GetBasicType(Type);
 		if (basicType != PrimitiveType.None)
-			isWrapper = JavaTypes.IsWrapper(Type);
+			isWrapper = JavaTypes.IsBoxedType(Type);
 
 		// String wins over the wrapper check, so a String variable gets string method conversion
 		// and not the object reference handling.
 		if (basicType == PrimitiveType.String)
 			isString = true;
-		else if (JavaTypes.IsWrapper(Type))
+		else if (JavaTypes.IsBoxedType(Type))
 			isObjectReference = true;
 		else if (!JavaTypes.IsPrimitive(basicType) && !TargetData.Instance.IsValueType(Type))
 			isObjectReference = true;

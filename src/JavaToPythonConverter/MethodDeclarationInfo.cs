@@ -6,9 +6,13 @@ namespace JavaToPythonConverter
     {
         public VariableType ReturnType { get; private set; }
 
-        public EnumeratedTargetCodeAccessLevels Origin { get; private set; }
+        public EnumeratedTargetCodeAccessLevels AccessLevel { get; private set; }
 
-        public string ModuleName { get; private set; }
+        /// <summary>
+        /// The method's name in Python when it differs from the Java name: the private prefix,
+        /// or the number of an overload.
+        /// </summary>
+        public string ConvertedName { get; private set; }
 
         public bool IsOverridable { get; private set; }
 
@@ -20,7 +24,7 @@ namespace JavaToPythonConverter
 
         public TargetDataMethod(string name, string declaringType, bool isStatic, bool isPrivate, string returnTypeName, string returnTypeArguments,
             bool hasReturnType, bool isConstructor, bool isGenerated, int parameterCount, int requiredParameterCount, List<MethodParameter> parameters, bool hasVarArgs,
-            string typeParameters, EnumeratedTargetCodeAccessLevels origin, string moduleName, bool isOverridable, bool isFinalOverride)
+            string typeParameters, EnumeratedTargetCodeAccessLevels accessLevel, string convertedName, bool isOverridable, bool isFinalOverride)
             : base(name, isConstructor, isStatic, isGenerated, declaringType, hasReturnType, isPrivate, isOverridable, parameterCount, requiredParameterCount, parameters, hasVarArgs)
         {
             // The file, class name and scope key come from the converter state at construction
@@ -35,7 +39,7 @@ namespace JavaToPythonConverter
                 ClassName = "";
             }
             IsAbstract = !hasReturnType && !isConstructor;
-            SetOrigin(origin, moduleName);
+            SetAccessLevel(accessLevel, convertedName);
             TypeParameterCount = GenericHelper.CountArguments(typeParameters);
             IsOverridable = isOverridable;
             IsFinalOverride = isFinalOverride;
@@ -54,23 +58,15 @@ namespace JavaToPythonConverter
             }
         }
 
-        public void ClearModuleName()
+        public void ClearConvertedName()
         {
-            ModuleName = "";
+            ConvertedName = "";
         }
 
-        public void SetModuleName(string moduleName)
+        public void SetConvertedName(string convertedName)
         {
-            ModuleName = moduleName;
+            ConvertedName = convertedName;
         }
-
-        /// <summary>
-        /// The method's name in Python when it differs from the Java name: the private prefix,
-        /// or the number of an overload.
-        /// </summary>
-        public string ConvertedName => ModuleName;
-
-        public EnumeratedTargetCodeAccessLevels AccessLevel => Origin;
 
         public override bool HasReturnTypeInfo
         {
@@ -94,10 +90,10 @@ namespace JavaToPythonConverter
             return ReturnType.TryGetElementType(text, out typeName, out typeArguments, out arraySuffix, false);
         }
 
-        public void SetOrigin(EnumeratedTargetCodeAccessLevels origin, string moduleName)
+        public void SetAccessLevel(EnumeratedTargetCodeAccessLevels accessLevel, string convertedName)
         {
-            Origin = origin;
-            ModuleName = moduleName;
+            AccessLevel = accessLevel;
+            ConvertedName = convertedName;
         }
 
         public void AssignScopeKey()
@@ -397,17 +393,17 @@ namespace JavaToPythonConverter
                     // A method from another module records an import; an unqualified instance call
                     // gets the self qualifier, replacing any earlier import under the same name
                     // and qualifier.
-                    if (ModuleName.Length > 0)
+                    if (ConvertedName.Length > 0)
                     {
                         if (qualifier.Length == 0 && !IsStatic)
                         {
                             selfQualifier = JavaKeywords.THIS_KEYWORD;
                             Replacement.RemoveExisting(Name, selfQualifier, imports);
-                            imports.Add(new Replacement(selfQualifier, Name, ModuleName, true));
+                            imports.Add(new Replacement(selfQualifier, Name, ConvertedName, true));
                         }
                         else
                         {
-                            imports.Add(new Replacement(qualifier, Name, ModuleName, true));
+                            imports.Add(new Replacement(qualifier, Name, ConvertedName, true));
                         }
                     }
                     else if (qualifier.Length == 0 && !IsStatic)

@@ -7,11 +7,17 @@ namespace JavaToPythonConverter
     {
         public VariableType VariableType{get; private set;}
         
-        public EnumeratedTargetCodeAccessLevels Scope{get; private set;}
-        public string DeclaringMethod{get; private set;}
+        /// <summary>
+        /// The access that the member's new name gives it.
+        /// </summary>
+        public EnumeratedTargetCodeAccessLevels AccessLevel{get; private set;}
+        /// <summary>
+        /// The member's name in Python, "" when it keeps its Java name.
+        /// </summary>
+        public string NewName{get; private set;}
         public bool IsReadOnly{get; private set;}
         
-        public TargetDataMember(string name, bool isMember, string declaringClass, bool isPrivate, bool isReadOnly, bool useOwnerClass, EnumeratedTargetCodeAccessLevels scope, string declaringMethod, int position, bool isConstant, bool isStatic, string typeName, string typeArguments, string fullTypeName) : base(name, isMember, isConstant, isStatic, isPrivate, declaringClass, position)
+        public TargetDataMember(string name, bool isMember, string declaringClass, bool isPrivate, bool isReadOnly, bool useOwnerClass, EnumeratedTargetCodeAccessLevels accessLevel, string newName, int position, bool isConstant, bool isStatic, string typeName, string typeArguments, string fullTypeName) : base(name, isMember, isConstant, isStatic, isPrivate, declaringClass, position)
         {
             // Members with an owner class are qualified either by that class or by the class
             // currently being converted. With no owner class, the qualifier is empty.
@@ -26,20 +32,20 @@ namespace JavaToPythonConverter
                 Qualifier = "";
             
             IsReadOnly = isReadOnly;
-            SetScope(scope, declaringMethod);
+            SetAccessLevel(accessLevel, newName);
             VariableType = new VariableType(fullTypeName, typeName, typeArguments, ConversionContext.Current);
         }
         
         public new TargetDataMember Original {get{return (TargetDataMember) base.Original;}}
         
-        public void ClearDeclaringMethod()
+        public void ClearNewName()
         {
-            DeclaringMethod = "";
+            NewName = "";
         }
         
-        public void SetDeclaringMethod(string methodName)
+        public void SetNewName(string newName)
         {
-            DeclaringMethod = methodName;
+            NewName = newName;
         }
         
         public override bool TryGetMemberType(string memberName, bool isMethod, out string typeName, out string typeArguments, out string fullTypeName)
@@ -51,23 +57,11 @@ namespace JavaToPythonConverter
         {
             return VariableType.TryGetMethodReturnType(methodName, out typeName, out typeArguments, out fullTypeName, false);
         }
-        
-        public string DeclaringMethodName {get{return DeclaringMethod;}}
 
-        /// <summary>
-        /// The access that the member's new name gives it.
-        /// </summary>
-        public EnumeratedTargetCodeAccessLevels AccessLevel => Scope;
-
-        /// <summary>
-        /// The member's name in Python, "" when it keeps its Java name.
-        /// </summary>
-        public string NewName => DeclaringMethod;
-        
-        public void SetScope(EnumeratedTargetCodeAccessLevels scope, string declaringMethod)
+        public void SetAccessLevel(EnumeratedTargetCodeAccessLevels accessLevel, string newName)
         {
-            Scope = scope;
-            DeclaringMethod = declaringMethod;
+            AccessLevel = accessLevel;
+            NewName = newName;
         }
 
         /// <summary>
@@ -209,16 +203,16 @@ namespace JavaToPythonConverter
                 // When a declaring method is known, a global declaration is recorded for it.
                 // Instance members that have no qualifier are recorded against "self" and are also
                 // registered with the tracker.
-                if (DeclaringMethod.Length > 0)
+                if (NewName.Length > 0)
                 {
                     if (IsInstanceMember && qualifier.Length == 0 && !IsStatic)
                     {
                         instancePrefix = PyFormatting.Self;
                         Replacement.RemoveExisting(Name, instancePrefix, declarations);
-                        declarations.Add(new Replacement(instancePrefix, Name, DeclaringMethod, false));
+                        declarations.Add(new Replacement(instancePrefix, Name, NewName, false));
                     }
                     else
-                        declarations.Add(new Replacement(qualifier, Name, DeclaringMethod, false));
+                        declarations.Add(new Replacement(qualifier, Name, NewName, false));
                 }
                 else if (IsInstanceMember && qualifier.Length == 0 && !IsStatic)
                     instancePrefix = PyFormatting.Self;
