@@ -281,7 +281,7 @@ namespace Dorbevo
 
         public void cmdCancel_Click(object sender, RoutedEventArgs e)
         {
-            // Leaves _g0 at Cancel and saves nothing, so every change made in this dialog is
+            // Leaves DialogResult at Cancel and saves nothing, so every change made in this dialog is
             // discarded.
             this.Close();
         }

@@ -61,12 +61,12 @@ namespace Dorbevo
             }
         }
 
-        private void cmdCancel_Click(object? _p0, RoutedEventArgs _p1)
+        private void cmdCancel_Click(object? sender, RoutedEventArgs e)
         {
             this.Close();
         }
 
-        private void cmdOK_Click(object? _p0, RoutedEventArgs _p1)
+        private void cmdOK_Click(object? sender, RoutedEventArgs e)
         {
             // Settings change only here, so Cancel and closing the window leave them as they were.
             // The "!" assumes the check boxes never reach the indeterminate (null) state.
@@ -76,19 +76,19 @@ namespace Dorbevo
             this.Close();
         }
 
-        private void chkRecordProcessByFileAndTime_CheckedChanged(object? _p0, RoutedEventArgs e)
+        private void chkRecordProcessByFileAndTime_CheckedChanged(object? sender, RoutedEventArgs e)
         {
             lblFilesProcessed.IsEnabled = chkRecordProcessByFileAndTime.IsChecked!.Value;
             txtLastConversionProcess.IsEnabled = chkRecordProcessByFileAndTime.IsChecked!.Value;
         }
 
-        private void chkRecordLastLinesParsed_CheckedChanged(object? _p0, RoutedEventArgs e)
+        private void chkRecordLastLinesParsed_CheckedChanged(object? sender, RoutedEventArgs e)
         {
             lblLastLinesParsed.IsEnabled = chkRecordLastLinesParsed.IsChecked!.Value;
             txtLastCancelledConversionLinesParsed.IsEnabled = chkRecordLastLinesParsed.IsChecked!.Value;
         }
 
-        public void linkHelp_Click(object _p0, RoutedEventArgs e)
+        public void linkHelp_Click(object sender, RoutedEventArgs e)
         {
             AppCore.DisplayHelpViaWeb("diagnostic-options");
             // Marks the link as visited once the help topic has been asked for.

@@ -22,7 +22,7 @@ namespace Dorbevo
 
         #region "Drag and Drop"
 
-        public async void txtSnippetSource_DragDrop(object _p0, DragEventArgs e)
+        public async void txtSnippetSource_DragDrop(object sender, DragEventArgs e)
         {
             // Dropping is refused while a conversion runs, since loading a file replaces the
             // snippet source and starts a check of its own.
@@ -77,30 +77,30 @@ namespace Dorbevo
 
         #region "About Menu"
 
-        public async void mnuAbout_Click(object? _p0, RoutedEventArgs _p1)
+        public async void mnuAbout_Click(object? sender, RoutedEventArgs e)
         {
-            winAbout _a = new winAbout();
+            winAbout aboutWindow = new winAbout();
 
-            await _a.ShowDialog(this);
+            await aboutWindow.ShowDialog(this);
         }
 
         #endregion
 
         #region "History Grid"
 
-        private async void ctxCompareConvertedCodeToOriginalCode_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxCompareConvertedCodeToOriginalCode_Click(object? sender, RoutedEventArgs e)
         {
             if (grdHistory.SelectedItems.Count != 1)
                 return;
-            AvaloniaMVVM.ViewModels.HistoryItem _a = (AvaloniaMVVM.ViewModels.HistoryItem)grdHistory.SelectedItem;
+            AvaloniaMVVM.ViewModels.HistoryItem historyItem = (AvaloniaMVVM.ViewModels.HistoryItem)grdHistory.SelectedItem;
 
-            string _originalFile = _a._sourceLocation;
-            string _outputPath = _a._targetLocation;
+            string _originalFile = historyItem._sourceLocation;
+            string _outputPath = historyItem._targetLocation;
 
             await CompareLauncher.LaunchFileCompareDialog(_originalFile, _outputPath);
         }
 
-        private async void ctxViewDestinationFolder_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxViewDestinationFolder_Click(object? sender, RoutedEventArgs e)
         {
             if (grdHistory.SelectedItems.Count == 1)
             {
@@ -128,7 +128,7 @@ namespace Dorbevo
             }
         }
 
-        private async void ctxConversionMessages_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxConversionMessages_Click(object? sender, RoutedEventArgs e)
         {
             if (grdHistory.SelectedItems.Count == 1)
             {
@@ -136,20 +136,20 @@ namespace Dorbevo
             }
         }
 
-        private void ctxDeleteFromList_Click(object? _p0, RoutedEventArgs e)
+        private void ctxDeleteFromList_Click(object? sender, RoutedEventArgs e)
         {
             if (grdHistory.SelectedItems.Count > 0)
             {
                 // Each selected entry is removed by its source location. The grid is refilled only
                 // after the loop, so SelectedItems does not change while it is being enumerated.
-                foreach (object _a in grdHistory.SelectedItems)
-                    ConversionHistory.DeleteFromList(((AvaloniaMVVM.ViewModels.HistoryItem)_a)._sourceLocation);
+                foreach (object selectedItem in grdHistory.SelectedItems)
+                    ConversionHistory.DeleteFromList(((AvaloniaMVVM.ViewModels.HistoryItem)selectedItem)._sourceLocation);
 
                 FillHistory();
             }
         }
 
-        private void ctxClearEntireList_Click(object? _p0, RoutedEventArgs e)
+        private void ctxClearEntireList_Click(object? sender, RoutedEventArgs e)
         {
             ConversionHistory.ClearList();
 
@@ -159,7 +159,7 @@ namespace Dorbevo
 
         #region "Button Clicks"
 
-        private async void cmdFolderBrowse_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdFolderBrowse_Click(object? sender, RoutedEventArgs e)
         {
             if (await CheckForConversionInProgress())
                 return;
@@ -195,7 +195,7 @@ namespace Dorbevo
             }
         }
 
-        private async void cmdOutputFolderBrowse_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdOutputFolderBrowse_Click(object? sender, RoutedEventArgs e)
         {
             if (await CheckForConversionInProgress())
                 return;
@@ -265,7 +265,7 @@ namespace Dorbevo
             }
         }
 
-        private async void cmdConvert_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdConvert_Click(object? sender, RoutedEventArgs e)
         {
             if (await CheckForConversionInProgress())
                 return;
@@ -292,7 +292,7 @@ namespace Dorbevo
             }
         }
 
-        private async void cmdCancel_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdCancel_Click(object? sender, RoutedEventArgs e)
         {
             await CancelConversion();
         }
@@ -329,14 +329,14 @@ namespace Dorbevo
             }
         }
 
-        public void TurnOnProgress(int _p0)
+        public void TurnOnProgress(int maximum)
         {
             SetProgressVisibility(true);
             cmdConvert.IsEnabled = false;
             cmdCancel.IsVisible = true;
             // Maximum is set before Value is reset, and ReviseProgressMaximum can change it later
             // once the real total is known.
-            prgProgress.Maximum = _p0;
+            prgProgress.Maximum = maximum;
             prgProgress.Minimum = 0;
             prgProgress.Value = 0;
         }
@@ -348,35 +348,35 @@ namespace Dorbevo
             cmdCancel.IsVisible = false;
         }
 
-        public void ReviseProgressMaximum(int _p0)
+        public void ReviseProgressMaximum(int maximum)
         {
-            prgProgress.Maximum = _p0;
+            prgProgress.Maximum = maximum;
         }
 
-        public void SetPass(string _p0)
+        public void SetPass(string passName)
         {
             // The pass name is shown with a trailing colon so the file label after it reads as its
             // detail.
-            lblPass.Content = _p0 + ":";
+            lblPass.Content = passName + ":";
         }
 
-        public void SetFile(string _p0)
+        public void SetFile(string fileName)
         {
             int _maxLettersForFileLabel = MaxLettersForProgressFileLabel;
 
-            if (_p0.Length > _maxLettersForFileLabel)
-                lblFile.Content = "... " + _p0.Substring(_p0.Length - _maxLettersForFileLabel).Replace("_", "__");
+            if (fileName.Length > _maxLettersForFileLabel)
+                lblFile.Content = "... " + fileName.Substring(fileName.Length - _maxLettersForFileLabel).Replace("_", "__");
             else
-                lblFile.Content = _p0.Replace("_", "__");
+                lblFile.Content = fileName.Replace("_", "__");
         }
 
-        public void SetProgress(int _p0)
+        public void SetProgress(int value)
         {
             // Any exception raised while setting the progress value is swallowed, so a bad
             // progress report never interrupts a conversion.
             try
             {
-                prgProgress.Value = _p0;
+                prgProgress.Value = value;
             }
             catch { }
         }
@@ -405,7 +405,7 @@ namespace Dorbevo
             }
         }
 
-        private void txtTarget_DoubleTapped(object? _p0, TappedEventArgs e)
+        private void txtTarget_DoubleTapped(object? sender, TappedEventArgs e)
         {
             // Double-tapping an empty target box fills in a suggested path: the source location
             // followed by " - " and the platform's long name. A target box that already has text
@@ -449,7 +449,7 @@ namespace Dorbevo
 
         #region "Find"
 
-        private async void tbFind_Click(object? _p0, RoutedEventArgs e)
+        private async void tbFind_Click(object? sender, RoutedEventArgs e)
         {
             // Find searches whichever text box had focus last: the original code if the snippet
             // source did, otherwise the converted code.
@@ -511,7 +511,7 @@ namespace Dorbevo
             }
         }
 
-        private async void ctxInsertFile_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxInsertFile_Click(object? sender, RoutedEventArgs e)
         {
             await InsertFileClick();
         }
@@ -520,33 +520,33 @@ namespace Dorbevo
 
         #region "Source Snippet Context Menu"
 
-        private async void ctxCancelConversion_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxCancelConversion_Click(object? sender, RoutedEventArgs e)
         {
             await CancelConversion();
         }
 
-        private void ctxSourceClear_Click(object? _p0, RoutedEventArgs e)
+        private void ctxSourceClear_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetSource.Clear();
             txtSnippetSource.Focus();
         }
 
-        private void ctxSourceCut_Click(object? _p0, RoutedEventArgs e)
+        private void ctxSourceCut_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetSource.Cut();
         }
 
-        private void ctxSourceCopy_Click(object? _p0, RoutedEventArgs e)
+        private void ctxSourceCopy_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetSource.Copy();
         }
 
-        private void ctxSourcePaste_Click(object? _p0, RoutedEventArgs e)
+        private void ctxSourcePaste_Click(object? sender, RoutedEventArgs e)
         {
             PasteClick();
         }
 
-        private void ctxSourceUndo_Click(object? _p0, RoutedEventArgs e)
+        private void ctxSourceUndo_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetSource.Undo();
         }
@@ -554,17 +554,17 @@ namespace Dorbevo
 
         #region "Converted Code Context Menu"
 
-        private void ctxOutputCopyAll_Click(object? _p0, RoutedEventArgs e)
+        private void ctxOutputCopyAll_Click(object? sender, RoutedEventArgs e)
         {
             CopyAllOutput();
         }
 
-        private void mnuCopyAllConvertedCodeViaMainMenu_Click(object? _p0, RoutedEventArgs e)
+        private void mnuCopyAllConvertedCodeViaMainMenu_Click(object? sender, RoutedEventArgs e)
         {
             CopyAllOutput();
         }
 
-        private void cmdOutputCopyAll_Click(object? _p0, RoutedEventArgs e)
+        private void cmdOutputCopyAll_Click(object? sender, RoutedEventArgs e)
         {
             CopyAllOutput();
         }
@@ -575,24 +575,24 @@ namespace Dorbevo
             txtSnippetOutput.Copy();
         }
 
-        private void ctxOutputClear_Click(object? _p0, RoutedEventArgs e)
+        private void ctxOutputClear_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetOutput.Clear();
             EnableOutputCodeActions();
         }
 
-        private void ctxOutputCopySelected_Click(object? _p0, RoutedEventArgs e)
+        private void ctxOutputCopySelected_Click(object? sender, RoutedEventArgs e)
         {
             txtSnippetOutput.Copy();
         }
 
 
-        private async void ctxOutputSave_Click(object? _p0, RoutedEventArgs e)
+        private async void ctxOutputSave_Click(object? sender, RoutedEventArgs e)
         {
             await SaveSnippetClick();
         }
 
-        public async void ctxConvertSnippet_Click(object? _p0, RoutedEventArgs e)
+        public async void ctxConvertSnippet_Click(object? sender, RoutedEventArgs e)
         {
             await ConvertSnippetClick();
         }
@@ -641,48 +641,48 @@ namespace Dorbevo
 
         #region "Toolbar Buttons"
 
-        private async void tbCancel_Click(object? _p0, RoutedEventArgs e)
+        private async void tbCancel_Click(object? sender, RoutedEventArgs e)
         {
             await CancelConversion();
         }
 
-        private void tbPaste_Click(object? _p0, RoutedEventArgs e)
+        private void tbPaste_Click(object? sender, RoutedEventArgs e)
         {
             PasteClick();
         }
 
-        private async void tbInsertFile_Click(object? _p0, RoutedEventArgs e)
+        private async void tbInsertFile_Click(object? sender, RoutedEventArgs e)
         {
             await InsertFileClick();
         }
 
-        private void tbCopyAllConvertedCode_Click(object? _p0, RoutedEventArgs e)
+        private void tbCopyAllConvertedCode_Click(object? sender, RoutedEventArgs e)
         {
             CopyAllOutput();
         }
 
-        private void tbErase_Click(object? _p0, RoutedEventArgs e)
+        private void tbErase_Click(object? sender, RoutedEventArgs e)
         {
             ClearClick();
         }
 
 
-        private async void tbSave_Click(object? _p0, RoutedEventArgs e)
+        private async void tbSave_Click(object? sender, RoutedEventArgs e)
         {
             await SaveSnippetClick();
         }
 
-        private void tbHelp_Click(object? _p0, RoutedEventArgs e)
+        private void tbHelp_Click(object? sender, RoutedEventArgs e)
         {
             HelpViaToolbarClick();
         }
 
-        private async void tbNewBuild_Click(object? _p0, RoutedEventArgs e)
+        private async void tbNewBuild_Click(object? sender, RoutedEventArgs e)
         {
             await InstallLatestBuild();
         }
 
-        private async void tbConvert_Click(object? _p0, RoutedEventArgs e)
+        private async void tbConvert_Click(object? sender, RoutedEventArgs e)
         {
             if (await CheckForConversionInProgress())
                 return;
@@ -704,7 +704,7 @@ namespace Dorbevo
 
         #region "File Menu"
 
-        private async void mnuSave_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuSave_Click(object? sender, RoutedEventArgs e)
         {
             // The IsEnabled check stops the action when the handler is reached by a route other
             // than a normal click, such as a shortcut while the item is disabled.
@@ -714,7 +714,7 @@ namespace Dorbevo
             await SaveSnippetClick();
         }
 
-        private void mnuExit_Click(object? _p0, RoutedEventArgs e)
+        private void mnuExit_Click(object? sender, RoutedEventArgs e)
         {
             this.Close();
         }
@@ -722,7 +722,7 @@ namespace Dorbevo
 
         #region "Edit Menu"
 
-        private void mnuCut_Click(object? _p0, RoutedEventArgs e)
+        private void mnuCut_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuCut.IsEnabled)
                 return;
@@ -730,7 +730,7 @@ namespace Dorbevo
             txtSnippetSource.Cut();
         }
 
-        private void mnuCopy_Click(object? _p0, RoutedEventArgs e)
+        private void mnuCopy_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuCopy.IsEnabled)
                 return;
@@ -743,7 +743,7 @@ namespace Dorbevo
                 txtSnippetOutput.Copy();
         }
 
-        private void mnuPaste_Click(object? _p0, RoutedEventArgs e)
+        private void mnuPaste_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuPaste.IsEnabled)
                 return;
@@ -751,7 +751,7 @@ namespace Dorbevo
             PasteClick();
         }
 
-        private void mnuUndo_Click(object? _p0, RoutedEventArgs e)
+        private void mnuUndo_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuUndo.IsEnabled)
                 return;
@@ -759,13 +759,13 @@ namespace Dorbevo
             txtSnippetSource.Undo();
         }
 
-        private void mnuClear_Click(object? _p0, RoutedEventArgs e)
+        private void mnuClear_Click(object? sender, RoutedEventArgs e)
         {
             ClearClick();
         }
 
 
-        private async void mnuEditMenuInsertFile_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuEditMenuInsertFile_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuEditMenuInsertFile.IsEnabled)
                 return;
@@ -773,7 +773,7 @@ namespace Dorbevo
             await InsertFileClick();
         }
 
-        private async void mnuFileMenuInsertFile_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuFileMenuInsertFile_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuFileMenuInsertFile.IsEnabled)
                 return;
@@ -785,7 +785,7 @@ namespace Dorbevo
 
         #region "Find"
 
-        private async void mnuFind_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuFind_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuFind.IsEnabled)
                 return;
@@ -802,7 +802,7 @@ namespace Dorbevo
             EnableFindAgain();
         }
 
-        private async void mnuFindAgain_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuFindAgain_Click(object? sender, RoutedEventArgs e)
         {
             // Find Again runs only while a search is paused, meaning a previous Find is still
             // waiting to continue.
@@ -821,7 +821,7 @@ namespace Dorbevo
         #endregion
         #region "Convert Menu"
 
-        private async void mnuConvertFolder_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuConvertFolder_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuConvertFolder.IsEnabled)
                 return;
@@ -841,7 +841,7 @@ namespace Dorbevo
             FillHistory();
         }
 
-        private async void mnuConvertSnippet_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuConvertSnippet_Click(object? sender, RoutedEventArgs e)
         {
             if (!mnuConvertSnippet.IsEnabled)
                 return;
@@ -852,33 +852,33 @@ namespace Dorbevo
 
         #region "Help and About"
 
-        private void mnuHelp_Click(object? _p0, RoutedEventArgs e)
+        private void mnuHelp_Click(object? sender, RoutedEventArgs e)
         {
             AppCore.DisplayHelpViaWeb("");
         }
 
-        private void mnuWebSite_Click(object? _p0, RoutedEventArgs e)
+        private void mnuWebSite_Click(object? sender, RoutedEventArgs e)
         {
             UpdateChecker.OpenUrl(AppCore.URLWebSiteWinMain);
         }
 
-        private void mnuContactSupport_Click(object? _p0, RoutedEventArgs e)
+        private void mnuContactSupport_Click(object? sender, RoutedEventArgs e)
         {
             AppCore.EmailSupport();
         }
 
-        private void tbPurchase_Click(object? _p0, RoutedEventArgs e)
+        private void tbPurchase_Click(object? sender, RoutedEventArgs e)
         {
             UpdateChecker.OpenUrl(AppCore._purchaseURL);
         }
 
-        private void mnuPurchase_Click(object? _p0, RoutedEventArgs e)
+        private void mnuPurchase_Click(object? sender, RoutedEventArgs e)
         {
             UpdateChecker.OpenUrl(AppCore._purchaseURL);
         }
 
         [System.Diagnostics.DebuggerHidden()]
-        private async void mnuUnlockPremiumEdition_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuUnlockPremiumEdition_Click(object? sender, RoutedEventArgs e)
         {
             winRegDetails _a = new winRegDetails();
 
@@ -894,31 +894,31 @@ namespace Dorbevo
 
         #region "Code Formatting"
 
-        private async void SourceFont_Click(object? _p0, RoutedEventArgs e)
+        private async void SourceFont_Click(object? sender, RoutedEventArgs e)
         {
-            winFontDialog _a = new winFontDialog("Source Font", txtSnippetSource.FontFamily.Name, (int)txtSnippetSource.FontSize);
-            await _a.ShowDialog(this);
+            winFontDialog fontDialog = new winFontDialog("Source Font", txtSnippetSource.FontFamily.Name, (int)txtSnippetSource.FontSize);
+            await fontDialog.ShowDialog(this);
 
             // An empty font name means the dialog was cancelled, and the current font is kept. A
             // chosen font is applied and then saved so it lasts across sessions.
-            if (_a._selectedFontName.Length > 0)
+            if (fontDialog._selectedFontName.Length > 0)
             {
-                txtSnippetSource.FontFamily = new Avalonia.Media.FontFamily(_a._selectedFontName);
-                txtSnippetSource.FontSize = _a._selectedFontSize;
-                FontSettings.WriteSourceCodeSettings(_a._selectedFontName, _a._selectedFontSize);
+                txtSnippetSource.FontFamily = new Avalonia.Media.FontFamily(fontDialog._selectedFontName);
+                txtSnippetSource.FontSize = fontDialog._selectedFontSize;
+                FontSettings.WriteSourceCodeSettings(fontDialog._selectedFontName, fontDialog._selectedFontSize);
             }
         }
 
-        private async void OutputFont_Click(object? _p0, RoutedEventArgs e)
+        private async void OutputFont_Click(object? sender, RoutedEventArgs e)
         {
-            winFontDialog _a = new winFontDialog("Output Font", txtSnippetOutput.FontFamily.Name, (int)txtSnippetOutput.FontSize);
-            await _a.ShowDialog(this);
+            winFontDialog fontDialog = new winFontDialog("Output Font", txtSnippetOutput.FontFamily.Name, (int)txtSnippetOutput.FontSize);
+            await fontDialog.ShowDialog(this);
 
-            if (_a._selectedFontName.Length > 0)
+            if (fontDialog._selectedFontName.Length > 0)
             {
-                txtSnippetOutput.FontFamily = new Avalonia.Media.FontFamily(_a._selectedFontName);
-                txtSnippetOutput.FontSize = _a._selectedFontSize;
-                FontSettings.WriteConvertedCodeSettings(_a._selectedFontName, _a._selectedFontSize);
+                txtSnippetOutput.FontFamily = new Avalonia.Media.FontFamily(fontDialog._selectedFontName);
+                txtSnippetOutput.FontSize = fontDialog._selectedFontSize;
+                FontSettings.WriteConvertedCodeSettings(fontDialog._selectedFontName, fontDialog._selectedFontSize);
             }
         }
         #endregion
@@ -951,29 +951,29 @@ namespace Dorbevo
             SetMainCaption();
         }
 
-        private async void mnuEULA_Click(object? _p0, RoutedEventArgs e)
+        private async void mnuEULA_Click(object? sender, RoutedEventArgs e)
         {
-            winEUA _a = new winEUA(true);
+            winEUA agreementWindow = new winEUA(true);
 
-            await _a.ShowDialog(this);
+            await agreementWindow.ShowDialog(this);
         }
 
-        private async void cmdInsertFile_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdInsertFile_Click(object? sender, RoutedEventArgs e)
         {
             await InsertFileClick();
         }
 
-        private async void cmdConvertSnippet_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdConvertSnippet_Click(object? sender, RoutedEventArgs e)
         {
             await ConvertSnippetClick();
         }
 
-        private async void cmdSaveSnippet_Click(object? _p0, RoutedEventArgs e)
+        private async void cmdSaveSnippet_Click(object? sender, RoutedEventArgs e)
         {
             await SaveSnippetClick();
         }
 
-        private void txtSnippetSource_TextChanged(object? _p0, TextChangedEventArgs e)
+        private void txtSnippetSource_TextChanged(object? sender, TextChangedEventArgs e)
         {
             // Text changes made before the window finishes loading, such as restoring saved
             // content, do not enable actions or Undo.
@@ -988,7 +988,7 @@ namespace Dorbevo
             }
         }
 
-        private void txtSnippetSource_GotFocus(object? _p0, GotFocusEventArgs e)
+        private void txtSnippetSource_GotFocus(object? sender, GotFocusEventArgs e)
         {
             _lastFocusWasSnippetSource = true;
 
@@ -998,13 +998,13 @@ namespace Dorbevo
             txtSnippetOutput.ContextMenu.IsEnabled = false;
         }
 
-        private void txtSnippetSource_PointerEntered(object? _p0, PointerEventArgs e)
+        private void txtSnippetSource_PointerEntered(object? sender, PointerEventArgs e)
         {
             txtSnippetSource.ContextMenu.IsEnabled = true;
             txtSnippetOutput.ContextMenu.IsEnabled = false;
         }
 
-        private void txtSnippetOutput_GotFocus(object? _p0, GotFocusEventArgs e)
+        private void txtSnippetOutput_GotFocus(object? sender, GotFocusEventArgs e)
         {
             _lastFocusWasSnippetSource = false;
 
@@ -1012,7 +1012,7 @@ namespace Dorbevo
             txtSnippetSource.ContextMenu.IsEnabled = false;
         }
 
-        private void txtSnippetOutput_PointerEntered(object? _p0, PointerEventArgs e)
+        private void txtSnippetOutput_PointerEntered(object? sender, PointerEventArgs e)
         {
             txtSnippetOutput.ContextMenu.IsEnabled = true;
             txtSnippetSource.ContextMenu.IsEnabled = false;

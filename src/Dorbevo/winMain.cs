@@ -102,7 +102,7 @@ namespace Dorbevo
     /// sets _originalScrollEventActive before moving the output. The output handler clears it and
     /// returns, so the two viewers never keep scrolling each other back and forth.
     /// </summary>
-    private void txtSnippetSource_OnScrollChanged(object _p0, ScrollChangedEventArgs e)
+    private void txtSnippetSource_OnScrollChanged(object sender, ScrollChangedEventArgs e)
     {
       if (_convertedScrollEventActive)
       {
@@ -129,7 +129,7 @@ namespace Dorbevo
     /// <summary>
     /// Mirror of the source handler, with the roles of the two flags swapped.
     /// </summary>
-    private void txtSnippetOutput_OnScrollChanged(object _p0, ScrollChangedEventArgs e)
+    private void txtSnippetOutput_OnScrollChanged(object sender, ScrollChangedEventArgs e)
     {
       if (_originalScrollEventActive)
       {
@@ -151,7 +151,7 @@ namespace Dorbevo
       }
     }
 
-    private void tabMain_SelectionChanged(object _p0, SelectionChangedEventArgs e)
+    private void tabMain_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
       CustomizeMenuAndToolbarForSelectedTab();
     }
@@ -226,10 +226,10 @@ namespace Dorbevo
     /// <summary>
     /// Convert and Cancel are always set to opposite enabled states.
     /// </summary>
-    private void ToggleConvertAndCancelToolbarIcons(bool _p0)
+    private void ToggleConvertAndCancelToolbarIcons(bool convertEnabled)
     {
-      tbConvert.IsEnabled = _p0;
-      tbCancel.IsEnabled = !_p0;
+      tbConvert.IsEnabled = convertEnabled;
+      tbCancel.IsEnabled = !convertEnabled;
     }
 
     public void EnableFindAgain()
@@ -262,18 +262,18 @@ namespace Dorbevo
       EnableFolderTabFunctions(true);
     }
 
-    private void EnableFolderTabFunctions(bool _p0)
+    private void EnableFolderTabFunctions(bool enabled)
     {
       if (AppCore.IsPremiumEdition || AppCore.IsTestMode)
       {
         // The group command is enabled only when the group menu has entries.
-        if (_p0)
+        if (enabled)
           mnuConvertGroup.IsEnabled = mnuConvertGroup.Items.Count > 0;
         else
           mnuConvertGroup.IsEnabled = false;
       }
 
-      if (_p0)
+      if (enabled)
       {
         tbConvert.IsEnabled = true;
         tbErase.IsEnabled = true;

@@ -19,7 +19,7 @@ internal partial class winMain: Window
 
     private async Task CheckNotRespondingAsync()
     {
-        bool isNotResponding = default(bool);
+        bool isNotResponding = false;
         AppCore.CheckNotResponding(ref isNotResponding);
 
         if (isNotResponding)
@@ -47,7 +47,7 @@ internal partial class winMain: Window
             // Declining skips the import entirely, leaving the current options unchanged.
             if (await MessageDialogs.AskYesNo(this, "The existing options will be overwritten - continue?"))
             {
-                bool isInvalidFormat = default(bool);
+                bool isInvalidFormat = false;
                 // The flag starts false, so the format message appears only when this call sets
                 // it.
                 OptionsFile.Import(fileName, ref isInvalidFormat);
