@@ -36,8 +36,8 @@ namespace Dorbevo
             Task check = Task.Run(() =>
             {
                 UpdateChecker.CheckForUpdates();
-                AppCore.showUpdate = UpdateChecker.LatestBuildDate > System.DateTime.Parse(AppCore.InstalledCopyBuildDate);
-                AppCore.updateAvailable = UpdateChecker.IsUpdateFlagged(AppCore.Version, AppCore.ProductName);
+                AppCore.ShowUpdate = UpdateChecker.LatestBuildDate > System.DateTime.Parse(AppCore.InstalledCopyBuildDate);
+                AppCore.UpdateAvailable = UpdateChecker.IsUpdateFlagged(AppCore.Version, AppCore.ProductName);
             });
             await Task.WhenAny(check, Task.Delay(5000));
             desktop.MainWindow = new winMain();

@@ -31,7 +31,7 @@ internal static class Form_Main
         // The ASP check is a quick substring test on the whole source first, then a per-line test
         // that skips blank and comment lines and strips excluded strings, so a mention inside a
         // comment or string literal does not trigger the refusal.
-        if (AppCore.isASP || AppCore.isPHP)
+        if (AppCore.IsASP || AppCore.IsPHP)
         {
             if (TextUtilities.IndexOf(sourceCode, "page language") > -1 || TextUtilities.IndexOf(sourceCode, "script language") > -1)
             {

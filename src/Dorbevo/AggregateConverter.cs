@@ -27,7 +27,7 @@ namespace AggregateConverterAvalonia
             if (!Directory.Exists(sourceFolder))
                 return await Refuse(silent, "The " + AppCore.SourceLanguageName + " source folder specified was not found.");
             if (targetFolder.Length == 0)
-                return await Refuse(silent, "Enter the " + AppCore.targetLanguage + " output folder.");
+                return await Refuse(silent, "Enter the " + AppCore.TargetLanguageName + " output folder.");
             string fullSource = Path.GetFullPath(sourceFolder).TrimEnd(Path.DirectorySeparatorChar);
             string fullTarget = Path.GetFullPath(targetFolder).TrimEnd(Path.DirectorySeparatorChar);
             if (string.Equals(fullSource, fullTarget, StringComparison.Ordinal) || fullTarget.StartsWith(fullSource + Path.DirectorySeparatorChar, StringComparison.Ordinal))
@@ -60,7 +60,7 @@ namespace AggregateConverterAvalonia
                 {
                     string relative = codeFiles[i].Substring(fullSource.Length + 1);
                     window.SetFile(relative);
-                    string output = Path.Combine(fullTarget, Path.ChangeExtension(relative, AppCore._outputCodeFileExtension));
+                    string output = Path.Combine(fullTarget, Path.ChangeExtension(relative, AppCore.OutputCodeFileExtension));
                     var time = System.Diagnostics.Stopwatch.StartNew();
                     messages += await Task.Run(() => ConvertFile(codeFiles[i], output));
                     // The helper classes and main function that the file used go beside it.
@@ -116,7 +116,7 @@ namespace AggregateConverterAvalonia
 
         private static bool IsCodeFile(string path)
         {
-            return string.Equals(Path.GetExtension(path), AppCore._sourceCodeFileExtension, StringComparison.OrdinalIgnoreCase);
+            return string.Equals(Path.GetExtension(path), AppCore.SourceCodeFileExtension, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

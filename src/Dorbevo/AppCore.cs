@@ -13,34 +13,34 @@ namespace Dorbevo
         public const string ProductName = "Java to Python Converter";
         public const string CompanyName = "Dorbevo Software Solutions";
         public const string SourceLanguageName = "Java";
-        public const string targetLanguage = "Python";
-        public const string languageLower = "java";
-        public const string _sourceCodeFileExtension = ".java";
-        public const string _outputCodeFileExtension = ".py";
-        public const string _projectFileExtension = ".pyproj";
+        public const string TargetLanguageName = "Python";
+        public const string SourceLanguageLower = "java";
+        public const string SourceCodeFileExtension = ".java";
+        public const string OutputCodeFileExtension = ".py";
+        public const string ProjectFileExtension = ".pyproj";
 
         public static string Version => typeof(AppCore).Assembly.GetName().Version.ToString();
 
         // This converter reads Java and writes Python: no VB on either side, no properties in the
         // source, hash comments in the output, and no ASP or PHP pages.
-        public const bool mbVBInput = false;
-        public const bool mbVBOutput = false;
+        public const bool IsVBInput = false;
+        public const bool IsVBOutput = false;
         public const bool SourceHasNoProperties = true;
-        public const bool usesHashComments = true;
-        public const bool isASP = false;
-        public const bool isPHP = false;
+        public const bool UsesHashComments = true;
+        public const bool IsASP = false;
+        public const bool IsPHP = false;
 
         // Project and solution conversion belong to other converters of the family.
         public const bool _jproject = false;
         public const bool _jprojectForm = false;
         public const bool _jsolution = false;
         public const bool _jsolutionForm = false;
-        public const bool projectConversionEnabled = false;
-        public const bool solutionConversionEnabled = false;
-        public const bool canUseMultipleLanguageProjects = false;
+        public const bool ProjectConversionEnabled = false;
+        public const bool SolutionConversionEnabled = false;
+        public const bool CanUseMultipleLanguageProjects = false;
         public const bool csIsEnterpriseMultipleLanguageProjectsOnly = false;
 
-        public static string appData
+        public static string AppDataFolder
         {
             get
             {
@@ -63,8 +63,8 @@ namespace Dorbevo
         /// <summary>
         /// Set by the update check when the site names a build newer than this one.
         /// </summary>
-        public static bool updateAvailable;
-        public static bool showUpdate;
+        public static bool UpdateAvailable;
+        public static bool ShowUpdate;
 
         /// <summary>
         /// Counts the sample conversions made in the free edition.

@@ -32,9 +32,9 @@ namespace Dorbevo
                 return new[] { new KeyValuePair<string, string>(original, converted) };
             if (!Directory.Exists(original) || !Directory.Exists(converted))
                 return new KeyValuePair<string, string>[0];
-            return Directory.EnumerateFiles(original, "*" + AppCore._sourceCodeFileExtension, SearchOption.AllDirectories)
+            return Directory.EnumerateFiles(original, "*" + AppCore.SourceCodeFileExtension, SearchOption.AllDirectories)
                 .OrderBy(f => f)
-                .Select(f => new KeyValuePair<string, string>(f, Path.Combine(converted, Path.ChangeExtension(f.Substring(original.Length).TrimStart('/', '\\'), AppCore._outputCodeFileExtension))))
+                .Select(f => new KeyValuePair<string, string>(f, Path.Combine(converted, Path.ChangeExtension(f.Substring(original.Length).TrimStart('/', '\\'), AppCore.OutputCodeFileExtension))))
                 .Where(p => File.Exists(p.Value))
                 .ToList();
         }
@@ -46,7 +46,7 @@ namespace Dorbevo
                 await MessageDialogs.ShowMessage(Program.MainWindow, "The path " + folder + " was not found.");
                 return;
             }
-            List<string> files = Directory.EnumerateFiles(folder, "*" + AppCore._outputCodeFileExtension, SearchOption.AllDirectories).OrderBy(f => f).ToList();
+            List<string> files = Directory.EnumerateFiles(folder, "*" + AppCore.OutputCodeFileExtension, SearchOption.AllDirectories).OrderBy(f => f).ToList();
             var viewModel = new RemainingMessagesViewModel(files, out bool noMessages);
             if (noMessages)
                 await MessageDialogs.ShowMessage(Program.MainWindow, "There are no remaining conversion messages for this item.");

@@ -12,7 +12,7 @@ namespace Dorbevo
     /// </summary>
     internal static class ConversionHistory
     {
-        private static string HistoryFile => Path.Combine(AppCore.appData, "history.txt");
+        private static string HistoryFile => Path.Combine(AppCore.AppDataFolder, "history.txt");
 
         public static IEnumerable<string[]> Entries
         {

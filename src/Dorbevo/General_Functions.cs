@@ -24,9 +24,9 @@ namespace Dorbevo
             set { DorbevoSettings.SetBoolean("record_last_cancelled_conversion_lines_parsed", value); }
         }
 
-        public static string _Last_Conversion_Process_File_Name => Path.Combine(AppCore.appData, "last_conversion_process.txt");
+        public static string _Last_Conversion_Process_File_Name => Path.Combine(AppCore.AppDataFolder, "last_conversion_process.txt");
 
-        public static string _Last_Cancelled_Conversion_File_Name => Path.Combine(AppCore.appData, "last_cancelled_conversion_lines_parsed.txt");
+        public static string _Last_Cancelled_Conversion_File_Name => Path.Combine(AppCore.AppDataFolder, "last_cancelled_conversion_lines_parsed.txt");
 
         private static readonly StringBuilder _process = new StringBuilder();
         private static readonly StringBuilder _linesParsed = new StringBuilder();

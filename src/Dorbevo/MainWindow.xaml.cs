@@ -193,7 +193,7 @@ namespace Dorbevo
 
             // The launch-project entry is only updated in editions with project or solution
             // conversion. Otherwise it keeps its current state.
-            if (AppCore.projectConversionEnabled || AppCore.solutionConversionEnabled)
+            if (AppCore.ProjectConversionEnabled || AppCore.SolutionConversionEnabled)
             {
                 if (oneSelected)
                 {
@@ -202,7 +202,7 @@ namespace Dorbevo
                     // current language's extension.
                     ctxLaunchProject.IsEnabled =
                         LibCommon.FileService.HasFile(destination, destination.Length - 1, ".sln", false, false)
-                        || LibCommon.FileService.HasFile(destination, destination.Length - 1, AppCore.languageLower, false, false);
+                        || LibCommon.FileService.HasFile(destination, destination.Length - 1, AppCore.SourceLanguageLower, false, false);
                 }
                 else
                 {
@@ -345,7 +345,7 @@ namespace Dorbevo
 
             grdHistory.Columns[0].Header = "Original " + AppCore.SourceLanguageName + " Source";
 
-            grdHistory.Columns[1].Header = "Converted " + AppCore.targetLanguage + " Results";
+            grdHistory.Columns[1].Header = "Converted " + AppCore.TargetLanguageName + " Results";
 
             if (_bannedRegCode.Length > 0)
             {
@@ -378,7 +378,7 @@ namespace Dorbevo
                 }
                 // The update notice only shows when no expiry warning is pending, so at most one
                 // of these two popups appears. It is never shown when re-registration is required.
-                if (!licenseExpiringSoon && AppCore.updateAvailable)
+                if (!licenseExpiringSoon && AppCore.UpdateAvailable)
                 {
                     showUpdateAvailablePopupNotification = true;
                 }
@@ -429,7 +429,7 @@ namespace Dorbevo
         {
             if (tabMain.SelectedIndex == 0)
             {
-                if (AppCore.canUseMultipleLanguageProjects || AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
+                if (AppCore.CanUseMultipleLanguageProjects || AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
                     txtProjectSource.Text = "";
                 txtFolderSource.Text = "";
                 txtTarget.Text = "";
@@ -528,7 +528,7 @@ namespace Dorbevo
             {
                 // In editions with multi-language projects, a non-empty source switches the radio
                 // back to folder mode. An empty value leaves the current mode alone.
-                if (AppCore.canUseMultipleLanguageProjects || AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
+                if (AppCore.CanUseMultipleLanguageProjects || AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
                 {
                     if (value.Length > 0)
                     {
@@ -578,7 +578,7 @@ namespace Dorbevo
             txtProjectSource.IsVisible = false;
             cmdProjectBrowse.IsVisible = false;
             lblSource.Content = AppCore.SourceLanguageName + " source folder";
-            lblTarget.Content = AppCore.targetLanguage + " output folder";
+            lblTarget.Content = AppCore.TargetLanguageName + " output folder";
 
             SetProgressVisibility(false);
             cmdCancel.IsVisible = false;
@@ -615,7 +615,7 @@ namespace Dorbevo
 
         private static void WriteTraceFile(string strace, Exception e = null)
         {
-            string path = AppCore.appData + Path.DirectorySeparatorChar + "trace.txt";
+            string path = AppCore.AppDataFolder + Path.DirectorySeparatorChar + "trace.txt";
             // Any old trace file is deleted, so only the most recent failure is kept.
             if (File.Exists(path)) File.Delete(path);
             if (e != null)
@@ -653,7 +653,7 @@ namespace Dorbevo
             mnuBackupAndResetToDefault.Click += BackupAndResetOptionsToDefault_Click;
 
             // customization
-            if (!AppCore.canUseMultipleLanguageProjects && !AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
+            if (!AppCore.CanUseMultipleLanguageProjects && !AppCore.csIsEnterpriseMultipleLanguageProjectsOnly)
             {
                 mnuConvertProject.IsVisible = false;
                 mnuConvertGroup.IsVisible = false;
@@ -668,7 +668,7 @@ namespace Dorbevo
 
             // The update toolbar button and the updates menu item are only shown when AppCore
             // allows updates.
-            bool soft = AppCore.showUpdate;
+            bool soft = AppCore.ShowUpdate;
             tbNewBuild.IsVisible = soft;
             mnuUpdates.IsEnabled = soft;
 

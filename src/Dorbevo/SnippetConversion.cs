@@ -49,7 +49,7 @@ namespace Dorbevo
 {
     /// <summary>
     /// The page-script check of the snippet gate, for converters whose source can be an ASP or PHP
-    /// page; this converter's source never is (AppCore.isASP and isPHP are false).
+    /// page; this converter's source never is (AppCore.IsASP and IsPHP are false).
     /// </summary>
     internal static class FormCustomCodeConversion
     {

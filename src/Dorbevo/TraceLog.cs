@@ -50,7 +50,7 @@ namespace Dorbevo
 
         public static string GetOrCreateLogFilePath()
         {
-            return Path.Combine(AppCore.appData, "log.txt");
+            return Path.Combine(AppCore.AppDataFolder, "log.txt");
         }
     }
 

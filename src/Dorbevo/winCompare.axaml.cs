@@ -20,7 +20,7 @@ namespace Dorbevo
 
         public winCompare(string original, string converted) : this()
         {
-            Title = "Compare " + AppCore.SourceLanguageName + " and " + AppCore.targetLanguage + " Code - " + AppCore.ProductName;
+            Title = "Compare " + AppCore.SourceLanguageName + " and " + AppCore.TargetLanguageName + " Code - " + AppCore.ProductName;
             _pairs.AddRange(CompareLauncher.FilePairs(original, converted));
             lstFiles.ItemsSource = _pairs.Select(p => File.Exists(original) ? Path.GetFileName(p.Key) : p.Key.Substring(original.Length).TrimStart('/', '\\')).ToList();
             lstFiles.IsVisible = _pairs.Count > 1;

@@ -111,7 +111,7 @@ namespace Dorbevo
                 // destination is treated as a folder.
                 if (AppCore._jsolutionForm || AppCore._jsolution)
                 {
-                    if (_destination.EndsWith(".sln", StringComparison.OrdinalIgnoreCase) || _destination.EndsWith(AppCore._projectFileExtension, StringComparison.OrdinalIgnoreCase))
+                    if (_destination.EndsWith(".sln", StringComparison.OrdinalIgnoreCase) || _destination.EndsWith(AppCore.ProjectFileExtension, StringComparison.OrdinalIgnoreCase))
                     {
                         await AppCore.BrowseItem(_destination);
                     }
@@ -224,9 +224,9 @@ namespace Dorbevo
 
                     string _dialogTitle;
                     if (AppCore._jsolutionForm || AppCore._jsolution)
-                        _dialogTitle = "Select the location for the converted " + AppCore.targetLanguage + " project or solution";
+                        _dialogTitle = "Select the location for the converted " + AppCore.TargetLanguageName + " project or solution";
                     else
-                        _dialogTitle = "Select the location for the converted " + AppCore.targetLanguage + " project";
+                        _dialogTitle = "Select the location for the converted " + AppCore.TargetLanguageName + " project";
 
                     string _outputFolder = await MessageDialogs.ShowFolderAsync(_dialogTitle, _initialDir, this);
 
@@ -256,7 +256,7 @@ namespace Dorbevo
                     _initialDir = "";
                 }
 
-                string _outputFolder = await MessageDialogs.ShowFolderAsync("Select the location for the converted " + AppCore.targetLanguage + " files", _initialDir, this);
+                string _outputFolder = await MessageDialogs.ShowFolderAsync("Select the location for the converted " + AppCore.TargetLanguageName + " files", _initialDir, this);
 
                 if (_outputFolder.Length > 0)
                 {
@@ -424,7 +424,7 @@ namespace Dorbevo
                         {
                             if (System.IO.File.Exists(_projectName))
                             {
-                                txtTarget.Text = Path.GetDirectoryName(_projectName) + " - " + AppCore.targetLanguage;
+                                txtTarget.Text = Path.GetDirectoryName(_projectName) + " - " + AppCore.TargetLanguageName;
                             }
                         }
                         return;
@@ -436,7 +436,7 @@ namespace Dorbevo
                     string _folderSource = txtFolderSource.Text.Trim().TrimEnd(new char[] { '\\', '/', ' ' });
                     if (System.IO.Directory.Exists(_folderSource))
                     {
-                        txtTarget.Text = _folderSource + " - " + AppCore.targetLanguage;
+                        txtTarget.Text = _folderSource + " - " + AppCore.TargetLanguageName;
                     }
                 }
             }
@@ -481,7 +481,7 @@ namespace Dorbevo
             if (tabMain.SelectedIndex == 1)
             {
                 var _filters = new System.Collections.Generic.List<FileFilter>();
-                _filters.Add(new FileFilter("Source Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._sourceCodeFileExtension }));
+                _filters.Add(new FileFilter("Source Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore.SourceCodeFileExtension }));
                 _filters.Add(new FileFilter("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
 
                 string _initialDir = global::Java_to_Python_Studio.Properties.Settings.Default.LastUsedSnippetSourceFolder;
@@ -603,10 +603,10 @@ namespace Dorbevo
         private async Task SaveSnippetClick()
         {
             var _filters = new System.Collections.Generic.List<FileFilter>();
-            _filters.Add(new FileFilter(AppCore.targetLanguage + " Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore._outputCodeFileExtension }));
+            _filters.Add(new FileFilter(AppCore.TargetLanguageName + " Code Files", new System.Collections.Generic.List<string>() { "*" + AppCore.OutputCodeFileExtension }));
             _filters.Add(new FileFilter("All Files", new System.Collections.Generic.List<string>() { "*.*" }));
 
-            string _newFile = await MessageDialogs.ShowSaveFileDialogAsync("Save " + AppCore.targetLanguage + " Results", _filters, AppCore._outputCodeFileExtension, AppSettings.LastSaveFolder, "", this);
+            string _newFile = await MessageDialogs.ShowSaveFileDialogAsync("Save " + AppCore.TargetLanguageName + " Results", _filters, AppCore.OutputCodeFileExtension, AppSettings.LastSaveFolder, "", this);
 
             // An empty path means the save dialog was cancelled, and nothing is written.
             if (_newFile.Length == 0)

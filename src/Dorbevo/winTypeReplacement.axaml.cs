@@ -118,13 +118,13 @@ internal partial class winTypeReplacement : Window
                     "You have already entered a type with this name.");
                 txtOriginalType.Focus();
             }
-            else if (AppCore.mbVBInput && originalType.IndexOf('<') > -1)   // VB native generics
+            else if (AppCore.IsVBInput && originalType.IndexOf('<') > -1)   // VB native generics
             {
                 await MessageDialogs.ShowMessage(this, 
                     "Specify the original type with a VB-format generic.");
                 txtOriginalType.Focus();
             }
-            else if (!AppCore.mbVBInput && originalType.IndexOf('(') > -1)  // Java or C# native generics
+            else if (!AppCore.IsVBInput && originalType.IndexOf('(') > -1)  // Java or C# native generics
             {
                 await MessageDialogs.ShowMessage(this, 
                     "Specify the original type with a "
@@ -132,17 +132,17 @@ internal partial class winTypeReplacement : Window
                     + "-format generic.");
                 txtOriginalType.Focus();
             }
-            else if (AppCore.mbVBOutput && replacementType.IndexOf('<') > -1)   // VB native generics
+            else if (AppCore.IsVBOutput && replacementType.IndexOf('<') > -1)   // VB native generics
             {
                 await MessageDialogs.ShowMessage(this, 
                     "Specify the replacement type with a VB-format generic.");
                 txtReplacementType.Focus();
             }
-            else if (!AppCore.mbVBOutput && replacementType.IndexOf('(') > -1)  // Java or C# native generics
+            else if (!AppCore.IsVBOutput && replacementType.IndexOf('(') > -1)  // Java or C# native generics
             {
                 await MessageDialogs.ShowMessage(this, 
                     "Specify the replacement type with a "
-                    + AppCore.targetLanguage
+                    + AppCore.TargetLanguageName
                     + "-format generic.");
                 txtReplacementType.Focus();
             }
@@ -154,7 +154,7 @@ internal partial class winTypeReplacement : Window
                     // Spacing around '?' is normalised before validation so that relaxed input
                     // such as "Foo< ? >" is stored as "Foo<?>".
                     originalType = originalType.Replace("? ,", "?,");
-                    if (AppCore.mbVBInput)
+                    if (AppCore.IsVBInput)
                     {
                         // VB keeps one space after "Of" but none before "(Of". For example, "List
                         // (Of?)" becomes "List(Of ?)" after these two lines, which must run in
@@ -192,7 +192,7 @@ internal partial class winTypeReplacement : Window
                     if (genericWildcard > -1)
                     {
                         replacementType = replacementType.Replace("? ,", "?,");
-                        if (AppCore.mbVBOutput)
+                        if (AppCore.IsVBOutput)
                         {
                             replacementType = replacementType.Replace("(Of?", "(Of ?"); //  Fix relaxed VB format
                             replacementType = replacementType.Replace(" (Of ?", "(Of ?"); //  Fix relaxed VB format

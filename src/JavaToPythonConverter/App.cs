@@ -8,8 +8,8 @@ using Dorbevo;
 internal static class App
 {
     public static string ProductName => AppCore.ProductName;
-    public static string CurrentLanguageName => AppCore.targetLanguage;
-    public static string HeaderFileExtension => AppCore._outputCodeFileExtension;
+    public static string CurrentLanguageName => AppCore.TargetLanguageName;
+    public static string HeaderFileExtension => AppCore.OutputCodeFileExtension;
 
     /// <summary>
     /// A cancel asked for in the main window; the passes stop at their next check.

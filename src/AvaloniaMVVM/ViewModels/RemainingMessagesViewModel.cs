@@ -24,7 +24,7 @@ namespace AvaloniaMVVM.ViewModels
                 for (int i = 0; i < lines.Length; ++i)
                 {
                     // Recomputed per line but constant for the whole call.
-                    string created_comment_start = AppCore.usesHashComments ? "#" : FormCustomCodeConversion.StartOfCommentToken;
+                    string created_comment_start = AppCore.UsesHashComments ? "#" : FormCustomCodeConversion.StartOfCommentToken;
                     if (TextUtilities.IsCommentStart(lines[i], 0, created_comment_start, true, true))
                     {
                         // A token anywhere in the comment qualifies the line, but the label below
