@@ -8,14 +8,14 @@ namespace JavaToPythonConverter
     {
         internal class ConversionState
         {
-            public Stack<Copyright_LorriVik_g2796> BlockStack =
-                new Stack<Copyright_LorriVik_g2796>();
+            public Stack<StackedClassOrBlockDescriptor> BlockStack =
+                new Stack<StackedClassOrBlockDescriptor>();
 
-            public Stack<_g1502> SwitchStack = new Stack<_g1502>();
+            public Stack<SwitchStatement> SwitchStack = new Stack<SwitchStatement>();
             public bool InEnum;
             public Dictionary<string, string> ImportedTypes = new Dictionary<string, string>();
             public Dictionary<string, string> ImportedMembers = new Dictionary<string, string>();
-            public _g2809 EnumConverter = new _g2809();
+            public EnumConverter EnumConverter = new EnumConverter();
             public bool NeedsEnumImport;
             public bool NeedsMathImport;
             public bool NeedsRandomImport;
@@ -25,7 +25,7 @@ namespace JavaToPythonConverter
             public bool IsConstructor;
             public bool IsStaticMethod;
             public bool HasStaticInitializer;
-            public _g3059 ReturnTypeInfo;
+            public ValueConverter ReturnTypeInfo;
             public bool InInterface;
         }
 
@@ -53,36 +53,36 @@ namespace JavaToPythonConverter
                 state.InMethod = inMethod;
             }
 
-            _g678 importHelper = new _g678();
+            StaticImports importHelper = new StaticImports();
             // Global resets run only for a top-level conversion; a sub-conversion must not clear
             // state the caller is still using.
             if (!isSubConversion)
             {
-                _g2918._g2919._g1860();
-                _g168._g169();
-                _g168._g170();
-                _g168._g175();
+                ConversionContext.Current.Reset();
+                ScopeResets.ResetFile();
+                ScopeResets.ResetClass();
+                ScopeResets.ResetMethod();
             }
 
-            List<string> lines = new List<string>(_g1975._g1995(source));
-            bool logTimings = _g524.Copyright_LorriVik_g536;
+            List<string> lines = new List<string>(TextUtilities.ConvertToLinesArray(source));
+            bool logTimings = General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed;
             // Injects a synthetic "__init__" method at the very top of the line list before the
             // loop starts; InMethod is cleared so the injected header is classified as a member
             // header rather than a statement.
-            if (App._g4 && _g2863._g2870)
+            if (App.IsSnippetConversion && InstanceFieldTracker.HasTopLevelInstanceFields)
             {
                 state.InMethod = false;
                 // Starts at -1 and is pre-incremented, so the first insert lands at index 0 and
                 // each later insert follows the previous one.
                 int insertIndex = -1;
                 insertIndex++;
-                lines.Insert(insertIndex, _g2730._g2738 + "public void __init__()");
+                lines.Insert(insertIndex, PyFormatting.Indent + "public void __init__()");
                 insertIndex++;
-                lines.Insert(insertIndex, _g2730._g2738 + "{");
-                _g2863.Copyright_LorriVik_g2866(lines, ref insertIndex,
-                    _g2730._g2738 + _g2730._g2738);
+                lines.Insert(insertIndex, PyFormatting.Indent + "{");
+                InstanceFieldTracker.InsertInstanceFieldComments(lines, ref insertIndex,
+                    PyFormatting.Indent + PyFormatting.Indent);
                 insertIndex++;
-                lines.Insert(insertIndex, _g2730._g2738 + "}");
+                lines.Insert(insertIndex, PyFormatting.Indent + "}");
             }
 
             // The loop bound is re-read each pass because steps below insert and remove lines in
@@ -92,10 +92,10 @@ namespace JavaToPythonConverter
             {
                 // Aborts on the cancel flag and returns an empty result rather than partial
                 // output.
-                if (App._g79) return "";
+                if (App.IsCancelled) return "";
                 if (!isSubConversion)
                 {
-                    _g1623._g1637();
+                    ConversionErrors.BeginLine();
                 }
 
                 string trailingComment = "";
@@ -103,8 +103,8 @@ namespace JavaToPythonConverter
                 bool isFieldDeclaration = false;
                 bool isLocalDeclaration = false;
                 bool isDoWhileCondition = false;
-                List<_g624> replacements = new List<_g624>();
-                Copyright_LorriVik_g1421 lineKind = Copyright_LorriVik_g1421.Other;
+                List<Replacement> replacements = new List<Replacement>();
+                JavaLineType lineKind = JavaLineType.Other;
                 try
                 {
                     // The index is advanced at the top of the try, so a "continue" anywhere below
@@ -120,17 +120,17 @@ namespace JavaToPythonConverter
                     // output.
                     if (line == "ignore") continue;
 
-                    if (!isSubConversion) App._g3 = line;
+                    if (!isSubConversion) App.CurrentSourceLine = line;
 
                     if (logTimings)
-                        _g524._g538(line, "MainPass", logName, isSubConversion);
+                        General_Functions.RecordLineParsed(line, "MainPass", logName, isSubConversion);
 
                     // Indentation tracking is updated for top-level runs, and for sub-runs only
                     // when asked, so nested fragments do not disturb the caller's indentation
                     // record.
                     if (!isSubConversion || trackIndentation)
                     {
-                        _g1975._g1994 = _g1975._g1993(line);
+                        TextUtilities.CurrentIndent = TextUtilities.GetIndentation(line);
                     }
 
                     // Blank lines skip all conversion but still flow to the output below, keeping
@@ -140,46 +140,46 @@ namespace JavaToPythonConverter
                         // Re-indents every non-blank line from the block depth instead of its
                         // original whitespace; for a block stack of 2 the line gets the two-level
                         // prefix regardless of how the source was indented.
-                        line = _g1975.Copyright_LorriVik_g2046(state.BlockStack.Count) +
+                        line = TextUtilities.IndentationFor(state.BlockStack.Count) +
                                line.TrimStart();
 
                         // Whole-line comments are passed through untouched here; FinalPass turns
                         // them into Python comments.
-                        if (!_g1975._g1998(line, 0, App._g9, true, true, true))
+                        if (!TextUtilities.StartsWithAt(line, 0, Comments.LineComment, true, true, true))
                         {
-                            _g168.Copyright_LorriVik_g171();
+                            ScopeResets.ResetLine();
                             // Splits off any trailing comment first so later rewrites do not alter
                             // comment text; it is re-appended after the converted line.
-                            Copyright_LorriVik_g2146._g2202(ref line, out trailingComment);
-                            Copyright_LorriVik_g3071._g2919
-                                .Copyright_LorriVik_g1551(ref line, state.ImportedTypes);
-                            Copyright_LorriVik_g3071._g2919
-                                .Copyright_LorriVik_g1551(ref line, state.ImportedMembers);
+                            Comments.SplitTrailingComment(ref line, out trailingComment);
+                            TargetData.Instance
+                                .ApplyImportedNames(ref line, state.ImportedTypes);
+                            TargetData.Instance
+                                .ApplyImportedNames(ref line, state.ImportedMembers);
                             if (!isSubConversion)
-                                App._g2 = line;
+                                App.CurrentLine = line;
 
-                            _g1393._g1399(ref line, lines, index);
+                            JavaConstructs.ConvertArrayInitializers(ref line, lines, index);
 
                             // Only applied outside method bodies, where class-level constructs are
                             // expected.
                             if (!state.InMethod)
                             {
-                                _g339._g363(ref line, out bool _);
+                                ControlStatements.CheckClassLevelAssignment(ref line, out bool _);
                             }
 
-                            _g1393.Copyright_LorriVik_g1411(ref line, isSubConversion, state.InEnum,
+                            JavaConstructs.ConvertAnnotations(ref line, isSubConversion, state.InEnum,
                                 out string _, out bool _, out bool isAnnotationInterface, out bool _);
                             // Annotation interfaces have no Python form, so the line is commented
                             // out and a warning is recorded.
                             if (isAnnotationInterface)
                             {
-                                _g1623._g1645(_g329.AnnotationInterface_JavaToPython);
-                                line = Copyright_LorriVik_g2146._g2190(line);
-                                _g385._g388(lines, index);
+                                ConversionErrors.AddError(ConversionIssue.AnnotationInterface_JavaToPython);
+                                line = Comments.CommentOut(line);
+                                StatementReader.CommentOutRestOfDeclaration(lines, index);
                             }
                             else
                             {
-                                _g2937.Copyright_LorriVik_g2946(ref line);
+                                Helpers.ConvertGenericWildcards(ref line);
 
                                 HandleBlockKeywords(ref line, state, out bool isBlockKeyword, out bool skipLine,
                                     isSubConversion, output, lines, ref index, ref lineIndex, ref trailingComment);
@@ -192,15 +192,15 @@ namespace JavaToPythonConverter
                                     // When an anonymous inner class is detected but cannot be
                                     // rewritten, its source is kept (via the fallback helper) and
                                     // flagged instead of emitting broken Python.
-                                    if (_g650.Copyright_LorriVik_g656(line, lines, index,
+                                    if (AnonymousClasses.TryFind(line, lines, index,
                                             out string anonymousType, out string anonymousArguments,
                                             out int anonymousStart, out int _, out int _) &&
-                                        !_g650._g658(ref line, state.InMethod, state.IsStaticMethod,
+                                        !AnonymousClasses.Convert(ref line, state.InMethod, state.IsStaticMethod,
                                             state.ImportedTypes, state.ImportedMembers, anonymousType,
                                             anonymousArguments, lines, index, anonymousStart))
                                     {
-                                        _g385._g387(ref line, lines, index);
-                                        _g1623._g1645(_g329.AnonymousInnerClassCouldNotBeConverted_JavaSource);
+                                        StatementReader.CommentOutBlock(ref line, lines, index);
+                                        ConversionErrors.AddError(ConversionIssue.AnonymousInnerClassCouldNotBeConverted_JavaSource);
                                     }
                                     else
                                     {
@@ -211,7 +211,7 @@ namespace JavaToPythonConverter
                                         // rewrite.
                                         if (state.InEnum)
                                         {
-                                            state.EnumConverter._g2815(ref line, state, lines, index, output,
+                                            state.EnumConverter.ConvertEnumConstants(ref line, state, lines, index, output,
                                                 ref trailingComment, out bool skipEnumLine, out bool enumLineDone);
 
                                             if (skipEnumLine) continue;
@@ -233,14 +233,14 @@ namespace JavaToPythonConverter
                                         {
                                             if (!convertedToMethodStub)
                                             {
-                                                bool endsWithSemicolon = _g1942._g1945(line, ';');
+                                                bool endsWithSemicolon = Ordinal.EndsWith(line, ';');
                                                 // An empty statement ";" becomes "pass" inside a
                                                 // method, where Python needs a statement, and
                                                 // vanishes at class level.
                                                 if (endsWithSemicolon && line.Trim() == ";")
                                                 {
                                                     if (state.InMethod)
-                                                        line = _g1975._g1993(line) + "pass";
+                                                        line = TextUtilities.GetIndentation(line) + "pass";
                                                     else
                                                         line = "";
                                                     skipToOutput = true;
@@ -251,11 +251,11 @@ namespace JavaToPythonConverter
                                                 }
                                                 else
                                                 {
-                                                    _g1375._g1384(line, lines, index);
+                                                    LineChecks.CheckSyntax(line, lines, index);
                                                     // A true return means the helper has consumed the
                                                     // line (and possibly rearranged the list), so
                                                     // nothing is emitted for it.
-                                                    if (_g1393._g1418(ref line, lines, ref index,
+                                                    if (JavaConstructs.ConvertSwitchExpression(ref line, lines, ref index,
                                                             out bool lineConsumed)) continue;
                                                     if (lineConsumed) skipToOutput = true;
                                                 }
@@ -266,47 +266,47 @@ namespace JavaToPythonConverter
                                                     // The semicolon stripped earlier is added back so
                                                     // the statement check sees the line as written in
                                                     // Java.
-                                                    bool isStatement = _g385._g390(
+                                                    bool isStatement = StatementReader.IsCompleteStatement(
                                                         line + (endsWithSemicolon ? ";" : ""), lines, index);
 
                                                     // Inside a method every line is treated as a
                                                     // statement; only outside a method is the line
                                                     // classified as header, field, import and so on.
                                                     if (state.InMethod)
-                                                        lineKind = Copyright_LorriVik_g1421.Other;
+                                                        lineKind = JavaLineType.Other;
                                                     else
                                                     {
-                                                        lineKind = _g1423._g1435(line, isStatement,
-                                                            _g2918._g2919._g1839());
+                                                        lineKind = JavaSyntax.ClassifyLine(line, isStatement,
+                                                            ConversionContext.Current.ClassName());
 
                                                         switch (lineKind)
                                                         {
-                                                            case Copyright_LorriVik_g1421.AbstractMethodHeader:
+                                                            case JavaLineType.AbstractMethodHeader:
                                                                 ConvertAbstractMethodHeader(ref line, state, lines, index,
                                                                     ref trailingComment);
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.APIDeclaration:
-                                                                _g1623._g1645(_g329.JavaNativeInterface_JavaToPython);
-                                                                line = Copyright_LorriVik_g2146._g2190(line);
+                                                            case JavaLineType.APIDeclaration:
+                                                                ConversionErrors.AddError(ConversionIssue.JavaNativeInterface_JavaToPython);
+                                                                line = Comments.CommentOut(line);
                                                                 skipToOutput = true;
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.MethodHeader:
+                                                            case JavaLineType.MethodHeader:
                                                                 ConvertMethodHeader(ref line, state, lines, index, output);
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.ClassHeader:
+                                                            case JavaLineType.ClassHeader:
                                                                 ConvertClassHeader(ref line, state, lines, index,
                                                                     ref baseClassList);
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.InterfaceHeader:
+                                                            case JavaLineType.InterfaceHeader:
                                                                 ConvertInterfaceHeader(ref line, state, lines, index,
                                                                     ref baseClassList);
                                                                 skipToOutput = true;
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.EnumHeader:
+                                                            case JavaLineType.EnumHeader:
                                                                 // When the enum converter handles the header itself
                                                                 // nothing more is done; otherwise the enum body is
                                                                 // entered and the Enum import is requested.
-                                                                state.EnumConverter._g2814(ref line, state, ref lineKind,
+                                                                state.EnumConverter.ConvertEnumHeader(ref line, state, ref lineKind,
                                                                     lines, index, out bool enumHandled);
                                                                 if (enumHandled)
                                                                 {
@@ -318,9 +318,9 @@ namespace JavaToPythonConverter
                                                                     state.NeedsEnumImport = true;
                                                                 }
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.FieldDeclaration:
-                                                                _g2937._g2939(ref line, _g2918._g2919._g1839(),
-                                                                    _g1420.None_JavaToPython, false, lines,
+                                                            case JavaLineType.FieldDeclaration:
+                                                                Helpers.ConvertFieldDeclaration(ref line, ConversionContext.Current.ClassName(),
+                                                                    MemberLookupMode.None_JavaToPython, false, lines,
                                                                     ref lineIndex, out bool _, out bool skipField);
                                                                 // The field helper may decide the line should not be
                                                                 // emitted at all.
@@ -329,9 +329,9 @@ namespace JavaToPythonConverter
 
                                                                 // Uses lineIndex, which the field helper may have
                                                                 // advanced past a multi-line initializer.
-                                                                _g650._g657(lines, ref lineIndex);
+                                                                AnonymousClasses.WritePending(lines, ref lineIndex);
                                                                 break;
-                                                            case Copyright_LorriVik_g1421.ImportStatement:
+                                                            case JavaLineType.ImportStatement:
                                                                 ConvertImport(ref line, state.ImportedTypes,
                                                                     state.ImportedMembers, importHelper,
                                                                     out bool dropImport);
@@ -356,14 +356,14 @@ namespace JavaToPythonConverter
                                                             // Package statements are recorded as the current
                                                             // package and never emitted, since Python has no
                                                             // equivalent.
-                                                            case Copyright_LorriVik_g1421.PackageStatement:
-                                                                if (App._g4)
+                                                            case JavaLineType.PackageStatement:
+                                                                if (App.IsSnippetConversion)
                                                                 {
-                                                                    Copyright_LorriVik_g661._g672();
+                                                                    ModuleImports.Reset();
                                                                 }
 
-                                                                string packageName = _g1423._g1455(line);
-                                                                _g2918._g2919.Copyright_LorriVik_g1836(
+                                                                string packageName = JavaSyntax.GetPackageName(line);
+                                                                ConversionContext.Current.SetPackage(
                                                                     packageName);
                                                                 continue;
                                                         }
@@ -373,7 +373,7 @@ namespace JavaToPythonConverter
                                                     // executable code; seeing one also marks the
                                                     // converter as being inside a method.
                                                     if (!skipToOutput &&
-                                                        lineKind == Copyright_LorriVik_g1421.Other)
+                                                        lineKind == JavaLineType.Other)
                                                     {
                                                         if (line.TrimStart() == "pass")
                                                         {
@@ -385,61 +385,61 @@ namespace JavaToPythonConverter
 
                                                             // Local class declarations cannot be converted; the
                                                             // line is flagged and kept via the fallback helper.
-                                                            if (_g1975._g1998(line, 0,
-                                                                    Copyright_LorriVik_g436
-                                                                        .Copyright_LorriVik_g446,
+                                                            if (TextUtilities.StartsWithAt(line, 0,
+                                                                    JavaKeywords
+                                                                        .CLASS_KEYWORD,
                                                                     true, false, true))
                                                             {
-                                                                _g1623._g1645(_g329.LocalClass_JavaToPython);
-                                                                _g385._g387(ref line, lines, index);
+                                                                ConversionErrors.AddError(ConversionIssue.LocalClass_JavaToPython);
+                                                                StatementReader.CommentOutBlock(ref line, lines, index);
                                                                 skipToOutput = true;
                                                             }
                                                             else
                                                             {
-                                                                if (_g1975._g1998(line, 0,
-                                                                        Copyright_LorriVik_g436._g440,
+                                                                if (TextUtilities.StartsWithAt(line, 0,
+                                                                        JavaKeywords.ASSERT_KEYWORD,
                                                                         true, false, true))
                                                                 {
-                                                                    _g1393._g1398(ref line);
+                                                                    JavaConstructs.ConvertAssert(ref line);
                                                                 }
-                                                                else if (Copyright_LorriVik_g2146
-                                                                         .Copyright_LorriVik_g2221(line))
+                                                                else if (CodeAnalysis
+                                                                         .IsLocalDeclaration(line))
                                                                 {
-                                                                    _g2937._g2940(ref line, state.BlockStack.Count, lines,
+                                                                    Helpers.ConvertLocalDeclaration(ref line, state.BlockStack.Count, lines,
                                                                         ref lineIndex);
                                                                     isLocalDeclaration = true;
                                                                 }
-                                                                else if (_g339._g358(line))
+                                                                else if (ControlStatements.IsIf(line))
                                                                 {
-                                                                    _g339._g372(lines, index);
-                                                                    _g1509._g1522(ref line);
+                                                                    ControlStatements.EnsureBraces(lines, index);
+                                                                    StatementConverter.ConvertCondition(ref line);
                                                                     line += ":";
-                                                                    _g1509._g1524(lines, index);
+                                                                    StatementConverter.ConsumeHeaderBrace(lines, index);
 
                                                                     // Each converted block header pushes a block entry;
                                                                     // the matching closing brace pops it, which drives
                                                                     // indentation of later lines.
                                                                     state.BlockStack.Push(
-                                                                        new Copyright_LorriVik_g2796(
-                                                                            _g2795.IfBlock));
+                                                                        new StackedClassOrBlockDescriptor(
+                                                                            CodeBlockKind.IfBlock));
                                                                 }
-                                                                else if (_g339._g359(line))
+                                                                else if (ControlStatements.IsElseIf(line))
                                                                 {
                                                                     // Java "else if" becomes Python "elif" before the
                                                                     // condition is reshaped and the colon appended.
-                                                                    line = _g1975.Copyright_LorriVik_g2016(
+                                                                    line = TextUtilities.ReplaceCode(
                                                                         line, "else if", "elif", false, false, true);
-                                                                    _g1509._g1522(ref line);
+                                                                    StatementConverter.ConvertCondition(ref line);
                                                                     line += ":";
-                                                                    _g1509._g1524(lines, index);
+                                                                    StatementConverter.ConsumeHeaderBrace(lines, index);
 
                                                                     state.BlockStack.Push(
-                                                                        new Copyright_LorriVik_g2796(
-                                                                            _g2795.ElseIfBlock));
+                                                                        new StackedClassOrBlockDescriptor(
+                                                                            CodeBlockKind.ElseIfBlock));
                                                                 }
-                                                                else if (_g339.Copyright_LorriVik_g361(line))
+                                                                else if (ControlStatements.IsFor(line))
                                                                 {
-                                                                    _g339._g372(lines, index);
+                                                                    ControlStatements.EnsureBraces(lines, index);
                                                                     // A classic three-part for loop that cannot map to
                                                                     // range() is turned into a while loop; its update
                                                                     // step is stored on the block so it can be emitted
@@ -448,32 +448,32 @@ namespace JavaToPythonConverter
                                                                         out bool convertedToWhile);
                                                                     if (convertedToWhile)
                                                                     {
-                                                                        Copyright_LorriVik_g2796 whileBlock =
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.WhileBlock);
+                                                                        StackedClassOrBlockDescriptor whileBlock =
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.WhileBlock);
 
-                                                                        _g2937._g2938(ref line, output,
+                                                                        Helpers.ConvertForToWhile(ref line, output,
                                                                             state.BlockStack.Count,
                                                                             out string loopUpdate);
-                                                                        whileBlock._g2800(loopUpdate);
+                                                                        whileBlock.SetPendingText(loopUpdate);
                                                                         // When the update was stored, the brace handling is
                                                                         // left to the while-block path instead of the usual
                                                                         // header step.
                                                                         if (loopUpdate.Length == 0)
-                                                                            _g1509._g1524(lines, index);
+                                                                            StatementConverter.ConsumeHeaderBrace(lines, index);
 
                                                                         state.BlockStack.Push(whileBlock);
                                                                     }
                                                                     else
                                                                     {
-                                                                        _g1509._g1524(lines, index);
+                                                                        StatementConverter.ConsumeHeaderBrace(lines, index);
 
                                                                         state.BlockStack.Push(
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.ForBlock));
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.ForBlock));
                                                                     }
                                                                 }
-                                                                else if (_g339._g360(line, out bool isWhile,
+                                                                else if (ControlStatements.IsWhile(line, out bool isWhile,
                                                                              out bool isDoWhileEnd))
                                                                 {
                                                                     if (isWhile)
@@ -481,121 +481,121 @@ namespace JavaToPythonConverter
                                                                         // A body-less "while (...);" gets an indented ";"
                                                                         // inserted as the next line so the loop has a body,
                                                                         // which later becomes "pass".
-                                                                        if (_g1942._g1945(line, ';'))
+                                                                        if (Ordinal.EndsWith(line, ';'))
                                                                         {
                                                                             lines.Insert(index + 1,
-                                                                                _g1975._g1993(line) + _g2730._g2738 + ";");
+                                                                                TextUtilities.GetIndentation(line) + PyFormatting.Indent + ";");
 
                                                                             line = line.TrimEnd(';');
                                                                         }
 
-                                                                        _g339._g372(lines, index);
+                                                                        ControlStatements.EnsureBraces(lines, index);
                                                                         state.BlockStack.Push(
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.WhileBlock));
-                                                                        _g1509._g1522(ref line);
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.WhileBlock));
+                                                                        StatementConverter.ConvertCondition(ref line);
 
                                                                         line += ":";
-                                                                        _g1509._g1524(lines, index);
+                                                                        StatementConverter.ConsumeHeaderBrace(lines, index);
                                                                     }
                                                                     else if (isDoWhileEnd && state.BlockStack.Count > 0 &&
-                                                                             state.BlockStack.Peek()._g2797 ==
-                                                                             _g2795.DoWhileBlock)
+                                                                             state.BlockStack.Peek().JavaContext ==
+                                                                             CodeBlockKind.DoWhileBlock)
                                                                     {
                                                                         isDoWhileCondition = true;
                                                                         int openParen = line.IndexOf('(');
                                                                         if (openParen > -1)
                                                                         {
                                                                             string condition =
-                                                                                Copyright_LorriVik_g136
-                                                                                    ._g142(line, openParen);
+                                                                                Brackets
+                                                                                    .TextBetween(line, openParen);
                                                                             if (condition.Length > 0)
                                                                             {
                                                                                 // Matches the "condition = True" / "while
                                                                                 // condition:" pair emitted for "do"; assigning here
                                                                                 // ends the loop when the Java condition turns false.
-                                                                                line = _g1975._g1993(line) +
+                                                                                line = TextUtilities.GetIndentation(line) +
                                                                                        "condition = " + condition;
                                                                             }
                                                                         }
                                                                     }
                                                                 }
-                                                                else if (_g1975._g1998(line, 0,
-                                                                             Copyright_LorriVik_g436._g495,
+                                                                else if (TextUtilities.StartsWithAt(line, 0,
+                                                                             JavaKeywords.RETURN_KEYWORD,
                                                                              true, false, true))
                                                                 {
                                                                     // Return values are only rewritten when the method's
                                                                     // generic return type is known.
                                                                     if (state.ReturnTypeInfo != null)
                                                                     {
-                                                                        int returnIndex = _g1942
-                                                                            .Copyright_LorriVik_g1951(line,
-                                                                                Copyright_LorriVik_g436._g495);
+                                                                        int returnIndex = Ordinal
+                                                                            .IndexOf(line,
+                                                                                JavaKeywords.RETURN_KEYWORD);
                                                                         if (returnIndex > -1)
                                                                         {
                                                                             string returnValue = line
                                                                                 .Substring(returnIndex +
-                                                                                           Copyright_LorriVik_g436
-                                                                                               ._g495.Length)
+                                                                                           JavaKeywords
+                                                                                               .RETURN_KEYWORD.Length)
                                                                                 .TrimStart()
                                                                                 .TrimEnd(';', ' ');
-                                                                            if (state.ReturnTypeInfo._g3065(ref returnValue,
+                                                                            if (state.ReturnTypeInfo.TryConvertValue(ref returnValue,
                                                                                     false))
                                                                             {
                                                                                 // The trailing semicolon is re-added so later steps
                                                                                 // see a Java-style statement; it is stripped when
                                                                                 // written out.
-                                                                                line = _g1975._g1993(line) +
-                                                                                       Copyright_LorriVik_g436
-                                                                                           ._g495 +
+                                                                                line = TextUtilities.GetIndentation(line) +
+                                                                                       JavaKeywords
+                                                                                           .RETURN_KEYWORD +
                                                                                        " " + returnValue + ";";
                                                                             }
                                                                         }
                                                                     }
                                                                 }
-                                                                else if (_g1975._g1998(line, 0,
-                                                                             Copyright_LorriVik_g436._g445,
+                                                                else if (TextUtilities.StartsWithAt(line, 0,
+                                                                             JavaKeywords.CATCH_KEYWORD,
                                                                              true, false, true))
                                                                 {
                                                                     ConvertCatch(ref line, state, lines, index);
                                                                 }
-                                                                else if (!_g1975._g1998(line, 0,
-                                                                             Copyright_LorriVik_g436._g504,
+                                                                else if (!TextUtilities.StartsWithAt(line, 0,
+                                                                             JavaKeywords.THROW_KEYWORD,
                                                                              true, false, true))
                                                                 {
                                                                     // "switch" is handled only as a statement. The
                                                                     // header produces no output itself; it opens a
                                                                     // switch block and a switch record, and case lines
                                                                     // become if-chains.
-                                                                    if (isStatement && _g1975._g1998(line, 0,
-                                                                            Copyright_LorriVik_g436
-                                                                                .Copyright_LorriVik_g501,
+                                                                    if (isStatement && TextUtilities.StartsWithAt(line, 0,
+                                                                            JavaKeywords
+                                                                                .SWITCH_KEYWORD,
                                                                             true, false, true))
                                                                     {
-                                                                        Copyright_LorriVik_g2796 switchBlock =
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.SwitchBlock);
+                                                                        StackedClassOrBlockDescriptor switchBlock =
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.SwitchBlock);
                                                                         state.BlockStack.Push(switchBlock);
-                                                                        state.SwitchStack.Push(new _g1502(line));
+                                                                        state.SwitchStack.Push(new SwitchStatement(line));
                                                                         continue;
                                                                     }
-                                                                    else if (_g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g444, true, false, true))
+                                                                    else if (TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .CASE_KEYWORD, true, false, true))
                                                                     {
                                                                         // Only "case ...:" labels are rewritten; a case
                                                                         // helper that fully handles the label suppresses the
                                                                         // line.
-                                                                        if (_g1942._g1945(line, ':'))
+                                                                        if (Ordinal.EndsWith(line, ':'))
                                                                         {
-                                                                            _g1509._g1532(ref line, state.SwitchStack,
+                                                                            StatementConverter.ConvertCaseLabel(ref line, state.SwitchStack,
                                                                                 lines, index, out bool caseHandled);
                                                                             if (caseHandled) continue;
                                                                         }
                                                                     }
-                                                                    else if (_g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g449, true, false, true))
+                                                                    else if (TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .DEFAULT_KEYWORD, true, false, true))
                                                                     {
                                                                         // The default label is converted against the
                                                                         // innermost switch record.
@@ -604,50 +604,50 @@ namespace JavaToPythonConverter
                                                                         if (defaultHandled) continue;
                                                                         skipToOutput = true;
                                                                     }
-                                                                    else if (_g1942._g1945(line, ':') &&
-                                                                             Copyright_LorriVik_g1361
-                                                                                 .Copyright_LorriVik_g1366(
+                                                                    else if (Ordinal.EndsWith(line, ':') &&
+                                                                             Identifiers
+                                                                                 .IsIdentifier(
                                                                                      line.TrimEnd(':').Trim()))
                                                                     {
-                                                                        _g1623._g1645(_g329.LabelsOrGotos_JavaToPython);
-                                                                        line = Copyright_LorriVik_g2146
-                                                                            ._g2190(line);
+                                                                        ConversionErrors.AddError(ConversionIssue.LabelsOrGotos_JavaToPython);
+                                                                        line = Comments
+                                                                            .CommentOut(line);
                                                                         skipToOutput = true;
                                                                     }
-                                                                    else if (_g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g443, true, false, true))
+                                                                    else if (TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .BREAK_KEYWORD, true, false, true))
                                                                     {
-                                                                        _g1623._g1645(_g329.LabelsOrGotos_JavaToPython);
-                                                                        line = Copyright_LorriVik_g2146
-                                                                            ._g2190(line);
+                                                                        ConversionErrors.AddError(ConversionIssue.LabelsOrGotos_JavaToPython);
+                                                                        line = Comments
+                                                                            .CommentOut(line);
                                                                         skipToOutput = true;
                                                                     }
-                                                                    else if (_g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g448, true, false, true))
+                                                                    else if (TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .CONTINUE_KEYWORD, true, false, true))
                                                                     {
-                                                                        _g1623._g1645(_g329.LabelsOrGotos_JavaToPython);
-                                                                        line = Copyright_LorriVik_g2146
-                                                                            ._g2190(line);
+                                                                        ConversionErrors.AddError(ConversionIssue.LabelsOrGotos_JavaToPython);
+                                                                        line = Comments
+                                                                            .CommentOut(line);
                                                                         skipToOutput = true;
                                                                     }
-                                                                    else if (_g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g502, true, false, true))
+                                                                    else if (TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .SYNCHRONIZED_KEYWORD, true, false, true))
                                                                     {
                                                                         // synchronized has no direct Python form; the block
                                                                         // is kept with a warning and tracked so its closing
                                                                         // brace pops correctly.
-                                                                        _g1623._g1645(_g329.SynchronizedBlock_JavaToPython);
-                                                                        _g1509._g1524(lines, index);
+                                                                        ConversionErrors.AddError(ConversionIssue.SynchronizedBlock_JavaToPython);
+                                                                        StatementConverter.ConsumeHeaderBrace(lines, index);
                                                                         state.BlockStack.Push(
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.SynchronizedBlock));
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.SynchronizedBlock));
                                                                     }
-                                                                    else if (isStatement && _g1975._g1998(line, 0,
-                                                                                 Copyright_LorriVik_g436
-                                                                                     ._g507, true, false, true))
+                                                                    else if (isStatement && TextUtilities.StartsWithAt(line, 0,
+                                                                                 JavaKeywords
+                                                                                     .TRY_KEYWORD, true, false, true))
                                                                     {
                                                                         // A try-with-resources with catch or finally is
                                                                         // rewritten in the list as a plain try wrapping the
@@ -662,31 +662,31 @@ namespace JavaToPythonConverter
 
                                                                 if (!skipToOutput)
                                                                 {
-                                                                    _g1509._g1514(ref line);
-                                                                    _g1509._g1529(ref line, lines, index, output,
+                                                                    StatementConverter.ConvertArrayCreation(ref line);
+                                                                    StatementConverter.ConvertStatementTail(ref line, lines, index, output,
                                                                         out bool startsNestedIf, "");
                                                                     // Line continues into a nested if; the current block
                                                                     // is marked as already having its brace, and a new
                                                                     // if block is pushed for it.
                                                                     if (startsNestedIf)
                                                                     {
-                                                                        state.BlockStack.Peek()._g2802();
+                                                                        state.BlockStack.Peek().SetElseIfBlockContextToElseBlockIfNeeded();
                                                                         state.BlockStack.Peek()
-                                                                            .Copyright_LorriVik_g2801();
+                                                                            .FinishedProcessingBlockInfo();
                                                                         state.BlockStack.Push(
-                                                                            new Copyright_LorriVik_g2796(
-                                                                                _g2795.IfBlock));
+                                                                            new StackedClassOrBlockDescriptor(
+                                                                                CodeBlockKind.IfBlock));
                                                                     }
 
-                                                                    string qualifier = _g2918._g2919
-                                                                        .Copyright_LorriVik_g2931;
+                                                                    string qualifier = ConversionContext.Current
+                                                                        .StatementQualifier;
                                                                     if (qualifier.Length > 0)
                                                                     {
-                                                                        _g633._g634(ref line, qualifier);
+                                                                        JavaConstructs.QualifyCalls(ref line, qualifier);
                                                                     }
 
-                                                                    _g2937._g2948(ref line);
-                                                                    _g2937._g2947(ref line);
+                                                                    Helpers.ConvertClassLiteralCasts(ref line);
+                                                                    Helpers.ConvertDoubleParenCasts(ref line);
                                                                 }
                                                             }
                                                         }
@@ -700,86 +700,86 @@ namespace JavaToPythonConverter
                                                     {
                                                         switch (lineKind)
                                                         {
-                                                            case Copyright_LorriVik_g1421.Other:
-                                                            case Copyright_LorriVik_g1421.FieldDeclaration:
-                                                            case Copyright_LorriVik_g1421.AbstractMethodHeader:
-                                                            case Copyright_LorriVik_g1421.MethodHeader:
-                                                                Copyright_LorriVik_g661._g622(ref line,
+                                                            case JavaLineType.Other:
+                                                            case JavaLineType.FieldDeclaration:
+                                                            case JavaLineType.AbstractMethodHeader:
+                                                            case JavaLineType.MethodHeader:
+                                                                ModuleImports.QualifyStaticImports(ref line,
                                                                     isLocalDeclaration || isFieldDeclaration);
                                                                 break;
                                                         }
 
                                                         // Expression-level rewrites apply to statements and
                                                         // field initializers, not to headers.
-                                                        if (lineKind == Copyright_LorriVik_g1421.Other ||
-                                                            lineKind == Copyright_LorriVik_g1421.FieldDeclaration)
+                                                        if (lineKind == JavaLineType.Other ||
+                                                            lineKind == JavaLineType.FieldDeclaration)
                                                         {
-                                                            if (App._g4)
+                                                            if (App.IsSnippetConversion)
                                                             {
-                                                                Copyright_LorriVik_g2611._g2615(line);
-                                                                if (lineKind == Copyright_LorriVik_g1421.Other)
-                                                                    Copyright_LorriVik_g2611
-                                                                        .Copyright_LorriVik_g2616(line);
+                                                                TypeUsage.RecordDeclaration(line);
+                                                                if (lineKind == JavaLineType.Other)
+                                                                    TypeUsage
+                                                                        .RecordCreationsAndStaticCalls(line);
                                                             }
 
-                                                            _g1393._g1404(ref line);
-                                                            _g2937._g2945(ref line);
+                                                            JavaConstructs.NoteThisInAnonymousClass(ref line);
+                                                            Helpers.ConvertInstanceof(ref line);
                                                             // Java "X.class.getName()" maps to Python
                                                             // "X.__name__".
-                                                            line = _g1975.Copyright_LorriVik_g2016(line,
+                                                            line = TextUtilities.ReplaceCode(line,
                                                                 ".class.getName()", ".__name__", true, false, true);
-                                                            _g1509.Copyright_LorriVik_g1511(ref line,
+                                                            StatementConverter.ConvertAssignmentsWithinExpressions(ref line,
                                                                 isFieldDeclaration || isLocalDeclaration);
 
-                                                            Copyright_LorriVik_g3071._g2919._g1554(ref line,
+                                                            TargetData.Instance.AddOuterInstanceArguments(ref line,
                                                                 false);
 
-                                                            Copyright_LorriVik_g3071._g2919._g1553(ref line,
+                                                            TargetData.Instance.QualifyNestedTypeNames(ref line,
                                                                 false);
 
-                                                            string className = _g2918._g2919._g1839();
-                                                            Copyright_LorriVik_g3071._g2919._g3032(ref line,
+                                                            string className = ConversionContext.Current.ClassName();
+                                                            TargetData.Instance.ReplaceMemberReferences(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
-                                                            Copyright_LorriVik_g3071._g2919._g3033(ref line,
+                                                            TargetData.Instance.ReplaceOuterMemberReferences(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
-                                                            Copyright_LorriVik_g3071._g2919._g3080(ref line,
+                                                            TargetData.Instance.ReplaceQualifiedMemberReferences(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
                                                             // This rewrite applies only to statements, not field
                                                             // declarations.
-                                                            if (lineKind == Copyright_LorriVik_g1421.Other)
-                                                                Copyright_LorriVik_g3071._g2919._g3034(
+                                                            if (lineKind == JavaLineType.Other)
+                                                                TargetData.Instance.ReplaceLocalVariables(
                                                                     ref line, className, isLocalDeclaration, replacements,
                                                                     state);
 
-                                                            Copyright_LorriVik_g3071._g2919._g3014(ref line,
+                                                            TargetData.Instance.ReplaceMethodCalls(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
-                                                            Copyright_LorriVik_g3071._g2919._g3015(ref line,
+                                                            TargetData.Instance.ReplaceOuterMethodCalls(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
-                                                            Copyright_LorriVik_g3071._g2919
-                                                                .Copyright_LorriVik_g3081(ref line,
+                                                            TargetData.Instance
+                                                                .ReplaceConstructorCalls(ref line,
                                                                     className, isLocalDeclaration || isFieldDeclaration,
                                                                     replacements, state);
 
-                                                            Copyright_LorriVik_g3071._g2919._g3082(ref line,
+                                                            TargetData.Instance.ReplaceQualifiedMethodCalls(ref line,
                                                                 className, isLocalDeclaration || isFieldDeclaration,
                                                                 replacements, state);
 
-                                                            _g1393._g1415(ref line);
-                                                            Copyright_LorriVik_g2871._g2885(ref line);
+                                                            JavaConstructs.ConvertOuterThis(ref line);
+                                                            JavaLibraryConversion.ConvertArrayMethods(ref line);
 
-                                                            _g1509._g1523(ref line);
+                                                            StatementConverter.ConvertUnsignedRightShift(ref line);
 
-                                                            _g1509._g1510(ref line);
+                                                            StatementConverter.ConvertMethodReferences(ref line);
                                                         }
                                                     }
                                                 }
@@ -787,61 +787,61 @@ namespace JavaToPythonConverter
 
                                             if (!skipToOutput)
                                             {
-                                                Copyright_LorriVik_g1541._g1543(ref line,
+                                                Replacement.ApplyAll(ref line,
                                                     replacements);
 
-                                                if (lineKind == Copyright_LorriVik_g1421.Other)
+                                                if (lineKind == JavaLineType.Other)
                                                 {
                                                     // Run per statement line only for top-level
                                                     // conversions.
                                                     if (!isSubConversion)
-                                                        Copyright_LorriVik_g3071._g2919._g3077();
+                                                        TargetData.Instance.RemoveOutOfScopeVariables();
 
-                                                    _g1509._g1518(ref line);
-                                                    _g1509._g1519(ref line);
-                                                    _g1509._g1513(ref line);
-                                                    Copyright_LorriVik_g2871._g2909(ref line);
-                                                    Copyright_LorriVik_g2871._g2890(ref line);
-                                                    Copyright_LorriVik_g2871._g2892(ref line,
+                                                    StatementConverter.ExtractIncrements(ref line);
+                                                    StatementConverter.ConvertExceptionMembers(ref line);
+                                                    Operators.ConvertIntegerDivision(ref line);
+                                                    JavaLibraryConversion.ConvertStringStaticMethods(ref line);
+                                                    JavaLibraryConversion.ConvertWrapperMethods(ref line);
+                                                    JavaLibraryConversion.ConvertObjectMethods(ref line,
                                                         ref state.NeedsCopyImport);
-                                                    Copyright_LorriVik_g2871._g2884(ref line);
-                                                    Copyright_LorriVik_g2871._g2888(ref line,
+                                                    JavaLibraryConversion.ConvertEnumMethods(ref line);
+                                                    JavaLibraryConversion.ConvertMathMethods(ref line,
                                                         importHelper, ref state.NeedsRandomImport);
                                                     // Once set, the math flag is never rechecked; it
                                                     // stays true for the rest of the file.
                                                     if (!state.NeedsMathImport)
                                                         state.NeedsMathImport =
-                                                            _g1975.Copyright_LorriVik_g2021(line,
+                                                            TextUtilities.IndexOfWord(line,
                                                                 "math.", 0, true) > -1;
-                                                    Copyright_LorriVik_g2871._g2889(ref line,
+                                                    JavaLibraryConversion.ConvertCharacterMethods(ref line,
                                                         importHelper);
-                                                    Copyright_LorriVik_g2871
-                                                        .Copyright_LorriVik_g2886(ref line,
+                                                    JavaLibraryConversion
+                                                        .ConvertConsoleMethods(ref line,
                                                             importHelper);
-                                                    Copyright_LorriVik_g2871._g2912(ref line);
-                                                    Copyright_LorriVik_g2871._g2893(ref line,
+                                                    JavaLibraryConversion.ConvertStringLiterals(ref line);
+                                                    JavaLibraryConversion.ConvertDateTimeTypes(ref line,
                                                         ref state.NeedsDatetimeImport);
                                                 }
 
-                                                if (lineKind == Copyright_LorriVik_g1421.Other ||
-                                                    lineKind == Copyright_LorriVik_g1421.FieldDeclaration)
-                                                    _g2937._g2952(ref line);
+                                                if (lineKind == JavaLineType.Other ||
+                                                    lineKind == JavaLineType.FieldDeclaration)
+                                                    Helpers.ConvertNewExpressions(ref line);
 
                                                 // After an "else if" whose block is still waiting, a
                                                 // line that begins with "if" is treated as a nested
                                                 // if: the elif block is marked as opened and a new
                                                 // if block is pushed.
-                                                if (lineKind == Copyright_LorriVik_g1421.Other &&
+                                                if (lineKind == JavaLineType.Other &&
                                                     state.BlockStack.Count > 0 &&
-                                                    state.BlockStack.Peek()._g2797 == _g2795.ElseIfBlock &&
-                                                    state.BlockStack.Peek()._g2798 == _g338.None &&
-                                                    _g1942.Copyright_LorriVik_g1946(line.TrimStart(),
+                                                    state.BlockStack.Peek().JavaContext == CodeBlockKind.ElseIfBlock &&
+                                                    state.BlockStack.Peek().Status == ParseState.None &&
+                                                    Ordinal.StartsWith(line.TrimStart(),
                                                         "if"))
                                                 {
-                                                    state.BlockStack.Peek()._g2802();
-                                                    state.BlockStack.Peek().Copyright_LorriVik_g2801();
+                                                    state.BlockStack.Peek().SetElseIfBlockContextToElseBlockIfNeeded();
+                                                    state.BlockStack.Peek().FinishedProcessingBlockInfo();
                                                     state.BlockStack.Push(
-                                                        new Copyright_LorriVik_g2796(_g2795.IfBlock));
+                                                        new StackedClassOrBlockDescriptor(CodeBlockKind.IfBlock));
                                                 }
                                             }
                                         }
@@ -852,7 +852,7 @@ namespace JavaToPythonConverter
                     }
 
                     if (!isSubConversion)
-                        _g1623._g1638(output);
+                        ConversionErrors.WriteNotes(output);
 
                     // Class and interface headers put their bases here; the trailing colon is
                     // moved after the base list, e.g. "class A:" with "(B)" becomes "class A(B):".
@@ -870,20 +870,20 @@ namespace JavaToPythonConverter
                         output.Append("\r\n" + line.TrimEnd(';'));
 
                     if (trailingComment.Length > 0)
-                        output.Append(" " + App._g9 + trailingComment);
+                        output.Append(" " + Comments.LineComment + trailingComment);
 
                     // After the do-while condition line the do-while block is closed right away,
                     // since the Java "while (...);" is also its closing line.
                     if (isDoWhileCondition && state.BlockStack.Count > 0)
                     {
-                        _g2803._g2808(state, false, out bool _, out bool _, out bool _, out bool _);
-                        Copyright_LorriVik_g3071._g2919._g364(state.BlockStack.Count + 1);
+                        BlockCloser.PopBlock(state, false, out bool _, out bool _, out bool _, out bool _);
+                        TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
                     }
 
                     // When no further non-blank line follows, the open method is closed explicitly
                     // so static initializers and per-method state are flushed.
-                    if (state.InMethod && !isSubConversion && App._g4 &&
-                        Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(lines,
+                    if (state.InMethod && !isSubConversion && App.IsSnippetConversion &&
+                        CodeAnalysis.NextNonBlankLine(lines,
                             index + 1) == -1)
                     {
                         EndMethod(state, line, lines, ref lineIndex, output);
@@ -893,7 +893,7 @@ namespace JavaToPythonConverter
                 {
                     // A failing line is reported into the output and the loop continues with the
                     // next line instead of aborting.
-                    _g1623._g1683(output, isSubConversion, exception);
+                    ConversionErrors.ReportException(output, isSubConversion, exception);
                 }
             }
 
@@ -917,7 +917,7 @@ namespace JavaToPythonConverter
             }
 
             if (logTimings)
-                _g524._g537(logName, System.Environment.TickCount - startTicks, "MP");
+                General_Functions.RecordPassTime(logName, System.Environment.TickCount - startTicks, "MP");
 
             return output.ToString();
         }
@@ -931,22 +931,22 @@ namespace JavaToPythonConverter
         {
             int startTicks = System.Environment.TickCount;
             StringBuilder output = new StringBuilder();
-            List<string> lines = new List<string>(_g1975._g1995(source));
+            List<string> lines = new List<string>(TextUtilities.ConvertToLinesArray(source));
             int convertedLineCount = 0;
-            bool logTimings = _g524.Copyright_LorriVik_g536;
+            bool logTimings = General_Functions._Record_Last_Cancelled_Conversion_Lines_Parsed;
             int index = -1;
             while (index < lines.Count - 1)
             {
-                if (App._g79) return "";
+                if (App.IsCancelled) return "";
                 index++;
                 int lineIndex = index;
 
                 string line = lines[index].TrimEnd('\r');
                 if (line == "ignore") continue;
                 if (logTimings)
-                    _g524._g538(line, "FinalPass", logName, false);
+                    General_Functions.RecordLineParsed(line, "FinalPass", logName, false);
 
-                _g1623._g1637();
+                ConversionErrors.BeginLine();
                 bool appendWithoutNewline = false;
                 string trailingComment = "";
                 try
@@ -955,97 +955,97 @@ namespace JavaToPythonConverter
                     if (line.Trim().Length != 0)
                     {
                         // A one-character line is never treated as a comment.
-                        if (line.Trim().Length > 1 && _g1975._g1998(line, 0, App._g9, true, true, true))
+                        if (line.Trim().Length > 1 && TextUtilities.StartsWithAt(line, 0, Comments.LineComment, true, true, true))
                         {
                             isComment = true;
-                            line = _g1975.Copyright_LorriVik_g2016(line, "//", "#", false, false,
+                            line = TextUtilities.ReplaceCode(line, "//", "#", false, false,
                                 true);
                         }
 
                         if (line.Trim().Length > 1 && !isComment)
                         {
-                            if (!ignoreLineLimit && App._g0)
+                            if (!ignoreLineLimit && App.LineLimitActive)
                             {
                                 // Counts only converted, non-comment lines; when the limit check
                                 // returns true the pass stops and returns what was produced so
                                 // far.
-                                if (App._g70(++convertedLineCount, output))
+                                if (App.LineLimitReached(++convertedLineCount, output))
                                     break;
                             }
 
-                            App._g2 = line;
+                            App.CurrentLine = line;
 
                             // Trailing comments are split off before the keyword swaps so words
                             // such as "this" or "null" inside them stay untouched.
-                            Copyright_LorriVik_g2146._g2202(ref line, out trailingComment);
+                            Comments.SplitTrailingComment(ref line, out trailingComment);
 
-                            line = _g1975._g2017(line, "throw", "raise", true, true);
-                            line = _g1975._g2017(line, "true", "True", true, true);
-                            line = _g1975._g2017(line, "false", "False", true, true);
-                            line = _g1975._g2017(line, "this", "self", true, true);
-                            line = _g1975._g2017(line, "null", "None", true, true);
+                            line = TextUtilities.ReplaceWord(line, "throw", "raise", true, true);
+                            line = TextUtilities.ReplaceWord(line, "true", "True", true, true);
+                            line = TextUtilities.ReplaceWord(line, "false", "False", true, true);
+                            line = TextUtilities.ReplaceWord(line, "this", "self", true, true);
+                            line = TextUtilities.ReplaceWord(line, "null", "None", true, true);
                             // Java's "super(" constructor call becomes a call to the parent
                             // "__init__".
-                            line = _g1975._g2017(line, "super(", "super().__init__(", true, true);
+                            line = TextUtilities.ReplaceWord(line, "super(", "super().__init__(", true, true);
 
                             // Each remaining super reference followed by "." is rewritten:
                             // "super.m(" becomes "super().m(", and a field access "super.f"
                             // becomes "self.f".
                             int superIndex = -1;
-                            while ((superIndex = _g1975.Copyright_LorriVik_g2021(line,
-                                       Copyright_LorriVik_g436._g500, superIndex + 1, true)) > -1)
+                            while ((superIndex = TextUtilities.IndexOfWord(line,
+                                       JavaKeywords.SUPER_KEYWORD, superIndex + 1, true)) > -1)
                             {
-                                if (superIndex + Copyright_LorriVik_g436._g500.Length < line.Length &&
-                                    line[superIndex + Copyright_LorriVik_g436._g500.Length] == '.')
+                                if (superIndex + JavaKeywords.SUPER_KEYWORD.Length < line.Length &&
+                                    line[superIndex + JavaKeywords.SUPER_KEYWORD.Length] == '.')
                                 {
-                                    int memberStart = superIndex + Copyright_LorriVik_g436._g500.Length +
+                                    int memberStart = superIndex + JavaKeywords.SUPER_KEYWORD.Length +
                                                       1;
-                                    string memberName = Copyright_LorriVik_g1361
-                                        .Copyright_LorriVik_g1371(line.Substring(memberStart), 0);
-                                    if (_g1975.Copyright_LorriVik_g2036(line,
+                                    string memberName = Identifiers
+                                        .GetIdentifierAt(line.Substring(memberStart), 0);
+                                    if (TextUtilities.NextNonSpaceChar(line,
                                             memberStart + memberName.Length) == '(')
                                     {
-                                        line = _g1975._g2015(line, superIndex,
-                                            Copyright_LorriVik_g436._g500.Length,
-                                            Copyright_LorriVik_g436._g500 + "()");
+                                        line = TextUtilities.ReplaceAt(line, superIndex,
+                                            JavaKeywords.SUPER_KEYWORD.Length,
+                                            JavaKeywords.SUPER_KEYWORD + "()");
                                     }
                                     else
                                     {
-                                        line = _g1975._g2015(line, superIndex,
-                                            Copyright_LorriVik_g436._g500.Length, "self");
+                                        line = TextUtilities.ReplaceAt(line, superIndex,
+                                            JavaKeywords.SUPER_KEYWORD.Length, "self");
                                     }
                                 }
                             }
 
                             // Strips the Java "D" and "L" numeric literal suffixes.
-                            _g1709._g1744(ref line, "D", "");
-                            _g1709._g1744(ref line, "L", "");
-                            _g1509.Copyright_LorriVik_g1521(ref line);
-                            if (Copyright_LorriVik_g2146._g2193(line, lines, ref lineIndex,
+                            NumericLiterals.ConvertSuffixes(ref line, "D", "");
+                            NumericLiterals.ConvertSuffixes(ref line, "L", "");
+                            StatementConverter.ConvertNumericConstants(ref line);
+                            if (CodeAnalysis.MergeElseIf(line, lines, ref lineIndex,
                                     trailingComment)) continue;
 
                             // Each "->" is rewritten in place; the search resumes after the
                             // previous match, and a match at index 0 stops the loop.
                             int arrowIndex = -1;
-                            while ((arrowIndex = _g1975._g2020(line, "->", arrowIndex + 1, false, true)) > 0)
+                            while ((arrowIndex = TextUtilities.IndexOfCode(line, "->", arrowIndex + 1, false, true)) > 0)
                             {
-                                if (App._g79) break;
+                                if (App.IsCancelled) break;
 
                                 // Parenthesised parameters: "(int a, b) ->" becomes "lambda a, b
                                 // :", keeping only the last word of each typed parameter; "() ->"
                                 // becomes "lambda :".
-                                if (_g1975._g2038(line, arrowIndex - 1) == ')')
+                                if (TextUtilities.PreviousNonSpaceChar(line, arrowIndex - 1) == ')')
                                 {
                                     int closeParen = line.LastIndexOf(')', arrowIndex - 1);
-                                    int openParen = Copyright_LorriVik_g136._g149(line, closeParen);
+                                    int openParen = Brackets.FindOpening(line, closeParen);
                                     if (openParen > -1)
                                     {
                                         string parameterList =
-                                            Copyright_LorriVik_g136._g142(line, openParen, closeParen);
+                                            Brackets.TextBetween(line, openParen, closeParen);
                                         if (parameterList.Length > 0)
                                         {
                                             string lambdaParameters = "";
-                                            string[] parameters = _g1975._g2019(parameterList, ',', false);
+                                            string[] parameters = TextUtilities.SplitOutsideBrackets(parameterList, ',', false);
                                             for (int parameterIndex = 0; parameterIndex < parameters.Length; parameterIndex++)
                                             {
                                                 if (parameterIndex > 0)
@@ -1055,7 +1055,7 @@ namespace JavaToPythonConverter
                                                 if (parameter.Contains(" "))
                                                 {
                                                     parameterName =
-                                                        Copyright_LorriVik_g1361._g1367(parameter, -1);
+                                                        Identifiers.LastWord(parameter, -1);
                                                 }
                                                 else
                                                 {
@@ -1065,13 +1065,13 @@ namespace JavaToPythonConverter
                                                 lambdaParameters += parameterName;
                                             }
 
-                                            line = _g1975._g2015(line, openParen,
+                                            line = TextUtilities.ReplaceAt(line, openParen,
                                                 arrowIndex + "->".Length - openParen,
                                                 "lambda " + lambdaParameters + " :");
                                         }
                                         else
                                         {
-                                            line = _g1975._g2015(line, openParen,
+                                            line = TextUtilities.ReplaceAt(line, openParen,
                                                 arrowIndex + "->".Length - openParen, "lambda :");
                                         }
                                     }
@@ -1080,27 +1080,27 @@ namespace JavaToPythonConverter
                                 {
                                     // A single bare parameter such as "x ->" becomes "lambda x :".
                                     string singleParameter =
-                                        Copyright_LorriVik_g1361._g1368(line, arrowIndex - 1);
+                                        Identifiers.IdentifierEndingAt(line, arrowIndex - 1);
                                     if (singleParameter.Length > 0)
                                     {
-                                        int parameterStart = _g1942._g1953(line, singleParameter, arrowIndex - 1);
-                                        line = _g1975._g2015(line, parameterStart,
+                                        int parameterStart = Ordinal.LastIndexOf(line, singleParameter, arrowIndex - 1);
+                                        line = TextUtilities.ReplaceAt(line, parameterStart,
                                             arrowIndex + "->".Length - parameterStart,
                                             "lambda " + singleParameter + " :");
                                     }
                                 }
                             }
 
-                            _g1569._g1603(ref line);
-                            Copyright_LorriVik_g2146._g2177(ref line);
-                            _g1623._g1639(output);
+                            Operators.ConvertOperators(ref line);
+                            CodeAnalysis.ConvertLengthCalls(ref line);
+                            ConversionErrors.WritePythonNotes(output);
                         }
 
-                        line = _g1975._g2047(line);
+                        line = TextUtilities.NormalizeFinalLine(line);
 
                         if (isComment)
                         {
-                            _g1393._g1417(line, output, lines, index, out bool commentConsumed);
+                            JavaConstructs.SkipEmptyComment(line, output, lines, index, out bool commentConsumed);
                             // The comment helper may absorb this comment into surrounding output.
                             if (commentConsumed) continue;
                         }
@@ -1110,15 +1110,15 @@ namespace JavaToPythonConverter
                     // for it.
                     if (line.IndexOf('.') > -1 && line.Length > "BelmeVex".Length)
                     {
-                        line = _g1975._g2017(line, "BelmeVex.", "global::", true, true);
+                        line = TextUtilities.ReplaceWord(line, "BelmeVex.", "global::", true, true);
                     }
 
                     if (isComment)
                     {
-                        line = Options._g400._g432(line);
+                        line = Options.PythonTargetOptions.FormatComment(line);
                     }
 
-                    if (_g1375.Copyright_LorriVik_g1391(line, output)) continue;
+                    if (LineChecks.SkipRepeatedBlankLine(line, output)) continue;
 
                     // Non-short-circuit "|" is used here; with appendWithoutNewline never set,
                     // this behaves as a plain first-line check.
@@ -1128,24 +1128,24 @@ namespace JavaToPythonConverter
                         output.Append("\r\n" + line);
 
                     if (trailingComment.Length > 0)
-                        output.Append(" " + Options._g400._g432("#" + trailingComment));
+                        output.Append(" " + Options.PythonTargetOptions.FormatComment("#" + trailingComment));
                 }
                 catch
                 {
-                    _g1623._g1684(output);
+                    ConversionErrors.ReportFailure(output);
                 }
             }
 
             string result = output.ToString();
-            StringReplacements.Copyright_LorriVik_g1971(ref result);
+            StringReplacements.Apply(ref result);
 
             if (logTimings)
-                _g524._g537(logName, System.Environment.TickCount - startTicks, "FP");
+                General_Functions.RecordPassTime(logName, System.Environment.TickCount - startTicks, "FP");
 
             // The configured header is prepended only when a log name is given.
-            if (logName.Length > 0 && Options._g204._g213.Length > 0)
+            if (logName.Length > 0 && Options.General.FileHeader.Length > 0)
             {
-                result = Options._g204._g213 + result;
+                result = Options.General.FileHeader + result;
             }
 
             return result;
@@ -1159,7 +1159,7 @@ namespace JavaToPythonConverter
         private static void EndMethod(ConversionState state, string line, List<string> lines, ref int lineIndex,
             StringBuilder output)
         {
-            _g2918._g2919.Copyright_LorriVik_g1861();
+            ConversionContext.Current.MethodEnded();
             state.InMethod = false;
             state.IsConstructor = false;
             state.IsStaticMethod = false;
@@ -1168,14 +1168,14 @@ namespace JavaToPythonConverter
             if (state.HasStaticInitializer)
             {
                 output.Append("\r\n\r\n" +
-                              _g1975._g2050(_g1975._g1993(line), _g2730._g2738.Length) +
+                              TextUtilities.Outdent(TextUtilities.GetIndentation(line), PyFormatting.Indent.Length) +
                               "_static_initializer()");
 
                 state.HasStaticInitializer = false;
             }
 
-            _g168._g175();
-            _g650._g657(lines, ref lineIndex);
+            ScopeResets.ResetMethod();
+            AnonymousClasses.WritePending(lines, ref lineIndex);
         }
 
         public static void ConvertMethodHeader(ref string line, ConversionState state, List<string> lines,
@@ -1183,12 +1183,12 @@ namespace JavaToPythonConverter
         {
             state.InMethod = true;
             state.IsStaticMethod =
-                _g1975.Copyright_LorriVik_g2021(line, Copyright_LorriVik_g436._g498,
+                TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD,
                     0, true) > -1;
-            _g2918._g2919._g1873(_g1975.Copyright_LorriVik_g2011(lines, lineIndex));
+            ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(lines, lineIndex));
 
-            _g2937._g2943(ref line, _g2918._g2919._g1839(), false, out bool _, out string methodName,
-                out Copyright_LorriVik_g316 genericInfo, true, out int _,
+            Helpers.ConvertMethodHeader(ref line, ConversionContext.Current.ClassName(), false, out bool _, out string methodName,
+                out TypeReference genericInfo, true, out int _,
                 out state.IsConstructor);
 
             if (methodName == "_static_initializer")
@@ -1198,7 +1198,7 @@ namespace JavaToPythonConverter
 
             if (genericInfo != null)
             {
-                state.ReturnTypeInfo = new _g3059(genericInfo._g317, genericInfo._g318, genericInfo._g319);
+                state.ReturnTypeInfo = new ValueConverter(genericInfo.Name, genericInfo.TypeArguments, genericInfo.ArraySuffix);
             }
             else
             {
@@ -1208,32 +1208,32 @@ namespace JavaToPythonConverter
             if (state.IsConstructor)
             {
                 int openBraceIndex =
-                    Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(lines,
+                    CodeAnalysis.NextNonBlankLine(lines,
                         lineIndex + 1);
                 // Constructor body edits only happen when the next non-blank line is an opening
                 // brace.
-                if (openBraceIndex > -1 && _g1975._g1998(lines[openBraceIndex], 0, '{', true))
+                if (openBraceIndex > -1 && TextUtilities.StartsWithAt(lines[openBraceIndex], 0, '{', true))
                 {
                     bool addOuterInstance = !state.IsStaticMethod && !state.InEnum &&
-                                            _g2918._g2919.Copyright_LorriVik_g2936;
+                                            ConversionContext.Current.NeedsOuterInstance;
                     int firstStatementIndex =
-                        Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(lines,
+                        CodeAnalysis.NextNonBlankLine(lines,
                             openBraceIndex + 1);
                     // firstStatementIndex is used without a -1 check, so a constructor is expected
                     // to have at least one line after its opening brace.
                     string firstStatement = lines[firstStatementIndex];
-                    string bodyIndent = _g1975._g1993(line);
+                    string bodyIndent = TextUtilities.GetIndentation(line);
                     // In nested classes the body indent is pulled back one level.
-                    if (_g2918._g2919._g1835 > 0 && bodyIndent.Length > _g2730._g2738.Length)
+                    if (ConversionContext.Current.NestedDepth > 0 && bodyIndent.Length > PyFormatting.Indent.Length)
                     {
-                        bodyIndent = bodyIndent.Substring(_g2730._g2738.Length);
+                        bodyIndent = bodyIndent.Substring(PyFormatting.Indent.Length);
                     }
 
-                    bool callsThis = _g1975._g1998(firstStatement, 0,
-                        Copyright_LorriVik_g436._g503 + "(", true, true, true);
+                    bool callsThis = TextUtilities.StartsWithAt(firstStatement, 0,
+                        JavaKeywords.THIS_KEYWORD + "(", true, true, true);
 
-                    bool callsSuper = !callsThis && _g1975._g1998(firstStatement, 0,
-                        Copyright_LorriVik_g436._g500 + "(", true, true, true);
+                    bool callsSuper = !callsThis && TextUtilities.StartsWithAt(firstStatement, 0,
+                        JavaKeywords.SUPER_KEYWORD + "(", true, true, true);
 
                     int insertIndex;
                     // Without an explicit this(...) or super(...) first statement, an outer-aware
@@ -1243,19 +1243,19 @@ namespace JavaToPythonConverter
                         insertIndex = openBraceIndex;
                         if (addOuterInstance)
                         {
-                            _g320 baseClass = Copyright_LorriVik_g3071._g2919
-                                .Copyright_LorriVik_g2086(_g2918._g2919._g1848, _g2918._g2919._g1830);
+                            TypeReference baseClass = TargetData.Instance
+                                .GetBaseClass(ConversionContext.Current.PackageName, ConversionContext.Current.TypePath);
                             if (baseClass != null)
                             {
-                                _g3023 baseInfo = Copyright_LorriVik_g3071._g2919._g2073(baseClass._g323);
-                                if (baseInfo != null && baseInfo._g1919)
+                                TargetType baseInfo = TargetData.Instance.FindType(baseClass.Name);
+                                if (baseInfo != null && baseInfo.ConstructorNeedsOuterInstance)
                                 {
-                                    string outerArgument = _g1393._g1403(baseClass.Copyright_LorriVik_g321,
-                                        _g2918._g2919._g1842);
+                                    string outerArgument = JavaConstructs.OuterArgument(baseClass.QualifiedName,
+                                        ConversionContext.Current.QualifiedTypeName);
                                     insertIndex = firstStatementIndex;
 
                                     lines.Insert(insertIndex,
-                                        Copyright_LorriVik_g436._g500 + "(" + outerArgument + ");");
+                                        JavaKeywords.SUPER_KEYWORD + "(" + outerArgument + ");");
                                 }
                             }
                         }
@@ -1270,25 +1270,25 @@ namespace JavaToPythonConverter
                                 // For this(...), the outer-instance argument is prepended; with no
                                 // arguments it is inserted alone, otherwise followed by ", ".
                                 int argumentsStart = firstStatement.IndexOf('(');
-                                if (Copyright_LorriVik_g136
-                                        .Copyright_LorriVik_g141(firstStatement, argumentsStart).Length == 0)
+                                if (Brackets
+                                        .InnerText(firstStatement, argumentsStart).Length == 0)
                                 {
                                     firstStatement = firstStatement.Insert(argumentsStart + 1,
-                                        _g1393.Copyright_LorriVik_g1401);
+                                        JavaConstructs.OuterInstanceName);
                                 }
                                 else
                                 {
                                     firstStatement = firstStatement.Insert(argumentsStart + 1,
-                                        _g1393.Copyright_LorriVik_g1401 + ", ");
+                                        JavaConstructs.OuterInstanceName + ", ");
                                 }
 
                                 lines[firstStatementIndex] = firstStatement;
                             }
                             else if (callsSuper)
                             {
-                                _g320 baseClass = Copyright_LorriVik_g3071._g2919
-                                    .Copyright_LorriVik_g2086(_g2918._g2919._g1848,
-                                        _g2918._g2919._g1830);
+                                TypeReference baseClass = TargetData.Instance
+                                    .GetBaseClass(ConversionContext.Current.PackageName,
+                                        ConversionContext.Current.TypePath);
                                 if (baseClass != null)
                                 {
                                     int argumentsStart = firstStatement.IndexOf('(');
@@ -1297,17 +1297,17 @@ namespace JavaToPythonConverter
                                     // synthetic "x = new Base(args)" line, unless the arguments
                                     // already start with the outer-instance name; only the
                                     // argument part of the result is kept.
-                                    if (!_g1975._g1998(arguments, 1, _g1393.Copyright_LorriVik_g1401,
+                                    if (!TextUtilities.StartsWithAt(arguments, 1, JavaConstructs.OuterInstanceName,
                                             true, true, true))
                                     {
-                                        string creation = "x = new " + baseClass._g323 + baseClass._g324 + arguments;
-                                        Copyright_LorriVik_g3071._g2919._g1554(ref creation, false);
+                                        string creation = "x = new " + baseClass.Name + baseClass.TypeArguments + arguments;
+                                        TargetData.Instance.AddOuterInstanceArguments(ref creation, false);
 
                                         int creationArgumentsStart = creation.IndexOf('(');
                                         if (creationArgumentsStart > -1)
                                         {
-                                            firstStatement = _g1975._g1993(firstStatement) +
-                                                             Copyright_LorriVik_g436._g500 +
+                                            firstStatement = TextUtilities.GetIndentation(firstStatement) +
+                                                             JavaKeywords.SUPER_KEYWORD +
                                                              creation.Substring(creationArgumentsStart);
                                             lines[firstStatementIndex] = firstStatement;
                                         }
@@ -1322,33 +1322,33 @@ namespace JavaToPythonConverter
                     if (addOuterInstance)
                     {
                         int parametersStart = line.IndexOf('(');
-                        string parameters = Copyright_LorriVik_g136._g142(line, parametersStart);
-                        if (_g1942.Copyright_LorriVik_g1951(parameters,
-                                _g1393.Copyright_LorriVik_g1401) == -1)
+                        string parameters = Brackets.TextBetween(line, parametersStart);
+                        if (Ordinal.IndexOf(parameters,
+                                JavaConstructs.OuterInstanceName) == -1)
                         {
-                            string outerType = _g2918._g2919._g1868;
+                            string outerType = ConversionContext.Current.OuterTypeName;
                             if (parameters.Length == 0)
                             {
-                                line = line.Insert(parametersStart + 1, _g1393.Copyright_LorriVik_g1401);
+                                line = line.Insert(parametersStart + 1, JavaConstructs.OuterInstanceName);
                             }
                             else
                             {
                                 line = line.Insert(parametersStart + 1,
-                                    _g1393.Copyright_LorriVik_g1401 + ", ");
+                                    JavaConstructs.OuterInstanceName + ", ");
                             }
 
                             // The field assignment goes after the super/this call (or right after
                             // the brace) so the parent is initialised first.
                             insertIndex++;
                             lines.Insert(insertIndex,
-                                bodyIndent + _g2730._g2738 + "this." + _g1393.Copyright_LorriVik_g1401 +
-                                " = " + _g1393.Copyright_LorriVik_g1401 + ";");
+                                bodyIndent + PyFormatting.Indent + "this." + JavaConstructs.OuterInstanceName +
+                                " = " + JavaConstructs.OuterInstanceName + ";");
 
-                            Copyright_LorriVik_g3071._g2919._g3073(
-                                _g1393.Copyright_LorriVik_g1401, 0, false, outerType, "",
-                                _g2918._g2919._g1842);
+                            TargetData.Instance.AddLocalVariable(
+                                JavaConstructs.OuterInstanceName, 0, false, outerType, "",
+                                ConversionContext.Current.QualifiedTypeName);
 
-                            if (_g2863._g2869)
+                            if (InstanceFieldTracker.CurrentClassHasInstanceFields)
                             {
                                 insertIndex++;
                                 lines.Insert(insertIndex, "");
@@ -1356,29 +1356,29 @@ namespace JavaToPythonConverter
                         }
                     }
 
-                    if (!state.IsStaticMethod && _g2863._g2869)
+                    if (!state.IsStaticMethod && InstanceFieldTracker.CurrentClassHasInstanceFields)
                     {
-                        _g3023 classInfo = Copyright_LorriVik_g3071._g2919
-                            .Copyright_LorriVik_g2071;
+                        TargetType classInfo = TargetData.Instance
+                            .CurrentType;
                         if (classInfo != null)
                         {
                             // With one constructor the field initialisers are inlined; with
                             // several, each constructor that does not chain to this(...) calls a
                             // shared initializer method instead, avoiding running the code twice.
-                            if (classInfo._g3024 == 1)
+                            if (classInfo.ConstructorCount == 1)
                             {
-                                _g2863.Copyright_LorriVik_g2866(lines, ref openBraceIndex, bodyIndent);
+                                InstanceFieldTracker.InsertInstanceFieldComments(lines, ref openBraceIndex, bodyIndent);
                             }
-                            else if (classInfo._g3024 > 1)
+                            else if (classInfo.ConstructorCount > 1)
                             {
                                 int nextStatementIndex =
-                                    Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(
+                                    CodeAnalysis.NextNonBlankLine(
                                         lines, openBraceIndex + 1);
-                                if (nextStatementIndex > -1 && !_g1942.Copyright_LorriVik_g1946(
+                                if (nextStatementIndex > -1 && !Ordinal.StartsWith(
                                         lines[nextStatementIndex].TrimStart(), "this("))
                                 {
                                     openBraceIndex++;
-                                    lines.Insert(openBraceIndex, bodyIndent + "this." + _g2730._g2739 + "();");
+                                    lines.Insert(openBraceIndex, bodyIndent + "this." + PyFormatting.InitializerMethodName + "();");
                                     openBraceIndex++;
                                     lines.Insert(openBraceIndex, "");
                                 }
@@ -1388,23 +1388,23 @@ namespace JavaToPythonConverter
                 }
             }
 
-            line = _g1975._g2017(line, Copyright_LorriVik_g436._g460 + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
 
             bool isMainEntryPoint = false;
             // A static "main" with exactly one parameter counts as the program entry point; it is
             // never renamed.
             if (state.IsStaticMethod && methodName == "main" &&
-                _g1975._g1998(line, 0, "static main(", true, true, true))
+                TextUtilities.StartsWithAt(line, 0, "static main(", true, true, true))
             {
                 int parametersStart = line.IndexOf('(');
-                if (Copyright_LorriVik_g136._g144(line, parametersStart) > -1)
+                if (Brackets.FindClosing(line, parametersStart) > -1)
                 {
-                    string parameters = Copyright_LorriVik_g136._g142(line, parametersStart);
-                    if (parameters.Length > 0 && _g1975._g2019(parameters, ',', false).Length == 1)
+                    string parameters = Brackets.TextBetween(line, parametersStart);
+                    if (parameters.Length > 0 && TextUtilities.SplitOutsideBrackets(parameters, ',', false).Length == 1)
                     {
                         isMainEntryPoint = true;
-                        if (Options._g2954.Copyright_LorriVik_g2956)
-                            Copyright_LorriVik_g2836._g2854();
+                        if (Options.MainFunctionOptions.GenerateMainFunction)
+                            ConversionErrorManager.CreateMainFunction();
                     }
                 }
             }
@@ -1412,47 +1412,47 @@ namespace JavaToPythonConverter
             // Renaming is skipped for the entry point and constructors; other methods may be
             // renamed to avoid clashes, and the rename is registered so callers are updated.
             if (!isMainEntryPoint && !state.IsConstructor &&
-                Copyright_LorriVik_g3071._g2919.Copyright_LorriVik_g2106(
-                    out string newMethodName, out _g3070 renameKind))
+                TargetData.Instance.TryGetCurrentMethodNewName(
+                    out string newMethodName, out EnumeratedTargetCodeAccessLevels renameKind))
             {
-                if (renameKind != _g3070.None)
+                if (renameKind != EnumeratedTargetCodeAccessLevels.None)
                 {
-                    Copyright_LorriVik_g3071._g2919._g3087(methodName, renameKind);
+                    TargetData.Instance.SetAccessLevel(methodName, renameKind);
                 }
 
-                line = _g1975._g2017(line, methodName, newMethodName, false, true);
+                line = TextUtilities.ReplaceWord(line, methodName, newMethodName, false, true);
                 methodName = newMethodName;
             }
 
-            line = _g1975._g1993(line) + "def " + line.TrimStart();
+            line = TextUtilities.GetIndentation(line) + "def " + line.TrimStart();
 
             if (state.IsStaticMethod)
             {
                 // Static constructors get no "@staticmethod" decorator; the decorator is written
                 // straight to output, one line above the def.
                 if (!state.IsConstructor)
-                    output.Append("\r\n" + _g1975._g1993(line) + "@staticmethod");
+                    output.Append("\r\n" + TextUtilities.GetIndentation(line) + "@staticmethod");
 
-                line = _g1975._g2017(line, "static ", "", false, true);
+                line = TextUtilities.ReplaceWord(line, "static ", "", false, true);
             }
             else
             {
                 if (state.IsConstructor)
                 {
-                    string className = _g2918._g2919._g1839();
+                    string className = ConversionContext.Current.ClassName();
 
                     if (className.Length > 0)
                     {
-                        _g3023 classInfo = Copyright_LorriVik_g3071._g2919
-                            .Copyright_LorriVik_g2071;
-                        if (classInfo != null && classInfo._g3024 > 1)
-                            _g1623._g1645(_g329.MultipleConstructors_PythonTarget);
+                        TargetType classInfo = TargetData.Instance
+                            .CurrentType;
+                        if (classInfo != null && classInfo.ConstructorCount > 1)
+                            ConversionErrors.AddError(ConversionIssue.MultipleConstructors_PythonTarget);
 
-                        line = _g1975._g2017(line, className, "__init__", false, true);
+                        line = TextUtilities.ReplaceWord(line, className, "__init__", false, true);
                     }
                     else
                     {
-                        line = _g1975._g2017(line, methodName, "__init__", false, true);
+                        line = TextUtilities.ReplaceWord(line, methodName, "__init__", false, true);
                     }
                 }
 
@@ -1461,7 +1461,7 @@ namespace JavaToPythonConverter
                 int parametersStart = line.IndexOf('(');
                 if (parametersStart > -1)
                 {
-                    if (_g1975.Copyright_LorriVik_g2036(line, parametersStart + 1) == ')')
+                    if (TextUtilities.NextNonSpaceChar(line, parametersStart + 1) == ')')
                     {
                         line = line.Insert(parametersStart + 1, "self");
                     }
@@ -1474,8 +1474,8 @@ namespace JavaToPythonConverter
 
             line = line + ":";
 
-            _g1509._g1524(lines, lineIndex);
-            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.MethodBlock));
+            StatementConverter.ConsumeHeaderBrace(lines, lineIndex);
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
         }
 
         /// <summary>
@@ -1489,12 +1489,12 @@ namespace JavaToPythonConverter
             convertedToWhile = false;
 
             int openParen = line.IndexOf('(');
-            if (_g1975._g2020(Copyright_LorriVik_g136.Copyright_LorriVik_g141(line,
+            if (TextUtilities.IndexOfCode(Brackets.InnerText(line,
                     openParen), ';', 0) > -1)
             {
-                _g339._g352(line, out string initializer, out string condition, out string update);
+                ControlStatements.SplitForHeader(line, out string initializer, out string condition, out string update);
 
-                _g1509._g1520(initializer, condition, update, lines, lineIndex, out convertedToWhile,
+                StatementConverter.AnalyzeCountedFor(initializer, condition, update, lines, lineIndex, out convertedToWhile,
                     out string endValue, out string step, out string loopVariable, out string startValue,
                     out string loopVariableType);
 
@@ -1503,14 +1503,14 @@ namespace JavaToPythonConverter
 
                 if (loopVariableType.Length > 0)
                 {
-                    Copyright_LorriVik_g2146._g2187(loopVariableType, out string declaredType,
+                    CodeAnalysis.SplitType(loopVariableType, out string declaredType,
                         out string typeArguments, out string typeSuffix);
 
-                    Copyright_LorriVik_g3071._g2919._g3073(loopVariable,
+                    TargetData.Instance.AddLocalVariable(loopVariable,
                         state.BlockStack.Count + 1, false, typeArguments, typeSuffix, declaredType);
                 }
 
-                line = _g1975._g1993(line) + "for " + loopVariable + " in range(" + startValue + ", " + endValue;
+                line = TextUtilities.GetIndentation(line) + "for " + loopVariable + " in range(" + startValue + ", " + endValue;
 
                 if (step != "+1")
                     line = line + ", " + step;
@@ -1519,7 +1519,7 @@ namespace JavaToPythonConverter
             }
             else
             {
-                int colonIndex = _g1975.Copyright_LorriVik_g2021(line, ":", 0, true);
+                int colonIndex = TextUtilities.IndexOfWord(line, ":", 0, true);
                 int declarationStart = openParen + 1;
                 // For-each split: text between "(" and ":" is the declaration, after ":" the
                 // collection; the final ")" is trimmed.
@@ -1528,7 +1528,7 @@ namespace JavaToPythonConverter
                 collection = collection.Remove(collection.Length - 1, 1).TrimEnd();
                 string itemName;
 
-                if (_g2855._g2860(declaration, false, out string _, out string itemSuffix,
+                if (VariableDeclarations.ParseVariableDeclaration(declaration, false, out string _, out string itemSuffix,
                         out List<string> itemNames, out bool _, out List<string> _,
                         out string itemTypeArguments, out bool _, out List<string> _, out bool _,
                         out string itemType, out bool typeIsInferred))
@@ -1543,25 +1543,25 @@ namespace JavaToPythonConverter
                     string header = line.Substring(colonIndex + 1).Trim();
                     string iterable = header.Substring(0, header.Length - 1);
 
-                    if (_g1942._g1948(iterable, ".keySet()"))
+                    if (Ordinal.EndsWith(iterable, ".keySet()"))
                     {
-                        if (_g2389._g2090(iterable.Substring(0, iterable.Length - ".keySet()".Length), out string _,
+                        if (TypeInference.InferType(iterable.Substring(0, iterable.Length - ".keySet()".Length), out string _,
                                 out string keySetMapArguments, out string _, false, false))
                         {
-                            itemType = _g1332._g1338(keySetMapArguments, 0);
+                            itemType = GenericHelper.TypeArgumentAt(keySetMapArguments, 0);
                         }
                     }
-                    else if (_g1942._g1948(iterable, ".values()"))
+                    else if (Ordinal.EndsWith(iterable, ".values()"))
                     {
-                        if (_g2389._g2090(iterable.Substring(0, iterable.Length - ".values()".Length), out string _,
+                        if (TypeInference.InferType(iterable.Substring(0, iterable.Length - ".values()".Length), out string _,
                                 out string valuesMapArguments, out string _, false, false))
                         {
-                            itemType = _g1332._g1338(valuesMapArguments, 1);
+                            itemType = GenericHelper.TypeArgumentAt(valuesMapArguments, 1);
                         }
                     }
-                    else if (_g1942._g1948(iterable, ".entrySet()"))
+                    else if (Ordinal.EndsWith(iterable, ".entrySet()"))
                     {
-                        if (_g2389._g2090(iterable.Substring(0, iterable.Length - ".entrySet()".Length), out string _,
+                        if (TypeInference.InferType(iterable.Substring(0, iterable.Length - ".entrySet()".Length), out string _,
                                 out string entryMapArguments, out string _, false, false))
                         {
                             itemType = "java.util.Map.Entry";
@@ -1570,21 +1570,21 @@ namespace JavaToPythonConverter
                     }
                     else
                     {
-                        if (_g2389._g2090(iterable, out string iterableType, out string iterableTypeArguments,
+                        if (TypeInference.InferType(iterable, out string iterableType, out string iterableTypeArguments,
                                 out string _, false, false))
                         {
                             if (iterableTypeArguments.Length > 0 &&
                                 (iterableType == "Iterable" || iterableType == "java.lang.Iterable"))
                             {
-                                Copyright_LorriVik_g2146._g2187(
-                                    _g1332._g1347(iterableTypeArguments), out string elementType,
+                                CodeAnalysis.SplitType(
+                                    GenericHelper.SingleTypeArgument(iterableTypeArguments), out string elementType,
                                     out string elementTypeArguments, out string elementSuffix);
 
                                 itemType = elementType;
                                 itemTypeArguments = elementTypeArguments;
                                 itemSuffix = elementSuffix;
                             }
-                            else if (_g2389._g2090(iterable + "[0]", out string indexedType,
+                            else if (TypeInference.InferType(iterable + "[0]", out string indexedType,
                                          out string indexedTypeArguments, out string indexedSuffix, false, false))
                             {
                                 itemType = indexedType;
@@ -1595,10 +1595,10 @@ namespace JavaToPythonConverter
                     }
                 }
 
-                Copyright_LorriVik_g3071._g2919._g3073(itemName, state.BlockStack.Count + 1, false,
+                TargetData.Instance.AddLocalVariable(itemName, state.BlockStack.Count + 1, false,
                     itemTypeArguments, itemSuffix, itemType);
 
-                line = _g1975._g1993(line) + "for " + itemName + " in " + collection + ":";
+                line = TextUtilities.GetIndentation(line) + "for " + itemName + " in " + collection + ":";
             }
         }
 
@@ -1607,56 +1607,56 @@ namespace JavaToPythonConverter
         /// static imports are commented out with a warning.
         /// </summary>
         public static void ConvertImport(ref string line, Dictionary<string, string> importedTypes,
-            Dictionary<string, string> importedMembers, _g678 importHelper, out bool dropLine)
+            Dictionary<string, string> importedMembers, StaticImports importHelper, out bool dropLine)
         {
             dropLine = false;
-            if (_g1975.Copyright_LorriVik_g2021(line, Copyright_LorriVik_g436._g498,
+            if (TextUtilities.IndexOfWord(line, JavaKeywords.STATIC_KEYWORD,
                     0, true) > -1)
             {
-                if (importHelper._g687(line))
+                if (importHelper.TryAdd(line))
                 {
                     dropLine = true;
                     return;
                 }
 
-                if (Options._g1477._g1499(line))
+                if (Options.JavaSourceOptions.IsIgnoredImport(line))
                 {
                     dropLine = true;
                     return;
                 }
 
-                if (Copyright_LorriVik_g661._g670(
-                        Copyright_LorriVik_g1361._g1368(line.TrimEnd(';', '.', '*'), -1),
+                if (ModuleImports.TryGetModule(
+                        Identifiers.IdentifierEndingAt(line.TrimEnd(';', '.', '*'), -1),
                         out string staticModule) &&
-                    staticModule.Length > 0 && !Copyright_LorriVik_g661._g675(staticModule))
+                    staticModule.Length > 0 && !ModuleImports.IsImported(staticModule))
                 {
-                    Copyright_LorriVik_g661.Copyright_LorriVik_g671(staticModule);
+                    ModuleImports.AddImport(staticModule);
                 }
 
-                _g1623._g1645(_g329.JavaImportStaticCouldNotBeConverted_JavaToPython);
-                line = Copyright_LorriVik_g2146._g2190(line);
+                ConversionErrors.AddError(ConversionIssue.JavaImportStaticCouldNotBeConverted_JavaToPython);
+                line = Comments.CommentOut(line);
                 return;
             }
 
             // "import a.b.*" becomes "from a.b import *" unless the package is already handled.
             if (line.Contains(".*"))
             {
-                line = _g1975.Copyright_LorriVik_g2016(line, ".*", "", false, false, true);
-                string packageName = Copyright_LorriVik_g1361._g1368(line.TrimEnd(';'), -1);
-                if (Copyright_LorriVik_g661._g675(packageName))
+                line = TextUtilities.ReplaceCode(line, ".*", "", false, false, true);
+                string packageName = Identifiers.IdentifierEndingAt(line.TrimEnd(';'), -1);
+                if (ModuleImports.IsImported(packageName))
                 {
                     dropLine = true;
                     return;
                 }
 
-                Copyright_LorriVik_g661.Copyright_LorriVik_g671(packageName,
+                ModuleImports.AddImport(packageName,
                     out bool _);
 
                 line = "from " + packageName + " import *";
             }
             else if (line.IndexOf('.') > -1)
             {
-                _g1423._g1469(line, importedTypes, importedMembers, out bool alreadyHandled);
+                JavaSyntax.RegisterImport(line, importedTypes, importedMembers, out bool alreadyHandled);
 
                 if (alreadyHandled)
                 {
@@ -1664,18 +1664,18 @@ namespace JavaToPythonConverter
                     return;
                 }
 
-                string qualifiedName = Copyright_LorriVik_g1361._g1368(line.TrimEnd(';', ' '), -1);
+                string qualifiedName = Identifiers.IdentifierEndingAt(line.TrimEnd(';', ' '), -1);
 
                 int lastDot = qualifiedName.LastIndexOf('.');
 
-                if (Copyright_LorriVik_g3071._g2919._g1557(qualifiedName) && lastDot > -1)
+                if (TargetData.Instance.IsUserType(qualifiedName) && lastDot > -1)
                 {
                     string moduleName = qualifiedName.Substring(0, lastDot);
-                    line = _g1975._g1993(line) + "import " + moduleName + ";";
+                    line = TextUtilities.GetIndentation(line) + "import " + moduleName + ";";
                 }
                 else
                 {
-                    if (_g2389._g2554(Copyright_LorriVik_g1361._g1367(line.TrimEnd(';', ' '), -1),
+                    if (TypeInference.IsRedundantImport(Identifiers.LastWord(line.TrimEnd(';', ' '), -1),
                             qualifiedName))
                     {
                         dropLine = true;
@@ -1711,7 +1711,7 @@ namespace JavaToPythonConverter
                         {
                             // An empty segment (as from ".." ) cannot be mapped, so the import is
                             // commented out.
-                            line = Copyright_LorriVik_g2146._g2190(line);
+                            line = Comments.CommentOut(line);
                             return;
                         }
                     }
@@ -1725,7 +1725,7 @@ namespace JavaToPythonConverter
             }
 
             // Final check so a rewritten line that matches an excluded import is also dropped.
-            if (Options._g1477._g1499(line))
+            if (Options.JavaSourceOptions.IsIgnoredImport(line))
             {
                 dropLine = true;
             }
@@ -1770,7 +1770,7 @@ namespace JavaToPythonConverter
             }
             else
             {
-                _g2855._g2859(line, out isBlockKeyword, ref isTry, ref isFinally, ref isElse, ref isDo, ref isBreak,
+                JavaSyntax.ClassifyBlockStatement(line, out isBlockKeyword, ref isTry, ref isFinally, ref isElse, ref isDo, ref isBreak,
                     ref isOpenBrace, ref isCloseBrace);
             }
 
@@ -1778,24 +1778,24 @@ namespace JavaToPythonConverter
             {
                 if (isOpenBrace)
                 {
-                    Copyright_LorriVik_g2796 currentBlock;
+                    StackedClassOrBlockDescriptor currentBlock;
                     if (state.BlockStack.Count > 0)
                         currentBlock = state.BlockStack.Peek();
                     else
-                        currentBlock = new Copyright_LorriVik_g2796(_g2795.UnknownBlock);
+                        currentBlock = new StackedClassOrBlockDescriptor(CodeBlockKind.UnknownBlock);
                     // A brace with no waiting header is a bare block. Blocks that can be flattened
                     // are merged into the surrounding code and the line is reread, hence the index
                     // step back; otherwise an unknown block is pushed to match its closing brace.
-                    if (state.BlockStack.Count == 0 || currentBlock._g2798 != _g338.None)
+                    if (state.BlockStack.Count == 0 || currentBlock.Status != ParseState.None)
                     {
-                        if (_g1423._g1443(lines, index, state.InMethod || state.InInterface || state.InEnum))
+                        if (JavaSyntax.IsInitializerBlock(lines, index, state.InMethod || state.InInterface || state.InEnum))
                         {
-                            if (_g2918._g2919._g2935)
-                                _g1393._g1414(lines, index);
+                            if (ConversionContext.Current.InInitializerBlockMode)
+                                JavaConstructs.UnwrapInitializerBlock(lines, index);
                             else
                             {
                                 List<string> removedLines = new List<string>();
-                                _g1393._g1413(lines, index, removedLines);
+                                JavaConstructs.MoveInitializerBlock(lines, index, removedLines);
                             }
 
                             index = index - 1;
@@ -1803,11 +1803,11 @@ namespace JavaToPythonConverter
                             return;
                         }
                         else
-                            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.UnknownBlock,
-                                _g338.WaitingForClosingBrace));
+                            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.UnknownBlock,
+                                ParseState.WaitingForClosingBrace));
                     }
                     else
-                        currentBlock.Copyright_LorriVik_g2801();
+                        currentBlock.FinishedProcessingBlockInfo();
 
                     skipLine = true;
                     return;
@@ -1818,34 +1818,34 @@ namespace JavaToPythonConverter
                     {
                         // Closing a switch also drops its switch record so the stacks stay in
                         // step.
-                        if (state.BlockStack.Peek()._g2797 == _g2795.SwitchBlock && state.SwitchStack.Count > 0)
+                        if (state.BlockStack.Peek().JavaContext == CodeBlockKind.SwitchBlock && state.SwitchStack.Count > 0)
                         {
                             state.SwitchStack.Pop();
                         }
 
-                        _g2803._g2808(state, true, out bool closedClass, out bool closedMethod, out bool closedInterface,
+                        BlockCloser.PopBlock(state, true, out bool closedClass, out bool closedMethod, out bool closedInterface,
                             out bool closedEnum);
                         if (closedMethod)
                             EndMethod(state, line, lines, ref lineIndex, output);
                         if (closedClass)
                         {
-                            _g168._g170();
-                            if (_g1942.Copyright_LorriVik_g1951(_g2918._g2919._g1839(),
-                                    _g650._g653) == -1)
-                                _g650._g655();
+                            ScopeResets.ResetClass();
+                            if (Ordinal.IndexOf(ConversionContext.Current.ClassName(),
+                                    AnonymousClasses.NameMarker) == -1)
+                                AnonymousClasses.Reset();
                         }
 
                         if (closedClass || closedInterface)
-                            _g2918._g2919._g1834();
+                            ConversionContext.Current.PopType();
                         if (!isSubConversion)
-                            _g1623._g1638(output);
-                        _g2803._g2807(line, output, ref trailingComment, state.InMethod);
-                        Copyright_LorriVik_g3071._g2919._g364(state.BlockStack.Count + 1);
+                            ConversionErrors.WriteNotes(output);
+                        BlockCloser.AppendClosingLine(line, output, ref trailingComment, state.InMethod);
+                        TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
 
                         if (closedEnum)
                         {
                             state.InEnum = false;
-                            state.EnumConverter._g2813();
+                            state.EnumConverter.Reset();
                         }
 
                         skipLine = true;
@@ -1853,7 +1853,7 @@ namespace JavaToPythonConverter
                     }
                     else
                     {
-                        Copyright_LorriVik_g3071._g2919._g364(state.BlockStack.Count + 1);
+                        TargetData.Instance.CloseScope(state.BlockStack.Count + 1);
                         return;
                     }
                 }
@@ -1863,9 +1863,9 @@ namespace JavaToPythonConverter
                     {
                         line = line + ":";
 
-                        _g1509._g1524(lines, index);
+                        StatementConverter.ConsumeHeaderBrace(lines, index);
 
-                        state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.ElseBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ElseBlock));
 
                         return;
                     }
@@ -1874,7 +1874,7 @@ namespace JavaToPythonConverter
                     // break elsewhere is kept.
                     if (isBreak)
                     {
-                        if (state.BlockStack.Peek()._g2797 == _g2795.SwitchBlock)
+                        if (state.BlockStack.Peek().JavaContext == CodeBlockKind.SwitchBlock)
                         {
                             skipLine = true;
                             return;
@@ -1886,9 +1886,9 @@ namespace JavaToPythonConverter
 
                         line = line + ":";
 
-                        _g1509._g1524(lines, index);
+                        StatementConverter.ConsumeHeaderBrace(lines, index);
 
-                        state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.TryBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.TryBlock));
 
                         return;
                     }
@@ -1896,9 +1896,9 @@ namespace JavaToPythonConverter
                     {
                         line = line + ":";
 
-                        _g1509._g1524(lines, index);
+                        StatementConverter.ConsumeHeaderBrace(lines, index);
 
-                        state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.FinallyBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.FinallyBlock));
 
                         return;
                     }
@@ -1908,14 +1908,14 @@ namespace JavaToPythonConverter
                         // condition is assigned at the closing "while (...);" line.
                         state.InMethod = true;
 
-                        _g339._g372(lines, index);
+                        ControlStatements.EnsureBraces(lines, index);
 
-                        string indent = _g1975._g1993(line);
+                        string indent = TextUtilities.GetIndentation(line);
 
                         output.Append("\r\n" + indent + "condition = True");
                         line = indent + "while condition:";
 
-                        state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.DoWhileBlock));
+                        state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.DoWhileBlock));
                     }
                 }
             }
@@ -1928,36 +1928,36 @@ namespace JavaToPythonConverter
         private static void RegisterLambdaParameters(string line, ConversionState state)
         {
             int arrowIndex = -1;
-            while ((arrowIndex = _g1975._g2020(line, "->", arrowIndex + 1, false, true)) > 0)
+            while ((arrowIndex = TextUtilities.IndexOfCode(line, "->", arrowIndex + 1, false, true)) > 0)
             {
-                if (App._g79) return;
+                if (App.IsCancelled) return;
 
-                if (_g1975._g2038(line, arrowIndex - 1) == ')')
+                if (TextUtilities.PreviousNonSpaceChar(line, arrowIndex - 1) == ')')
                 {
                     int closeParen = line.LastIndexOf(')', arrowIndex - 1);
-                    int openParen = Copyright_LorriVik_g136._g149(line, closeParen);
+                    int openParen = Brackets.FindOpening(line, closeParen);
                     if (openParen > -1)
                     {
-                        string parameterList = Copyright_LorriVik_g136._g142(line, openParen, closeParen);
+                        string parameterList = Brackets.TextBetween(line, openParen, closeParen);
                         if (parameterList.Length > 0)
                         {
-                            foreach (string rawParameter in _g1975._g2019(parameterList, ',', false))
+                            foreach (string rawParameter in TextUtilities.SplitOutsideBrackets(parameterList, ',', false))
                             {
                                 string parameter = rawParameter.Trim();
                                 if (parameter.Contains(" "))
                                 {
-                                    string parameterName = Copyright_LorriVik_g1361._g1367(parameter, -1);
+                                    string parameterName = Identifiers.LastWord(parameter, -1);
 
                                     int lastSpace = parameter.LastIndexOf(' ');
 
-                                    Copyright_LorriVik_g2146._g2187(
+                                    CodeAnalysis.SplitType(
                                         parameter.Substring(0, lastSpace).TrimEnd(), out string declaredType,
                                         out string typeArguments, out string typeSuffix);
                                     // When the line ends in "->" the lambda body follows on the
                                     // next lines, so the parameter is scoped to the current block;
                                     // otherwise -1 is passed.
-                                    bool endsWithArrow = _g1942._g1948(line, "->");
-                                    Copyright_LorriVik_g3071._g2919._g3073(parameterName,
+                                    bool endsWithArrow = Ordinal.EndsWith(line, "->");
+                                    TargetData.Instance.AddLocalVariable(parameterName,
                                         endsWithArrow ? state.BlockStack.Count : -1, false, typeArguments, typeSuffix,
                                         declaredType);
                                 }
@@ -1977,12 +1977,12 @@ namespace JavaToPythonConverter
             int openParen = line.IndexOf('(');
             if (openParen > -1)
             {
-                string catchParameter = Copyright_LorriVik_g136._g142(line, openParen);
+                string catchParameter = Brackets.TextBetween(line, openParen);
                 if (catchParameter.IndexOf('|') > -1)
                 {
-                    string[] alternatives = _g1975._g2019(catchParameter, '|', false);
+                    string[] alternatives = TextUtilities.SplitOutsideBrackets(catchParameter, '|', false);
 
-                    line = _g1975._g1993(line) + "except (";
+                    line = TextUtilities.GetIndentation(line) + "except (";
                     string caughtAs = "";
 
                     for (int alternativeIndex = 0; alternativeIndex < alternatives.Length; alternativeIndex++)
@@ -2005,44 +2005,44 @@ namespace JavaToPythonConverter
                 }
                 else
                 {
-                    if (_g1942.Copyright_LorriVik_g1946(catchParameter,
-                            Copyright_LorriVik_g436._g460 + " "))
+                    if (Ordinal.StartsWith(catchParameter,
+                            JavaKeywords.FINAL_KEYWORD + " "))
                     {
                         // A final modifier is removed from the catch parameter and reported.
                         catchParameter = catchParameter.Substring(
-                            Copyright_LorriVik_g436.Copyright_LorriVik_g461.Length + 1);
-                        line = _g1975.Copyright_LorriVik_g2016(line, "(final ", "(", false, false, true);
-                        _g1623._g1645(_g329.FinalCatchParameter_JavaSource);
+                            JavaKeywords.FINAL_KEYWORD.Length + 1);
+                        line = TextUtilities.ReplaceCode(line, "(final ", "(", false, false, true);
+                        ConversionErrors.AddError(ConversionIssue.FinalCatchParameter_JavaSource);
                     }
 
                     if (catchParameter.Contains(" "))
                     {
-                        string exceptionName = Copyright_LorriVik_g1361._g1367(catchParameter, -1);
+                        string exceptionName = Identifiers.LastWord(catchParameter, -1);
 
                         int lastSpace = catchParameter.LastIndexOf(' ');
-                        Copyright_LorriVik_g2146._g2187(
+                        CodeAnalysis.SplitType(
                             catchParameter.Substring(0, lastSpace).TrimEnd(), out string exceptionType,
                             out string typeArguments, out string typeSuffix);
 
                         // The exception variable is registered only when it is used in the
                         // following lines.
-                        if (_g385._g392(lines, exceptionName, lineIndex + 1, false, false, out int _, "", false))
+                        if (StatementReader.IsUsedLater(lines, exceptionName, lineIndex + 1, false, false, out int _, "", false))
                         {
-                            Copyright_LorriVik_g3071._g2919._g3073(exceptionName,
+                            TargetData.Instance.AddLocalVariable(exceptionName,
                                 state.BlockStack.Count, false, typeArguments, typeSuffix, exceptionType);
                         }
 
-                        line = _g1975._g1993(line) + "except " + exceptionType + " as " + exceptionName + ":";
+                        line = TextUtilities.GetIndentation(line) + "except " + exceptionType + " as " + exceptionName + ":";
                     }
                     else
-                        line = _g1975._g1993(line) + "except " + catchParameter + ":";
+                        line = TextUtilities.GetIndentation(line) + "except " + catchParameter + ":";
                 }
             }
             else
-                line = _g1975._g1993(line) + "except:";
+                line = TextUtilities.GetIndentation(line) + "except:";
 
-            _g1509._g1524(lines, lineIndex);
-            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.CatchBlock));
+            StatementConverter.ConsumeHeaderBrace(lines, lineIndex);
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.CatchBlock));
         }
 
         /// <summary>
@@ -2052,29 +2052,29 @@ namespace JavaToPythonConverter
         private static void ConvertAbstractMethodHeader(ref string line, ConversionState state, List<string> lines,
             int lineIndex, ref string trailingComment)
         {
-            _g2918._g2919._g1873(_g1975.Copyright_LorriVik_g2011(lines, lineIndex));
+            ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(lines, lineIndex));
 
-            line = _g1975._g2017(line, "abstract ", "", false, true);
-            _g2937._g2943(ref line, _g2918._g2919._g1839(), false, out bool _, out string methodName,
-                out Copyright_LorriVik_g316 _, false, out int _, out bool _);
+            line = TextUtilities.ReplaceWord(line, "abstract ", "", false, true);
+            Helpers.ConvertMethodHeader(ref line, ConversionContext.Current.ClassName(), false, out bool _, out string methodName,
+                out TypeReference _, false, out int _, out bool _);
 
-            line = _g1975._g2017(line, Copyright_LorriVik_g436._g460 + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
 
             state.InMethod = true;
 
             line = line.TrimEnd(';');
-            line = _g1975._g1993(line) + "def " + line.TrimStart();
+            line = TextUtilities.GetIndentation(line) + "def " + line.TrimStart();
 
-            lines.Insert(lineIndex + 1, _g1975._g1993(line) + "}");
-            lines.Insert(lineIndex + 1, _g1975._g1993(line) + _g2730._g2738 + "pass");
-            lines.Insert(lineIndex + 1, _g1975._g1993(line) + "{");
+            lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + "}");
+            lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + PyFormatting.Indent + "pass");
+            lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + "{");
 
-            _g2918._g2919.Copyright_LorriVik_g1861();
+            ConversionContext.Current.MethodEnded();
 
             int parametersStart = line.IndexOf('(');
             if (parametersStart > -1)
             {
-                if (_g1975.Copyright_LorriVik_g2036(line, parametersStart + 1) == ')')
+                if (TextUtilities.NextNonSpaceChar(line, parametersStart + 1) == ')')
                 {
                     line = line.Insert(parametersStart + 1, "self");
                 }
@@ -2084,13 +2084,13 @@ namespace JavaToPythonConverter
 
             line = line + ":";
 
-            if (Copyright_LorriVik_g3071._g2919.Copyright_LorriVik_g2106(
+            if (TargetData.Instance.TryGetCurrentMethodNewName(
                     out string newMethodName))
             {
-                line = _g1975._g2017(line, methodName + "(", newMethodName + "(", false, true);
+                line = TextUtilities.ReplaceWord(line, methodName + "(", newMethodName + "(", false, true);
             }
 
-            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.MethodBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
         }
 
         /// <summary>
@@ -2102,69 +2102,69 @@ namespace JavaToPythonConverter
         private static void ConvertClassHeader(ref string line, ConversionState state, List<string> lines,
             int lineIndex, ref string baseClassList)
         {
-            _g168._g170();
+            ScopeResets.ResetClass();
 
-            _g1332._g1357(lines[lineIndex], out List<string> typeParameters,
+            GenericHelper.ParseTypeParameters(lines[lineIndex], out List<string> typeParameters,
                 out Dictionary<string, List<string>> typeParameterBounds);
 
             var interfaces = new List<string>();
-            string className = _g1423._g1444(line);
+            string className = JavaSyntax.GetClassName(line);
 
-            _g2937._g2949(ref line, interfaces, out string baseClass, out bool _, out bool isAbstractClass,
+            Helpers.ConvertClassHeader(ref line, interfaces, out string baseClass, out bool _, out bool isAbstractClass,
                 out bool isStaticClass);
 
-            line = _g1509._g1525(line);
+            line = StatementConverter.RemoveGenericParameters(line);
 
-            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.ClassBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.ClassBlock));
 
-            bool isTopLevel = _g2918._g2919.Copyright_LorriVik_g1831 == 0;
+            bool isTopLevel = ConversionContext.Current.TypeDepth == 0;
 
-            HashSet<_g320> baseTypes = new HashSet<_g320>();
+            HashSet<TypeReference> baseTypes = new HashSet<TypeReference>();
 
             // Anonymous classes take their base types from the implemented interfaces; named
             // classes are looked up by qualified name.
-            if (className.Contains(_g650._g653))
+            if (className.Contains(AnonymousClasses.NameMarker))
             {
                 if (interfaces.Count > 0)
                 {
                     foreach (string implemented in interfaces)
                     {
-                        Copyright_LorriVik_g2146.Copyright_LorriVik_g2186(implemented,
+                        CodeAnalysis.SplitNameAndArguments(implemented,
                             out string interfaceName, out string interfaceTypeArguments);
 
-                        baseTypes.Add(new _g320(Copyright_LorriVik_g2146._g2197(interfaceName),
+                        baseTypes.Add(new TypeReference(CodeAnalysis.QualifyName(interfaceName),
                             interfaceName, interfaceName, interfaceTypeArguments));
                     }
                 }
             }
             else
             {
-                string packageName = _g2918._g2919._g1848;
+                string packageName = ConversionContext.Current.PackageName;
 
                 string qualifiedName = packageName.Length == 0 ? className : packageName + "." + className;
 
                 int typeParameterCount = typeParameters == null ? 0 : typeParameters.Count;
 
-                Copyright_LorriVik_g3071._g2919._g2080(qualifiedName, typeParameterCount, baseTypes);
+                TargetData.Instance.GetBaseTypes(qualifiedName, typeParameterCount, baseTypes);
             }
 
-            Copyright_LorriVik_g2146.Copyright_LorriVik_g2186(baseClass,
+            CodeAnalysis.SplitNameAndArguments(baseClass,
                 out string baseClassName, out string baseClassTypeArguments);
 
-            _g2918._g2919._g2927(className, typeParameters, typeParameterBounds, _g184.ClassType, isAbstractClass,
-                isStaticClass, className.Contains(_g650._g653), baseTypes);
+            ConversionContext.Current.PushType(className, typeParameters, typeParameterBounds, TypeKind.ClassType, isAbstractClass,
+                isStaticClass, className.Contains(AnonymousClasses.NameMarker), baseTypes);
 
-            _g2918._g2919._g1862(baseClassName, baseClassTypeArguments);
-            _g2918._g2919._g1875(baseClassName,
-                _g1332.Copyright_LorriVik_g1341(baseClassTypeArguments));
-            _g2918._g2919.Copyright_LorriVik_g1871(interfaces);
+            ConversionContext.Current.SetBase(baseClassName, baseClassTypeArguments);
+            ConversionContext.Current.SetBaseTypeArgument(baseClassName,
+                GenericHelper.FirstTypeArgument(baseClassTypeArguments));
+            ConversionContext.Current.SetInterfaces(interfaces);
 
             bool addsOuterInstance;
             // Non-static nested classes get an outer-instance reference; they therefore get no
             // synthetic default constructor below.
             if (!isTopLevel && !isStaticClass)
             {
-                _g1393._g1402(line, className, lines, lineIndex, baseClass);
+                JavaConstructs.AddInnerClassConstructor(line, className, lines, lineIndex, baseClass);
                 addsOuterInstance = true;
             }
             else
@@ -2172,48 +2172,48 @@ namespace JavaToPythonConverter
                 addsOuterInstance = false;
             }
 
-            if (_g2863._g2869)
+            if (InstanceFieldTracker.CurrentClassHasInstanceFields)
             {
                 int openBraceIndex =
-                    Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(lines,
+                    CodeAnalysis.NextNonBlankLine(lines,
                         lineIndex + 1);
 
-                if (openBraceIndex > -1 && _g1975._g1998(lines[openBraceIndex], 0, '{', true))
+                if (openBraceIndex > -1 && TextUtilities.StartsWithAt(lines[openBraceIndex], 0, '{', true))
                 {
-                    string memberIndent = _g1975._g1993(line) + _g2730._g2738;
+                    string memberIndent = TextUtilities.GetIndentation(line) + PyFormatting.Indent;
 
-                    if (_g2918._g2919._g1835 > 0 && memberIndent.Length > _g2730._g2738.Length)
-                        memberIndent = memberIndent.Substring(_g2730._g2738.Length);
-                    _g3023 classInfo = Copyright_LorriVik_g3071._g2919
-                        .Copyright_LorriVik_g2071;
+                    if (ConversionContext.Current.NestedDepth > 0 && memberIndent.Length > PyFormatting.Indent.Length)
+                        memberIndent = memberIndent.Substring(PyFormatting.Indent.Length);
+                    TargetType classInfo = TargetData.Instance
+                        .CurrentType;
                     // Classes with no constructor of their own get a public no-argument one to
                     // hold field initialisers; classes with several constructors get a shared
                     // initializer method instead.
-                    if (!addsOuterInstance && (classInfo == null || !classInfo._g1913))
+                    if (!addsOuterInstance && (classInfo == null || !classInfo.HasExplicitConstructor))
                     {
                         openBraceIndex = openBraceIndex + 1;
                         lines.Insert(openBraceIndex, "");
                         openBraceIndex = openBraceIndex + 1;
-                        lines.Insert(openBraceIndex, memberIndent + "public " + _g2918._g2919._g1839() + "()");
+                        lines.Insert(openBraceIndex, memberIndent + "public " + ConversionContext.Current.ClassName() + "()");
 
                         openBraceIndex = openBraceIndex + 1;
                         lines.Insert(openBraceIndex, memberIndent + "{");
-                        _g2863.Copyright_LorriVik_g2866(lines, ref openBraceIndex, memberIndent);
+                        InstanceFieldTracker.InsertInstanceFieldComments(lines, ref openBraceIndex, memberIndent);
 
                         openBraceIndex = openBraceIndex + 1;
                         lines.Insert(openBraceIndex, memberIndent + "}");
                     }
-                    else if (classInfo != null && classInfo._g3024 > 1)
+                    else if (classInfo != null && classInfo.ConstructorCount > 1)
                     {
                         openBraceIndex = openBraceIndex + 1;
                         lines.Insert(openBraceIndex, "");
                         openBraceIndex = openBraceIndex + 1;
 
-                        lines.Insert(openBraceIndex, memberIndent + "public void " + _g2730._g2739 + "()");
+                        lines.Insert(openBraceIndex, memberIndent + "public void " + PyFormatting.InitializerMethodName + "()");
                         openBraceIndex = openBraceIndex + 1;
 
                         lines.Insert(openBraceIndex, memberIndent + "{");
-                        _g2863.Copyright_LorriVik_g2866(lines, ref openBraceIndex, memberIndent);
+                        InstanceFieldTracker.InsertInstanceFieldComments(lines, ref openBraceIndex, memberIndent);
 
                         openBraceIndex = openBraceIndex + 1;
                         lines.Insert(openBraceIndex, memberIndent + "}");
@@ -2223,7 +2223,7 @@ namespace JavaToPythonConverter
 
             string bases;
             if (baseClass.Length > 0)
-                bases = _g1509._g1525(baseClass);
+                bases = StatementConverter.RemoveGenericParameters(baseClass);
             else
                 bases = "";
 
@@ -2232,7 +2232,7 @@ namespace JavaToPythonConverter
                 string interfaceList = "";
                 foreach (string implemented in interfaces)
                 {
-                    string interfaceName = _g1509._g1525(implemented);
+                    string interfaceName = StatementConverter.RemoveGenericParameters(implemented);
                     if (interfaceList.Length == 0)
                         interfaceList = interfaceName;
                     else
@@ -2249,7 +2249,7 @@ namespace JavaToPythonConverter
             {
                 baseClassList = "(" + bases + ")";
             }
-            else if (Options._g1534.Copyright_LorriVik_g1536)
+            else if (Options.PythonTargetOptions.ClassesExplicitlyInheritObject)
             {
                 baseClassList = "(object)";
             }
@@ -2258,7 +2258,7 @@ namespace JavaToPythonConverter
                 line = line + ":";
             }
 
-            _g1509._g1524(lines, lineIndex);
+            StatementConverter.ConsumeHeaderBrace(lines, lineIndex);
         }
 
         /// <summary>
@@ -2268,38 +2268,38 @@ namespace JavaToPythonConverter
         private static void ConvertInterfaceHeader(ref string line, ConversionState state, List<string> lines,
             int lineIndex, ref string baseClassList)
         {
-            string interfaceName = _g1423.Copyright_LorriVik_g1446(line);
-            line = _g1975._g2017(line, "interface", "class", false, true);
+            string interfaceName = JavaSyntax.GetInterfaceName(line);
+            line = TextUtilities.ReplaceWord(line, "interface", "class", false, true);
 
-            _g1332._g1357(lines[lineIndex], out List<string> typeParameters,
+            GenericHelper.ParseTypeParameters(lines[lineIndex], out List<string> typeParameters,
                 out Dictionary<string, List<string>> typeParameterBounds);
 
-            _g2918._g2919._g2927(interfaceName, typeParameters, typeParameterBounds, _g184.InterfaceType, true, false,
-                false, new HashSet<_g320>());
+            ConversionContext.Current.PushType(interfaceName, typeParameters, typeParameterBounds, TypeKind.InterfaceType, true, false,
+                false, new HashSet<TypeReference>());
 
             state.InInterface = true;
 
-            _g2937.Copyright_LorriVik_g2941(ref line);
+            Helpers.RemoveLeadingModifier(ref line);
 
-            line = _g1975._g2017(line, Copyright_LorriVik_g436._g460 + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.FINAL_KEYWORD + " ", "", false, true);
 
-            line = _g1975._g2017(line, Copyright_LorriVik_g436._g498 + " ", "", false, true);
+            line = TextUtilities.ReplaceWord(line, JavaKeywords.STATIC_KEYWORD + " ", "", false, true);
 
             string bases = "";
             int extendsIndex =
-                _g1975.Copyright_LorriVik_g2021(line, Copyright_LorriVik_g436._g457,
+                TextUtilities.IndexOfWord(line, JavaKeywords.EXTENDS_KEYWORD,
                     0, true);
             if (extendsIndex > -1)
             {
-                if (!Copyright_LorriVik_g136._g155(line, extendsIndex, _g134.Angle))
+                if (!Brackets.IsInside(line, extendsIndex, BracketType.Angle))
                 {
                     string extendedList = line
-                        .Substring(extendsIndex + Copyright_LorriVik_g436._g457.Length).Trim();
+                        .Substring(extendsIndex + JavaKeywords.EXTENDS_KEYWORD.Length).Trim();
 
                     line = line.Substring(0, extendsIndex).TrimEnd();
-                    line = _g1509._g1525(line);
+                    line = StatementConverter.RemoveGenericParameters(line);
 
-                    string[] extended = _g1975._g2019(extendedList, ',', false);
+                    string[] extended = TextUtilities.SplitOutsideBrackets(extendedList, ',', false);
 
                     for (int extendedIndex = 0; extendedIndex < extended.Length; extendedIndex++)
                     {
@@ -2307,22 +2307,22 @@ namespace JavaToPythonConverter
                             bases += ", ";
 
                         string baseInterface = extended[extendedIndex].Trim();
-                        bases += _g1509._g1525(baseInterface);
+                        bases += StatementConverter.RemoveGenericParameters(baseInterface);
                     }
                 }
             }
             else
             {
-                line = _g1509._g1525(line);
+                line = StatementConverter.RemoveGenericParameters(line);
             }
 
-            state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.InterfaceBlock));
+            state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.InterfaceBlock));
 
             if (bases.Length > 0)
             {
                 baseClassList = "(" + bases + ")";
             }
-            else if (Options._g1534.Copyright_LorriVik_g1536)
+            else if (Options.PythonTargetOptions.ClassesExplicitlyInheritObject)
             {
                 baseClassList = "(object)";
             }
@@ -2331,7 +2331,7 @@ namespace JavaToPythonConverter
                 line = line + ":";
             }
 
-            _g1509._g1524(lines, lineIndex);
+            StatementConverter.ConsumeHeaderBrace(lines, lineIndex);
         }
 
         /// <summary>
@@ -2342,71 +2342,71 @@ namespace JavaToPythonConverter
             int lineIndex, out bool convertedToMethodStub)
         {
             convertedToMethodStub = false;
-            Copyright_LorriVik_g1421 memberKind =
-                _g1423._g1435(line, _g385._g390(line, lines, lineIndex), "");
-            if (memberKind == Copyright_LorriVik_g1421.MethodHeader)
+            JavaLineType memberKind =
+                JavaSyntax.ClassifyLine(line, StatementReader.IsCompleteStatement(line, lines, lineIndex), "");
+            if (memberKind == JavaLineType.MethodHeader)
             {
-                if (_g1423._g1447(line).Length == 0)
+                if (JavaSyntax.GetAccessModifier(line).Length == 0)
                 {
-                    line = _g1975._g1993(line) +
-                           Copyright_LorriVik_g436.Copyright_LorriVik_g491 + " " +
+                    line = TextUtilities.GetIndentation(line) +
+                           JavaKeywords.PUBLIC_KEYWORD + " " +
                            line.TrimStart();
                 }
 
-                if (_g1423._g1432(line, lines, lineIndex))
+                if (JavaSyntax.HasDefaultBody(line, lines, lineIndex))
                 {
-                    line = _g1975._g2017(line, Copyright_LorriVik_g436._g449 + " ", "", false, true);
+                    line = TextUtilities.ReplaceWord(line, JavaKeywords.DEFAULT_KEYWORD + " ", "", false, true);
                 }
             }
-            else if (memberKind == Copyright_LorriVik_g1421.FieldDeclaration)
+            else if (memberKind == JavaLineType.FieldDeclaration)
             {
-                line = _g1975._g2017(line, "final ", "", false, true);
+                line = TextUtilities.ReplaceWord(line, "final ", "", false, true);
 
-                if (_g1975.Copyright_LorriVik_g2021(line, "static", 0, true) == -1)
+                if (TextUtilities.IndexOfWord(line, "static", 0, true) == -1)
                 {
-                    int publicIndex = _g1975.Copyright_LorriVik_g2021(line, "public", 0, true);
+                    int publicIndex = TextUtilities.IndexOfWord(line, "public", 0, true);
                     if (publicIndex > -1)
                     {
-                        line = _g1975._g2015(line, publicIndex, "public".Length, "public static");
+                        line = TextUtilities.ReplaceAt(line, publicIndex, "public".Length, "public static");
                     }
                     else
                     {
-                        line = _g1975._g1993(line) + "static " + line.TrimStart();
+                        line = TextUtilities.GetIndentation(line) + "static " + line.TrimStart();
                     }
                 }
             }
-            else if (memberKind == Copyright_LorriVik_g1421.Other)
+            else if (memberKind == JavaLineType.Other)
             {
                 convertedToMethodStub = true;
 
-                if (line.Contains(Copyright_LorriVik_g436.Copyright_LorriVik_g491))
+                if (line.Contains(JavaKeywords.PUBLIC_KEYWORD))
                 {
-                    line = _g1975._g2017(line,
-                        Copyright_LorriVik_g436.Copyright_LorriVik_g491 + " ", "",
+                    line = TextUtilities.ReplaceWord(line,
+                        JavaKeywords.PUBLIC_KEYWORD + " ", "",
                         false, true);
                 }
 
-                if (line.Contains(Copyright_LorriVik_g436._g437))
-                    line = _g1975._g2017(line, Copyright_LorriVik_g436._g437 + " ", "", false, true);
+                if (line.Contains(JavaKeywords.ABSTRACT_KEYWORD))
+                    line = TextUtilities.ReplaceWord(line, JavaKeywords.ABSTRACT_KEYWORD + " ", "", false, true);
 
-                _g2918._g2919._g1873(_g1975.Copyright_LorriVik_g2011(lines, lineIndex));
-                _g2937._g2943(ref line, "", true, out bool _, out string methodName,
-                    out Copyright_LorriVik_g316 _, false, out int _, out bool _);
+                ConversionContext.Current.SetMethodDeclaration(TextUtilities.GetStatementText(lines, lineIndex));
+                Helpers.ConvertMethodHeader(ref line, "", true, out bool _, out string methodName,
+                    out TypeReference _, false, out int _, out bool _);
                 state.InMethod = true;
 
                 line = line.TrimEnd(';');
-                line = _g1975._g1993(line) + "def " + line.TrimStart();
+                line = TextUtilities.GetIndentation(line) + "def " + line.TrimStart();
 
-                lines.Insert(lineIndex + 1, _g1975._g1993(line) + "}");
-                lines.Insert(lineIndex + 1, _g1975._g1993(line) + _g2730._g2738 + "pass");
-                lines.Insert(lineIndex + 1, _g1975._g1993(line) + "{");
+                lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + "}");
+                lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + PyFormatting.Indent + "pass");
+                lines.Insert(lineIndex + 1, TextUtilities.GetIndentation(line) + "{");
 
-                _g2918._g2919.Copyright_LorriVik_g1861();
+                ConversionContext.Current.MethodEnded();
 
                 int parametersStart = line.IndexOf('(');
                 if (parametersStart > -1)
                 {
-                    if (_g1975.Copyright_LorriVik_g2036(line, parametersStart + 1) == ')')
+                    if (TextUtilities.NextNonSpaceChar(line, parametersStart + 1) == ')')
                     {
                         line = line.Insert(parametersStart + 1, "self");
                     }
@@ -2418,13 +2418,13 @@ namespace JavaToPythonConverter
 
                 line = line + ":";
 
-                if (Copyright_LorriVik_g3071._g2919.Copyright_LorriVik_g2106(
+                if (TargetData.Instance.TryGetCurrentMethodNewName(
                         out string newMethodName))
                 {
-                    line = _g1975._g2017(line, methodName + "(", newMethodName + "(", false, true);
+                    line = TextUtilities.ReplaceWord(line, methodName + "(", newMethodName + "(", false, true);
                 }
 
-                state.BlockStack.Push(new Copyright_LorriVik_g2796(_g2795.MethodBlock));
+                state.BlockStack.Push(new StackedClassOrBlockDescriptor(CodeBlockKind.MethodBlock));
             }
         }
 
@@ -2438,11 +2438,11 @@ namespace JavaToPythonConverter
         {
             rewrittenAsTry = false;
 
-            _g1509._g1524(lines, index);
+            StatementConverter.ConsumeHeaderBrace(lines, index);
 
-            if (_g385._g390(line, lines, index, out int _))
+            if (StatementReader.IsCompleteStatement(line, lines, index, out int _))
             {
-                _g1423._g1460(lines, index, out int _, out int blockEnd, out int _, out bool hasCatch,
+                JavaSyntax.GetTryExtents(lines, index, out int _, out int blockEnd, out int _, out bool hasCatch,
                     out bool hasFinally);
                 rewrittenAsTry = hasCatch || hasFinally;
 
@@ -2454,11 +2454,11 @@ namespace JavaToPythonConverter
                     {
                         if (lines[blockLine].Length > 0)
                         {
-                            lines[blockLine] = _g2730._g2738 + lines[blockLine];
+                            lines[blockLine] = PyFormatting.Indent + lines[blockLine];
                         }
                     }
 
-                    string indent = _g1975._g1993(line);
+                    string indent = TextUtilities.GetIndentation(line);
                     lines.Insert(blockEnd + 1, indent + "}");
 
                     lines.Insert(index, indent + "{");
@@ -2471,11 +2471,11 @@ namespace JavaToPythonConverter
                 else
                 {
                     state.BlockStack.Push(
-                        new Copyright_LorriVik_g2796(_g2795.TryWithResourceManagementBlock));
+                        new StackedClassOrBlockDescriptor(CodeBlockKind.TryWithResourceManagementBlock));
 
                     int openParen = line.IndexOf('(');
                     string[] resources =
-                        _g1975._g2019(Copyright_LorriVik_g136._g142(line, openParen), ';', false);
+                        TextUtilities.SplitOutsideBrackets(Brackets.TextBetween(line, openParen), ';', false);
 
                     string withItems = "";
 
@@ -2485,8 +2485,8 @@ namespace JavaToPythonConverter
                             withItems += ", ";
 
                         string resource = resources[resourceIndex].Trim();
-                        string resourceIdentifier = Copyright_LorriVik_g1361
-                            .Copyright_LorriVik_g1371(resource, 0);
+                        string resourceIdentifier = Identifiers
+                            .GetIdentifierAt(resource, 0);
                         if (resource == resourceIdentifier)
                         {
                             withItems += resource;
@@ -2497,10 +2497,10 @@ namespace JavaToPythonConverter
                             // "T r = init" becomes "init as r"; an "=" inside parentheses is not
                             // treated as a declaration.
                             if (equalsIndex > -1 &&
-                                !Copyright_LorriVik_g136._g155(resource, equalsIndex, _g134.Round))
+                                !Brackets.IsInside(resource, equalsIndex, BracketType.Round))
                             {
                                 string variableName =
-                                    Copyright_LorriVik_g1361._g1368(resource, equalsIndex - 1);
+                                    Identifiers.IdentifierEndingAt(resource, equalsIndex - 1);
                                 string initializer = resource.Substring(equalsIndex + 1).TrimStart();
                                 withItems = withItems + initializer + " as " + variableName;
                             }
@@ -2511,9 +2511,9 @@ namespace JavaToPythonConverter
                         }
                     }
 
-                    line = _g1975._g1993(line) + "with " + withItems + ":";
+                    line = TextUtilities.GetIndentation(line) + "with " + withItems + ":";
 
-                    _g2937._g2952(ref line);
+                    Helpers.ConvertNewExpressions(ref line);
                 }
             }
         }
@@ -2525,12 +2525,12 @@ namespace JavaToPythonConverter
         /// != 1 and x != 2:".
         /// </summary>
         private static void ConvertDefaultCase(ref string line, List<string> lines, int lineIndex,
-            StringBuilder output, Stack<_g1502> switchStack, out bool skipLine)
+            StringBuilder output, Stack<SwitchStatement> switchStack, out bool skipLine)
         {
             skipLine = false;
 
             int nextIndex =
-                Copyright_LorriVik_g2146.Copyright_LorriVik_g2206(lines,
+                CodeAnalysis.NextNonBlankLine(lines,
                     lineIndex + 1);
             if (nextIndex > -1 && lines[nextIndex].Trim() == "break;")
             {
@@ -2540,16 +2540,16 @@ namespace JavaToPythonConverter
 
             if (switchStack.Count > 0)
             {
-                _g1502 currentSwitch = switchStack.Peek();
-                if (currentSwitch._g1504)
+                SwitchStatement currentSwitch = switchStack.Peek();
+                if (currentSwitch.IsChained)
                 {
-                    if (currentSwitch._g1507.Count > 0)
+                    if (currentSwitch.ChainedConditions.Count > 0)
                     {
                         string condition = "";
-                        for (int i = 0; i < currentSwitch.Copyright_LorriVik_g1506.Count; i++)
+                        for (int i = 0; i < currentSwitch.CaseConditions.Count; i++)
                         {
-                            string caseCondition = currentSwitch.Copyright_LorriVik_g1506[i];
-                            if (!currentSwitch._g1507.Contains(caseCondition))
+                            string caseCondition = currentSwitch.CaseConditions[i];
+                            if (!currentSwitch.ChainedConditions.Contains(caseCondition))
                             {
                                 if (condition.Length > 0)
                                     condition = condition + " and ";
@@ -2561,22 +2561,22 @@ namespace JavaToPythonConverter
                         // With every case already in the chain, the negated condition is empty, so
                         // the default always runs.
                         if (condition.Length == 0)
-                            line = currentSwitch._g1505 + "if True:";
+                            line = currentSwitch.Indentation + "if True:";
                         else
                         {
-                            line = currentSwitch._g1505 + "if " + condition + ":";
+                            line = currentSwitch.Indentation + "if " + condition + ":";
                         }
                     }
                     else
                     {
-                        line = currentSwitch._g1505 + "else:";
+                        line = currentSwitch.Indentation + "else:";
                     }
                 }
                 else
                 {
                     // Without a chained if, the default body is always run under a synthetic "if
                     // True:".
-                    output.Append("\r\n" + currentSwitch._g1505 + "if True:");
+                    output.Append("\r\n" + currentSwitch.Indentation + "if True:");
                     skipLine = true;
                     return;
                 }
