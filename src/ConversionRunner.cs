@@ -13,10 +13,10 @@ static class ConversionRunner
 {
 	private static readonly BackgroundWorker worker;
 	/// <summary>
-	/// Holds the method handed to RunConversion so worker_DoWork can reach it; one static worker
+	/// Holds the job handed to RunConversion so worker_DoWork can reach it; one static worker
 	/// means only one conversion at a time.
 	/// </summary>
-	private static _g2647 currentMethod;
+	private static ConversionJob currentJob;
 	private static Exception workerError;
 
 	static ConversionRunner()
@@ -32,7 +32,7 @@ static class ConversionRunner
 
 	private static void worker_DoWork(object sender, DoWorkEventArgs e)
 	{
-		currentMethod._g2655();
+		currentJob.Run();
 	}
 
 	private static void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -44,84 +44,84 @@ static class ConversionRunner
 		{
 			// Checked before the -1 test because a new maximum is also reported with percentage
 			// -1.
-			_g2449.Copyright_LorriVik_g2451._g940((int)e.UserState);
+			AppHost.MainForm.SetProgressMaximum((int)e.UserState);
 		}
 		else if (e.ProgressPercentage == -1)
 		{
-			_g2449.Copyright_LorriVik_g2451.Copyright_LorriVik_g941((string)e.UserState);
+			AppHost.MainForm.ReportStatus((string)e.UserState);
 		}
 		else if (e.ProgressPercentage == -2)
 		{
-			_g2449.Copyright_LorriVik_g2451._g942((string)e.UserState);
+			AppHost.MainForm.ReportDetail((string)e.UserState);
 		}
 		else
 		{
-			_g2449.Copyright_LorriVik_g2451._g943(e.ProgressPercentage);
+			AppHost.MainForm.ReportProgress(e.ProgressPercentage);
 		}
 	}
 
-	public static void RunConversion(_g2647 method)
+	public static void RunConversion(ConversionJob job)
 	{
 		// The flag is set for the whole run and cleared in finally, so it is reset even if the
 		// conversion throws.
-		_g2449._g2462 = true;
+		AppHost.IsConverting = true;
 		try
 		{
-			currentMethod = method;
+			currentJob = job;
 
-			if (_g2449._g2453)
+			if (AppHost.IsCommandLine)
 			{
 				// Console mode: pass and file names are printed, while count and maximum updates
 				// are ignored.
-				currentMethod.Copyright_LorriVik_g941 += pass =>
+				currentJob.ReportStatus += pass =>
 				{
 					Console.WriteLine(pass + "...");
 				};
 
-				currentMethod._g942 += fileName =>
+				currentJob.ReportDetail += fileName =>
 				{
 					Console.WriteLine(fileName);
 				};
 
-				currentMethod._g943 += fileCount =>
+				currentJob.ReportProgress += fileCount =>
 				{
 
 				};
 
-				currentMethod._g2648 += newMax =>
+				currentJob.ReportProgressMaximum += newMax =>
 				{
 
 				};
 
 				// Called directly on this thread, so the worker and the progress display are never
 				// used in this branch.
-				currentMethod._g2655();
+				currentJob.Run();
 			}
 			else
 			{
-				currentMethod.Copyright_LorriVik_g941 += pass =>
+				currentJob.ReportStatus += pass =>
 				{
 					// ReportProgress marshals to the thread that started the worker, so these
 					// handlers may update the UI even though they fire on the worker thread.
 					worker.ReportProgress(-1, pass + ":");
 				};
 
-				currentMethod._g942 += fileName =>
+				currentJob.ReportDetail += fileName =>
 				{
 					worker.ReportProgress(-2, fileName);
 				};
 
-				currentMethod._g943 += fileCount =>
+				currentJob.ReportProgress += fileCount =>
 				{
 					worker.ReportProgress(fileCount, null);
 				};
 
-				currentMethod._g2648 += newMax =>
+				currentJob.ReportProgressMaximum += newMax =>
 				{
 					worker.ReportProgress(-1, newMax);
 				};
 
-				_g2449.Copyright_LorriVik_g2451._g938(currentMethod._g2653);
+				AppHost.MainForm.ShowProgress(currentJob.Cancel);
 
 				// Busy-waits with DoEvents so progress events and repaints are processed while
 				// still blocking the caller until the conversion ends; the 1 ms sleep keeps the
@@ -141,12 +141,12 @@ static class ConversionRunner
 		}
 		finally
 		{
-			_g2449._g2462 = false;
+			AppHost.IsConverting = false;
 
-			if (!_g2449._g2453)
+			if (!AppHost.IsCommandLine)
 			{
 				// Progress display is only closed in UI mode, matching the branch that opened it.
-				_g2449.Copyright_LorriVik_g2451._g939();
+				AppHost.MainForm.HideProgress();
 			}
 		}
 	}
@@ -157,49 +157,49 @@ static class ConversionRunner
 		{
 			try
 			{
-				_g2449.Copyright_LorriVik_g2456();
+				AppHost.BeginWaitCursor();
 
 				List<string> files = new List<string>();
 
-				if (App.Copyright_LorriVik_g26)
+				if (App.IsCppTarget)
 				{
 					// C++ output is split across headers and sources, so both patterns are
 					// gathered into the same list.
-					_g638._g653(path, "*.h", files);
-					_g638._g653(path, "*.cpp", files);
+					FileUtility.AddFiles(path, "*.h", files);
+					FileUtility.AddFiles(path, "*.cpp", files);
 				}
 				else
 				{
-					_g638._g653(path, "*" + App._g104, files);
+					FileUtility.AddFiles(path, "*" + App.TargetFileExtension, files);
 				}
 
 				bool noMessages;
-				using (_g819 frm = new _g819(files, out noMessages))
+				using (frmConversionMessages frm = new frmConversionMessages(files, out noMessages))
 				{
 					if (noMessages)
 					{
-						Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "There are no remaining conversion messages for this item.");
+						MessageBoxHelper.ShowMessage(AppHost.MainForm, "There are no remaining conversion messages for this item.");
 					}
 					else
 					{
-						frm.ShowDialog(_g2449.Copyright_LorriVik_g2451);
+						frm.ShowDialog(AppHost.MainForm);
 					}
 				}
 			}
 			finally
 			{
-				_g2449._g2457();
+				AppHost.EndWaitCursor();
 			}
 		}
 		else
 		{
-			Copyright_LorriVik_g2471._g2472("The path " + path + " was not found.");
+			MessageBoxHelper.ShowMessage("The path " + path + " was not found.");
 		}
 	}
 
 	public static void CompareConversion(string path, string destinationPath)
 	{
-		if (App._g7 || App._g8)
+		if (App.CompareVariantA || App.CompareVariantB)
 		{
 			if (File.Exists(path))
 			{
@@ -217,12 +217,12 @@ static class ConversionRunner
 					}
 					else
 					{
-						Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The file " + cppPath + " was not found.");
+						MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + cppPath + " was not found.");
 					}
 				}
 				else
 				{
-					Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The file " + csFile + " was not found.");
+					MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + csFile + " was not found.");
 				}
 			}
 			else if (Directory.Exists(path))
@@ -237,7 +237,7 @@ static class ConversionRunner
 				int count = csFiles.Count;
 			}
 		}
-		else if (App._g34)
+		else if (App.CompareVariantC)
 		{
 			if (File.Exists(path))
 			{
@@ -251,12 +251,12 @@ static class ConversionRunner
 
 					if (!Directory.Exists(cppPath))
 					{
-						Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The path " + cppPath + " was not found.");
+						MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + cppPath + " was not found.");
 					}
 				}
 				else
 				{
-					Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The file " + csFile + " was not found.");
+					MessageBoxHelper.ShowMessage(AppHost.MainForm, "The file " + csFile + " was not found.");
 				}
 			}
 			else if (Directory.Exists(path))
@@ -282,9 +282,9 @@ static class ConversionRunner
 
 			if (csFiles.Count > 0)
 			{
-				using (Copyright_LorriVik_g666 frm = new Copyright_LorriVik_g666(csFiles, alternateCppFiles))
+				using (frmFolderComparison frm = new frmFolderComparison(csFiles, alternateCppFiles))
 				{
-					frm.ShowDialog(_g2449.Copyright_LorriVik_g2451);
+					frm.ShowDialog(AppHost.MainForm);
 				}
 			}
 		}
@@ -299,49 +299,49 @@ static class ConversionRunner
 		{
 			if (Directory.Exists(destinationPath))
 			{
-				_g638._g653(path, "*" + App._g103, sourceFiles);
+				FileUtility.AddFiles(path, "*" + App.SourceFileExtension, sourceFiles);
 				if (sourceFiles.Count > 0)
 				{
-					if (App._g7 || App._g8 || App._g13 || App._g15 || App._g32)
+					if (App.CompareVariantA || App.CompareVariantB || App._g13 || App._g15 || App._g32)
 					{
 						for (int i = 0; i < sourceFiles.Count; i++)
 						{
-							string file = _g1924.Copyright_LorriVik_g1966(sourceFiles[i], path, destinationPath, false, true, true);
+							string file = StringFunctions.ChangePrePathToStrAddress(sourceFiles[i], path, destinationPath, false, true, true);
 							// Replaces the source extension with the target one on the mapped
 							// path, e.g. with .java and .py, "out/A.java" becomes "out/A.py"; this
 							// assumes the mapped name still ends with the source extension.
-							file = file.Substring(0, file.Length - App._g103.Length) + App._g104;
+							file = file.Substring(0, file.Length - App.SourceFileExtension.Length) + App.TargetFileExtension;
 							alternateCppFiles.Add(file);
 						}
 					}
-					else if (App.Copyright_LorriVik_g26)
+					else if (App.IsCppTarget)
 					{
 						string[] extensions = new string[] {".h", ".cpp"};
 						for (int i = 0; i < extensions.Length; i++)
 						{
-							_g638._g653(destinationPath, "*" + extensions[i], alternateCppFiles);
+							FileUtility.AddFiles(destinationPath, "*" + extensions[i], alternateCppFiles);
 						}
 					}
 					else
 					{
-						_g638._g653(destinationPath, "*" + App._g104, alternateCppFiles);
+						FileUtility.AddFiles(destinationPath, "*" + App.TargetFileExtension, alternateCppFiles);
 					}
 				}
 				else
 				{
 					// On any failure a message is shown and the lists are left empty rather than
 					// null, so callers can always read Count.
-					Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The path " + path + " did not contain any original source code files.");
+					MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + path + " did not contain any original source code files.");
 				}
 			}
 			else
 			{
-				Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The path " + destinationPath + " was not found.");
+				MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + destinationPath + " was not found.");
 			}
 		}
 		else
 		{
-			Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The path " + path + " was not found.");
+			MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + path + " was not found.");
 		}
 	}
 
@@ -351,22 +351,22 @@ static class ConversionRunner
 
 		if (Directory.Exists(path))
 		{
-			if (App.Copyright_LorriVik_g26)
+			if (App.IsCppTarget)
 			{
 				string[] extensions = new string[] {".h", ".cpp"};
 				for (int i = 0; i < extensions.Length; i++)
 				{
-					_g638._g653(path, "*" + extensions[i], convertedFiles);
+					FileUtility.AddFiles(path, "*" + extensions[i], convertedFiles);
 				}
 			}
 			else
 			{
-				_g638._g653(path, "*" + App._g104, convertedFiles);
+				FileUtility.AddFiles(path, "*" + App.TargetFileExtension, convertedFiles);
 			}
 		}
 		else
 		{
-			Copyright_LorriVik_g2471._g2472(_g2449.Copyright_LorriVik_g2451, "The path " + path + " was not found.");
+			MessageBoxHelper.ShowMessage(AppHost.MainForm, "The path " + path + " was not found.");
 		}
 	}
 }
