@@ -4,7 +4,7 @@ using System;
 /// Holds one declared variable and rewrites each of its uses in a statement, based on its declared
 /// data type, member prefix and replacement name.
 /// </summary>
-internal sealed class VariableConversion : _g1943
+internal sealed class VariableConversion : Field_Info_Base
 {
 	public readonly bool IsConst;
 	public VariableDataType DataType
@@ -12,7 +12,7 @@ internal sealed class VariableConversion : _g1943
 		get;
 		private set;
 	}
-	public _g3064 RightBrackets
+	public Type_Modifier RightBrackets
 	{
 		get;
 		private set;
@@ -23,19 +23,19 @@ internal sealed class VariableConversion : _g1943
 		private set;
 	}
 
-	public VariableConversion(string assignmentLHS, bool hasPostMinusMinus, string conversion, string argumentsClause, bool isFloat, bool isConst, _g3064 rightBrackets, string replacementName, int tabLevel, bool endConvertedLine, bool isAnonymousClass, string inferredObjectType, string arrayBrackets, string dataType) : base(assignmentLHS, hasPostMinusMinus, endConvertedLine, isAnonymousClass, isFloat, false, conversion, argumentsClause, tabLevel)
+	public VariableConversion(string assignmentLHS, bool hasPostMinusMinus, string conversion, string argumentsClause, bool isFloat, bool isConst, Type_Modifier rightBrackets, string replacementName, int tabLevel, bool endConvertedLine, bool isAnonymousClass, string inferredObjectType, string arrayBrackets, string dataType) : base(assignmentLHS, hasPostMinusMinus, endConvertedLine, isAnonymousClass, isFloat, false, conversion, argumentsClause, tabLevel)
 	{
 		IsConst = isConst;
 		RightBrackets = rightBrackets;
 		ReplacementName = replacementName;
-		DataType = new VariableDataType(dataType, inferredObjectType, arrayBrackets, new Copyright_LorriVik_g601(dataType, inferredObjectType));
+		DataType = new VariableDataType(dataType, inferredObjectType, arrayBrackets, new Type_Params_Info(dataType, inferredObjectType));
 	}
 
-	public new VariableConversion _g214
+	public new VariableConversion Copy
 	{
 		get
 		{
-			return (VariableConversion)base._g214;
+			return (VariableConversion)base.Copy;
 		}
 	}
 
@@ -43,12 +43,12 @@ internal sealed class VariableConversion : _g1943
 	/// Converts a single use at index only if both checks pass. A true result means the statement
 	/// may have changed and index was moved past the converted use.
 	/// </summary>
-	public bool TryConvertAt(ref string statement, string defaultSpaces, ref int index, bool checkObjectType, Copyright_LorriVik_g2966._g2967 variables)
+	public bool TryConvertAt(ref string statement, string defaultSpaces, ref int index, bool checkObjectType, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 
 		string leading_syntax;
 		int variable_name_and_brackets_start_index, variable_name_and_brackets_end_index;
-		if (Copyright_LorriVik_g611.Length > 0 && _g1623._g1630(statement, _g132, index, out leading_syntax, out variable_name_and_brackets_start_index, out variable_name_and_brackets_end_index) && _g1623.Copyright_LorriVik_g1636(statement, _g132, index, Scope.Global, Copyright_LorriVik_g136, _g1904, _g1905, _g1903, leading_syntax, defaultSpaces, checkObjectType, Copyright_LorriVik_g216.UserCode, false))
+		if (_Class_Key.Length > 0 && Identifier_Extraction.Extract_Name(statement, Name, index, out leading_syntax, out variable_name_and_brackets_start_index, out variable_name_and_brackets_end_index) && Identifier_Extraction.Is_Field_Reference(statement, Name, index, Scope.Global, _Static, _Class_Name, _Package_Name, _Outer_Class_Name, leading_syntax, defaultSpaces, checkObjectType, Code_Origin.UserCode, false))
 		{
 			ConvertUse(ref statement, ref leading_syntax, false, 0, ref variable_name_and_brackets_start_index, ref index, ref variable_name_and_brackets_end_index, variables);
 			return true;
@@ -56,57 +56,57 @@ internal sealed class VariableConversion : _g1943
 		return false;
 
 	}
-	public void ConvertClassLevelUses(ref string statement, string defaultSpaces, bool checkObjectType, Copyright_LorriVik_g2966._g2967 variables)
+	public void ConvertClassLevelUses(ref string statement, string defaultSpaces, bool checkObjectType, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 
 		// Skips the scan entirely when the variable name never occurs in the statement.
-		if (_g1979._g2032(statement, _g132, 0, false, true) > -1)
+		if (String_Utilities.Find_Identifier(statement, Name, 0, false, true) > -1)
 		{
 			ConvertUses(ref statement, Scope.ClassLevel, defaultSpaces, checkObjectType, false, 0, variables);
 		}
 
 	}
-	public void ConvertUsesInClass(ref string statement, string defaultSpaces, string dataType, int tabLevel, bool castingToAvoidCompileError, Copyright_LorriVik_g2966._g2967 variables)
+	public void ConvertUsesInClass(ref string statement, string defaultSpaces, string dataType, int tabLevel, bool castingToAvoidCompileError, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 
 		// These two early returns leave the statement untouched for names that the shared instance
 		// reports on.
-		if (_g3065.Copyright_LorriVik_g2931._g2103(_g132))
+		if (Conversion_State._Current.Is_Local_Variable(Name))
 		{
 			return;
 		}
 
-		if (_g3065.Copyright_LorriVik_g2931._g2109(_g132))
+		if (Conversion_State._Current.Is_Parameter(Name))
 		{
 			return;
 		}
 
-		if (Copyright_LorriVik_g136)
+		if (_Static)
 		{
-			if (_g1979._g2032(statement, _g132, 0, false, true) > -1)
+			if (String_Utilities.Find_Identifier(statement, Name, 0, false, true) > -1)
 			{
 				ConvertUses(ref statement, Scope.ClassLevel, dataType, castingToAvoidCompileError, false, tabLevel, variables);
 			}
 		}
 		else
 		{
-			if (Copyright_LorriVik_g1901 && _g1979._g2032(statement, _g132, 0, false, true) > -1)
+			if (_Visible_Globally && String_Utilities.Find_Identifier(statement, Name, 0, false, true) > -1)
 			{
 				ConvertUses(ref statement, Scope.Global, defaultSpaces, castingToAvoidCompileError, false, 0, variables);
 			}
 			// Class-level rewriting with the data type prepended is skipped when the variable name
 			// equals either of these two fixed names.
-			if (_g132 != _g440._g488 && _g132 != _g440.Copyright_LorriVik_g486 && _g1979._g2033(statement, _g132, 0, true) > -1)
+			if (Name != Python_Keywords._Instance_Ref && Name != Python_Keywords._Constructor_Name && String_Utilities.Find_Unqualified_Identifier(statement, Name, 0, true) > -1)
 			{
 				ConvertUses(ref statement, Scope.ClassLevel, dataType, castingToAvoidCompileError, true, tabLevel, variables);
 			}
 		}
 
 	}
-	public void ConvertLocalUses(ref string statement, string defaultSpaces, bool checkObjectType, Copyright_LorriVik_g2966._g2967 variables)
+	public void ConvertLocalUses(ref string statement, string defaultSpaces, bool checkObjectType, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 
-		if (_g1979._g2033(statement, _g132, 0, true) > -1)
+		if (String_Utilities.Find_Unqualified_Identifier(statement, Name, 0, true) > -1)
 		{
 			ConvertUses(ref statement, Scope.Local, defaultSpaces, checkObjectType, false, 0, variables);
 		}
@@ -118,14 +118,14 @@ internal sealed class VariableConversion : _g1943
 	/// moves position past any text it inserted, so an inserted prefix or len( is never matched
 	/// again. The App flag is checked on every pass so a long scan can stop early.
 	/// </summary>
-	private void ConvertUses(ref string statement, Scope scope, string defaultSpaces, bool checkObjectType, bool useDataType, int tabLevel, Copyright_LorriVik_g2966._g2967 variables)
+	private void ConvertUses(ref string statement, Scope scope, string defaultSpaces, bool checkObjectType, bool useDataType, int tabLevel, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 		int position = -1;
 		if (scope == Scope.Local)
 		{
-			while ((position = _g1979._g2033(statement, _g132, position + 1, true)) > -1)
+			while ((position = String_Utilities.Find_Unqualified_Identifier(statement, Name, position + 1, true)) > -1)
 			{
-				if (App._g62)
+				if (App.Cancel_Requested)
 				{
 					return;
 				}
@@ -133,12 +133,12 @@ internal sealed class VariableConversion : _g1943
 				int variable_name_and_brackets_start_index = position;
 				// A local occurrence is matched without brackets, so its span is only the name.
 				// For example, a name of length 3 found at 10 spans 10 to 13.
-				int variable_name_and_brackets_end_index = position + _g132.Length;
+				int variable_name_and_brackets_end_index = position + Name.Length;
 
 				// Local uses start with no leading syntax, so ConvertUse may still add a member
 				// prefix to them.
 				string leadingLHSSyntax = "";
-				if (_g1623._g1637(statement, _g132, position, checkObjectType, false))
+				if (Identifier_Extraction.Is_Local_Reference(statement, Name, position, checkObjectType, false))
 				{
 					ConvertUse(ref statement, ref leadingLHSSyntax, useDataType, tabLevel, ref variable_name_and_brackets_start_index, ref position, ref variable_name_and_brackets_end_index, variables);
 				}
@@ -146,56 +146,56 @@ internal sealed class VariableConversion : _g1943
 		}
 		else
 		{
-			while ((position = _g1979._g2032(statement, _g132, position + 1, false, true)) > -1)
+			while ((position = String_Utilities.Find_Identifier(statement, Name, position + 1, false, true)) > -1)
 			{
-				if (App._g62)
+				if (App.Cancel_Requested)
 				{
 					return;
 				}
 
 				string leading_syntax;
 				int variable_name_and_brackets_start_index, variable_name_and_brackets_end_index;
-				if (_g1623._g1630(statement, _g132, position, out leading_syntax, out variable_name_and_brackets_start_index, out variable_name_and_brackets_end_index) && _g1623.Copyright_LorriVik_g1636(statement, _g132, position, scope, Copyright_LorriVik_g136, _g1904, _g1905, _g1903, leading_syntax, defaultSpaces, checkObjectType, Copyright_LorriVik_g216.UserCode, false))
+				if (Identifier_Extraction.Extract_Name(statement, Name, position, out leading_syntax, out variable_name_and_brackets_start_index, out variable_name_and_brackets_end_index) && Identifier_Extraction.Is_Field_Reference(statement, Name, position, scope, _Static, _Class_Name, _Package_Name, _Outer_Class_Name, leading_syntax, defaultSpaces, checkObjectType, Code_Origin.UserCode, false))
 				{
 					ConvertUse(ref statement, ref leading_syntax, useDataType, tabLevel, ref variable_name_and_brackets_start_index, ref position, ref variable_name_and_brackets_end_index, variables);
 
 					// This applies only if the use stayed unqualified at class level, is not this
 					// or super, and the name still sits at position after conversion. Such a use
 					// is handed on for further qualification.
-					if (leading_syntax.Length == 0 && scope == Scope.ClassLevel && _g132 != "this" && _g132 != "super" && position < statement.Length && _g1979._g2009(statement, position, _g132, false, true, true))
+					if (leading_syntax.Length == 0 && scope == Scope.ClassLevel && Name != "this" && Name != "super" && position < statement.Length && String_Utilities.Is_Next(statement, position, Name, false, true, true))
 					{
-						_g3065.Copyright_LorriVik_g2931._g3073(ref statement, position, defaultSpaces, checkObjectType, variables);
+						Conversion_State._Current.Add_Self_Prefix(ref statement, position, defaultSpaces, checkObjectType, variables);
 					}
 				}
 			}
 		}
 	}
 
-	private void ConvertUse(ref string statement, ref string leading_syntax, bool append_data_type, int tab_level, ref int variable_name_and_brackets_start_index, ref int position, ref int variable_name_and_brackets_end_index, Copyright_LorriVik_g2966._g2967 variables)
+	private void ConvertUse(ref string statement, ref string leading_syntax, bool append_data_type, int tab_level, ref int variable_name_and_brackets_start_index, ref int position, ref int variable_name_and_brackets_end_index, Range_And_Def_Container._Self_Obj_Ref_Info variables)
 	{
 
 		// Adds the member prefix only to unqualified uses. Position and the end index are shifted
 		// by the inserted length so they still bracket the name. For example, a four-character
 		// prefix plus the dot shifts both by 5.
-		if (leading_syntax.Length == 0 && variables != null && variables._g2980 && Copyright_LorriVik_g136 && _g1904.Length > 0)
+		if (leading_syntax.Length == 0 && variables != null && variables._Outer_Class_Prefix_Needed && _Static && _Class_Name.Length > 0)
 		{
-			leading_syntax = _g1904;
-			string member_prefix = _g1904 + ".";
+			leading_syntax = _Class_Name;
+			string member_prefix = _Class_Name + ".";
 			statement = statement.Insert(position, member_prefix);
 			position = position + member_prefix.Length;
 			variable_name_and_brackets_end_index = variable_name_and_brackets_end_index + member_prefix.Length;
 		}
 
-		string first = this.DataType._g155;
-		string mod = this.DataType._g2445;
-		string last = this.DataType.Copyright_LorriVik_g156;
+		string first = this.DataType._type_name;
+		string mod = this.DataType._generic_text;
+		string last = this.DataType._array_text;
 
 		VariableDataType declaration;
 		// When this call succeeds, the use is converted with a type rebuilt from the adjusted
 		// parts. Otherwise the declared type is used unchanged.
-		if (Copyright_LorriVik_g1321._g1325("", this.DataType._g1818, leading_syntax, ref first, ref mod, ref last, false))
+		if (Generic_Helper.Substitute_Type_Args("", this.DataType._Type_Params, leading_syntax, ref first, ref mod, ref last, false))
 		{
-			declaration = new VariableDataType(first, mod, last, new Copyright_LorriVik_g601());
+			declaration = new VariableDataType(first, mod, last, new Type_Params_Info());
 		}
 		else
 		{
@@ -209,19 +209,19 @@ internal sealed class VariableConversion : _g1943
 
 		position = position + (variable_name_and_brackets_start_index - start);
 
-		if (Copyright_LorriVik_g136 && leading_syntax.Length > 0 && position < statement.Length && _g1979._g2009(statement, position, _g132, false, true, true))
+		if (_Static && leading_syntax.Length > 0 && position < statement.Length && String_Utilities.Is_Next(statement, position, Name, false, true, true))
 		{
-			_g1377.Copyright_LorriVik_g1391(ref statement, this._g1904, ref leading_syntax, ref variable_name_and_brackets_start_index, ref position, ref variable_name_and_brackets_end_index);
+			Outer_Class_Access.Adjust_Static_Prefix(ref statement, this._Class_Name, ref leading_syntax, ref variable_name_and_brackets_start_index, ref position, ref variable_name_and_brackets_end_index);
 
 		}
 
 		// The data type prefix is added only when the name is still found at position and neither
 		// the name nor its existing qualifier is already that prefix.
-		if (position < statement.Length && _g1979._g2009(statement, position, _g132, false, true, true))
+		if (position < statement.Length && String_Utilities.Is_Next(statement, position, Name, false, true, true))
 		{
-			if (append_data_type && _g132 != _g1377.Copyright_LorriVik_g1386 && leading_syntax != _g1377.Copyright_LorriVik_g1386)
+			if (append_data_type && Name != Outer_Class_Access._Outer_Ref && leading_syntax != Outer_Class_Access._Outer_Ref)
 			{
-				string at_start = _g1979.Copyright_LorriVik_g2056(tab_level, _g1377.Copyright_LorriVik_g1386 + ".");
+				string at_start = String_Utilities.Repeat(tab_level, Outer_Class_Access._Outer_Ref + ".");
 				statement = statement.Insert(position, at_start);
 				position = position + at_start.Length;
 				variable_name_and_brackets_end_index = variable_name_and_brackets_end_index + at_start.Length;
@@ -234,22 +234,22 @@ internal sealed class VariableConversion : _g1943
 		}
 
 		// this and super are never renamed or prefixed.
-		if (_g132 != "this" && _g132 != "super" && position < statement.Length && _g1979._g2009(statement, position, _g132, false, true, true))
+		if (Name != "this" && Name != "super" && position < statement.Length && String_Utilities.Is_Next(statement, position, Name, false, true, true))
 		{
 			string decl_prefix = "";
 			// The rename happens at position before any prefix is inserted there, so the prefix
 			// ends up in front of the new name.
 			if (ReplacementName.Length > 0)
 			{
-				if (Copyright_LorriVik_g1946 && leading_syntax.Length == 0 && !Copyright_LorriVik_g136 && !_g1944)
+				if (_Is_Field && leading_syntax.Length == 0 && !_Static && !_Is_Constant)
 				{
-					decl_prefix = _g440._g488;
+					decl_prefix = Python_Keywords._Instance_Ref;
 				}
-				statement = _g1957._g1959(statement, position, _g132.Length, ReplacementName);
+				statement = Ordinal_String.Replace_At(statement, position, Name.Length, ReplacementName);
 			}
-			else if (Copyright_LorriVik_g1946 && leading_syntax.Length == 0 && !Copyright_LorriVik_g136 && !_g1944)
+			else if (_Is_Field && leading_syntax.Length == 0 && !_Static && !_Is_Constant)
 			{
-				decl_prefix = _g440._g488;
+				decl_prefix = Python_Keywords._Instance_Ref;
 			}
 
 			if (decl_prefix.Length > 0)
@@ -269,14 +269,14 @@ internal sealed class VariableConversion : _g1943
 	public void RefreshDataType()
 	{
 
-		if (DataType._g1818._g604 > -1)
+		if (DataType._Type_Params._Type_Param_Index > -1)
 		{
-			string importChild = _g2930.Copyright_LorriVik_g2931._g1890(DataType._g1818._g604);
+			string importChild = Class_Level_Statics._Current.Get_Type_Param_Bound(DataType._Type_Params._Type_Param_Index);
 			if (importChild.Length > 0)
 			{
 				string data_type, left_syntax, right_syntax;
-				_g2158._g2198(importChild, out data_type, out left_syntax, out right_syntax);
-				DataType = new VariableDataType(data_type, left_syntax, right_syntax, new Copyright_LorriVik_g601());
+				Expression_Helper.Split_Type(importChild, out data_type, out left_syntax, out right_syntax);
+				DataType = new VariableDataType(data_type, left_syntax, right_syntax, new Type_Params_Info());
 			}
 		}
 
