@@ -9,73 +9,73 @@ internal static partial class ConversionRules
 	/// Every dictionary here is filled by a collection initializer, which calls Add, so a repeated
 	/// key throws during type initialization and makes the whole class unusable. Keep keys unique.
 	/// </summary>
-	private static readonly Dictionary<string, _g218> ClassPartialModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> ClassPartialModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"partial", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"partial", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
 	/// <summary>
 	/// This holds the same single entry as the class table above. Keep it separate so class and
 	/// interface handling can diverge.
 	/// </summary>
-	private static readonly Dictionary<string, _g218> InterfacePartialModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> InterfacePartialModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"partial", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"partial", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
-	private static readonly Dictionary<string, _g218> FinalModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> FinalModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"final", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"final", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
-	private static readonly Dictionary<string, _g218> FinalSynchronizedModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> FinalSynchronizedModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"final", new _g218(" ", Copyright_LorriVik_g1479)},
-		{"synchronized", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"final", new KeywordEntry(" ", Copyright_LorriVik_g1479)},
+		{"synchronized", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
 	/// <summary>
 	/// "nonfinal" and "final" both become a space here. Compare ConstantFinalityModifiers, where
 	/// "final" becomes "#".
 	/// </summary>
-	private static readonly Dictionary<string, _g218> FinalityModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> FinalityModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"nonfinal", new _g218(" ", Copyright_LorriVik_g1479)},
-		{"final", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"nonfinal", new KeywordEntry(" ", Copyright_LorriVik_g1479)},
+		{"final", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
 	/// <summary>
 	/// "final" and "synchronized" also appear in FinalSynchronizedModifiers. "native" appears only
 	/// here and in the name lists below.
 	/// </summary>
-	private static readonly Dictionary<string, _g218> MethodModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> MethodModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"final", new _g218(" ", Copyright_LorriVik_g1479)},
-		{"native", new _g218(" ", Copyright_LorriVik_g1479)},
-		{"synchronized", new _g218(" ", Copyright_LorriVik_g1479)}
+		{"final", new KeywordEntry(" ", Copyright_LorriVik_g1479)},
+		{"native", new KeywordEntry(" ", Copyright_LorriVik_g1479)},
+		{"synchronized", new KeywordEntry(" ", Copyright_LorriVik_g1479)}
 	};
 	/// <summary>
 	/// Any access modifier, or "static", starts a method definition, so each of them maps to the
 	/// same "def " text.
 	/// </summary>
-	private static readonly Dictionary<string, _g218> MethodDefinitionModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> MethodDefinitionModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"public", new _g218("def ", Copyright_LorriVik_g1479)},
-		{"protected", new _g218("def ", Copyright_LorriVik_g1479)},
-		{"private", new _g218("def ", Copyright_LorriVik_g1479)},
-		{"static", new _g218("def ", Copyright_LorriVik_g1479)}
+		{"public", new KeywordEntry("def ", Copyright_LorriVik_g1479)},
+		{"protected", new KeywordEntry("def ", Copyright_LorriVik_g1479)},
+		{"private", new KeywordEntry("def ", Copyright_LorriVik_g1479)},
+		{"static", new KeywordEntry("def ", Copyright_LorriVik_g1479)}
 	};
 	/// <summary>
 	/// Only this table maps "final" to something other than a space. A final constant gets "#" in
 	/// front, and a non-final one gets a space.
 	/// </summary>
-	private static readonly Dictionary<string, _g218> ConstantFinalityModifiers =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> ConstantFinalityModifiers =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"nonfinal", new _g218(" ", Copyright_LorriVik_g1479)},
-		{"final", new _g218("#", Copyright_LorriVik_g1479)}
+		{"nonfinal", new KeywordEntry(" ", Copyright_LorriVik_g1479)},
+		{"final", new KeywordEntry("#", Copyright_LorriVik_g1479)}
 	};
 	private static readonly List<string> AccessModifiers =
 	new List<string>()
@@ -84,12 +84,12 @@ internal static partial class ConversionRules
 		"protected",
 		"private"
 	};
-	private static readonly List<ConversionRules._g2488> KeywordReplacements =
-	new List<ConversionRules._g2488>()
+	private static readonly List<ConversionRules.KeywordReplacement> KeywordReplacements =
+	new List<ConversionRules.KeywordReplacement>()
 	{
-		new ConversionRules._g2488("@interface", "r'''@dataclasses.dataclass'''", Copyright_LorriVik_g1479, new Dictionary<string, string>() {{"@interface", "```@dataclasses.dataclass```"}}),
-		new ConversionRules._g2488("transient", "", Copyright_LorriVik_g1479),
-		new ConversionRules._g2488("volatile", "", Copyright_LorriVik_g1479)
+		new ConversionRules.KeywordReplacement("@interface", "r'''@dataclasses.dataclass'''", Copyright_LorriVik_g1479, new Dictionary<string, string>() {{"@interface", "```@dataclasses.dataclass```"}}),
+		new ConversionRules.KeywordReplacement("transient", "", Copyright_LorriVik_g1479),
+		new ConversionRules.KeywordReplacement("volatile", "", Copyright_LorriVik_g1479)
 	};
 	/// <summary>
 	/// This list is PrimitiveTypeNames followed by ContainerTypeNames, in the same order. Update
@@ -310,60 +310,60 @@ internal static partial class ConversionRules
 		"protected",
 		"private"
 	};
-	private static readonly Dictionary<string, _g218> NamespaceReplacements =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> NamespaceReplacements =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"namespace", new _g218("class ", Copyright_LorriVik_g1481)}
+		{"namespace", new KeywordEntry("class ", Copyright_LorriVik_g1481)}
 	};
 	/// <summary>
 	/// "get" adds " = None" as its fourth field and "set" adds nothing; the other three fields
 	/// match.
 	/// </summary>
-	private static readonly Dictionary<string, _g360> PropertyAccessorReplacements =
-	new Dictionary<string, _g360>()
+	private static readonly Dictionary<string, MemberMapping> PropertyAccessorReplacements =
+	new Dictionary<string, MemberMapping>()
 	{
-		{"get", new _g360("property", "fget", "value;;;", " = None")},
-		{"set", new _g360("property", "fset", "value;;;", "")}
+		{"get", new MemberMapping("property", "fget", "value;;;", " = None")},
+		{"set", new MemberMapping("property", "fset", "value;;;", "")}
 	};
-	private static readonly Dictionary<string, _g360> AttributeReplacements =
-	new Dictionary<string, _g360>()
+	private static readonly Dictionary<string, MemberMapping> AttributeReplacements =
+	new Dictionary<string, MemberMapping>()
 	{
-		{"[Obsolete]", new _g360("", "", "", "")}
+		{"[Obsolete]", new MemberMapping("", "", "", "")}
 	};
 	/// <summary>
 	/// "wait" becomes a sleep on the timeout, and the fourth field holds the note that goes with
 	/// it. "notifyAll" maps to empty fields.
 	/// </summary>
-	private static readonly Dictionary<string, _g360> MonitorMethodReplacements =
-	new Dictionary<string, _g360>()
+	private static readonly Dictionary<string, MemberMapping> MonitorMethodReplacements =
+	new Dictionary<string, MemberMapping>()
 	{
-		{"wait", new _g360("", "", "time.sleep(timeout)", " very simple: timeout in millisecond, don't manage if WaitOne do late of few milliseconds (time.perf_counter())")},
-		{"notifyAll", new _g360("", "", "", "")}
+		{"wait", new MemberMapping("", "", "time.sleep(timeout)", " very simple: timeout in millisecond, don't manage if WaitOne do late of few milliseconds (time.perf_counter())")},
+		{"notifyAll", new MemberMapping("", "", "", "")}
 	};
 	/// <summary>
 	/// Each decorator name is listed both bare and with "@", so either spelling matches.
 	/// </summary>
-	private static readonly Dictionary<string, _g360> DecoratorReplacements =
-	new Dictionary<string, _g360>()
+	private static readonly Dictionary<string, MemberMapping> DecoratorReplacements =
+	new Dictionary<string, MemberMapping>()
 	{
-		{"staticmethod", new _g360("", "", "", "")},
-		{"classmethod", new _g360("", "", "", "")},
-		{"@staticmethod", new _g360("", "", "", "")},
-		{"@classmethod", new _g360("", "", "", "")}
+		{"staticmethod", new MemberMapping("", "", "", "")},
+		{"classmethod", new MemberMapping("", "", "", "")},
+		{"@staticmethod", new MemberMapping("", "", "", "")},
+		{"@classmethod", new MemberMapping("", "", "", "")}
 	};
 	/// <summary>
 	/// This is the only mutable field. It is static and shared, so its value carries over between
 	/// uses in the same process.
 	/// </summary>
 	private static bool ConversionFlag;
-	private static readonly Dictionary<string, _g218> TypeDeclarationReplacements =
-	new Dictionary<string, _g218>()
+	private static readonly Dictionary<string, KeywordEntry> TypeDeclarationReplacements =
+	new Dictionary<string, KeywordEntry>()
 	{
-		{"@interface", new _g218("class", Copyright_LorriVik_g1497)},
-		{"public", new _g218("class", Copyright_LorriVik_g1497)},
-		{"protected", new _g218("class", Copyright_LorriVik_g1497)},
-		{"private", new _g218("class", Copyright_LorriVik_g1497)},
-		{"static", new _g218("class", Copyright_LorriVik_g1497)}
+		{"@interface", new KeywordEntry("class", Copyright_LorriVik_g1497)},
+		{"public", new KeywordEntry("class", Copyright_LorriVik_g1497)},
+		{"protected", new KeywordEntry("class", Copyright_LorriVik_g1497)},
+		{"private", new KeywordEntry("class", Copyright_LorriVik_g1497)},
+		{"static", new KeywordEntry("class", Copyright_LorriVik_g1497)}
 	};
 	private static readonly List<string> FieldOnlyModifiers =
 	new List<string>()

@@ -1,26 +1,26 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-internal static partial class _g2334
+internal static partial class ConverterCore
 {
     /// <summary>
     /// Readonly fixes only these references, not their contents, and each field is one static
     /// instance shared by every translation step in the process.
     /// </summary>
-    private static readonly Dictionary<string, _g202> lookupTable1;
-    private static readonly Dictionary<string, _g202> lookupTable2;
-    private static readonly Dictionary<string, _g202> lookupTable3;
-    private static readonly Dictionary<string, _g202> lookupTable4;
-    private static readonly Dictionary<string, _g202> lookupTable5;
-    private static readonly Dictionary<string, _g202> lookupTable6;
-    private static readonly Dictionary<string, _g202> lookupTable7;
-    private static readonly Dictionary<string, _g202> lookupTable8;
-    private static readonly Dictionary<string, _g202> lookupTable9;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable1;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable2;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable3;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable4;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable5;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable6;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable7;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable8;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable9;
     /// <summary>
     /// Unlike the hash sets below, these lists keep insertion order and allow duplicate words.
     /// </summary>
     private static readonly List<string> wordList1;
-    private static readonly List<_g2334.Copyright_Dorbevo_Software_Solutions_g2366> entryList;
+    private static readonly List<ConverterCore.ImportRule> entryList;
     private static readonly List<string> wordList2;
     private static readonly List<string> wordList3;
     private static readonly List<string> wordList4;
@@ -31,12 +31,12 @@ internal static partial class _g2334
     /// </summary>
     private static readonly HashSet<string> wordSet1;
     private static readonly HashSet<string> wordSet2;
-    private static readonly Dictionary<string, _g202> lookupTable10;
-    private static readonly Dictionary<string, _g335> secondaryTable1;
-    private static readonly Dictionary<string, _g335> secondaryTable2;
-    private static readonly Dictionary<string, _g335> secondaryTable3;
-    private static readonly Dictionary<string, _g335> secondaryTable4;
-    private static readonly Dictionary<string, _g202> lookupTable11;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable10;
+    private static readonly Dictionary<string, MemberMapping> secondaryTable1;
+    private static readonly Dictionary<string, MemberMapping> secondaryTable2;
+    private static readonly Dictionary<string, MemberMapping> secondaryTable3;
+    private static readonly Dictionary<string, MemberMapping> secondaryTable4;
+    private static readonly Dictionary<string, KeywordEntry> lookupTable11;
     /// <summary>
     /// Array elements stay writable despite readonly, so changing one alters the separators for
     /// every user of this field.
