@@ -83,6 +83,44 @@ public class WindowJobTests
     }
 
     [Fact]
+    public void EditMenuCopiesAndCutsTheTextSelectedBeforeTheMenuOpened()
+    {
+        TestSetup.OnUIThread(async () =>
+        {
+            var window = new winMain();
+            window.Show();
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            window.tabMain.SelectedIndex = 1;
+            window.txtSnippetSource.Text = "int alpha = 1;\nint beta = 2;";
+            window.txtSnippetOutput.Text = "alpha = 1\nbeta = 2";
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+
+            // By mouse: Edit opens on a click, and Copy takes the output pane's selection, the source pane having none.
+            window.txtSnippetOutput.Focus();
+            (window.txtSnippetOutput.SelectionStart, window.txtSnippetOutput.SelectionEnd) = (10, 18);
+            var edit = (MenuItem)window.mnuCopy.Parent;
+            var point = Avalonia.VisualExtensions.TranslatePoint(edit, new Avalonia.Point(5, 5), window).Value;
+            window.MouseDown(point, MouseButton.Left);
+            window.MouseUp(point, MouseButton.Left);
+            Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+            Assert.True(edit.IsSubMenuOpen);
+            window.mnuCopy.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+            Assert.Equal("beta = 2", await window.Clipboard.GetTextAsync());
+
+            // By keyboard: Alt+E, then T cuts the source pane's selection.
+            window.txtSnippetSource.Focus();
+            (window.txtSnippetSource.SelectionStart, window.txtSnippetSource.SelectionEnd) = (0, 14);
+            window.KeyPress(Key.E, RawInputModifiers.Alt, PhysicalKey.E, "e");
+            window.KeyRelease(Key.E, RawInputModifiers.Alt, PhysicalKey.E, "e");
+            window.KeyPress(Key.T, RawInputModifiers.None, PhysicalKey.T, "t");
+            await Task.Delay(100);
+            Assert.Equal("int alpha = 1;", await window.Clipboard.GetTextAsync());
+            Assert.Equal("\nint beta = 2;", window.txtSnippetSource.Text);
+            window.Close();
+        });
+    }
+
+    [Fact]
     public void OkInMiscellaneousOptionsConvertsTheSnippetAgain()
     {
         TestSetup.OnUIThread(async () =>
